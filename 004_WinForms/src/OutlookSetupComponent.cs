@@ -1,0 +1,773 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using System.Windows.Forms.VisualStyles;
+using System.Globalization;
+using System.Threading;
+using System.Diagnostics;
+
+using TordeLor.Common;
+using TordeLor.Controls.WinForms;
+using TordeLor.Engine;
+using TordeLor.Engine.Component.Outlook;
+using TordeLor.Component.Outlook.Native;
+using TordeLor.Component.Outlook.Properties;
+
+[ComVisible(true)]
+internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup, IDisposable
+{
+	private static string settingsFile;
+
+	public readonly QuickTextRepository QuickTexts = new QuickTextRepository();
+	public readonly ExecutionSettings Settings = new ExecutionSettings();
+
+	private ActionProcessor undoRedo;
+	private OutlookSession window;
+	private ExecutionDialog backForm;
+
+	private bool isDisposed;
+
+	private const OutlookManualFlags LocalPlacementMask = (OutlookManualFlags)0x3F0000;
+
+	public OutlookSetupComponent()
+	{
+		if (VisualStyleInformation.IsEnabledByUser)
+			Application.EnableVisualStyles();
+
+		DebugWriter.Initialize();
+		DebugWriter.WriteDebug("OutlookNativeSetup construction");
+	}
+
+	private static OutlookVersion version;
+
+	public static OutlookVersion GetOutlookVersion()
+	{
+		return version;
+	}
+
+	private static void SetOutlookVersion(OutlookVersion value)
+	{
+		version = value;
+	}
+
+	private static CultureInfo cultureInfo;
+
+	public static CultureInfo GetUiCulture()
+	{
+		return cultureInfo;
+	}
+
+	private static void SetUiCulture(CultureInfo value)
+	{
+		cultureInfo = value;
+	}
+
+	private static string documentPath;
+
+	public static string GetProfileName()
+	{
+		return documentPath;
+	}
+
+	private static void SetProfileName(string value)
+	{
+		documentPath = value;
+	}
+
+	public static string GetSettingsFile()
+	{
+		return settingsFile + ResourceStrings.GetString(-2085467940) + GetProfileName();
+	}
+
+	public static string GetSettingsRoot()
+	{
+		return settingsFile;
+	}
+
+	private OutlookGroupStore groupStore;
+
+	public OutlookGroupStore GetGroupStore()
+	{
+		return groupStore;
+	}
+
+	private void SetGroupStore(OutlookGroupStore value)
+	{
+		groupStore = value;
+	}
+
+	private IOutlookLogon logon;
+	public IOutlookLogon Logon
+	{
+		get
+		{
+			return logon;
+		}
+		private set
+		{
+			logon = value;
+		}
+	}
+
+	public IOutlookFolderLoader GetFolderLoader()
+	{
+		return Logon.FolderLoader;
+	}
+
+	public IOutlookItemLoader GetItemLoader()
+	{
+		return Logon.ItemLoader;
+	}
+
+	public IOutlookAddressLoader GetAddressLoader()
+	{
+		return Logon.AddressLoader;
+	}
+
+	public ActionProcessor GetActionProcessor()
+	{
+		return undoRedo;
+	}
+
+	public void Initialize(
+		OutlookVersion version, 
+		string profile, 
+		object folder, 
+		object item, 
+		object kwargs, 
+		int lcid
+		)
+	{
+		try
+		{
+			DebugWriter.WriteDebug("Initialize");
+
+			SetProfileName(profile);
+			SetUiCulture(CultureInfo.GetCultureInfo(lcid));
+			Thread.CurrentThread.CurrentUICulture = GetUiCulture();
+			Utilities.SetUICulture();
+
+			if ((item == null) && (kwargs == null))
+			{
+				DebugWriter.WriteDebug("Arguments are null");
+				throw new ArgumentException();
+			}
+
+			OutlookExecutor.IsOutlookMode = true;
+			SetOutlookVersion(version);
+			
+			DebugWriter.WriteDebug("StorageInfo loading");
+			ComponentInfo.Load();
+
+			DebugWriter.WriteDebug("Properties initializing");
+			PropertyMetadata.Initialize(typeof(BaseObject).Assembly);
+			PropertyMetadata.Initialize(typeof(OutlookExecutor).Assembly);
+
+			DebugWriter.WriteDebug("Logon creating");
+			Logon = OutlookUtils.CreateLogon();
+
+			DebugWriter.WriteDebug("Logon strating");
+			Logon.Initialize(profile, folder, item, kwargs, false, version);
+
+			SetGroupStore(new OutlookGroupStore(Logon));
+			OutlookExecutor.Logon = Logon;
+
+			DebugWriter.WriteDebug("Engine initialization");
+			OutlookExecutor.InitializeEngine();
+			
+			DebugWriter.WriteDebug("Folder loading");
+			Logon.FolderLoader.GetAllStorages(true);
+			DebugWriter.WriteDebug("VersionStamp updating");
+
+			DebugWriter.WriteDebug("UI initializing");
+			OutlookSetupComponent instance = this;
+			OutlookSession window = new OutlookSession(this);
+			{
+				instance.window = window;
+			}
+			instance.window.Create();
+
+			new AboutForm();
+			string loadingText = TordeLor.Engine.Component.Outlook.Properties.Resources.StrLoading;
+
+			DebugWriter.WriteDebug("Initialize finished");
+		}
+		catch(Exception ex)
+		{
+			DebugWriter.WriteDebug("Initialize exception: " + ex.Message);
+		}
+	}
+
+	public void Destroy()
+	{
+		DebugWriter.WriteDebug("Comp destroying");
+
+		if (this.backForm != null)
+		{
+			DebugWriter.WriteDebug("backForm destroying");
+			this.backForm.WaitForWorker();
+			this.backForm = null;
+			DebugWriter.WriteDebug("backForm destroyed");
+		}
+
+		DebugWriter.WriteDebug("Finalize tracer");
+		Tracer.Close(false);
+
+		if (this.window != null)
+		{
+			DebugWriter.WriteDebug("window destroying");
+			this.window.Dispose();
+			this.window = null;
+			DebugWriter.WriteDebug("window destroyed");
+		}
+
+		if (this.undoRedo != null)
+		{
+			DebugWriter.WriteDebug("undoRedo destroying");
+			this.undoRedo.Dispose();
+			this.undoRedo = null;
+			DebugWriter.WriteDebug("undoRedo destroyed");
+		}
+
+		if (this.Logon != null)
+		{
+			DebugWriter.WriteDebug("Loaders finalizing");
+			this.Logon.FinalizeLoaders();
+		}
+
+		DebugWriter.WriteDebug("Trying destroy storages");
+		OutlookLoaderStorage<OutlookStorageInfo>.DestroyLoaders();
+
+		DebugWriter.WriteDebug("Trying destroy folders");
+		OutlookLoaderStorage<OutlookFolderInfo>.DestroyLoaders();
+
+		if (this.Logon != null)
+		{
+			((IDisposable)this.Logon).Dispose();
+			this.Logon = null;
+			DebugWriter.WriteDebug("Logon destroyed");
+		}
+
+		DebugWriter.WriteDebug("Comp destroyed");
+	}
+
+	public void AutoRunGroups(
+		byte[] storageIDs, 
+		byte[] folderIDs, 
+		byte[] itemIDs, 
+		object moniker,
+		OutlookMessageAction action
+		)
+	{
+		if ((action == OutlookMessageAction.RunMail) && 
+			(this.window != null))
+		{
+			try
+			{
+				List<IOutlookGroup> groups = getGroupList(itemIDs, GetGroupStore().GetPendingGroups());
+
+				if (groups != null)
+					foreach (IOutlookGroup group in groups)
+						this.window.RunGroup(group, storageIDs, folderIDs, moniker);
+			}
+			catch (Exception ex)
+			{
+				DebugWriter.Write(ex.Message);
+			}
+		}
+		else if (this.undoRedo != null)
+		{
+			StateSnapshot message = new StateSnapshot(
+				storageIDs, folderIDs, itemIDs, null, action);
+
+			this.undoRedo.NotifyDo(message);
+		}
+	}
+
+	public void OnStorageEvent(byte[] storageID, byte[] parentFolderIDs, byte[] folderID, OutlookStorageEvent eventType)
+	{
+		switch (eventType)
+		{
+			case OutlookStorageEvent.Added:
+			case OutlookStorageEvent.Moved:
+			case OutlookStorageEvent.Renamed:
+			case OutlookStorageEvent.Removed:
+				if (storageID != null)
+				{
+					List<byte[]> parentIDs = OutlookUtils.BytesToList(parentFolderIDs);
+					byte[] id = OutlookUtils.ArrayCopy(storageID);
+
+					GetFolderLoader().ReloadFolders(id, parentIDs, eventType);
+
+					if (undoRedo != null)
+						this.undoRedo.NotifyDo(new MessageActionState(OutlookMessageAction.RefreshFolders, null));
+				}
+				break;
+		}
+	}
+
+	public Guid EditQuickText(OutlookManualFlags manualFlags, IntPtr windowHandle)
+	{
+		QuickTextForm fastSetupForm = new QuickTextForm(this.QuickTexts);
+
+		if (fastSetupForm.ShowDialog(new OwnerWindow(windowHandle)) == DialogResult.OK)
+			return ((IOutlookPersist)fastSetupForm.GetCurrentItem()).Id;
+
+		return Guid.Empty;
+	}
+
+	public bool EditMenu(OutlookManualFlags manualFlags, IntPtr windowHandle)
+	{
+		if (!ShowBackForm())
+		{
+			Thread.CurrentThread.CurrentUICulture = GetUiCulture();
+
+			SelectSchemaForm form = new SelectSchemaForm(SchemaManagerMode.Select);
+
+			OutlookDisplayHelper.ApplyCulture(form, null);
+			form.Initialize(Settings.SchemaFolders, null, r => IsEditable(r, manualFlags));
+			form.FavoriteFiles = GetFiles(GetGroupStore().GetPendingGroups(), manualFlags);
+
+			if (form.ShowDialog(new OwnerWindow(windowHandle)) == DialogResult.OK)
+			{
+				SetFiles(GetGroupStore().GetPendingGroups(), manualFlags, form.FavoriteFiles);
+				GetGroupStore().SaveAllGroups(GetSettingsFile());
+
+				return true;
+			}
+		}
+
+		return false;
+	}
+
+	public bool ExecuteContext(
+		IOutlookExecutionContext context, 
+		OutlookManualFlags manualFlags, 
+		IntPtr windowHandle
+		)
+	{
+		OutlookExecutionContext outlookContext = (OutlookExecutionContext)context;
+		outlookContext.IsBack = false;
+
+		if (!ShowBackForm())
+		{
+			bool permit = true;
+
+			if ((manualFlags & OutlookManualFlags.DisableGeneric) != 0)
+			{
+				const OutlookManualFlags lMask = (OutlookManualFlags)0x95;
+
+				if ((outlookContext.Rule == null) ||
+					outlookContext.Rule.HasLayout ||
+					(manualFlags & lMask) != 0)
+				{
+					permit = PrepareSelection(outlookContext, manualFlags, windowHandle);
+				}
+			}
+
+			if (permit && (outlookContext.Rule != null))
+				if (IsCompatibleRule(outlookContext.Rule))
+				{
+					this.backForm = new ExecutionDialog(this, outlookContext);
+					this.backForm.FormClosed += BackForm_Closed;
+
+					if (this.backForm.ShowFor(manualFlags, windowHandle))
+						return true;
+
+					this.backForm = null;
+				}
+		}
+
+		outlookContext.Destroy();
+		return false;
+	}
+
+	public IOutlookExecutionContext CreateExecutionContext()
+	{
+		return new OutlookExecutionContext(Logon, GetGroupStore().GetGroups(), GetGroupStore().GetPendingGroups());
+	}
+
+	public void EditOptions(IntPtr windowHandle)
+	{
+		if (!ShowBackForm())
+		{
+			OptionsForm optionsForm = new OptionsForm(this);
+			optionsForm.ShowDialog(new OwnerWindow(windowHandle));
+		}
+	}
+
+	public void ShowAboutDialog(IntPtr windowHandle)
+	{
+		if (!ShowBackForm())
+		{
+			AboutForm form = new AboutForm();
+			form.ShowDialog(new OwnerWindow(windowHandle));
+		}
+	}
+
+	public void EditSchemaFolders(IWin32Window owner)
+	{
+		FolderListForm folderForm = new FolderListForm(this.Settings.SchemaFolders);
+
+		if (folderForm.ShowDialog(owner) == DialogResult.OK)
+		{
+			this.Settings.SchemaFolders = folderForm.GetFolders();
+			SaveSettings();
+		}
+	}
+
+	public void EditLibraryFolders(IWin32Window owner)
+	{
+		FolderListForm folderForm = new FolderListForm(this.Settings.LibraryFolders);
+
+		if (folderForm.ShowDialog(owner) == DialogResult.OK)
+		{
+			this.Settings.LibraryFolders = folderForm.GetFolders();
+			SaveSettings();
+		}
+	}
+
+	public void EditLogSettings(IWin32Window owner)
+	{
+		LogSettingsDialog logForm = new LogSettingsDialog(
+			this.Settings.LogFolder, 
+			this.Settings.LogMode, 
+			this.Settings.LogSize
+			);
+
+		if (logForm.ShowDialog(owner) == DialogResult.OK)
+		{
+			this.Settings.LogFolder = logForm.GetFolder();
+			this.Settings.LogMode = logForm.GetMode();
+			this.Settings.LogSize = logForm.GetSize();
+			SaveSettings();
+		}
+	}
+
+	public OutlookManualFlags GetGroupPlacement(Guid groupId)
+	{
+		OutlookManualFlags placementFlags = OutlookManualFlags.None;
+
+		IOutlookGroup group = FindGroup(groupId, GetGroupStore().GetPendingGroups());
+
+		if (group == null)
+			group = FindGroup(groupId, GetGroupStore().GetGroups());
+
+		if (group != null)
+			foreach (IOutlookRule rule in group.Rules)
+				placementFlags |= rule.RulePlacement;
+
+		return placementFlags;
+	}
+
+	public IOutlookPropertyPage CreatePropertyPage()
+	{
+		return new PropertyPage(this);
+	}
+
+	public void LoadSettings(string path)
+	{
+		OutlookSetupComponent.settingsFile = path;
+		DebugWriter.WriteDebug("Load settings started");
+
+		GetGroupStore().RefreshGroups(GetSettingsFile());
+
+		DebugWriter.WriteDebug("ExecutionSettings loading");
+		Settings.LoadLastIds(GetSettingsFile());
+		Settings.Load(GetSettingsRoot());
+		QuickTexts.Load(GetSettingsRoot());
+		QuickTexts.SaveDefaults(GetSettingsRoot());
+
+		DebugWriter.WriteDebug("Log file opening");
+		OpenLogFile();
+
+		CheckLogonGroups();
+	}
+
+	public void SaveSettings()
+	{
+		this.Settings.Save(GetSettingsRoot());
+		this.QuickTexts.Save(GetSettingsRoot());
+		this.Settings.SaveLastIds(GetSettingsFile());
+		OpenLogFile();
+	}
+
+	public void Dispose()
+	{
+		if (!this.isDisposed)
+		{
+			Destroy();
+			this.isDisposed = true;
+		}
+	}
+
+	private bool PrepareSelection(OutlookExecutionContext context, OutlookManualFlags manualFlags, IntPtr windowHandle)
+	{
+		if (context.Group == null)
+		{
+			Thread.CurrentThread.CurrentUICulture = GetUiCulture();
+
+			SelectSchemaForm form = new SelectSchemaForm(SchemaManagerMode.Run);
+
+			OutlookDisplayHelper.ApplyCulture(form, null);
+			form.Initialize(Settings.SchemaFolders, null, r => IsEditable(r, manualFlags));
+
+			if (form.ShowDialog(new OwnerWindow(windowHandle)) == DialogResult.OK)
+			{
+				IOutlookGroup group = null;
+				string schemaFile = form.SelectedFile;
+
+				OutlookManualFlags classFlags = 0;
+
+				if ((manualFlags & OutlookManualFlags.Deleted) == 0)
+					group = Utilities.Find<IOutlookGroup>(
+						GetGroupStore().GetPendingGroups(), 
+						delegate(IOutlookGroup g) 
+							{ 
+								return ((g.ManualFlags & OutlookManualFlags.Deleted) == 0) &&
+									string.Compare(schemaFile, g.Rules[0].Schema, true) == 0; 
+							}
+						);
+				else
+					classFlags = OutlookManualFlags.Deleted;
+
+				if (group == null)
+					group = GetSchemaFileGroup(schemaFile, classFlags, true);
+
+				IOutlookCheckItem[] folders = context.Folders;
+				IOutlookCheckEmail[] emails = context.Emails;
+
+				context.SetGroup(group);
+
+				if (folders != null)
+					context.SetFolders(folders);
+
+				if (emails != null)
+					context.SetEmails(emails);
+			}
+		}
+
+		if ((context.Rule != null) && IsCompatibleRule(context.Rule))
+		{
+			OutlookRuleEditForm manualForm = new OutlookRuleEditForm(this, context, manualFlags);
+			
+			if (manualForm.ShowDialog(new OwnerWindow(windowHandle)) == DialogResult.OK)
+				return true;
+		}
+
+		return false;
+	}
+
+	private bool IsEditable(DataCollection metadata, OutlookManualFlags manualFlags)
+	{
+		string schemaFile = metadata.Get<string>(ResourceStrings.GetString(-2085456496));
+		DataCollection iterator = metadata.Get<DataCollection>(ResourceStrings.GetString(-2085456500));
+		OutlookItemType itemType = OutlookRule.GetIteratedType(schemaFile);
+		
+		OutlookManualFlags placementFlags = OutlookRule.GetRulePlacement(itemType, iterator);
+
+		OutlookManualFlags accessFlags = 
+			OutlookManualFlags.WaitSelection | OutlookManualFlags.DisableGeneric;
+
+		if ((placementFlags & LocalPlacementMask) == 0)
+			accessFlags |= LocalPlacementMask;
+
+		return (placementFlags & manualFlags) == (manualFlags & ~accessFlags);
+	}
+
+	private string[] GetFiles(IOutlookGroupList list, OutlookManualFlags mask)
+	{
+		List<string> result = new List<string>();
+
+		foreach (IOutlookGroup group in list)
+		{
+			if ((group.ManualFlags & OutlookManualFlags.Deleted) != 0)
+				continue;
+
+			if (group.Rules.Count > 0 && (group.ManualFlags & mask) == mask)
+			{
+				IOutlookRule rule = group.Rules[0];
+				result.Add(rule.Schema);
+			}
+		}
+
+		return result.ToArray();
+	}
+	
+	private void SetFiles(
+		IOutlookGroupList list, 
+		OutlookManualFlags mask, 
+		string[] selectedFiles
+		)
+	{
+		List<string> files = new List<string>();
+
+		foreach (IOutlookGroup group in list)
+		{
+			if ((group.ManualFlags & OutlookManualFlags.Deleted) != 0
+				|| group.Rules.Count <= 0)
+				continue;
+
+			IOutlookRule rule = group.Rules[0];
+			bool found = false;
+
+			if (selectedFiles != null)
+				foreach (string schemaFile in selectedFiles)
+				{
+					if (string.Compare(schemaFile, rule.Schema, true) == 0)
+					{
+						group.ManualFlags |= mask;
+						files.Add(schemaFile);
+
+						found = true;
+						break;
+					}
+				}
+
+			if (!found)
+				group.ManualFlags &= ~(mask & (OutlookManualFlags)255);
+		}
+
+		if (selectedFiles != null)
+			foreach (string file in selectedFiles)
+				if (!files.Contains(file))
+					GetSchemaFileGroup(file, mask, true);
+	}
+
+	private IOutlookGroup GetSchemaFileGroup(
+		string schemaFile, 
+		OutlookManualFlags manualFlags, 
+		bool toFavorites
+		)
+	{
+		OutlookRule rule = new OutlookRule(Logon);
+		rule.Schema = schemaFile;
+
+		OutlookGroup inGroup = new OutlookGroup(Logon);
+		inGroup.IsEnabled = true;
+		inGroup.ManualFlags |= manualFlags | OutlookManualFlags.DisableGeneric;
+		inGroup.Rules.Add(rule);
+
+		inGroup.Name = rule.Name;
+		inGroup.Description = rule.Description;
+
+		if (toFavorites)
+		{
+			GetGroupStore().GetPendingGroups().Add(inGroup);
+			GetGroupStore().SaveGroupUnder(inGroup, ResourceStrings.GetString(-2085456781), GetSettingsFile());
+		}
+		else
+		{
+			GetGroupStore().GetGroups().Add(inGroup);
+			GetGroupStore().SaveGroupUnder(inGroup, ResourceStrings.GetString(-2085456785), GetSettingsFile());	
+		}
+
+		return inGroup;
+	}
+
+	private bool IsCompatibleRule(IOutlookRule rule)
+	{
+		IOutlookRule inRule = rule;
+
+		if (Utilities.IsCompatible(inRule.Version))
+			return true;
+
+		if (MessageBox.Show(
+			Resources2.TextResource44(),
+			Globals.ProductName, 
+			MessageBoxButtons.YesNo,
+			MessageBoxIcon.Warning) == DialogResult.Yes)
+		{
+			Process.Start(ResourceStrings.GetString(-2085456806) + WebSource.Site);
+		}
+
+		return false;
+	}
+
+	private IOutlookGroup FindGroup(Guid groupId, IOutlookGroupList list)
+	{
+		if (list != null)
+			return Utilities.Find<IOutlookGroup>(
+				list, 
+				delegate(IOutlookGroup g) { return groupId == g.Id; }
+				);
+
+		return null;
+	}
+
+	private List<IOutlookGroup> getGroupList(byte[] ids, IOutlookGroupList list)
+	{
+		List<IOutlookGroup> groups = null;
+		if (ids != null)
+		{
+			List<Guid> guids = OutlookUtils.BytesToGuids(ids);
+
+			foreach (Guid id in guids)
+			{
+				IOutlookGroup group = FindGroup(id, list);
+
+				if (group != null) 
+				{
+					if (groups == null)
+						groups = new List<IOutlookGroup>();
+
+					groups.Add(group);
+				}
+			}
+		}
+
+		return groups;
+	}
+
+	private void CheckLogonGroups()
+	{
+		if (this.undoRedo != null)
+			this.undoRedo.NotifyDo(new MessageActionState(
+				OutlookMessageAction.TestCompatibility, GetGroupStore().GetGroups()));
+	}
+
+	private void BackForm_Closed(object sender, FormClosedEventArgs e)
+	{
+		if (this.backForm != null)
+		{
+			OutlookExecutionContext context = this.backForm.GetExecutionContext();
+			this.backForm = null;
+
+			if (context.IsBack)
+			{
+				if ((context.ManualFlags & OutlookManualFlags.WaitSelection) == 0)
+					context.Destroy();
+				else
+					context.Restart();
+
+				return;
+			}
+
+			context.Destroy();
+		}
+	}
+
+	private bool ShowBackForm()
+	{
+		if (this.backForm != null)
+		{
+			this.backForm.WindowState = FormWindowState.Normal;
+			this.backForm.BringToFront();
+
+			return true;
+		}
+
+		return false;
+	}
+
+	private void OpenLogFile()
+	{
+		Tracer.Open(
+			this.Settings.LogFolder,
+			ResourceStrings.GetString(-2085464351),
+			this.Settings.LogMode,
+			this.Settings.LogSize
+			);
+	}
+}

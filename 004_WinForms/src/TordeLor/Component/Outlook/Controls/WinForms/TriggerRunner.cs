@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
+using TordeLor.Component.Outlook.Native;
+using TordeLor.Engine.Component.Outlook;
+
+namespace TordeLor.Component.Outlook.Controls.WinForms
+{
+	internal sealed class TriggerRunner : IDisposable
+	{
+		public readonly AutoResetEvent Started;
+		public readonly AutoResetEvent StopRequested;
+		public readonly AutoResetEvent Stopped;
+		private readonly Thread thread;
+		private readonly object lockObj;
+		private readonly List<PendingTrigger> schedulers;
+
+		public TriggerRunner(ActionProcessor processor, int cultureId)
+		{
+			schedulers = new List<PendingTrigger>();
+			Started = new AutoResetEvent(false);
+			Stopped = new AutoResetEvent(false);
+			StopRequested = new AutoResetEvent(false);
+			lockObj = new object();
+			thread = new Thread(Run);
+			thread.CurrentUICulture = CultureInfo.GetCultureInfo(cultureId);
+			thread.SetApartmentState(ApartmentState.STA);
+		}
+
+		public Thread GetWorkerThread()
+		{
+			return thread;
+		}
+
+		public void LoadGroups(OutlookGroupList groups)
+		{
+			lock (lockObj)
+			{
+				schedulers.Clear();
+
+				foreach (IOutlookGroup group in groups)
+				{
+					foreach (IOutlookTrigger trigger in group.Triggers)
+					{
+						if (trigger.Type != OutlookTriggerType.Scheduled)
+							continue;
+
+						schedulers.Add(new PendingTrigger(group, (TriggerScheduler)trigger, null, default(OutlookMessageAction)));
+					}
+				}
+			}
+		}
+
+		public void Run()
+		{
+			DebugWriter.WriteDebug(ResourceStrings.GetString(-2085456848));
+
+			Started.Set();
+			while (true)
+			{
+				if (StopRequested.WaitOne(1500))
+					break;
+				
+				if (schedulers.Count > 0)
+				{	
+					lock(lockObj)
+					{
+						List<PendingTrigger> removeList = new List<PendingTrigger>();
+						foreach (PendingTrigger info in schedulers)
+						{
+							if (info.GetCount() == 0)
+							{
+								removeList.Add(info);
+							}
+							else
+							{
+								info.SetLastDateNext(DateTime.Now.AddSeconds(info.GetCount()));
+							}
+						}
+
+						foreach (PendingTrigger info in removeList)
+						{
+							schedulers.Remove(info);
+						}
+					}
+				}
+			}
+			Stopped.Set();
+		}
+
+		public void Start2()
+		{
+			GetWorkerThread().Start();
+			Started.WaitOne();
+		}
+
+		public void Dispose()
+		{
+			StopRequested.Set();
+			Stopped.WaitOne();
+		}
+	}
+}

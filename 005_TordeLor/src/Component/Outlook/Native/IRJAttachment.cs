@@ -1,0 +1,25 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
+
+namespace TordeLor.Component.Outlook.Native
+{
+    [ComVisible(true)]
+    [Guid("F20B6D83-F1D5-461A-82CA-2517F360ED1A")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IRJAttachment : IRJPersistObject, IRJPropertyContainer
+    {
+        int Id { get; set; }
+        IRJItem Embedded { get; }
+        IRJAttachmentCollection Parent { get; }
+        OutlookAttachmentMethod Method { get; set; }
+        string DisplayName { get; set; }
+        string FileName { get; set; }
+        string FilePath { get; set; }
+        int Size { get; set; }
+        bool IsHidden { get; set; }
+        bool IsInline { get; set; }
+        void GetData(IStream contentData);
+        void SetData(IStream contentData);
+    }
+}

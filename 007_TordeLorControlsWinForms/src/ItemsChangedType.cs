@@ -1,0 +1,14 @@
+namespace TordeLor.Controls.WinForms
+{
+	public enum ItemsChangedType
+	{
+		
+		Changed,
+		
+		Added,
+		
+		Deleted,
+		
+		Moved
+	}
+}

@@ -1,0 +1,7 @@
+namespace TordeLor.Controls.WinForms
+{
+	public enum RegisterResult
+	{
+		Success, Failure, Error
+	}
+}

@@ -1,0 +1,7 @@
+namespace TordeLor.Controls.WinForms {
+  public enum StatusControlMode {
+    None,
+    Layout,
+    Freeware
+  }
+}
