@@ -91,7 +91,7 @@ namespace TordeLor.Common
 			return clonedData;
 		}
 
-		public IXmlData Serialize() => XmlDataCollection.Create(this);
+		public IXmlData Serialize() => XmlDataCollection.FromCollection(this);
 
 		public virtual XmlDataCollection CreateXmlData() => new XmlDataCollection();
 	}

@@ -123,7 +123,7 @@ namespace TordeLor.Common
 
                     if (value < 0)
                     {
-                        throw new ArgumentOutOfRangeException(Resources.Cannot_move_before_first_byte_in_the_stream);
+                        throw new ArgumentOutOfRangeException(global::Resources.Cannot_move_before_first_byte_in_the_stream);
                     }
                 }
 
@@ -384,7 +384,7 @@ namespace TordeLor.Common
             CheckDisposed();
             if (stream == null)
             {
-                throw new ArgumentNullException(Resources.stream);
+                throw new ArgumentNullException(global::Resources.stream);
             }
 
             // A negative count means the rest of the source from its current position, taken from
@@ -460,7 +460,7 @@ namespace TordeLor.Common
             CheckDisposed();
             if (stream == null)
             {
-                throw new ArgumentNullException(Resources.stream);
+                throw new ArgumentNullException(global::Resources.stream);
             }
 
             if (length == 0)
@@ -546,22 +546,22 @@ namespace TordeLor.Common
             CheckDisposed();
             if (buffer == null)
             {
-                throw new ArgumentNullException(Resources.buffer);
+                throw new ArgumentNullException(global::Resources.buffer);
             }
 
             if (offset < 0 || offset > buffer.Length && offset != 0)
             {
-                throw new ArgumentOutOfRangeException(Resources.offset_is_out_of_bytes_array_range);
+                throw new ArgumentOutOfRangeException(global::Resources.offset_is_out_of_bytes_array_range);
             }
 
             if (count < 0)
             {
-                throw new ArgumentOutOfRangeException(Resources.count_is_cannot_be_negative);
+                throw new ArgumentOutOfRangeException(global::Resources.count_is_cannot_be_negative);
             }
 
             if (offset + count > buffer.Length)
             {
-                throw new ArgumentException(Resources.count_is_greater_than_bytes_array_length_with_given_offset);
+                throw new ArgumentException(global::Resources.count_is_greater_than_bytes_array_length_with_given_offset);
             }
         }
 

@@ -18,6 +18,8 @@ namespace TordeLor.Common {
         private String format;
         private String def;
 
+        public Macro(String original) { this.original = original; }
+
         public String Original { get { return this.original; } set { this.original = value; } }
 
         public Boolean Quote { get { return this.quote; } }

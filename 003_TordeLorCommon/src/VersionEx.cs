@@ -29,28 +29,28 @@ namespace TordeLor.Common
 		}
 
 		[XmlAttribute]
-		[DefaultValue(0)]
+		[DefaultValue((ushort)0)]
 		public ushort Major
 		{
 			get { return BitConverter.ToUInt16(data, PosMajor); }
 			set { BitConverter.GetBytes(value).CopyTo(data, PosMajor); }
 		}
 		[XmlAttribute]
-		[DefaultValue(0)]
+		[DefaultValue((ushort)0)]
 		public ushort Minor
 		{
 			get { return BitConverter.ToUInt16(data, PosMinor); }
 			set { BitConverter.GetBytes(value).CopyTo(data, PosMinor); }
 		}
 		[XmlAttribute]
-		[DefaultValue(0)]
+		[DefaultValue((ushort)0)]
 		public ushort Build
 		{
 			get { return BitConverter.ToUInt16(data, PosBuild); }
 			set { BitConverter.GetBytes(value).CopyTo(data, PosBuild); }
 		}
 		[XmlAttribute]
-		[DefaultValue((ushort)0)]
+		[DefaultValue(VersionFlags.None)]
 		public VersionFlags Flags
 		{
 			get { return (VersionFlags)BitConverter.ToUInt16(data, PosFlags); }

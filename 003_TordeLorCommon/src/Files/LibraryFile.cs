@@ -13,6 +13,10 @@ namespace TordeLor.Common.Files
 {
     public partial class LibraryFile : StorageFile
     {
+        public LibraryFile(string fileName) : base(fileName)
+        {
+        }
+
         public static LibraryFile Open(string fileName)
         {
             return new LibraryFile(fileName);
@@ -24,14 +28,14 @@ namespace TordeLor.Common.Files
         }
 
         /// <summary>
-        /// Builds one byte array per entry returned for "Reg", keyed by the Guid in the first
+        /// Builds one byte array per group's Native.xml entry, keyed by the Guid in the first
         /// folder of the entry name. A name without a separator or without a Guid there throws, and
         /// a second entry with the same Guid makes Dictionary.Add throw.
         /// </summary>
         public Dictionary<Guid, byte[]> ReadGroups()
         {
             var result = new Dictionary<Guid, byte[]>();
-            foreach (var entry in ReadEntries("Reg", null))
+            foreach (var entry in ReadEntries("*/" + Path.Combine("Req", "Native.xml"), null))
             {
                 var id = new Guid(entry.FileName.Substring(0, entry.FileName.IndexOfAny(new[] { '\\', '/' })));
                 using (var stream = new MemoryStream())

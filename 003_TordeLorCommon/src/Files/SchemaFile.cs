@@ -27,6 +27,10 @@ namespace TordeLor.Common.Files
         public const string DataKeywords = "Keywords";
         public const string DataInputDescription = "InputDescription";
 
+        public SchemaFile(string fileName) : base(fileName)
+        {
+        }
+
         public static SchemaFile Open(string fileName)
         {
             return new SchemaFile(fileName);

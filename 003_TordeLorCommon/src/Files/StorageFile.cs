@@ -29,6 +29,10 @@ namespace TordeLor.Common.Files {
 			this.db.Password = "1234";
 		}
 
+		protected StorageFile(String fileName)
+			: this(File.Exists(fileName) ? ZipFile.Read(fileName) : new ZipFile(fileName)) {
+		}
+
 		public void Save() { this.db.Save(); }
 		public void Save(string fileName) { this.db.Save(fileName); }
 
@@ -53,7 +57,7 @@ namespace TordeLor.Common.Files {
 			String id = result.Get<String>(DataId);
 
 			if(!String.IsNullOrEmpty(id)) {
-				String locName = String.Concat(LocaleEntry, '/', requiredCulture.TwoLetterISOLanguageName);
+				String locName = String.Concat(InfoEntry, '.', requiredCulture.TwoLetterISOLanguageName);
 
 				using(Stream stream = this.Read(locName)) {
 					if(stream != null) {
@@ -85,7 +89,7 @@ namespace TordeLor.Common.Files {
 			return result;
 		}
 		public void UpdateMetadata(DataCollection metadata, IList<LocalizedStrings> localization, Boolean indent = true) {
-			XmlDataCollection xmlCollection = XmlDataCollection.From(metadata);
+			XmlDataCollection xmlCollection = XmlDataCollection.FromCollection(metadata);
 			MemoryStream stream = new MemoryStream();
 			XmlSerializer serializer = SerializerFactory.Get(typeof(XmlDataCollection));
 
