@@ -44,6 +44,29 @@ namespace TordeLor.Common
         private Chunk first;
 
         /// <summary>
+        /// Called when the stream is closed; may be null.
+        /// </summary>
+        private Action closed;
+
+        public DataStream()
+        {
+        }
+
+        /// <summary>
+        /// Starts with a copy of the source's whole content, positioned at its start; the
+        /// source's position is left where it was. closed is called when this stream is closed.
+        /// </summary>
+        public DataStream(Stream source, Action closed)
+        {
+            var position = source.Position;
+            source.Position = 0;
+            Write(source);
+            source.Position = position;
+            Position = 0;
+            this.closed = closed;
+        }
+
+        /// <summary>
         /// The current chunk for reading and writing.
         /// </summary>
         private Chunk current;
@@ -245,6 +268,11 @@ namespace TordeLor.Common
             // Disposal is recorded only in the fields, so a second Close throws
             // ObjectDisposedException from CheckDisposed.
             CheckDisposed();
+            if (closed != null)
+            {
+                closed();
+            }
+
             current = null;
             first = null;
             offset = -1;

@@ -119,7 +119,7 @@ namespace TordeLor.Engine
 
                 BaseBlock block = connector.External.Block;
 
-                if (Root.Trace >= Reporting.TraceLevel.Verbose)
+                if (Root.LoggingLevel >= LoggingLevel.Full)
                 {
                     GroupBlock blockGroup = block as GroupBlock;
                     lastGroup = blockGroup;
@@ -128,7 +128,7 @@ namespace TordeLor.Engine
                     // Trigraph value.
                     string groupId = lastGroup != null ? (lastGroup.LibraryId != Guid.Empty ? string.Empty : lastGroup.LinkedGroup.Name) : block.Data.Get<string>(Strings.Trigraph);
                     // Only the first character of the block's type name is traced.
-                    Root.WriteTrace(Strings.Trace_BlockId, block.GetType().Name[0], groupId);
+                    Root.WriteTo(Strings.Trace_BlockId, new object[] { block.GetType().Name[0], groupId });
                 }
 
                 // In None or StepOut mode the root is not consulted. In any other mode the root is
@@ -138,12 +138,12 @@ namespace TordeLor.Engine
                 switch (debugMode)
                 {
                     default:
-                        debugMode = Root.DebugMode(connector);
+                        debugMode = Root.WriteTo(connector);
                         
                         if (debugMode == DebugMode.Stop) return ConnectorType.None;
                         if (debugMode != DebugMode.StepOut)
                         {
-                            debugMode = Root.DebugMode(connector.External);
+                            debugMode = Root.WriteTo(connector.External);
                             if (debugMode == DebugMode.Stop) return ConnectorType.None;
                         }
                         
@@ -159,9 +159,9 @@ namespace TordeLor.Engine
                 // iteration.
                 connector = block.Run(connector.External, debugMode);
 
-                if (Root.Trace >= Reporting.TraceLevel.Verbose)
+                if (Root.LoggingLevel >= LoggingLevel.Full)
                 {
-                    Root.WriteTrace(Strings.Trace_BlockEnded, block.GetType().Name[0], connector == null ? ConnectorType.None.ToString() : connector.Type.ToString());
+                    Root.WriteTo(Strings.Trace_BlockEnded, new object[] { block.GetType().Name[0], connector == null ? ConnectorType.None.ToString() : connector.Type.ToString() });
                 }
             }
 

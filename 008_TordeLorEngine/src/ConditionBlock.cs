@@ -77,6 +77,19 @@ namespace TordeLor.Engine
 
 		#endregion
 
+		#region Constructors
+
+		public ConditionBlock() { }
+
+		public ConditionBlock(BlockGroup parent) : base(parent)
+		{
+			Connectors.Add(new Connector(this, ConnectorType.Yes));
+			Connectors.Add(new Connector(this, ConnectorType.No));
+			Connectors.Add(new Connector(this, ConnectorType.Error));
+		}
+
+		#endregion
+
 		#region Properties
 
 		/// <inheritdoc/>
@@ -135,7 +148,7 @@ namespace TordeLor.Engine
 			Reference source = (Reference)Data[DataSource];
 			try
 			{
-				if (condition == BlockCondition.Blank)
+				if (condition == BlockCondition.Empty)
 				{
 					if (source.Value.IsEmpty)
 						type = ConnectorType.Yes;

@@ -82,6 +82,7 @@ namespace TordeLor.Engine
 				// Only Type and Id are carried over. The new connector's External stays null, so
 				// ExternalId has to be read from this XmlData to relink it. IsDebugBreak is not
 				// stored and starts false.
+				Connector.ReserveId(this.Id);
 				return new Connector(Type)
 				{
 					Id = this.Id

@@ -98,11 +98,11 @@ namespace TordeLor.Engine
             {
                 // Only a dictionary held as another object's property has an owner to notify; a
                 // top-level dictionary goes straight to storing.
-                if (objParent.Parent != null) PropertyMetadata.Get(objParent.Parent.GetType(), objParent.PropName).UpdateHandler(objParent, UpdatePropertyAction.Replace, key, ref obj);
+                if (objParent.Parent != null) PropertyMetadata.FindBy(objParent.Parent.GetType(), objParent.PropName).UpdateHandler(objParent, UpdatePropertyAction.Replace, key, ref obj);
             }
             else
             {
-                if (objParent.Parent != null) PropertyMetadata.Get(objParent.Parent.GetType(), objParent.PropName).UpdateHandler(objParent, UpdatePropertyAction.Insert, key, ref obj);
+                if (objParent.Parent != null) PropertyMetadata.FindBy(objParent.Parent.GetType(), objParent.PropName).UpdateHandler(objParent, UpdatePropertyAction.Insert, key, ref obj);
             }
 
             list.SetValue(key, (BaseObject)obj);
@@ -202,7 +202,7 @@ namespace TordeLor.Engine
                 object dummy = null;
                 // The owner is told before the list changes. It receives the resolved key: null
                 // for a full clear, an int for a position.
-                PropertyMetadata.Get(Parent.GetType(), PropName).UpdateHandler(this, UpdatePropertyAction.Delete, key, ref dummy);
+                PropertyMetadata.FindBy(Parent.GetType(), PropName).UpdateHandler(this, UpdatePropertyAction.Delete, key, ref dummy);
             }
 
             // Without a native list there is nothing to remove, though the owner has already been

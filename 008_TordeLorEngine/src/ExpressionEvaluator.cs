@@ -1,4 +1,4 @@
-internal sealed class ExpressionEvaluator
+internal sealed partial class ExpressionEvaluator
 {
     private ExpressionEvaluator.Token currentToken;
     private decimal tokenValue;

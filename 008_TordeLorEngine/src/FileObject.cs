@@ -110,8 +110,8 @@ namespace TordeLor.Engine
 
         private static object GetData(BaseObject objProp)
         {
-            // Each read builds a new DataStream over the same underlying stream, so reading
-            // through it moves the shared Position. The delegate passed does nothing.
+            // Each read builds a new DataStream holding a copy of the stream's content; the shared
+            // Position is left as it was. The delegate passed does nothing.
             return new DataStream((Stream) objProp.Parent.Native, () =>
                 {
                 });

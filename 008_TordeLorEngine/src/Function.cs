@@ -32,6 +32,16 @@ public class Function
             this.Flags = flags;
             this.Types = types;
         }
+
+        /// <summary>
+        /// A parameter of one type that may be left out, taking the given native value.
+        /// </summary>
+        public Parameter(string id, object? defaultNative, System.Type type)
+        {
+            this.Id = id;
+            this.Default = defaultNative;
+            this.Types = [type];
+        }
     }
 
     public readonly FunctionHandler Handler;

@@ -25,11 +25,24 @@ namespace TordeLor.Engine
 		int? currentIndex;
 		int startIndex;
 
+		public IteratorBlock() { }
+
+		/// <summary>
+		/// Next is the second input, where the loop's body comes back for the next item.
+		/// </summary>
+		public IteratorBlock(BlockGroup parent) : base(parent)
+		{
+			Connectors.Add(new Connector(this, ConnectorType.Next));
+			Connectors.Add(new Connector(this, ConnectorType.Output));
+			Connectors.Add(new Connector(this, ConnectorType.End));
+			Connectors.Add(new Connector(this, ConnectorType.Error));
+		}
+
 		/// <summary>
 		/// Invalid whenever any connector other than Error is left without an External link, since
 		/// the loop must be able to reach both its Output and its End.
 		/// </summary>
-		public override bool IsInvalid { get { return Connectors.Contains(con => con.Type != ConnectorType.Error && con.External == null) ? true : base.IsInvalid; } }
+		public override bool IsInvalid { get { return Utilities.Contains<Connector>(Connectors, con => con.Type != ConnectorType.Error && con.External == null) ? true : base.IsInvalid; } }
 
 		/// <summary>
 		/// With a 5-item list, step 1 and no StartIndex, the calls yield Index 0 to 4 and then End.

@@ -112,13 +112,13 @@ namespace TordeLor.Engine
 
 			if (culture == null) {
 				culture = Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName;
-				LocalizedStrings found = Localization.Find((ls) => ls.Culture == culture);
+				LocalizedStrings found = Localization.Find((ls) => ls.Culture.TwoLetterISOLanguageName == culture);
 				if (found == null)
 					culture = "en";
 				else
 					return found;
 			}
-			return Localization.Find((ls) => ls.Culture == culture);
+			return Localization.Find((ls) => ls.Culture.TwoLetterISOLanguageName == culture);
 		}
 
 		public void Load()

@@ -30,7 +30,7 @@ namespace TordeLor.Engine
 			foreach (string folder in FolderPath) {
 				string[] libraries;
 				try {
-					libraries = Directory.GetFiles(folder, "*" + Globals.LibraryFileExtension);
+					libraries = Directory.GetFiles(folder, "*." + Globals.Extension.Library);
 				} catch {
 					// A folder that cannot be listed is skipped instead of failing the whole load.
 					continue;

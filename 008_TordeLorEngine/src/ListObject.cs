@@ -58,7 +58,7 @@ namespace TordeLor.Engine
 			int index = (int)GetParameter<decimal>(newValue, 0);
 			object native = newValue.Native;
 			if (objParent.Parent != null)
-				PropertyMetadata.Find(objParent.Parent.GetType(), objParent.PropName).UpdateHandler(objParent, UpdatePropertyAction.Replace, index, ref native);
+				PropertyMetadata.FindBy(objParent.Parent.GetType(), objParent.PropName).UpdateHandler(objParent, UpdatePropertyAction.Replace, index, ref native);
 			if (!objParent.IsNativeNull)
 				((IList)objParent.Native)[index] = native;
 		}
@@ -76,7 +76,7 @@ namespace TordeLor.Engine
 		{
 			object native = newValue.Native;
 			if (objParent.Parent != null)
-				PropertyMetadata.Find(objParent.Parent.GetType(), objParent.PropName).UpdateHandler(objParent, UpdatePropertyAction.Replace, null, ref native);
+				PropertyMetadata.FindBy(objParent.Parent.GetType(), objParent.PropName).UpdateHandler(objParent, UpdatePropertyAction.Replace, null, ref native);
 			if (!objParent.IsNativeNull) {
 				IList list = (IList)objParent.Native;
 				list[list.Count - 1] = native;
@@ -190,7 +190,7 @@ namespace TordeLor.Engine
 				// the Native property instead.
 				if (obj != null && (obj.Parent != null || !obj.IsNativeNull))
 					nativeObj = obj.Native;
-				PropertyMetadata.Find(Parent.GetType(), PropName).UpdateHandler(this, UpdatePropertyAction.Insert, null, ref nativeObj);
+				PropertyMetadata.FindBy(Parent.GetType(), PropName).UpdateHandler(this, UpdatePropertyAction.Insert, null, ref nativeObj);
 				if (!IsNativeNull) {
 					IList list = (IList)Native;
 					list.Add(nativeObj);
@@ -218,7 +218,7 @@ namespace TordeLor.Engine
 			for (int i = indices.Length - 1; i >= 0; i--) {
 				if (Parent != null) {
 					object native = null;
-					PropertyMetadata.Find(Parent.GetType(), PropName).UpdateHandler(this, UpdatePropertyAction.Delete, indices[i] < 0 ? null : (object)indices[i], ref native);
+					PropertyMetadata.FindBy(Parent.GetType(), PropName).UpdateHandler(this, UpdatePropertyAction.Delete, indices[i] < 0 ? null : (object)indices[i], ref native);
 				}
 				if (!IsNativeNull) {
 					IList list = (IList)Native;
@@ -236,7 +236,7 @@ namespace TordeLor.Engine
 					Native = null;
 				else
 					ClearNative();
-				BaseObject nativeProp = Properties.Find(PropertyMetadata.PropertyNative);
+				BaseObject nativeProp = Properties._Find(PropertyMetadata.PropertyNative);
 				if (nativeProp != null)
 					nativeProp.Native = null;
 			}

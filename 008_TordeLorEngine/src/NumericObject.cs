@@ -24,7 +24,7 @@ namespace TordeLor.Engine
 		/// </summary>
 		static readonly Random random = new Random();
 
-		Calculator calculator;
+		ExpressionEvaluator calculator;
 
 		static object CreateNative(BaseObject obj)
 		{
@@ -72,7 +72,7 @@ namespace TordeLor.Engine
 				// The calculator is created on first use and kept. Any evaluation error is
 				// reported as false, with the value left unchanged.
 				if (calculator == null)
-					calculator = new Calculator();
+					calculator = new ExpressionEvaluator();
 				Native = calculator.Evaluate(resolvable);
 				return true;
 			} catch {

@@ -28,11 +28,11 @@ namespace TordeLor.Engine
         }
 
         /// <summary>
-        /// The default is passed as a decimal, so Unicode, the first member, becomes 0.
+        /// The default is the index of Unicode, the first member: 0.
         /// </summary>
         private static object CreateNative(BaseObject obj)
         {
-            return CreateNative(obj, (decimal) StringEncoding.Unicode);
+            return CreateNative(obj, (int) StringEncoding.Unicode);
         }
     }
 

@@ -585,7 +585,7 @@ namespace TordeLor.Engine
 				}
 			}
 
-			if (this.LoggingLevel >= TordeLor.Common.LoggingLevel.Error && result == ConnectorType.Error)
+			if (this.LoggingLevel >= TordeLor.Common.LoggingLevel.Errors && result == ConnectorType.Error)
 			{
 				System.Exception ex = (System.Exception)this.LastError.Native;
 				if (ex is ErrorObject.Exception)
@@ -634,6 +634,22 @@ namespace TordeLor.Engine
 		public void DebugInitialize(DebugHandler handler)
 		{
 			this.debugger = handler;
+		}
+
+		/// <summary>
+		/// Counts the blocks entered during a run; the count leads every log line.
+		/// </summary>
+		internal void OnBlockEntering()
+		{
+			this.LastRun++;
+		}
+
+		/// <summary>
+		/// Asks the runtime to hold back blocking garbage collections while blocks run.
+		/// </summary>
+		internal void PreventCollectSwapWhileRunning()
+		{
+			System.Runtime.GCSettings.LatencyMode = System.Runtime.GCLatencyMode.SustainedLowLatency;
 		}
 
 		internal void WriteTo(string message, object[] args)

@@ -24,6 +24,14 @@ namespace TordeLor.Engine
 			Param = new Function.Parameter(name, flags, types);
 		}
 
+		/// <summary>
+		/// The only parameter of a function.
+		/// </summary>
+		public ParameterAttribute(string name, ParameterFlags flags, params Type[] types)
+			: this(0, name, flags, types)
+		{
+		}
+
 		public ParameterAttribute(int index, string name, object defaultNative, Type type)
 		{
 			Index = index;

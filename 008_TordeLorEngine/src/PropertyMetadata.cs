@@ -53,6 +53,12 @@ namespace TordeLor.Engine
 
 		#endregion
 
+		/// <summary>
+		/// The key of the entry that describes the type itself; as a property it is a copy of the
+		/// parent's native value.
+		/// </summary>
+		public const string PropertyNative = "";
+
 		#region Dati
 
 		private GetPropertyHandler mHandlerGet;
@@ -122,6 +128,11 @@ namespace TordeLor.Engine
 		internal static PropertyMetadata FindBy(Type type, string typeKey)
 		{
 			return dict[type][typeKey];
+		}
+
+		internal static bool TryGetProperties(Type type, out Dictionary<string, PropertyMetadata> properties)
+		{
+			return dict.TryGetValue(type, out properties);
 		}
 
 		internal static Type FindBy(string typeName, System.Reflection.Assembly assembly)

@@ -9,6 +9,17 @@ namespace TordeLor.Engine
 {
 	public class StartBlock : BaseBlock
 	{
+		public StartBlock() { }
+
+		/// <summary>
+		/// A start block has no input, only the Output connector the run leaves by.
+		/// </summary>
+		public StartBlock(BlockGroup group)
+		{
+			this.Initialize(group);
+			this.Connectors.Add(new Connector(this, ConnectorType.Output));
+		}
+
 		public override bool IsInvalid
 		{
 			get

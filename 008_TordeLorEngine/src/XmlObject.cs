@@ -31,7 +31,7 @@ namespace TordeLor.Engine
             /// <summary>
             /// Attribute nodes, which follow the same rule: null instead of an empty list.
             /// </summary>
-            private List<XmlAttributeObject.Node> attributes;
+            private List<XmlAttributeObject.AttributeData> attributes;
             private string value;
 
             /// <summary>
@@ -51,9 +51,9 @@ namespace TordeLor.Engine
                     copy.elements = elements.ConvertAll(n => { return (Node)n.Clone(); } );
 
                 if (this.Attributes != null)
-                    copy.Attributes = Attributes.ConvertAll(delegate(XmlAttributeObject.Node attr)
+                    copy.Attributes = Attributes.ConvertAll(delegate(XmlAttributeObject.AttributeData attr)
                     {
-                        return (XmlAttributeObject.Node)attr.Clone();
+                        return (XmlAttributeObject.AttributeData)attr.Clone();
                     });
                 
                 return copy;
@@ -87,9 +87,9 @@ namespace TordeLor.Engine
 
             if (node.Attributes != null)
             {
-                foreach (XmlAttributeObject.Node attribute in node.Attributes)
+                foreach (XmlAttributeObject.AttributeData attribute in node.Attributes)
                 {
-                    items.Add(new XmlAttributeObject.Node(attribute.Name, attribute.Value));
+                    items.Add(new XmlAttributeObject.AttributeData(attribute.Name, attribute.Value));
                 }
             }
 
@@ -113,11 +113,11 @@ namespace TordeLor.Engine
                 if (node.Attributes != null)
                     node.Attributes.Clear();
                 else
-                    node.Attributes = new List<XmlAttributeObject.Node>(items.Count);
+                    node.Attributes = new List<XmlAttributeObject.AttributeData>(items.Count);
 
-                foreach (XmlAttributeObject.Node attribute in items)
+                foreach (XmlAttributeObject.AttributeData attribute in items)
                 {
-                    node.Attributes.Add(new XmlAttributeObject.Node(attribute.Name, attribute.Value));
+                    node.Attributes.Add(new XmlAttributeObject.AttributeData(attribute.Name, attribute.Value));
                 }
             }
             else
@@ -152,7 +152,7 @@ namespace TordeLor.Engine
 
                     break;
                 case UpdatePropertyAction.Insert:
-                    XmlAttributeObject.Node newAttr;
+                    XmlAttributeObject.AttributeData newAttr;
                     
                     // An attribute is added only when no index is given, and then always at the
                     // end of the list.
@@ -160,7 +160,7 @@ namespace TordeLor.Engine
                     {
                         // native is read as the new attribute's value string. When it is null, the
                         // created attribute itself is passed back through native.
-                        newAttr = new XmlAttributeObject.Node("attr", (string)native);
+                        newAttr = new XmlAttributeObject.AttributeData("attr", (string)native);
                         
                         if (native == null)
                             native = newAttr;
@@ -169,7 +169,7 @@ namespace TordeLor.Engine
                         // first free name from attr1 upward.
                         if (node.Attributes == null)
                         {
-                            node.Attributes = new List<XmlAttributeObject.Node>();
+                            node.Attributes = new List<XmlAttributeObject.AttributeData>();
                         }
                         else
                         {
@@ -184,7 +184,7 @@ namespace TordeLor.Engine
                                 attrName = "attr" + pos;
 
                                 if (!node.Attributes.Exists(
-                                    delegate(XmlAttributeObject.Node attr)
+                                    delegate(XmlAttributeObject.AttributeData attr)
                                     {
                                         return string.Compare(attrName, attr.Name, true) == 0;
                                     }
@@ -203,8 +203,8 @@ namespace TordeLor.Engine
                     break;
                 case UpdatePropertyAction.Replace:
                     // A null index targets the last attribute.
-                    XmlAttributeObject.Node currAttr = node.Attributes[(index != null ? (int)index : node.Attributes.Count - 1)];
-                    XmlAttributeObject.Node updAttr = (XmlAttributeObject.Node)native;
+                    XmlAttributeObject.AttributeData currAttr = node.Attributes[(index != null ? (int)index : node.Attributes.Count - 1)];
+                    XmlAttributeObject.AttributeData updAttr = (XmlAttributeObject.AttributeData)native;
 
                     // The name changes only when the new name differs ignoring case, so a change
                     // of letter case alone leaves the stored name as it is. A real rename is
@@ -212,7 +212,7 @@ namespace TordeLor.Engine
                     if (string.Compare(currAttr.Name, updAttr.Name, true) != 0)
                     {
                         if (node.Attributes.Exists(
-                            delegate(XmlAttributeObject.Node attr)
+                            delegate(XmlAttributeObject.AttributeData attr)
                             {
                                 return string.Compare(updAttr.Name, attr.Name, true) == 0;
                             }))
