@@ -14,7 +14,7 @@ namespace TordeLor.Common
 	/// <summary>
 	/// Utility class with general methods
 	/// </summary>
-	public class Utilities
+	public static class Utilities
 	{
 		static CultureInfo UICulture;
 
@@ -291,9 +291,50 @@ namespace TordeLor.Common
 			return (timeStamp ? DateTime.Now.ToLongTimeString() : String.Empty) + GetFullException(e).Trim();
 		}
 
+		/// <summary>
+		/// Scale an image made for 96 dpi to the screen's dpi
+		/// </summary>
+		public static Image GetDpiImage(this Image image)
+		{
+			float dpi;
+			using (Bitmap bitmap = new Bitmap(1, 1))
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+				dpi = graphics.DpiX;
+			if (image == null || dpi <= 96f)
+				return image;
+			return new Bitmap(image, (int)(image.Width * dpi / 96f), (int)(image.Height * dpi / 96f));
+		}
+
+		/// <summary>
+		/// Open the help page of the topic in the browser
+		/// </summary>
+		public static void ShowHelp(String helpId, bool addin = false)
+		{
+			OpenUrl(GetSupportUrl(helpId));
+		}
+
+		/// <summary>
+		/// Open the video of the topic in the browser
+		/// </summary>
+		public static void ShowVideo(String videoId, bool addin = false)
+		{
+			OpenUrl(GetSupportUrl(videoId));
+		}
+
 		#endregion
 
 		#region Private methods
+
+		static void OpenUrl(String url)
+		{
+			try
+			{
+				Process.Start(new ProcessStartInfo { FileName = url, UseShellExecute = true });
+			}
+			catch
+			{
+			}
+		}
 
 		/// <summary>
 		/// Get exception with inner exceptions as string

@@ -10,6 +10,10 @@ namespace TordeLor.Controls.WinForms {
         private Button _btnOK;
         private TextBox _txtValue;
 
+        public EditValueForm() {
+            InitializeComponent();
+        }
+
         public string Value { get { return _txtValue.Text; } set { _txtValue.Text = value; } }
 
         protected override void OnShown(EventArgs e) {

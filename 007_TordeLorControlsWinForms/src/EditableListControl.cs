@@ -22,6 +22,10 @@ namespace TordeLor.Controls.WinForms {
 
         public event EventHandler SelectionChanged;
 
+        public EditableListControl() {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// An event fired when list items are added/deleted/moved.
         /// </summary>

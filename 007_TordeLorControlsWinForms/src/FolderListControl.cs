@@ -8,6 +8,10 @@ namespace TordeLor.Controls.WinForms {
         private IContainer components;
         private FolderBrowserDialog _folderBrowserDlg;
 
+        public FolderListControl() {
+            InitializeComponent();
+        }
+
         protected override bool AddItem(out string item) {
             if(_folderBrowserDlg.ShowDialog(this) == DialogResult.OK) {
                 item = _folderBrowserDlg.SelectedPath;

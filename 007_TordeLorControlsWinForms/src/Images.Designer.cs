@@ -207,11 +207,29 @@ namespace TordeLor.Controls.WinForms
 			}
 		}
 
+		public static global::System.Drawing.Bitmap ImageNoSubfolders16
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("ImageNoSubfolders16", resourceCulture);
+				return (global::System.Drawing.Bitmap)obj;
+			}
+		}
+
 		public static global::System.Drawing.Bitmap ImageOptions16
 		{
 			get
 			{
 				object obj = ResourceManager.GetObject("ImageOptions16", resourceCulture);
+				return (global::System.Drawing.Bitmap)obj;
+			}
+		}
+
+		public static global::System.Drawing.Bitmap ImageRename16
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("ImageRename16", resourceCulture);
 				return (global::System.Drawing.Bitmap)obj;
 			}
 		}
@@ -248,6 +266,15 @@ namespace TordeLor.Controls.WinForms
 			get
 			{
 				object obj = ResourceManager.GetObject("ImageStop16", resourceCulture);
+				return (global::System.Drawing.Bitmap)obj;
+			}
+		}
+
+		public static global::System.Drawing.Bitmap ImageSubfolders16
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("ImageSubfolders16", resourceCulture);
 				return (global::System.Drawing.Bitmap)obj;
 			}
 		}
@@ -293,6 +320,15 @@ namespace TordeLor.Controls.WinForms
 			get
 			{
 				object obj = ResourceManager.GetObject("ImageUpDown16", resourceCulture);
+				return (global::System.Drawing.Bitmap)obj;
+			}
+		}
+
+		public static global::System.Drawing.Bitmap ImageVideo16
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("ImageVideo16", resourceCulture);
 				return (global::System.Drawing.Bitmap)obj;
 			}
 		}

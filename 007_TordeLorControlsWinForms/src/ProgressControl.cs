@@ -105,17 +105,17 @@ namespace TordeLor.Controls.WinForms
 			else
 			{
 				messageText = L.Hercules_Task_OperationCompleted;
-				type = InfoType.Info;
+				type = InfoType.Information;
 			}
 
 			Status.Set(messageText, type, exceptionText);
 			
-			ProgressControlInfo info = new ProgressControlInfo() { Maximum = 1, Value = (type == InfoType.Info) ? 1 : 0 };
+			ProgressControlInfo info = new ProgressControlInfo() { Maximum = 1, Value = (type == InfoType.Information) ? 1 : 0 };
 			foreach(Control c in tlpCenter.Controls)
 				if(c is SingleProgressControl)
 					if((c as SingleProgressControl).Maximum == 0)
 						(c as SingleProgressControl).SetInfo(info);
-					else if(type == InfoType.Info)
+					else if(type == InfoType.Information)
 						(c as SingleProgressControl).Header = null;
 
 			if(type == InfoType.Error && this.TopLevelControl is Form)
@@ -131,7 +131,14 @@ namespace TordeLor.Controls.WinForms
 				ClipboardHelper.ag(this, ReleasePrimaryProgress);
 			}
 			else
+			{
 				progressControl = new SingleProgressControl() { Dock = DockStyle.Top };
+				ClipboardHelper.af(this, delegate
+				{
+					tlpCenter.Controls.Add(progressControl);
+					tlpCenter.RowStyles.Add(new RowStyle(SizeType.AutoSize));
+				});
+			}
 
 			ClipboardHelper.af(this, delegate { progressControl.SetInfo(info); });
 			return progressControl;

@@ -13,4 +13,26 @@ internal sealed class Resources2
 	private static global::System.Resources.ResourceManager resourceMan;
 
 	private static global::System.Globalization.CultureInfo resourceCulture;
+
+	internal static global::System.Resources.ResourceManager ResourceManager => resourceMan ?? (resourceMan = new global::System.Resources.ResourceManager("TordeLor.Controls.WinForms.Resources2", typeof(Resources2).Assembly));
+
+	internal static string Empty => ResourceManager.GetString("Empty", resourceCulture);
+	internal static string Hercules_Task_OperationCompleted => ResourceManager.GetString("Hercules_Task_OperationCompleted", resourceCulture);
+	internal static string Hercules_Task_OperationFailed => ResourceManager.GetString("Hercules_Task_OperationFailed", resourceCulture);
+	internal static string Hercules_Task_OperationInterrupted => ResourceManager.GetString("Hercules_Task_OperationInterrupted", resourceCulture);
+
+	internal static string LocalizedDeleteSchemaFiles() => ResourceManager.GetString("LocalizedDeleteSchemaFiles", resourceCulture);
+	internal static string LocalizedManageSchemas() => ResourceManager.GetString("LocalizedManageSchemas", resourceCulture);
+	internal static string LocalizedMultipleFiles() => ResourceManager.GetString("LocalizedMultipleFiles", resourceCulture);
+	internal static string LocalizedSelectFavorites() => ResourceManager.GetString("LocalizedSelectFavorites", resourceCulture);
+	internal static string LocalizedSelectFile() => ResourceManager.GetString("LocalizedSelectFile", resourceCulture);
+	internal static string LocalizedSelectSchemaFolder() => ResourceManager.GetString("LocalizedSelectSchemaFolder", resourceCulture);
+	internal static string LocalizedSelectSchemas() => ResourceManager.GetString("LocalizedSelectSchemas", resourceCulture);
+
+	internal static string GetMessageBoxError() => ResourceManager.GetString("MessageBoxError", resourceCulture);
+	internal static string GetMessageBoxInformation() => ResourceManager.GetString("MessageBoxInformation", resourceCulture);
+	internal static string GetMessageBoxWarning() => ResourceManager.GetString("MessageBoxWarning", resourceCulture);
+
+	internal static global::System.Drawing.Bitmap GetImageDonateDown() => (global::System.Drawing.Bitmap)ResourceManager.GetObject("ImageDonateDown", resourceCulture);
+	internal static global::System.Drawing.Bitmap GetImageDonateUp() => (global::System.Drawing.Bitmap)ResourceManager.GetObject("ImageDonateUp", resourceCulture);
 }

@@ -21,6 +21,21 @@ namespace TordeLor.Controls.WinForms
         /// application. The "Select Favorites" button is replaced with a "Use Schema" button,
         /// and the drag-n-drop behaviors are disabled.
         /// </summary>
-        SelectOne = 2
+        SelectOne = 2,
+
+        /// <summary>
+        /// Picks the favorite schemas of a menu (as <see cref="Favorites"/>).
+        /// </summary>
+        Select = Favorites,
+
+        /// <summary>
+        /// Picks the one schema to run (as <see cref="SelectOne"/>).
+        /// </summary>
+        Run = SelectOne,
+
+        /// <summary>
+        /// Picks the schemas to add (as <see cref="Favorites"/>).
+        /// </summary>
+        Add = Favorites
     }
 }

@@ -153,6 +153,8 @@ namespace TordeLor.Controls.WinForms
 
 		public string[] FavoriteFiles { get; set; }
 
+		public bool ShowPurchased { get; set; }
+
 		public void Initialize(string[] schemaFolders, string[] componentIds,
 			Predicate<DataCollection> filter = null)
 		{
@@ -207,7 +209,7 @@ namespace TordeLor.Controls.WinForms
 
 				if (!e.Cancel)
 				{
-					DataRow[] favoriteDrvs = data.Select(dgcMarkFavorite.Name + " = TRUE");
+					DataRow[] favoriteDrvs = data.Select("[" + dgcMarkFavorite.Name + "] = TRUE");
 					FavoriteFiles = Array.ConvertAll(favoriteDrvs, getFilePath);
 				}
 			}
@@ -540,13 +542,13 @@ namespace TordeLor.Controls.WinForms
 				string escapedFilter = escapeFilter(filterText);
 				string[] filterParts = escapedFilter.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 				// All search terms must be matched
-				filterText = "(" + dgcName.Name + " LIKE '%" + filterParts[0].Trim() + "%'"; // Start with '(' to enforce order of operations
+				filterText = "([" + dgcName.Name + "] LIKE '%" + filterParts[0].Trim() + "%'"; // Start with '(' to enforce order of operations
 				for (int i = 1; i < filterParts.Length; ++i)
-					filterText += " AND " + dgcName.Name + " LIKE '%" + filterParts[i].Trim() + "%'";
+					filterText += " AND [" + dgcName.Name + "] LIKE '%" + filterParts[i].Trim() + "%'";
 				filterText += ')'; // End with ')' to enforce order of operations
 				// Search in file name column only if it is visible
 				if (dgcSupport.Visible)
-					filterText += string.Format(" OR {0} LIKE '%{1}%'", dgcSupport.Name, escapedFilter);
+					filterText += string.Format(" OR [{0}] LIKE '%{1}%'", dgcSupport.Name, escapedFilter);
 			}
 			((DataView)dgvFiles.DataSource).RowFilter = filterText;
 		}
@@ -615,7 +617,7 @@ namespace TordeLor.Controls.WinForms
 					{
 						try
 						{
-							foreach (string fileName in Directory.GetFiles(sourceFolder, "*.step"))
+							foreach (string fileName in Directory.GetFiles(sourceFolder, "*." + Globals.Extension.Schema))
 								if (!bgwFiles_DoWork(fileName))
 									break;
 						}

@@ -10,6 +10,11 @@ namespace TordeLor.Controls.WinForms
 	/// </summary>
 	public class SingleProgressControl : UserControl, IProgressControl
 	{
+		public SingleProgressControl()
+		{
+			InitializeComponent();
+		}
+
 		/// <summary>
 		/// Indicates whether this progress control is used for primary progress.
 		/// </summary>
@@ -55,7 +60,7 @@ namespace TordeLor.Controls.WinForms
 		public decimal Maximum
 		{
 			get { return bar.Style == ProgressBarStyle.Blocks ? bar.Maximum : 0; }
-			set { ClipboardHelper.InvokeSafe(this, delegate { bar.Maximum = (int)value; }); }
+			set { ClipboardHelper.InvokeSafe(this, delegate { bar.Style = value > 0 ? ProgressBarStyle.Blocks : ProgressBarStyle.Marquee; bar.Maximum = (int)value; }); }
 		}
 
 		/// <summary>

@@ -14,7 +14,7 @@ namespace TordeLor.Controls.WinForms
 	/// </summary>
 	public class StatusControl : UserControl
 	{
-		StatusControl()
+		public StatusControl()
 		{
 			InitializeComponent();
 		}
@@ -102,7 +102,7 @@ namespace TordeLor.Controls.WinForms
 				Image image = null;
 				switch (statusType)
 				{
-					case InfoType.Info:
+					case InfoType.Information:
 						icon = SystemIcons.Information;
 						image = Images.ImageDonate;
 						SetDonateLink(StringStore.Get(1566812559) + 20);

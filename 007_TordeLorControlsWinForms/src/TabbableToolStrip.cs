@@ -11,6 +11,12 @@ namespace TordeLor.Controls.WinForms
 	{
 		static ToolStripRenderer renderer = new TabbableToolStripRenderer();
 
+		public TabbableToolStrip()
+		{
+			base.TabStop = true;
+			Renderer = renderer;
+		}
+
 		/// <summary>
 		/// Gets or sets the dock style.
 		/// </summary>

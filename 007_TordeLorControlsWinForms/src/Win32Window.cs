@@ -8,6 +8,11 @@ namespace TordeLor.Controls.WinForms
 	public class Win32Window : IWin32Window
 	{
 		private System.IntPtr mHandle = System.IntPtr.Zero;
+
+		public Win32Window(System.IntPtr handle)
+		{
+			SetWindowHandle(handle);
+		}
 		
 		/// <summary>
 		/// This is a property from IWin32Window that this class implements. That means that it must implement a similar property.

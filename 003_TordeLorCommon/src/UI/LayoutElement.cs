@@ -307,6 +307,9 @@ namespace TordeLor.Common.UI
 			Top,
 			Right,
 			Bottom,
+			Start,
+			End,
+			Initial,
 		}
 
 		/// <summary>

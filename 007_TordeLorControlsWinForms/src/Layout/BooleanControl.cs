@@ -7,6 +7,12 @@ namespace TordeLor.Controls.WinForms.Layout
 {
 	public partial class BooleanControl : LayoutControl
 	{
+		public BooleanControl()
+			: base(new BooleanObject())
+		{
+			InitializeComponent();
+		}
+
 		public override bool HasLabel => true;
 
 		protected override bool IsEmpty => false;

@@ -13,6 +13,12 @@ namespace TordeLor.Controls.WinForms.Layout
 			DateTime
 		}
 
+		public DateControl()
+			: base(new DateObject())
+		{
+			InitializeComponent();
+		}
+
 		public override bool AllowEmpty
 		{
 			get

@@ -69,7 +69,7 @@ namespace TordeLor.Controls.WinForms.Layout
         /// <summary>
         /// IsEmptyプロパティ
         /// </summary>
-        public override bool IsEmpty
+        protected override bool IsEmpty
         {
             get
             {
@@ -184,12 +184,12 @@ namespace TordeLor.Controls.WinForms.Layout
             else if (dateRange.SelectedIndex == dateRange.Items.Count - 3)
             {
                 // 過去N以内
-                newValue = "within last " + nudBefore.Value.ToString() + " day(s)";
+                newValue = ";-" + nudBefore.Value.ToString() + " day(s)";
             }
             else if (dateRange.SelectedIndex == dateRange.Items.Count - 2)
             {
                 // N日以内
-                newValue = "within next " + (nudBefore.Value - 1).ToString()  + " day(s)";
+                newValue = "-" + (nudBefore.Value - 1).ToString()  + " day(s);";
             }
             else if (dateRange.SelectedIndex > 0)
             {
@@ -246,7 +246,7 @@ namespace TordeLor.Controls.WinForms.Layout
             int count;
 
             if (text.EndsWith(" day(s)") && text[0] == '-' &&
-                int.TryParse(text.Substring(1, text.Length - 2), out count))
+                int.TryParse(text.Substring(1, text.Length - 8), out count))
                 return count;
 
             return null;

@@ -55,9 +55,18 @@ namespace TordeLor.Controls.WinForms.Layout
         protected ToolStripButton buttonClear;
 
         /// <summary>
+        /// FilesControlオブジェクトを初期化します。
+        /// </summary>
+        public FilesControl()
+            : base(new StringObject())
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
         /// IsEmptyプロパティ
         /// </summary>
-        public override bool IsEmpty
+        protected override bool IsEmpty
         {
             get
             {
@@ -127,12 +136,12 @@ namespace TordeLor.Controls.WinForms.Layout
                 Font = this.Font
             };
 
-            dialog.Filepaths = (string)Native;
-            dialog.Description = initialFilesDescription;
+            dialog.SetFilePaths((string)Native);
+            dialog.SetTitle(initialFilesDescription);
 
             if (dialog.ShowDialog(this) == DialogResult.OK)
             {
-                Native = dialog.Filepaths;
+                Native = dialog.GetFilePaths();
                 UpdateText();
             }
         }

@@ -7,6 +7,12 @@ namespace TordeLor.Controls.WinForms.Layout
 {
 	public partial class InformationControl : LayoutControl
 	{
+		public InformationControl()
+			: base(new StringObject())
+		{
+			InitializeComponent();
+		}
+
 		public override bool HasLabel => true;
 
 		protected override bool IsEmpty => false;

@@ -141,6 +141,11 @@ namespace TordeLor.Controls.WinForms.Layout
             get { return true; }
         }
 
+        public virtual void SetToolTip(ToolTip toolTip, string text)
+        {
+            toolTip.SetToolTip(this, text);
+        }
+
         public virtual void UpdateValue()
         {
             ValidateControl();

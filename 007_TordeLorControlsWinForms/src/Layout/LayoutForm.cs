@@ -28,6 +28,18 @@ namespace TordeLor.Controls.WinForms.Layout
         public bool HasErrors { get { return hasErrors; } private set { hasErrors = value; } }
         bool        hasErrors = false;
 
+        public LayoutForm(LocalizedStrings strings, LocalizedStrings externalStrings)
+        {
+            this.strings            = strings;
+            this.externalStrings    = externalStrings;
+            this.layoutControls     = new List<ILayoutControl>();
+            this.tooltip            = new ToolTip();
+            ColumnCount             = 1;
+            GrowStyle               = TableLayoutPanelGrowStyle.AddRows;
+            AutoSize                = true;
+            AutoSizeMode            = AutoSizeMode.GrowAndShrink;
+        }
+
         #region ILayoutForm implementation
 
         ToolTip tooltip;
@@ -117,7 +129,7 @@ namespace TordeLor.Controls.WinForms.Layout
             int ofs = str.IndexOf("[[");
             if (ofs >= 0)
             {
-                int ofs2 = str.IndexOf(')', ofs + 2);
+                int ofs2 = str.IndexOf("]]", ofs + 2);
                 if (ofs2 > 0)
                 {
                     string newStr = null;
@@ -135,8 +147,8 @@ namespace TordeLor.Controls.WinForms.Layout
                     if (newStr != null)
                     {
                         newStr = str.Substring(0, ofs) + newStr;
-                        if (ofs2 < str.Length - 1)
-                            newStr += str.Substring(ofs2 + 1);
+                        if (ofs2 < str.Length - 2)
+                            newStr += str.Substring(ofs2 + 2);
 
                         str = newStr;
                     }
@@ -173,7 +185,7 @@ namespace TordeLor.Controls.WinForms.Layout
             // Column setup depends on element being processed
             root.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
 
-            LayoutElement.Margins margins = element.GetProperty<LayoutElement.Margins>(LayoutElement.PropertyId.Margins);
+            LayoutElement.Margins margins = element.GetProperty<LayoutElement.Margins>(LayoutElement.PropertyId.Margin);
             root.Margin = new Padding(margins.Left, margins.Top, margins.Right, margins.Bottom);
             margins = element.GetProperty<LayoutElement.Margins>(LayoutElement.PropertyId.Padding);
             root.Padding = new Padding(margins.Left, margins.Top, margins.Right, margins.Bottom);
@@ -191,11 +203,11 @@ namespace TordeLor.Controls.WinForms.Layout
 
                 switch (newElement.Id)
                 {
-                    case LayoutElement.ElementId.Label       :      newControl = CreateLabel(newElement);                       break;
-                    case LayoutElement.ElementId.GroupBox    :      newControl = CreateGroupBox(newElement);                    break;
-                    case LayoutElement.ElementId.Element     :      newControl = CreateElement(newElement);                     break;
-                    case LayoutElement.ElementId.Break       :      newControl = null;                                          break;
-                    case LayoutElement.ElementId.Notebook    :      newControl = CreateNotebook(newElement);                    break;
+                    case LayoutElement.ElementId.Text        :      newControl = CreateLabel(newElement);                       break;
+                    case LayoutElement.ElementId.Group       :      newControl = CreateGroupBox(newElement);                    break;
+                    case LayoutElement.ElementId.Control     :      newControl = CreateElement(newElement);                     break;
+                    case LayoutElement.ElementId.Splitter    :      newControl = null;                                          break;
+                    case LayoutElement.ElementId.TabGroup    :      newControl = CreateNotebook(newElement);                    break;
                     default                                  :      throw(new Exception("Invalid layout element: " + newElement.Id));
                 }
 
@@ -210,7 +222,7 @@ namespace TordeLor.Controls.WinForms.Layout
             newControl.AutoSize     = true;
             newControl.TextAlign    = ContentAlignment.MiddleLeft;
 
-            LayoutElement.Margins margins = element.GetProperty<LayoutElement.Margins>(LayoutElement.PropertyId.Margins);
+            LayoutElement.Margins margins = element.GetProperty<LayoutElement.Margins>(LayoutElement.PropertyId.Margin);
             newControl.Margin = new Padding(margins.Left, margins.Top, margins.Right, margins.Bottom);
             newControl.Text = GetLocalizedString(element.Text, null);
 
@@ -222,7 +234,7 @@ namespace TordeLor.Controls.WinForms.Layout
             TabControl newControl = new TabControl();
             newControl.Dock = DockStyle.Fill;
 
-            LayoutElement.Margins margins = element.GetProperty<LayoutElement.Margins>(LayoutElement.PropertyId.Margins);
+            LayoutElement.Margins margins = element.GetProperty<LayoutElement.Margins>(LayoutElement.PropertyId.Margin);
             newControl.Margin = new Padding(margins.Left, margins.Top, margins.Right, margins.Bottom);
 
             margins = element.GetProperty<LayoutElement.Margins>(LayoutElement.PropertyId.Padding);
@@ -231,7 +243,7 @@ namespace TordeLor.Controls.WinForms.Layout
             foreach (LayoutElement child in element.Children)
             {
                 // Create tab page
-                TabPage page = new TabPage(GetLocalizedString(child.GetProperty<string>(LayoutElement.PropertyId.Text), null));
+                TabPage page = new TabPage(GetLocalizedString(child.GetProperty<string>(LayoutElement.PropertyId.Label), null));
                 page.UseVisualStyleBackColor = true;
 
                 // Create subpage
@@ -256,11 +268,11 @@ namespace TordeLor.Controls.WinForms.Layout
 
             newControl.RowStyles.Add(new RowStyle(SizeType.AutoSize));
 
-            LayoutElement.Margins margins = element.GetProperty<LayoutElement.Margins>(LayoutElement.PropertyId.Margins);
+            LayoutElement.Margins margins = element.GetProperty<LayoutElement.Margins>(LayoutElement.PropertyId.Margin);
             newControl.Margin = new Padding(margins.Left, margins.Top, margins.Right, margins.Bottom);
 
             // Construct layout
-            string[] text = (string[])element.Properties[LayoutElement.PropertyId.BackColor];
+            string[] text = (string[])element.Properties[LayoutElement.PropertyId.Type];
             Type layoutType;
 
             if (text.Length > 1)
@@ -275,7 +287,7 @@ namespace TordeLor.Controls.WinForms.Layout
             layoutControl.LayoutForm               = (ILayoutForm)this;
             LayoutControl control       = (LayoutControl)layoutControl;
 
-            control.AllowEmpty = element.GetProperty<bool>(LayoutElement.PropertyId.IsEmpty);
+            control.AllowEmpty = element.GetProperty<bool>(LayoutElement.PropertyId.AllowEmpty);
             control.Tag = element.GetProperty<string>(LayoutElement.PropertyId.FieldName);
             control.Margin = Padding.Empty;
             control.Dock = DockStyle.Top;
@@ -292,14 +304,18 @@ namespace TordeLor.Controls.WinForms.Layout
             layoutControl.ValueChanged += OnValueChanged;
             layoutControls.Add(layoutControl);
 
+            // Help text
+            if (!string.IsNullOrEmpty(element.Text))
+                control.SetToolTip(tooltip, GetLocalizedString(element.Text, null));
+
             // Spacer
             margins = element.GetProperty<LayoutElement.Margins>(LayoutElement.PropertyId.Padding);
 
             // Label
-            string str = GetLocalizedString(element.GetProperty<string>(LayoutElement.PropertyId.Text), element.GetProperty<string>(LayoutElement.PropertyId.FieldName));
+            string str = GetLocalizedString(element.GetProperty<string>(LayoutElement.PropertyId.Label), element.GetProperty<string>(LayoutElement.PropertyId.FieldName));
             LayoutElement.Position labelPosition = element.GetProperty<LayoutElement.Position>(LayoutElement.PropertyId.LabelPosition);
 
-            layoutControl.SetProperty(LayoutElement.PropertyId.Text.ToString(), str);
+            layoutControl.SetProperty("Text", str);
 
             if (layoutControl.HasLabel)
             {
@@ -377,7 +393,7 @@ namespace TordeLor.Controls.WinForms.Layout
             TableLayoutPanel panel = tableLayout;
 
             // If no text is supplied, we use a padding only TableLayout, otherwise create a GroupBox
-            string str = element.GetProperty<string>(LayoutElement.PropertyId.Text);
+            string str = element.GetProperty<string>(LayoutElement.PropertyId.Label);
             Control control;
             if (string.IsNullOrEmpty(str))
                 control = panel;
@@ -395,7 +411,7 @@ namespace TordeLor.Controls.WinForms.Layout
             }
 
             // Margin
-            LayoutElement.Margins margins = element.GetProperty<LayoutElement.Margins>(LayoutElement.PropertyId.Margins);
+            LayoutElement.Margins margins = element.GetProperty<LayoutElement.Margins>(LayoutElement.PropertyId.Margin);
             control.Margin = new Padding(margins.Left, margins.Top, margins.Right, margins.Bottom);
 
             // Padding
@@ -408,8 +424,8 @@ namespace TordeLor.Controls.WinForms.Layout
                 LayoutElement child = element.Children[index];
 
                 ColumnStyle cs;
-                if (child.Properties.ContainsKey(LayoutElement.PropertyId.Width))
-                    cs = new ColumnStyle(SizeType.Absolute, (int)child.Properties[LayoutElement.PropertyId.Width]);
+                if (child.Properties.ContainsKey(LayoutElement.PropertyId.FixedWidth))
+                    cs = new ColumnStyle(SizeType.Absolute, (int)child.Properties[LayoutElement.PropertyId.FixedWidth]);
 
                 else
                 {

@@ -1,10 +1,15 @@
 using System;
 using System.Windows.Forms;
 using TordeLor.Common.UI;
+using TordeLor.Engine;
 
 namespace TordeLor.Controls.WinForms.Layout {
   public class RelativeDateControl: LayoutControl {
-    public override bool IsEmpty {
+    public RelativeDateControl()
+      : base(new StringObject()) {
+      InitializeComponent();
+    }
+    protected override bool IsEmpty {
       get { return false; }
     }
     public override void SetToolTip(ToolTip toolTip, string text) {
@@ -25,7 +30,7 @@ namespace TordeLor.Controls.WinForms.Layout {
 
       foreach (var element in ((string) Native).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
         if (element[0] == '-' || element[0] == '+') {
-          this.txtOffset.Value    = decimal.Parse(element.Substring(1, element.Length - 2));
+          this.txtOffset.Value    = decimal.Parse(element.Substring(0, element.Length - 1));
           switch (element[element.Length - 1]) {
             case 'D': this.cbUnit.SelectedIndex = 0; break;
             case 'W': this.cbUnit.SelectedIndex = 1; break;
@@ -38,7 +43,7 @@ namespace TordeLor.Controls.WinForms.Layout {
         }
         else {
           this.txtDate.Checked    = true;
-          this.txtDate.Value      = DateTime.Parse(element);
+          this.txtDate.Value      = DateTime.ParseExact(element, "yyMMdd", null);
         }
       }
       this.txtDate.ValueChanged  += txtDate_OnChanged;
@@ -52,7 +57,7 @@ namespace TordeLor.Controls.WinForms.Layout {
       string value                = string.Empty;
       if (this.txtDate.Checked) {
         var dd                    = this.txtDate.Value;
-        value                     = dd.ToString("yyMMdd");
+        value                     = dd.ToString("yyMMdd") + " ";
       }
       value                      += this.txtTime.Value.ToString("HH:mm");
       if (this.txtOffset.Value != 0) {

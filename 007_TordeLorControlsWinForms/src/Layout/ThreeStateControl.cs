@@ -2,13 +2,18 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using TordeLor.Common.UI;
+using TordeLor.Engine;
 
 namespace TordeLor.Controls.WinForms.Layout {
   public class ThreeStateControl: LayoutControl {
+    public ThreeStateControl()
+      : base(new StringObject()) {
+      InitializeComponent();
+    }
     public override bool HasLabel {
       get { return true; }
     }
-    public override bool IsEmpty {
+    protected override bool IsEmpty {
       get { return this.chkValue.CheckState == CheckState.Indeterminate; }
     }
     public override bool SetProperty(string id, string value) {

@@ -11,6 +11,11 @@ namespace TordeLor.Controls.WinForms.Layout
 	/// </summary>
 	public partial class TimeControl : LayoutControl
 	{
+		public TimeControl()
+			: base(new TimeRangeObject())
+		{
+			InitializeResource();
+		}
 
 		public override bool AllowEmpty
 		{
@@ -20,7 +25,7 @@ namespace TordeLor.Controls.WinForms.Layout
 			}
 		}
 
-		public override bool IsEmpty
+		protected override bool IsEmpty
 		{
 			get
 			{
