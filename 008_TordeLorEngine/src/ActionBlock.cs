@@ -104,6 +104,13 @@ namespace TordeLor.Engine
 						object format = Data.Get<object>(DataFormat);
 						if (format == null && target.GetType().IsInstanceOfType(value))
 							target.Native = value.CloneNative();
+						else if (format == null && target is VariantObject)
+						{
+							// A variant takes a copy of any value.
+							BaseObject copy = BaseObject.Create(value.GetType(), null, null, null);
+							copy.Native = value.CloneNative();
+							target.Native = copy;
+						}
 						else
 						{
 							BaseObject converted = value.ConvertTo(target.GetType(), format);

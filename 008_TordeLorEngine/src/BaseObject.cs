@@ -29,6 +29,10 @@ namespace TordeLor.Engine
 		private PropertyMetadata metadata;
 		private object[] parameters;
 		private List<BaseObject> parameterOwners;
+		/// <summary>
+		/// Set while the default Parse or TryParse runs, so that each may call the other once.
+		/// </summary>
+		private bool parsing;
 
 		#region Creation
 
@@ -287,9 +291,23 @@ namespace TordeLor.Engine
 
 		#region Text
 
+		/// <summary>
+		/// By default parses through TryParse; a type that overrides neither can't be parsed.
+		/// </summary>
 		public virtual void Parse(string internalString)
 		{
-			throw new NotSupportedException(GetType().Name + " can't be parsed.");
+			if (parsing)
+				throw new NotSupportedException(GetType().Name + " can't be parsed.");
+			parsing = true;
+			try
+			{
+				if (!TryParse(internalString))
+					throw new FormatException("Can't parse \"" + internalString + "\" as " + GetType().Name);
+			}
+			finally
+			{
+				parsing = false;
+			}
 		}
 
 		/// <summary>
@@ -311,6 +329,9 @@ namespace TordeLor.Engine
 
 		public virtual bool TryParse(string anyString)
 		{
+			if (parsing)
+				return false;
+			parsing = true;
 			try
 			{
 				Parse(anyString);
@@ -319,6 +340,10 @@ namespace TordeLor.Engine
 			catch
 			{
 				return false;
+			}
+			finally
+			{
+				parsing = false;
 			}
 		}
 

@@ -1,7 +1,7 @@
 /*
  * A block that runs another block group: one of the script (GroupId) or one kept in a library
  * package (LibraryId and GroupId), which RootContext.Libraries loads into the root when the block
- * registers. Its outputs are the group's finish types. Each parameter, keyed by the name of an
+ * registers. Its outputs are the types of the group's linked finish blocks. Each parameter, keyed by the name of an
  * object of the group, hands a value in before the run; a parameter bound to a Reference gets the
  * group object's value back afterwards.
  */
@@ -63,8 +63,10 @@ namespace TordeLor.Engine
 
 		private void AddOutputs(BlockGroup group)
 		{
+			// Only the finish blocks the group can reach are outcomes of the block.
 			foreach (FinishBlock finish in group.Blocks.FinishBlocks)
-				Connectors.Add(new Connector(this, (ConnectorType)((System.Collections.Generic.Dictionary<string, object>)finish.Data)[d.ay(-4474688)]));
+				if (Utilities.Contains<Connector>(finish.Connectors, c => c.External != null))
+					Connectors.Add(new Connector(this, (ConnectorType)((System.Collections.Generic.Dictionary<string, object>)finish.Data)[d.ay(-4474688)]));
 		}
 
 		public override bool IsInvalid

@@ -33,6 +33,10 @@ namespace TordeLor.Engine
 		new Type[] {
 				typeof(ActionVerb),
 				typeof(BlockCondition),
+				typeof(ConnectorType),
+				typeof(Runner),
+				typeof(RegularExpression.XmlData),
+				typeof(BlockXmlData),
 				typeof(Reference.XmlData),
 				typeof(GroupParameterCollection.XmlData),
 				typeof(Resolvable.XmlData),

@@ -80,7 +80,9 @@ namespace TordeLor.Engine
 		{
 			Type genericClass = typeof(TypedResolvable<>);
             Type[] typeArgs = {type};
-			return (Resolvable) Activator.CreateInstance(genericClass.MakeGenericType(typeArgs));
+			Resolvable result = (Resolvable) Activator.CreateInstance(genericClass.MakeGenericType(typeArgs));
+			result.Type = type;
+			return result;
 		}
 
 		public void SetFormat(Object native)
@@ -613,7 +615,8 @@ namespace TordeLor.Engine
 		public bool Register()
 		{
 			bool result = true;
-			foreach (BlockGroup group in this.Groups)
+			// A copy, since registering a library group block adds the library's group to Groups.
+			foreach (BlockGroup group in new System.Collections.Generic.List<BlockGroup>(this.Groups))
 			{
 				if (!group.Register())
 				{

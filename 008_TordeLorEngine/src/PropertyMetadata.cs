@@ -137,7 +137,9 @@ namespace TordeLor.Engine
 
 		internal static Type FindBy(string typeName, System.Reflection.Assembly assembly)
 		{
-			// Searches only registered types, matching both the name and the assembly.
+			// Searches only registered types, matching both the name and the assembly; a null
+			// assembly stands for the engine's own.
+			if (assembly == null) assembly = typeof(BaseObject).Assembly;
 			return Utilities.Find<Type>(dict.Keys, delegate (Type t) { return t.Name == typeName && t.Assembly == assembly; });
 		}
 

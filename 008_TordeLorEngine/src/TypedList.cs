@@ -30,7 +30,7 @@ namespace TordeLor.Engine
 		}
 	}
 
-	public sealed class TypedList<T> : ListObject
+	internal sealed class TypedList<T> : ListObject
 		where T : BaseObject
 	{
 		public TypedList() : base(typeof(T))

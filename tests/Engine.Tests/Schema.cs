@@ -1,0 +1,136 @@
+using System;
+using System.IO;
+using System.Linq;
+using TordeLor.Common;
+using TordeLor.Engine;
+using Xunit;
+
+namespace TordeLor.Tests.Engine
+{
+	/// <summary>
+	/// Builds schemas in code through the engine's own classes.
+	/// </summary>
+	internal static class Schema
+	{
+		static Schema()
+		{
+			PropertyMetadata.Initialize();
+		}
+
+		public static BaseObject Global(RootContext root, Type type, string name, bool external = false)
+		{
+			BaseObject obj = BaseObject.Create(type, name, null, null);
+			if (external)
+				obj.Flags |= ObjectFlags.External;
+			root.GlobalManager.Register(obj);
+			return obj;
+		}
+
+		public static Reference Ref(string name, params Reference.PathItem[] path)
+		{
+			return new Reference(ReferenceKind.Global, name, path);
+		}
+
+		public static Reference.PathItem Prop(string name, params string[] literals)
+		{
+			return new Reference.PathItem(name, literals.Select((v, i) => new Reference.Parameter(i, v, typeof(StringObject))).ToArray());
+		}
+
+		public static Resolvable Value(Type type, string format, params Reference[] references)
+		{
+			Resolvable value = Resolvable.Create(type);
+			value.Format = format;
+			if (references.Length > 0)
+				value.References = references;
+			return value;
+		}
+
+		public static ActionBlock Action(BlockGroup group, ActionVerb verb, Reference target, object source = null, object format = null)
+		{
+			var block = Add(group, new ActionBlock(group));
+			block.Data[ActionBlock.DataVerb] = verb;
+			if (target != null)
+				block.Data[ActionBlock.DataTarget] = target;
+			if (source != null)
+				block.Data[ActionBlock.DataSource] = source;
+			if (format != null)
+				block.Data[ActionBlock.DataFormat] = format;
+			return block;
+		}
+
+		public static T Add<T>(BlockGroup group, T block) where T : BaseBlock
+		{
+			group.Blocks.Add(block);
+			return block;
+		}
+
+		public static void Link(Connector output, Connector input)
+		{
+			output.External = input;
+			input.External = output;
+		}
+
+		/// <summary>
+		/// The group's finish block of the Output, Yes, No or Error outcome.
+		/// </summary>
+		public static Connector Finish(BlockGroup group, ConnectorType type)
+		{
+			int index = Array.IndexOf(new[] { ConnectorType.Output, ConnectorType.Yes, ConnectorType.No, ConnectorType.Error }, type);
+			return group.Blocks.FinishBlocks[index].Connectors.Inputs[0];
+		}
+
+		/// <summary>
+		/// Links Start, then each block's Output to the next one's input, the last to the Output
+		/// finish, and every Error connector to the Error finish.
+		/// </summary>
+		public static void Sequence(BlockGroup group, params BaseBlock[] blocks)
+		{
+			Connector output = group.Blocks.Start.Connectors[ConnectorType.Output];
+			foreach (BaseBlock block in blocks)
+			{
+				Link(output, block.Connectors.Inputs[0]);
+				output = block.Connectors[ConnectorType.Output];
+				Link(block.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
+			}
+			Link(output, Finish(group, ConnectorType.Output));
+		}
+
+		public static ConnectorType Run(RootContext root)
+		{
+			Assert.True(root.Register());
+			Assert.False(root.IsInvalid);
+			return root.Run(RunGroup.Root, LoggingLevel.None);
+		}
+
+		/// <summary>
+		/// Binds a reference to the root group's objects, as a block registering it does.
+		/// </summary>
+		public static BaseObject Bind(RootContext root, Reference reference)
+		{
+			var block = new ActionBlock(root.RootGroup);
+			block.Data[ActionBlock.DataTarget] = reference;
+			Assert.True(block.Register());
+			return reference.Value;
+		}
+
+		public static string Save(RootContext root)
+		{
+			var serializer = SerializerFactory.Get(typeof(RootContext.XmlData), Library.XmlTypes);
+			var stream = new MemoryStream();
+			serializer.Serialize(stream, root.Serialize());
+			return System.Text.Encoding.UTF8.GetString(stream.ToArray());
+		}
+
+		public static RootContext Load(string xml)
+		{
+			return RootContext.Deserialize(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)));
+		}
+
+		public static string TempFolder()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "EngineTests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			return folder;
+		}
+	}
+}
