@@ -33,6 +33,10 @@ namespace TordeLor.Engine
 		/// Set while the default Parse or TryParse runs, so that each may call the other once.
 		/// </summary>
 		private bool parsing;
+		/// <summary>
+		/// Set while the parent's set handler takes this property's new value.
+		/// </summary>
+		private bool setting;
 
 		#region Creation
 
@@ -157,7 +161,7 @@ namespace TordeLor.Engine
 					if (native == null)
 						native = CreateNative(GetType(), null);
 				}
-				else if (native == null || IsNoCache || inputsAge != InputsAge())
+				else if (!setting && (native == null || IsNoCache || inputsAge != InputsAge()))
 				{
 					PropertyMetadata meta = Metadata;
 					// The empty key is the type itself: its handler is CreateNative, copying the
@@ -187,7 +191,17 @@ namespace TordeLor.Engine
 					PropertyMetadata meta = Metadata;
 					if ((meta.Flags & PropertyFlags.CanWrite) != 0 && meta.SetHandler != null)
 					{
-						meta.SetHandler(parent, this);
+						// The handler reads the value just set, even when reading the parent makes
+						// it look stale.
+						setting = true;
+						try
+						{
+							meta.SetHandler(parent, this);
+						}
+						finally
+						{
+							setting = false;
+						}
 						// The handler changed the parent, so its other properties read again.
 						parent.age++;
 					}

@@ -167,7 +167,7 @@ namespace TordeLor.Engine
             ZipObject zipObj = ((ZipObject)objParent);
             zipObj.items.Clear();
             ZipFile zip = (ZipFile)zipObj.Native;
-            zip.Entries.Clear();
+            zip.RemoveEntries(new List<ZipEntry>(zip.Entries));
             DataStream data;
             
             foreach (ZipItemObject.Node currentItem in (IList)newValue.Native)
@@ -206,7 +206,7 @@ namespace TordeLor.Engine
                     if (index == null)
                     {
                         // Without an index, all entries are removed and the items list is emptied.
-                        zip.RemoveSelectedEntries("true");
+                        zip.RemoveEntries(new List<ZipEntry>(zip.Entries));
                         zipObj.items.Clear();
                     }
                     else

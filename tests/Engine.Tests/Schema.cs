@@ -31,9 +31,18 @@ namespace TordeLor.Tests.Engine
 			return new Reference(ReferenceKind.Global, name, path);
 		}
 
-		public static Reference.PathItem Prop(string name, params string[] literals)
+		/// <summary>
+		/// A property with literal parameters: numbers, texts, or dictionary keys made by Key.
+		/// </summary>
+		public static Reference.PathItem Prop(string name, params object[] literals)
 		{
-			return new Reference.PathItem(name, literals.Select((v, i) => new Reference.Parameter(i, v, typeof(StringObject))).ToArray());
+			return new Reference.PathItem(name, literals.Select((v, i) => v is Reference.Parameter ? (Reference.Parameter)v
+				: new Reference.Parameter(i, v.ToString(), v is int ? typeof(NumericObject) : typeof(StringObject))).ToArray());
+		}
+
+		public static Reference.Parameter Key(string text)
+		{
+			return new Reference.Parameter(0, "VT_BSTR:" + text, typeof(VariantObject));
 		}
 
 		public static Resolvable Value(Type type, string format, params Reference[] references)

@@ -167,5 +167,53 @@ namespace TordeLor.Tests.Engine
 			Assert.Equal(ConnectorType.Output, Run(root));
 			Assert.Equal(42m, root.GlobalManager.Find("X").Native);
 		}
+
+		[Fact]
+		public void SavedSchemaLoadsAsTheSameGraph()
+		{
+			var root = new RootContext(true);
+			var group = root.RootGroup;
+			Global(root, typeof(NumericObject), "Count", external: true);
+			Global(root, typeof(StringObject), "Text", external: true);
+			Global(root, typeof(StringObject), "Digit", external: true);
+
+			// A second group of the schema, run by a group block: In = In + 1.
+			var increment = new BlockGroup(root) { Name = "Increment" };
+			root.Groups.Add(increment);
+			increment.ObjectManager.Register(BaseObject.Create(typeof(NumericObject), "In", null, null));
+			Sequence(increment, Action(increment, ActionVerb.Set, new Reference(ReferenceKind.Local, "In"),
+				Value(typeof(NumericObject), "\uFFFC + 1", new Reference(ReferenceKind.Local, "In"))));
+
+			// Start → call → (Count < 5 ? call : set Text, then Digit from Text) → finish.
+			var call = Add(group, new GroupBlock(group, increment));
+			call.Data[GroupBlock.DataParameters] = new GroupParameterCollection { new FunctionBlock.Parameter("In") { Reference = Ref("Count"), Type = typeof(NumericObject) } };
+			var condition = Add(group, new ConditionBlock(group));
+			condition.Data[ConditionBlock.DataCondition] = BlockCondition.Less;
+			condition.Data[ConditionBlock.DataSource] = Ref("Count");
+			condition.Data[ConditionBlock.DataTargetValue] = "5";
+			var text = Action(group, ActionVerb.Set, Ref("Text"), Value(typeof(StringObject), "n=\uFFFC", Ref("Count")));
+			var digit = Action(group, ActionVerb.Set, Ref("Digit"), Ref("Text"),
+				new StringFormat { Regex = new RegularExpression("n=(\\d)"), Template = "[\uFFFC]", Indexes = new[] { 0 } });
+			Link(group.Blocks.Start.Connectors[ConnectorType.Output], call.Connectors.Inputs[0]);
+			Link(call.Connectors[ConnectorType.Output], condition.Connectors.Inputs[0]);
+			Link(call.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
+			Link(condition.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
+			Link(condition.Connectors[ConnectorType.Yes], call.Connectors.Inputs[0]);
+			Link(condition.Connectors[ConnectorType.No], text.Connectors.Inputs[0]);
+			Link(text.Connectors[ConnectorType.Output], digit.Connectors.Inputs[0]);
+			Link(digit.Connectors[ConnectorType.Output], Finish(group, ConnectorType.Output));
+			Link(text.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
+			Link(digit.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
+
+			string saved = Save(root);
+			var loaded = Load(saved);
+			Assert.Equal(saved, Save(loaded));
+			foreach (var schema in new[] { root, loaded })
+			{
+				schema.SetExternal("Count", "2", true);
+				Assert.Equal(ConnectorType.Output, Run(schema));
+				Assert.Equal("[5]", schema.GlobalManager.Find("Digit").Native);
+			}
+		}
 }
 }
