@@ -54,7 +54,7 @@ public partial class AddressBookWrapper : IDisposable
 		if (ptr != null)
 		{
 			IntPtr ptr2 = new IntPtr(ptr);
-			return Marshal.GetObjectForIUnknown(ptr2);
+			return Mapi32.GetObjectForIUnknown(ptr2);
 		}
 		return null;
 	}

@@ -60,7 +60,7 @@ public partial class MapiSessionWrapper : IDisposable
 		if (ptr != null)
 		{
 			IntPtr ptr2 = new IntPtr(ptr);
-			return Marshal.GetObjectForIUnknown(ptr2);
+			return Mapi32.GetObjectForIUnknown(ptr2);
 		}
 		return null;
 	}

@@ -48,7 +48,7 @@ public partial class OutlookCallbackWrapper : IDisposable
 		if (ptr != null)
 		{
 			IntPtr ptr2 = new IntPtr(ptr);
-			return Marshal.GetObjectForIUnknown(ptr2);
+			return Mapi32.GetObjectForIUnknown(ptr2);
 		}
 		return null;
 	}

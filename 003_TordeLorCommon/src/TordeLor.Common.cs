@@ -41,7 +41,10 @@ namespace TordeLor.Common
 		Errors,
 		Normal,
 		Full,
-		Debug
+		Debug,
+		Profiling,
+		Trace,
+		Nightmare
 	}
 
 	[Flags]

@@ -302,7 +302,6 @@ namespace TordeLor.Component.Outlook.Native {
     using ATL;
     using System.CodeDom.Compiler;
     using TordeLor.Common;
-    using TordeLor.Engine.Native;
     
     
     [Guid("6B0E11F9-E1C9-4B83-9ACC-93B593D374E2")]

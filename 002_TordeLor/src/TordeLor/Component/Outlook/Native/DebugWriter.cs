@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using TordeLor.Common;
-using TordeLor.Engine.ErrorObject;
 using IO = System.IO;
 
 public class RJDataLock

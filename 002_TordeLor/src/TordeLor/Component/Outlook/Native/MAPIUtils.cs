@@ -10,7 +10,7 @@ using System.Text;
 
 namespace TordeLor.Component.Outlook.Native
 {
-	public class MAPIUtils
+	public partial class MAPIUtils
 	{		
 		/// <summary>
 		/// Callback shape that turns one row's property value into a TB, given the parent object

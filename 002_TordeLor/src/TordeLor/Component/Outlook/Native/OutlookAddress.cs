@@ -412,9 +412,9 @@ namespace TordeLor.Component.Outlook.Native {
         /// <include file='.\..\Documents\XmlComments.xml' path='/OutlookComponent/OutlookItemNativeObject[@name="IOutlookAddress"]/items/*[@name="CopyPropertiesTo"]' />
         public virtual void CopyPropertiesTo(IOutlookAddress dest) {
             if (dest == null) {
-                // A null destination goes to Error.Throw with an HRESULT-style code instead of a
+                // A null destination goes to NativeMethods.ThrowHResult with an HRESULT-style code instead of a
                 // NullReferenceException.
-                Error.Throw(unchecked((int)0x80004003));
+                NativeMethods.ThrowHResult(unchecked((int)0x80004003));
             }
 
             // The cast requires the destination to be an OutlookAddress; any other IOutlookAddress

@@ -9,7 +9,7 @@ namespace TordeLor.Component.Outlook.Native
     using System.Windows.Forms;
     using TordeLor.Component.Outlook;
 
-    public class OutlookContact : OutlookItem, IOutlookContact
+    public partial class OutlookContact : OutlookItem, IOutlookContact
     {
         private const uint PR_SUBJECT_W = 0x0037001F;
         private const uint PR_ENTRYID = 0x0FFF0102;
@@ -52,7 +52,7 @@ namespace TordeLor.Component.Outlook.Native
             {
                 if (this._Group != null)
                 {
-                    return null;
+                    return this._Group;
                 }
                 // Ensures the native object exists before its interface pointer is shared with the
                 // list.

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace TordeLor.Component.Outlook.Native
 {
   [System.Reflection.DefaultMember("Item")]
-  public class OutlookFolderCollection : KeyedCollection<String, IOutlookFolderInfo>, IOutlookFolderCollection
+  public partial class OutlookFolderCollection : KeyedCollection<String, IOutlookFolderInfo>, IOutlookFolderCollection
   {
     public OutlookFolderCollection()
     {

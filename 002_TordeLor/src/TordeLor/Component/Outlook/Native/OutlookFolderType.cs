@@ -115,5 +115,46 @@ namespace TordeLor.Component.Outlook.Native
 		/// Folder type is unknown.
 		/// </summary>
 		Unknown = -3,
+		/// <summary>
+		/// Names the other copy of this enum and the special-folder table use; the ones that
+		/// mean a kind above share its value.
+		/// </summary>
+		Messages = Simple,
+		SentItems = Sent,
+		DeletedItems = Deleted,
+		All = -6,
+		Public = -4,
+		TopShared = -7,
+		TopSearch = -8,
+		AddressBook = 22,
+		Account = 23,
+		Shared = 24,
+		GlobalAddressList = 25,
+		PersonalAddressBook = 26,
+		DefaultAddressBook = 27,
+		SimpleBcm = 28,
+		Appointments = 29,
+		MyContacts = 30,
+		PeopleICollaborateWith = 31,
+		AllContacts = 32,
+		FavouriteContacts = 33,
+		Recycle = 34,
+		Archive = 35,
+		AccountsBcm = 36,
+		CmliststagemembersBcm = 37,
+		CmlistdomainmembersBcm = 38,
+		CmlistdomainstagemembersBcm = 39,
+		ContactsBcm = 40,
+		NotesBcm = 41,
+		PhoneLogsBcm = 42,
+		OpportunitiesBcm = 43,
+		ProjectsBcm = 44,
+		ProjectTasksBcm = 45,
+		Campaigns = 46,
+		Cmlists = 47,
+		AccountGroups = 48,
+		AccountGroup = 49,
+		IpmSubtree = 50,
+		Finder = 51,
 	}
 }

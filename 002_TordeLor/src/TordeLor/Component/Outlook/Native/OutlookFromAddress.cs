@@ -1,4 +1,3 @@
-using TordeLor.Component.Office;
 using TordeLor.Common;
 
 namespace TordeLor.Component.Outlook.Native

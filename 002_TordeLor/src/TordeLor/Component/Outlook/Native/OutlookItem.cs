@@ -26,7 +26,7 @@ namespace TordeLor.Component.Outlook.Native
 
         /// <summary>
         /// Set by the IsSubmit setter, so IsSubmit reads true whatever the native flags say until
-        /// this is reset.
+        /// this is reset; saving sends the item while it is set.
         /// </summary>
         private bool _IsRequireSubmit;
 
@@ -240,7 +240,7 @@ namespace TordeLor.Component.Outlook.Native
             set
             {
                 CreateNative();
-                IsRequireSubmit = true;
+                IsRequireSubmit = value;
                 IsDirty = true;
             }
         }
@@ -326,6 +326,7 @@ namespace TordeLor.Component.Outlook.Native
 
         public virtual unsafe OutlookMessageFlags Flags
         {
+            get { return ReadFlags(); }
             // Writes the flags straight to the native property, then marks the item dirty; a
             // negative result code is passed to DebugWriter.COMException with the value that was
             // being set.

@@ -101,7 +101,7 @@ namespace TordeLor.Component.Outlook.Native
             throw new Exception("Invalid property key type.");
         }
 
-        public virtual BaseObject Replace(BaseObject key, BaseObject value)
+        public virtual unsafe BaseObject Replace(BaseObject key, BaseObject value)
         {
             BaseObjectDictionaryList.Item valueItem = this.ObjectDictionary.GetItem(key);
             if (valueItem != null)

@@ -100,7 +100,7 @@ namespace TordeLor.Component.Outlook.Native
                     }
                     if (FolderType != OutlookFolderType.TopFolder)
                     {
-                        _PathHash = Crc64.Compute(PathName.ToLower(), (uint)(_UniqueId + _PathHash));
+                        _PathHash = Crc64.Compute(PathName.ToLower(), _UniqueId + _PathHash);
                     }
                 }
 				return _PathHash;
@@ -120,7 +120,7 @@ namespace TordeLor.Component.Outlook.Native
                     }
                     if (FolderType != OutlookFolderType.TopFolder)
                     {
-                        _DisplayPathHash = Crc64.Compute(DisplayName.ToLower(), (uint)(_UniqueId + _DisplayPathHash));
+                        _DisplayPathHash = Crc64.Compute(DisplayName.ToLower(), _UniqueId + _DisplayPathHash);
                     }
                 }
 				return _DisplayPathHash;

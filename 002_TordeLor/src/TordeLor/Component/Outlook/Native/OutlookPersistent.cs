@@ -180,7 +180,7 @@ namespace TordeLor.Component.Outlook.Native
 
         public System.ValueType Time;
 
-        public readonly MapiMessageStore Item;
+        public readonly MsgStoreHandle Item = new MsgStoreHandle();
 
         protected virtual void Dispose(bool disposing)
         {
@@ -227,7 +227,7 @@ namespace TordeLor.Component.Outlook.Native
 
         public System.ValueType Time;
 
-        public readonly MapiFolderHandle Item;
+        public readonly NativeComObject Item = new NativeComObject();
 
         protected virtual void Dispose(bool disposing)
         {

@@ -61,7 +61,7 @@ namespace TordeLor.Component.Outlook.Native
         {
             if (dest == null)
             {
-                NativeErrors.ThrowManagedError(-2147467261);
+                NativeMethods.ThrowHResult(-2147467261);
             }
 
             var destAddress = (OutlookAddress)dest;

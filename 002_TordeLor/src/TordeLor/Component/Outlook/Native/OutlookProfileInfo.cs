@@ -3,7 +3,7 @@ namespace TordeLor.Component.Outlook.Native
 	/// <summary>
 	/// Provides informations about profile
 	/// </summary>
-	public class OutlookProfileInfo : IOutlookProfileInfo
+	public partial class OutlookProfileInfo : IOutlookProfileInfo
 	{
 		#region Private Members
 

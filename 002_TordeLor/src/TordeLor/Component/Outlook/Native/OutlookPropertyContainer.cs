@@ -13,7 +13,7 @@ using System.Runtime.InteropServices;
 
 namespace TordeLor.Component.Outlook.Native
 {
-	public class OutlookPropertyContainer : IOutlookPropertyContainer, IDisposable
+	public partial class OutlookPropertyContainer : IOutlookPropertyContainer, IDisposable
 	{
 		/// <summary>
 		/// Loads from value1 unless its type word, the low 16 bits of its first 32-bit word, is 10;

@@ -12,16 +12,18 @@ using TordeLor.Common;
 
 namespace TordeLor.Component.Outlook.Native
 {
-	public class OutlookStorageInfo : OutlookStorageImpl, IOutlookStorageInfo
+	public partial class OutlookStorageInfo : OutlookStorageImpl, IOutlookStorageInfo
 	{
 		/// <summary>
-		/// Each listed kind keeps the id of the last folder passed in, overwriting any earlier one.
+		/// Each listed kind keeps the id of the last folder passed in, overwriting any earlier one;
+		/// the top folder is listed, since removing a storage finds its folder tree through it.
 		/// IpmSubtree, Root, Finder and any unlisted kind are ignored.
 		/// </summary>
 		public virtual void UpdateSpecialFolderId(IOutlookFolderInfo folder)
 		{
 			switch (folder.FolderType)
 			{
+			case OutlookFolderType.TopFolder:
 			case OutlookFolderType.Simple:
 			case OutlookFolderType.SimpleBcm:
 			case OutlookFolderType.Calendar:
@@ -255,6 +257,6 @@ namespace TordeLor.Component.Outlook.Native
 
 		internal ulong _RecordKeyHash;
 
-		private Dictionary<OutlookFolderType, uint> _SpecialFolders;
+		private Dictionary<OutlookFolderType, uint> _SpecialFolders = new Dictionary<OutlookFolderType, uint>();
 	}
 }

@@ -164,7 +164,7 @@ namespace TordeLor.Component.Outlook.Native
             get { return _IsSecure; }
         }
 
-        public virtual IOutlookAddress CreateRecipient(int index, OutlookAddressType type, IOutlookAddress address)
+        public virtual unsafe IOutlookAddress CreateRecipient(int index, OutlookAddressType type, IOutlookAddress address)
         {
             CreateNative();
             CollectAllRecipients();
@@ -195,7 +195,7 @@ namespace TordeLor.Component.Outlook.Native
             return recipient;            
         }
 
-        public virtual void DeleteRecipient(int index, OutlookAddressType type)
+        public virtual unsafe void DeleteRecipient(int index, OutlookAddressType type)
         {
             CreateNative();
             CollectAllRecipients();
@@ -234,7 +234,7 @@ namespace TordeLor.Component.Outlook.Native
             IsRecipientsDirty = true;
         }
 
-        public virtual IOutlookAddress ReplaceRecipient(int index, OutlookAddressType type, IOutlookAddress address)
+        public virtual unsafe IOutlookAddress ReplaceRecipient(int index, OutlookAddressType type, IOutlookAddress address)
         {
             CreateNative();
             CollectAllRecipients();
@@ -409,7 +409,7 @@ namespace TordeLor.Component.Outlook.Native
             return validCount;
         }
 
-        private void CreateInternetHeaders(DataStream value)
+        private unsafe void CreateInternetHeaders(DataStream value)
         {
             CreateNative();
             const int HEADER_MAX = 128;

@@ -9,7 +9,7 @@ using System.IO;
 
 namespace TordeLor.Component.Outlook.Native
 {
-	public class Utils
+	public partial class Utils
 	{
 		private static unsafe char* hexLookup;
 
