@@ -1,0 +1,9 @@
+namespace TordeLor.Executor.Generic
+{
+    /// <summary>
+    /// A utility run as one of an advanced group's rules.
+    /// </summary>
+    public class Rule : Utility
+    {
+    }
+}
