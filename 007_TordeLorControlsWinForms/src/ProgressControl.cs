@@ -66,6 +66,17 @@ namespace TordeLor.Controls.WinForms
 		{
 			ClipboardHelper.af(this, delegate 
 			{
+				if(!tcOutput.TabPages.Contains(tpWritten))
+				{
+					tcOutput.TabPages.Insert(0, tpWritten);
+					if(!tcOutput.Visible)
+					{
+						tcOutput.Visible = true;
+						if(SuggestResize != null)
+							SuggestResize(mTabsHeight);
+					}
+				}
+
 				tbOutput.AppendText(text);
 
 				if(separator != null)

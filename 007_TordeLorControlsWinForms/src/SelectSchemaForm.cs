@@ -308,7 +308,8 @@ namespace TordeLor.Controls.WinForms
 			if (dgvFiles.SelectedRows.Count > 0)
 			{
 				btnOK.Enabled = btnDelete.Enabled = btnMarkFavorite.Enabled = btnUnfavorite.Enabled = true;
-				if (dgvFiles.SelectedRows.Count == 1)
+				// Mono's grid reports a row whose item the view has just dropped (deleted) as selected
+				if (dgvFiles.SelectedRows.Count == 1 && dgvFiles.SelectedRows[0].DataBoundItem != null)
 				{
 					DataRow dr = ((DataRowView)dgvFiles.SelectedRows[0].DataBoundItem).Row;
 					var exists = (bool)dr[stcExists];
