@@ -671,7 +671,9 @@ namespace TordeLor.Component.Outlook.Native
 			OutlookFolderInfo parent = (OutlookFolderInfo)folder;
 			lock (parent._subfoldersLock)
 			{
-				if (parent.Subfolders.IsLoaded)
+				// A list read empty is read again once the folder is known to have children
+				// (a folder created or copied into it was reported).
+				if (parent.Subfolders.IsLoaded && (parent.Subfolders.Count > 0 || !parent.HasChildren))
 				{
 					return parent.Subfolders;
 				}
