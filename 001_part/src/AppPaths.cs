@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using TordeLor.Common;
 using TordeLor.Common.UI;
-using TordeLor.Controls.WinForms.UI;
 using TordeLor.Engine;
 using TordeLor.Executor.Generic;
 

@@ -4,10 +4,8 @@ using System.IO.Compression;
 using System.Windows.Forms;
 using TordeLor.Common;
 using TordeLor.Common.UI;
-using TordeLor.Controls.WinForms.General;
 using TordeLor.Engine;
 using TordeLor.Executor.Generic;
-using TordeLor.Executor.Properties;
 
 internal sealed partial class ComponentForm : Form
 {

@@ -22,6 +22,14 @@ internal sealed class UserSettings : TordeLor.Executor.Generic.DataObject
         return instance;
     }
 
+    public static void SaveSettings()
+    {
+        if (instance != null)
+        {
+            instance.Save(AppPaths.SettingsFilePath);
+        }
+    }
+
     public bool HasWindowPosition()
     {
         return Data.ContainsKey(i.hf(708728504)) || Data.ContainsKey(i.hf(708728488));

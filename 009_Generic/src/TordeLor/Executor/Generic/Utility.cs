@@ -5,7 +5,7 @@ using TordeLor.Common;
 namespace TordeLor.Executor.Generic
 {
     /// <summary>
-    /// A schema kept ready to run: its file, the externals and the component properties set for it.
+    /// A schema kept ready to run: its file and the component properties set for it.
     /// </summary>
     public class Utility : DataObject
     {
@@ -40,46 +40,18 @@ namespace TordeLor.Executor.Generic
             }
         }
 
-        /// <summary>
-        /// External name to value.
-        /// </summary>
-        public DataCollection Externals
-        {
-            get
-            {
-                return GetCollection("Externals");
-            }
-        }
-
         public DataCollection Properties
         {
             get
             {
-                return GetCollection("Properties");
+                DataCollection properties = Data.Get<DataCollection>("Properties");
+                if (properties == null)
+                {
+                    properties = new DataCollection();
+                    Data["Properties"] = properties;
+                }
+                return properties;
             }
-        }
-
-
-        // [Methods]
-        public ExecutorRule ToRule(LoggingLevel loggingLevel)
-        {
-            SchemaExternals externals = new SchemaExternals();
-            foreach (var external in Externals)
-            {
-                externals.Add(new SchemaExternals.External { Name = external.Key, Value = external.Value as string });
-            }
-            return new ExecutorRule(Id, Schema, externals, loggingLevel, Properties);
-        }
-
-        private DataCollection GetCollection(string id)
-        {
-            DataCollection collection = Data.Get<DataCollection>(id);
-            if (collection == null)
-            {
-                collection = new DataCollection();
-                Data[id] = collection;
-            }
-            return collection;
         }
     }
 }

@@ -1,0 +1,92 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Windows.Forms;
+using TordeLor.Common;
+using TordeLor.Common.Files;
+using TordeLor.Common.UI;
+using TordeLor.Engine;
+using TordeLor.Executor.Generic;
+
+namespace TordeLor.Tests.Executor
+{
+	internal static class Schemas
+	{
+		/// <summary>
+		/// A schema package whose root group ends in Yes when its external Limit is over 5, else No.
+		/// Limit is listed among the externals without a value, so a run takes it from the properties.
+		/// </summary>
+		public static string LimitCheck(string path)
+		{
+			PropertyMetadata.Initialize();
+			var root = new RootContext(true);
+			var group = root.RootGroup;
+			BaseObject limit = BaseObject.Create(typeof(NumericObject), "Limit", null, null);
+			limit.Flags |= ObjectFlags.External;
+			root.GlobalManager.Register(limit);
+			var condition = new ConditionBlock(group);
+			group.Blocks.Add(condition);
+			condition.Data[ConditionBlock.DataCondition] = BlockCondition.Greater;
+			condition.Data[ConditionBlock.DataSource] = new Reference(ReferenceKind.Global, "Limit");
+			condition.Data[ConditionBlock.DataTargetValue] = "5";
+			Link(group.Blocks.Start.Connectors[ConnectorType.Output], condition.Connectors.Inputs[0]);
+			Link(condition.Connectors[ConnectorType.Yes], group.Blocks.FinishBlocks[1].Connectors.Inputs[0]);
+			Link(condition.Connectors[ConnectorType.No], group.Blocks.FinishBlocks[2].Connectors.Inputs[0]);
+			Link(condition.Connectors[ConnectorType.Error], group.Blocks.FinishBlocks[3].Connectors.Inputs[0]);
+
+			var native = new MemoryStream();
+			SerializerFactory.Get(typeof(RootContext.XmlData), Library.XmlTypes).Serialize(native, root.Serialize());
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			using (SchemaFile file = SchemaFile.Open(path))
+			{
+				file.UpdateMetadata(new DataCollection { { StorageFile.DataId, Guid.NewGuid().ToString() }, { StorageFile.DataName, "Limit check" }, { StorageFile.DataVersion, new VersionEx() } }, null);
+				file.UpdateNative(native, null);
+				file.UpdateExternals(new SchemaExternals { new SchemaExternals.External { Name = "Limit" } }, null);
+				file.Save();
+			}
+			return path;
+		}
+
+		static void Link(Connector output, Connector input)
+		{
+			output.External = input;
+			input.External = output;
+		}
+	}
+
+	/// <summary>
+	/// A component standing in for Outlook's: its properties tab edits the property Limit.
+	/// </summary>
+	public class LimitComponentInfo : ComponentInfo
+	{
+		public override string Id { get { return "Limit"; } }
+		public override string Name { get { return Id; } }
+		protected override Type ExecutorType { get { return typeof(GenericExecutor); } }
+		public override IComponentPropertiesControl CreateControl(string iterator, Platform platform, bool combined = false) { return new LimitControl(); }
+	}
+
+	public class LimitControl : UserControl, IComponentPropertiesControl
+	{
+		readonly TextBox text = new TextBox { Dock = DockStyle.Top };
+
+		public LimitControl()
+		{
+			Controls.Add(text);
+			text.TextChanged += delegate
+			{
+				Properties[0]["Limit"] = text.Text;
+				PropertiesChanged?.Invoke(this, EventArgs.Empty);
+			};
+		}
+
+		public event EventHandler PropertiesChanged;
+		public string DisplayName { get { return "Limit"; } }
+		public string Description { get { return null; } }
+		public string InputDescription { get; set; }
+		public bool Invalid { get { return text.Text.Length == 0; } }
+		public DataCollection[] Properties { get; set; }
+		public string GetPropertiesDescription(DataCollection properties) { return null; }
+		public void UpdateLayoutProperties(Hashtable properties) { }
+		public void InitializeUI() { text.Text = Properties[0].Get<string>("Limit"); }
+	}
+}
