@@ -118,12 +118,13 @@ namespace TordeLor.Component.Outlook.Native
 			return clone;
 		}
 		/// <summary>
-		/// Appends one self-closing category element followed by a line break. The GUID is written
-		/// in the "B" form: 32 hex digits in hyphenated groups inside braces.
+		/// Appends one self-closing category element followed by a line break; the name is escaped
+		/// for XML. The GUID is written in the "B" form: 32 hex digits in hyphenated groups inside
+		/// braces.
 		/// </summary>
 		internal void Serialize(StringBuilder builder)
 		{
-			builder.AppendFormat("<category name=\"{0}\"", this.Name);
+			builder.AppendFormat("<category name=\"{0}\"", System.Security.SecurityElement.Escape(this.Name));
 			builder.AppendFormat(" color=\"{0}\"", this.Color);
 			builder.AppendFormat(" keyboardShortcut=\"{0}\"", this.KeyboardShortcut);
 			builder.AppendFormat(" usageCount=\"{0}\"", this.usageCount);

@@ -145,7 +145,7 @@ namespace TordeLor.Component.Outlook.Native
 				StringBuilder stringBuilder = new StringBuilder();
 				stringBuilder.AppendLine("<?xml version=\"1.0\" encoding=\"utf-8\" ?>");
 				stringBuilder.Append("");
-				stringBuilder.AppendFormat("<categories default=\"{0}\"", Default);
+				stringBuilder.AppendFormat("<categories default=\"{0}\"", System.Security.SecurityElement.Escape(Default));
 				stringBuilder.AppendFormat(" lastSavedSession=\"{0}\"", lastSavedSession);
 				DateTime dateTime = lastSavedTime;
 				stringBuilder.AppendFormat(" lastSavedTime=\"{0}\"", dateTime.ToString(DateTimeFormat));

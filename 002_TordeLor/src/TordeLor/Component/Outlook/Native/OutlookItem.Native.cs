@@ -475,11 +475,16 @@ namespace TordeLor.Component.Outlook.Native
         }
 
         /// <summary>
-        /// Writes the cached lists (categories, attachments, rules) into the open message, so
-        /// that a copy sees them, without saving the message.
+        /// Writes the edited properties and the cached lists (categories, attachments, rules)
+        /// into the open message, so that a copy sees them, without saving the message.
         /// </summary>
         internal virtual void SaveChangesInMemory()
         {
+            OutlookPropertyContainer properties = _Properties;
+            if (properties != null && properties.IsDirty)
+            {
+                properties.Update();
+            }
             if (_IsCategoriesDirty)
             {
                 UpdateCategories();
