@@ -163,7 +163,7 @@ namespace Mapi
             message.Props.Set(Tag.PR_MESSAGE_CLASS, (string)element.Attribute("class") ?? "IPM.Note");
             message.Props.Set(Tag.PR_MESSAGE_FLAGS, 1);
             message.Props.Set(Tag.PR_SEARCH_KEY, Guid.NewGuid().ToByteArray());
-            LoadProps(element, message.Props);
+            LoadProps(element, message.Props, message.Store);
             foreach (XElement recipient in element.Elements("recipient"))
             {
                 Recipient row = new Recipient { RowId = message.Recipients.Count };
@@ -269,9 +269,35 @@ namespace Mapi
 
         static void LoadProps(XElement element, PropBag props)
         {
+            LoadProps(element, props, null);
+        }
+
+        /// <summary>
+        /// A named property (set="guid" with name="..." or id="0x8083", and type="001F") gets its
+        /// tag from the store's name map, as GetIDsFromNames gives it.
+        /// </summary>
+        static void LoadProps(XElement element, PropBag props, MsgStore store)
+        {
             foreach (XElement prop in element.Elements("prop"))
             {
-                uint tag = uint.Parse(((string)prop.Attribute("tag")).Substring(2), NumberStyles.HexNumber);
+                uint tag;
+                string set = (string)prop.Attribute("set");
+                if (set != null && store != null)
+                {
+                    string id = (string)prop.Attribute("id");
+                    string key = new Guid(set).ToString("N") + ":" + ((string)prop.Attribute("name") ?? "#" + int.Parse(id.Substring(2), NumberStyles.HexNumber));
+                    ushort number;
+                    if (!store.Names.TryGetValue(key, out number))
+                    {
+                        number = (ushort)(0x8000 + store.Names.Count);
+                        store.Names[key] = number;
+                    }
+                    tag = ((uint)number << 16) | uint.Parse((string)prop.Attribute("type"), NumberStyles.HexNumber);
+                }
+                else
+                {
+                    tag = uint.Parse(((string)prop.Attribute("tag")).Substring(2), NumberStyles.HexNumber);
+                }
                 props.Set(tag, Parse(tag, prop.Value, (string)prop.Attribute("encoding")));
             }
         }
@@ -292,6 +318,7 @@ namespace Mapi
                     }
                     return Enumerable.Range(0, text.Length / 2).Select(i => Convert.ToByte(text.Substring(i * 2, 2), 16)).ToArray();
                 case 0x101F: return text.Split(';').Select(s => s.Trim()).Where(s => s.Length > 0).ToArray();
+                case 0x1102: return text.Split(';').Select(s => s.Trim()).Where(s => s.Length > 0).Select(h => (byte[])Parse(0x0102, h, null)).ToArray();
             }
             return text;
         }

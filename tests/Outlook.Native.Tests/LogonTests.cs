@@ -97,16 +97,12 @@ namespace TordeLor.Tests.Outlook
 			Assert.Equal("Calendar", Loader.GetSpecialFolder(storage, OutlookFolderType.Calendar).Name);
 			Assert.True(Loader.IsSubfolderOfType(apollo, OutlookFolderType.Inbox));
 
-			// A folder saved as a check item (as the settings keep it) is found again by its path.
+			// A folder saved as a check item (as the settings keep it) is found again by its path
+			// once the caches are read afresh.
 			IOutlookCheckItem check = Loader.CreateCheckItemFromFolder(apollo);
-			logon.Dispose();
-			using (OutlookLogon again = new OutlookLogon())
-			{
-				Assert.True(again.Initialize("Outlook"));
-				IOutlookFolderInfo found = again.FolderLoader.GetFolderFromFullPath(check.FullPath, false);
-				Assert.Equal("Apollo", found.Name);
-				Assert.True(again.FolderLoader.ValidateItemCheck(check));
-			}
+			Loader.Reload();
+			Assert.Equal("Apollo", Loader.GetFolderFromFullPath(check.FullPath, false).Name);
+			Assert.True(Loader.ValidateItemCheck(check));
 		}
 
 		[Fact]
@@ -130,12 +126,9 @@ namespace TordeLor.Tests.Outlook
 			Assert.Empty(Loader.GetSubFolders(Folder("Personal Folders", "Deleted Items")));
 
 			// Read again from the store: the folders are gone there too.
-			logon.Dispose();
-			using (OutlookLogon again = new OutlookLogon())
-			{
-				Assert.True(again.Initialize("Outlook"));
-				Assert.Null(again.FolderLoader.GetFolderFromPath(new[] { "Personal Folders", "Deleted Items", "Reports" }, null, false));
-			}
+			Loader.Reload();
+			Assert.Null(Folder("Personal Folders", "Deleted Items", "Reports"));
+			Assert.Equal(new[] { "Projects", "Newsletters" }, Loader.GetSubFolders(Folder("Personal Folders", "Inbox")).Select(f => f.Name));
 		}
 
 		/// <summary>
@@ -207,7 +200,7 @@ namespace TordeLor.Tests.Outlook
 			Assert.Equal(3u, Loader.GetFolderItemsCount(inbox, false));
 			Assert.Equal(4u, Loader.GetFolderItemsCount(inbox, true));
 			IOutlookStorageInfo storage = Loader.DefaultStorage;
-			Assert.Equal(9u, Loader.GetStorageItemsCount(storage));
+			Assert.Equal(10u, Loader.GetStorageItemsCount(storage));
 
 			ulong inboxSize = Loader.GetFolderItemsSize(inbox, false);
 			ulong apolloSize = Loader.GetFolderItemsSize(Folder("Personal Folders", "Inbox", "Projects", "Apollo"), false);
