@@ -155,7 +155,7 @@ namespace TordeLor.Common
 		/// <summary>
 		/// Safely add items to a list, use default if the list is null
 		/// </summary>
-		public static List<T> SafeAdd<T>(List<T> list, T item)
+		public static List<T> SafeAdd<T>(this List<T> list, T item)
 		{
 			List<T> listOut = list;
 			if ((Object)item != null)

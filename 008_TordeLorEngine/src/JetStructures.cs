@@ -22,7 +22,10 @@ namespace TordeLor.Engine
         Error   = 8,
         End     = 16,
         Input   = 256,
-        Next    = 512
+        Next    = 512,
+        // The Outlook component's names for the same connectors.
+        True    = Yes,
+        False   = No
     }
 
     public enum RunGroup { Root, Begin, End }
@@ -43,7 +46,11 @@ namespace TordeLor.Engine
         None     = 0,
         Output   = 1,
         List     = 2,
-        Optional = 4
+        Optional = 4,
+        // The Outlook component's names: a preset list of values (its functions read the value as
+        // a list), and a parameter that may be left out.
+        Preset   = List,
+        Static   = Optional
     }
 
     [Flags]
@@ -55,8 +62,29 @@ namespace TordeLor.Engine
         CanWrite       = 4,
         List           = 8,
         Static         = 16,
-        NoCache        = 32
+        NoCache        = 32,
+        // The Outlook component's names for the same flags; its handlers show which: a ReadOnly,
+        // Get, Readable or ReadAccess property has only a getter, a Default or ProducibleField one
+        // a getter and a setter, a Collection, Enumerable or ForceList one is a list, and a
+        // CollectionReadOnly list keeps its object but updates its items.
+        ReadOnly           = CanRead,
+        Get                = CanRead,
+        Readable           = CanRead,
+        ReadAccess         = CanRead,
+        Set                = CanWrite,
+        Writable           = CanWrite,
+        WriteAccess        = CanWrite,
+        Default            = CanRead | CanWrite,
+        ProducibleField    = CanRead | CanWrite,
+        Collection         = List,
+        Enumerable         = List,
+        ForceList          = List,
+        CollectionReadOnly = List | CanRead | CanWrite
     }
 
-    public enum UpdatePropertyAction { Insert, Replace, Delete }
+    /// <summary>
+    /// The Outlook component's names for the same actions: Add/Create insert, Update replaces, and
+    /// Remove/RemoveAll/DeleteAll delete (a null key deletes all).
+    /// </summary>
+    public enum UpdatePropertyAction { Insert, Replace, Delete, Add = Insert, Create = Insert, Update = Replace, Remove = Delete, RemoveAll = Delete, DeleteAll = Delete }
 }

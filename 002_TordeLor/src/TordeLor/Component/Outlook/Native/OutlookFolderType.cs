@@ -156,5 +156,23 @@ namespace TordeLor.Component.Outlook.Native
 		AccountGroup = 49,
 		IpmSubtree = 50,
 		Finder = 51,
+		// The names the Outlook component (005) uses for the same folders, and the public forms folders
+		// 002 has no number for.
+		NotSpecified = Unknown,
+		RootPrivateFolders = TopFolder,
+		RootPersonalFolders = Root,
+		RootPublicFolders = PublicFolders,
+		PublicFolderRoot = PublicFolders,
+		Storage = Storages,
+		Oulook = Storages,
+		File = All,
+		UnknownImap = All,
+		Appointment = Calendar,
+		Contact = Contacts,
+		Note = Notes,
+		Post = Tasks,
+		PublicForms = 52,
+		PublicFormsRegistry = 53,
+		PublicFormsTemplateRegistry = 54,
 	}
 }

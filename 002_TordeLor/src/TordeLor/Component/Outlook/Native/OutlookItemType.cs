@@ -61,5 +61,25 @@ namespace TordeLor.Component.Outlook.Native
 		/// Distribution list item.
 		/// </summary>
 		Address = 256,
+		// The names the Outlook component (005) uses: the same kinds, a distribution list, a group of
+		// rules, an attached message, the kinds of a rule's input that pick where it runs in Outlook,
+		// and Custom for "not read yet".
+		Mail = Message,
+		Journal = JournalEntry,
+		Undefined = None,
+		ContactsGroup = 512,
+		Group = 1024,
+		MailAttachment = 2048,
+		Inbox = 65536,
+		Outbox = 131072,
+		Unread = 262144,
+		New = 524288,
+		Sent = 1048576,
+		Drafts = 2097152,
+		Tasks = 4194304,
+		Recipient = 8388608,
+		Attachment = 16777216,
+		Distribution = 33554432,
+		Custom = 1073741824,
 	}
 }

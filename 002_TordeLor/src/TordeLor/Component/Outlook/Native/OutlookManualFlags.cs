@@ -108,5 +108,20 @@ namespace TordeLor.Component.Outlook.Native
 		/// Mask of all flags.
 		/// </summary>
 		Mask = -1,
+		// Where a rule runs in Outlook, as the Outlook component (005) names it: on received items in
+		// the Inbox, new ones, unread ones (OnReceived is any of them), and the rule comment's flags.
+		InboxOnReceived = 2048,
+		NewOnReceived = 8192,
+		UnreadOnReceived = 4194304,
+		OnReceived = InboxOnReceived | NewOnReceived | UnreadOnReceived,
+		PR_RULE_COMMENT_HIDDEN = 8388608,
+		PR_RULE_COMMENT_DELETED = 16777216,
+		PR_RULE_COMMENT_STOP_PROCESSING = 33554432,
+		PR_RULE_COMMENT_MOVE_FLAGS = 67108864,
+		PR_RULE_COMMENT_SENT_ONLY = 134217728,
+		PR_RULE_COMMENT_DRAFTS_ONLY = 268435456,
+		PR_RULE_COMMENT_RECIPIENT_ONLY = 536870912,
+		PR_RULE_COMMENT_ATTACHMENT_ONLY = 1073741824,
+		PR_RULE_COMMENT_TASKS_ONLY = int.MinValue,
 	}
 }

@@ -37,5 +37,9 @@ namespace TordeLor.Component.Outlook.Native
 		/// Less than.
 		/// </summary>
 		RelopLt = 0,
+		// The Outlook component's (005) names.
+		Equal = RelopEq,
+		GreaterThanOrEqual = RelopGe,
+		LessThanOrEqual = RelopLe,
 	}
 }

@@ -25,5 +25,9 @@ namespace TordeLor.Component.Outlook.Native
 		/// Empty restriction.
 		/// </summary>
 		None = 0,
+		// The Outlook component's (005) names: received from, received up to, and all items.
+		ReceivedDate = DateFrom,
+		ReceivedDateEnd = DateTo,
+		AllItems = 4,
 	}
 }

@@ -10,6 +10,12 @@ namespace TordeLor.Component.Outlook.Native
   {
     private IOutlookStorageInfo _Storage;
 
+    public OutlookStorageException(IOutlookStorageInfo storage, string message)
+      : base(message)
+    {
+      _Storage = storage;
+    }
+
     public IOutlookStorageInfo Storage
     {
       get { return _Storage; }
