@@ -255,7 +255,7 @@ namespace TordeLor.Common
 				return false;
 
 			VersionEx appVersion;
-			VersionEx.TryParse("0.0.0.*", out appVersion);
+			VersionEx.TryParse(Globals.ProductVersion, out appVersion);
 
 			if (version.Major == appVersion.Major)
 				return version.Minor == appVersion.Minor;

@@ -28,7 +28,7 @@ namespace TordeLor.Tests.Controls
 			string path = Path.Combine(folder, file + "." + Globals.Extension.Schema);
 			using (var schema = new SchemaFile(path))
 			{
-				schema.UpdateMetadata(new DataCollection { { "1566815417", name }, { "1566815435", new VersionEx { Build = 1 } }, { "1566815299", "About " + name } }, null);
+				schema.UpdateMetadata(new DataCollection { { "1566815417", name }, { "1566815435", new VersionEx { Major = 2, Minor = 3, Build = 1 } }, { "1566815299", "About " + name } }, null);
 				schema.Save();
 			}
 			return path;

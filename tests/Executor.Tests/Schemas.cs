@@ -39,7 +39,7 @@ namespace TordeLor.Tests.Executor
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			using (SchemaFile file = SchemaFile.Open(path))
 			{
-				file.UpdateMetadata(new DataCollection { { StorageFile.DataId, Guid.NewGuid().ToString() }, { StorageFile.DataName, "Limit check" }, { StorageFile.DataVersion, new VersionEx() } }, null);
+				file.UpdateMetadata(new DataCollection { { StorageFile.DataId, Guid.NewGuid().ToString() }, { StorageFile.DataName, "Limit check" }, { StorageFile.DataVersion, new VersionEx { Major = 2, Minor = 3 } } }, null);
 				file.UpdateNative(native, null);
 				file.UpdateExternals(new SchemaExternals { new SchemaExternals.External { Name = "Limit" } }, null);
 				file.Save();
