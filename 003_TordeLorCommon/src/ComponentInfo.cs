@@ -10,6 +10,11 @@ namespace TordeLor.Common
 	{
 		private static List<ComponentInfo> components;
 
+		/// <summary>
+		/// The key, under a component's settings key, that holds the settings of its runs.
+		/// </summary>
+		public const string RegistryFileName = "Settings";
+
 		private bool isInitialized;
 		private Assembly controlAssembly;
 

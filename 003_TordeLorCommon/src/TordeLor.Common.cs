@@ -27,7 +27,12 @@ namespace TordeLor.Common
 		None = 0x00,
 		SupportsExecutor = 0x01,
 		HasIteratedControl = 0x02,
-		HasStandaloneControl = 0x04
+		HasStandaloneControl = 0x04,
+		// The names a component (Outlook's) gives the same flags: runs in the executor, selects
+		// what a schema iterates, and has a control of its own.
+		Main = SupportsExecutor,
+		Source = HasIteratedControl,
+		Target = HasStandaloneControl
 	}
 	public enum OptionValueType
 	{

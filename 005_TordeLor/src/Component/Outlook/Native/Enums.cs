@@ -2,6 +2,8 @@ using System;
 
 namespace TordeLor.Component.Outlook.Native
 {
+    // Repeats 002's enum of the same name (built there).
+#if REPEATS_002
     [System.Runtime.InteropServices.ComVisible(true)]
     [System.Runtime.InteropServices.Guid("64019063-5EE8-461E-87BF-053589099D0D")]
     public enum OutlookPriority
@@ -10,6 +12,7 @@ namespace TordeLor.Component.Outlook.Native
 		Normal = 0,		
 		Urgent = 1
 	}
+#endif
 
     [System.Runtime.InteropServices.ComVisible(true)]
     [System.Runtime.InteropServices.Guid("1BA124B5-0689-49D3-AD3A-AF49D6648F36")]
@@ -83,6 +86,8 @@ namespace TordeLor.Component.Outlook.Native
         Loose = 0x00040000
     }
 
+    // Repeats 002's enum of the same name (built there).
+#if REPEATS_002
     [System.Runtime.InteropServices.ComVisible(true)]
     [System.Runtime.InteropServices.Guid("E2A5A795-C8CA-4C22-AD17-85EB96732B30")]
     public enum OutlookRestrictionRelop
@@ -95,7 +100,10 @@ namespace TordeLor.Component.Outlook.Native
         RelopNe = 0x00000005,
         RelopRe = 0x00000006
     }
+#endif
 
+    // Repeats 002's enum of the same name (built there).
+#if REPEATS_002
     [System.Runtime.InteropServices.ComVisible(true)]
     [System.Runtime.InteropServices.Guid("EA5D505B-57EB-4AC9-95A2-E410596711A6")]
     public enum OutlookRestrictionType
@@ -112,7 +120,10 @@ namespace TordeLor.Component.Outlook.Native
         Sub = 0x00000009,
         Comment = 0x0000000A
     }
+#endif
 
+    // Repeats 002's enum of the same name (built there).
+#if REPEATS_002
     [System.Runtime.InteropServices.Guid("089660D2-A633-46E8-9AA2-1C9DFB025588")]
     [System.Runtime.InteropServices.ComVisible(true)]
     public enum OutlookRuleType
@@ -120,6 +131,7 @@ namespace TordeLor.Component.Outlook.Native
         Rule,
         Utility
     }
+#endif
 
     [System.Runtime.InteropServices.ComVisible(true)]
     [System.Runtime.InteropServices.Guid("C7C73E54-02B4-49BE-B618-83F6603312CB")]
@@ -131,6 +143,8 @@ namespace TordeLor.Component.Outlook.Native
 		Confidential = 3
 	}
 
+    // Repeats 002's enum of the same name (built there).
+#if REPEATS_002
     [System.Runtime.InteropServices.ComVisible(true)]
     [System.Runtime.InteropServices.Guid("237288D7-E890-471C-BDF2-AB15A1DB4467")]
     public enum OutlookStorageEvent
@@ -141,7 +155,10 @@ namespace TordeLor.Component.Outlook.Native
 		FolderMoved,		
 		FolderCopied
 	}
+#endif
 
+    // Repeats 002's enum of the same name (built there).
+#if REPEATS_002
     [System.Runtime.InteropServices.Guid("646746B6-6CA9-4F5F-94A9-C799B7356AF3")]
     [System.Runtime.InteropServices.ComVisible(true)]
     public enum OutlookStorageType
@@ -151,6 +168,7 @@ namespace TordeLor.Component.Outlook.Native
         Storage,
         Folder
     }
+#endif
 
     [System.Runtime.InteropServices.ComVisible(true)]
     [System.Runtime.InteropServices.Guid("DCA98FBB-E52E-4253-9BAC-2AFB44C95A7B")]
@@ -178,6 +196,8 @@ namespace TordeLor.Component.Outlook.Native
         Forminfo = 12
     }
 
+    // Repeats 002's enum of the same name (built there).
+#if REPEATS_002
     [System.Runtime.InteropServices.ComVisible(true)]
     [System.Runtime.InteropServices.Guid("83BE2FC5-A0B9-48B0-B19A-7EC9ACD71612")]
     public enum OutlookVersion
@@ -197,6 +217,7 @@ namespace TordeLor.Component.Outlook.Native
         Version19,
         Version20
 	}
+#endif
 
     [System.Flags]
     [System.Runtime.InteropServices.Guid("42837C0F-CA52-4CBA-9D7B-B63CFC14CF72")]

@@ -4,6 +4,8 @@ using System;
 using System.Runtime.InteropServices;
 using TordeLor.Common;
 
+// Repeats 002's type of the same name (built there).
+#if REPEATS_002
 /// <summary>Тип элемента адресной книги Exchange</summary>
 [ComVisible(true)]
 [Guid("6852B43E-05FA-4022-A3F9-3102E81C7A26")]
@@ -22,6 +24,7 @@ public enum ExchangeABInfoType : int
     OneOffUser = 258,
     Search = 512,
 }
+#endif
 
 /// <summary>Элемент отображения прогресса</summary>
 [ComVisible(true)]
@@ -36,6 +39,8 @@ public interface INativeProgressControl
     void Delete();
 }
 
+// Repeats 002's type of the same name (built there).
+#if REPEATS_002
 /// <summary>Контекст выполнения</summary>
 [Guid("648682B5-133A-45F5-BED3-BE0BF50F5BBD")]
 [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
@@ -55,7 +60,10 @@ public interface IOutlookExecutionContext
     void SetNativeMessage([MarshalAs(UnmanagedType.IUnknown)] object nativeMessage);
     IOutlookExecutionContext Clone();
 }
+#endif
 
+// Repeats 002's type of the same name (built there).
+#if REPEATS_002
 /// <summary>Настройка со стороны надстройки</summary>
 [Guid("E65B13C3-977B-458a-8B84-748DD5035C3C")]
 [ComVisible(true)]
@@ -83,7 +91,10 @@ public interface IOutlookNativeSetup
     IOutlookExecutionContext CreateExecutionContext();
     IOutlookPropertyPage CreatePropertyPage();
 }
+#endif
 
+// Repeats 002's type of the same name (built there).
+#if REPEATS_002
 /// <summary>Страница свойств</summary>
 [ComVisible(true)]
 [Guid("0006307E-0000-0000-C000-000000000046")]
@@ -97,6 +108,7 @@ public interface IOutlookPropertyPage
     void Apply();
     void GetPageInfo(ref string helpFile, ref int helpContext);
 }
+#endif
 
 /// <summary>Настройка доступа</summary>
 [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]

@@ -10,7 +10,7 @@ namespace TordeLor.Engine.Component.Outlook
         public static object CreateListObject(IEnumerable src, ComCleaner cc)
         {
             object o = null;
-            IList lst = ListObject.CreateNative(null);
+            IList lst = (IList)ListObject.CreateNative(null);
 
             if (src != null)
                 foreach (object item in src)
@@ -25,7 +25,7 @@ namespace TordeLor.Engine.Component.Outlook
         public static object CreateListObject(IEnumerable src)
         {
             object o = null;
-            IList lst = ListObject.CreateNative(null);
+            IList lst = (IList)ListObject.CreateNative(null);
 
             if (src != null)
                 foreach (object item in src)
@@ -40,7 +40,7 @@ namespace TordeLor.Engine.Component.Outlook
         public static object CreateListVariant(IEnumerable src)
         {
             object o = null;
-            IList lst = ListObject.CreateNative(null);
+            IList lst = (IList)ListObject.CreateNative(null);
 
             if (src != null)
                 foreach (object item in src)

@@ -311,15 +311,17 @@ namespace TordeLor.Engine.Component.Outlook
 
         #endregion
 
+        // A selection's states as OutlookItemsConverter reads them: Mixed is the folder alone,
+        // Checked the folder with its subfolders, Indeterminate only its subfolders.
         private void FillFromRule(IOutlookRule rule, IOutlookCheckItem folder)
         {
-            if (folder.CheckState == OutlookCheckState.Checked
-                || folder.CheckState == OutlookCheckState.GrayChecked
-                || folder.CheckState == OutlookCheckState.GrayCheckedGrayed)
+            if (folder.CheckState == OutlookCheckState.Mixed
+                || folder.CheckState == OutlookCheckState.Checked
+                || folder.CheckState == OutlookCheckState.Indeterminate)
             {
                 if (folder.FolderType == OutlookFolderType.UnknownImap)
                 {
-                    if (folder.CheckState == OutlookCheckState.GrayChecked || folder.CheckState == OutlookCheckState.GrayCheckedGrayed)
+                    if (folder.CheckState == OutlookCheckState.Checked || folder.CheckState == OutlookCheckState.Indeterminate)
                         FillFromAllStorages(rule);
                 }
                 else if (folder.FolderType == OutlookFolderType.Oulook)
@@ -336,7 +338,7 @@ namespace TordeLor.Engine.Component.Outlook
                         IOutlookStorageInfo storage = FolderLoader.GetStorageFromId(checkFolder.Store);
                         Dictionary<IOutlookFolderInfo, bool> storageFolders = this.FillFromStorage(rule, storage, false);
 
-                        FillFromFolder(rule, checkFolder, storageFolders, folder.CheckState == OutlookCheckState.GrayChecked || folder.CheckState == OutlookCheckState.GrayCheckedGrayed, folder.CheckState != OutlookCheckState.GrayCheckedGrayed);
+                        FillFromFolder(rule, checkFolder, storageFolders, folder.CheckState == OutlookCheckState.Checked || folder.CheckState == OutlookCheckState.Indeterminate, folder.CheckState != OutlookCheckState.Indeterminate);
                     }
                 }
             }
@@ -356,6 +358,7 @@ namespace TordeLor.Engine.Component.Outlook
 
                 switch (rule.IteratedType)
                 {
+                    case OutlookItemType.Item:
                     case OutlookItemType.Mail:
                     case OutlookItemType.Appointment:
                     case OutlookItemType.Contact:
@@ -461,6 +464,7 @@ namespace TordeLor.Engine.Component.Outlook
             {
                 switch (rule.IteratedType)
                 {
+                    case OutlookItemType.Item:
                     case OutlookItemType.Mail:
                     case OutlookItemType.Appointment:
                     case OutlookItemType.Contact:

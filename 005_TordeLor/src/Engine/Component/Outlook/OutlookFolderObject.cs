@@ -6,10 +6,8 @@ using System.Collections.Generic;
 
 using TordeLor.Component.Outlook;
 using TordeLor.Component.Outlook.Native;
-using TordeLor.Component.Outlook.Operation;
 using TordeLor.Common;
 using TordeLor.Engine;
-using TordeLor.Engine.Operation;
 
 #endregion
 

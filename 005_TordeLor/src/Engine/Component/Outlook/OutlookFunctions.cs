@@ -29,7 +29,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			var oAttachmentO = function.GetParameter("Attachment").Value;
 			var oAttachment = (IOutlookAttachment)oAttachmentO.Native;
 			oAttachment.Delete();
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(1, "Permanently", true, typeof(BooleanObject))]
@@ -40,7 +40,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			if (folder.IsDeleted) throw new Exception("Folder is already deleted");
 			var force = (bool)function.GetParameter("Permanently").Value.Native;
 			OutlookExecutor.Logon.FolderLoader.DeleteFolder(folder, force);
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(0, "Storage", ParameterFlags.None, typeof(OutlookFolderObject))]
@@ -51,7 +51,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			var path = OutlookExecutor.Logon.FolderLoader.RemoveStorage(storage);
 			var pathO = function.GetParameter("Path").Value;
 			if (pathO != null) pathO.Native = path;
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(1, "Immediately", true, typeof(BooleanObject))]
@@ -64,7 +64,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			var item = (IOutlookItem)itemO.Native;
 			if (force) OutlookExecutor.Logon.ItemLoader.DeleteItem(item, null, permanently);
 			else item.Delete(permanently);
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(1, "Folder", ParameterFlags.None, typeof(OutlookFolderObject))]
@@ -81,7 +81,7 @@ namespace TordeLor.Engine.Component.Outlook {
 				item.DeletedFolder = folder;
 				item.Delete(false);
 			}
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(0, "Item", ParameterFlags.None, typeof(OutlookItemObject))]
@@ -90,7 +90,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			var item = (IOutlookItem)function.GetParameter("Item").Value.Native;
 			var folder = (IOutlookFolderInfo)function.GetParameter("Folder").Value.Native;
 			OutlookExecutor.Logon.FolderLoader.CopyItem(item, folder, false);
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(1, "Folder", ParameterFlags.None, typeof(OutlookFolderObject))]
@@ -113,14 +113,14 @@ namespace TordeLor.Engine.Component.Outlook {
 				}
 			}
 			else OutlookExecutor.Logon.FolderLoader.CopyItem(item, folder, false);
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter("Item", ParameterFlags.None, typeof(OutlookItemObject))]
 		public static ConnectorType AbortSubmit(FunctionBlock function) {
 			var item = (IOutlookItem)function.GetParameter("Item").Value.Native;
 			OutlookExecutor.Logon.ItemLoader.AbortSubmit(item);
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(0, "Item", ParameterFlags.None, typeof(OutlookItemObject))]
@@ -129,7 +129,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			var item = (IOutlookItem)function.GetParameter("Item").Value.Native;
 			var account = (IOutlookAccountInfo)function.GetParameter("Account").Value.Native;
 			OutlookExecutor.Logon.ItemLoader.SendItem(item, account);
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(0, "Source", ParameterFlags.None, typeof(OutlookFolderObject))]
@@ -140,14 +140,14 @@ namespace TordeLor.Engine.Component.Outlook {
 			var dest = (IOutlookFolderInfo)((OutlookFolderObject)function.GetParameter("Destination").Value).Native;
 			var move = (bool)function.GetParameter("Move").Value.Native;
 			OutlookExecutor.Logon.FolderLoader.CopyItems(source, dest, move);
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter("Version", ParameterFlags.Output, typeof(NumericObject))]
 		public static ConnectorType GetOutlookVersion(FunctionBlock function) {
 			var modeO = (NumericObject)function.GetParameter("Version").Value;
 			modeO.Native = (decimal)(int)OutlookExecutor.Logon.Version;
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(0, "Path", ParameterFlags.None, typeof(FilenameObject))]
@@ -163,7 +163,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			att.DisplayName = name; att.FileName = Path.GetFileName(path);
 			att.FilePath = path; att.Method = OutlookAttachmentMethod.ByReference;
 			attO.Native = att;
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter("Item", ParameterFlags.None, typeof(OutlookItemObject))]
@@ -171,7 +171,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			var itemO = (OutlookItemObject)function.GetParameter("Item").Value;
 			var item = (IOutlookItem)itemO.Native;
 			item.ObjectProperties.LoadAll();
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(0, "Data", ParameterFlags.None, typeof(DataObject), typeof(StringObject))]
@@ -185,7 +185,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			var item = OutlookExecutor.Logon.ItemLoader.OpenItem(array, type);
 			if (item == null) throw new Exception("Data doesn't represent the proper item type");
 			itemO.Native = item;
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(0, "Item", ParameterFlags.None, typeof(OutlookItemObject))]
@@ -197,7 +197,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			var dataO = (DataObject)function.GetParameter("Data").Value;
 			var item = (IOutlookItem)itemO.Native;
 			dataO.Native = OutlookExecutor.Logon.ItemLoader.CreateMsgFromItem(item, unicode);
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(1, "Data", ParameterFlags.None, typeof(DataObject))]
@@ -208,7 +208,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			var msg = (IOutlookItem)msgO.Native;
 			OutlookExecutor.Logon.ItemLoader.CreateItemFromMsg(msg, (DataStream)dataO.Native);
 			msgO.Native = msg;
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(2, "Show", ParameterFlags.None, typeof(BooleanObject))]
@@ -219,7 +219,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			var index = (NumericObject)function.GetParameter("Index").Value;
 			var show = (BooleanObject)function.GetParameter("Show").Value;
 			OutlookExecutor.Logon.AddressLoader.SetEmailVisibility((IOutlookItem)item.Native, (int)(decimal)index.Native, (bool)show.Native);
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter("Item", ParameterFlags.None, typeof(OutlookItemObject))]
@@ -227,7 +227,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			var itemO = function.GetParameter("Item").Value;
 			var item = (IOutlookItem)itemO.Native;
 			OutlookExecutor.Logon.ItemLoader.FreeItem(item);
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(0, "Parent", ParameterFlags.None, typeof(OutlookStorageObject), typeof(OutlookFolderObject))]
@@ -243,7 +243,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			else if (parentO is OutlookStorageObject) {
 				countO.Native = (decimal)OutlookExecutor.Logon.FolderLoader.GetStorageItemsCount((IOutlookStorageInfo)parentO.Native);
 			}
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(0, "Parent", ParameterFlags.None, typeof(OutlookStorageObject), typeof(OutlookFolderObject))]
@@ -259,7 +259,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			else if (parentO is OutlookStorageObject) {
 				sizeO.Native = (decimal)OutlookExecutor.Logon.FolderLoader.GetStorageItemsSize((IOutlookStorageInfo)parentO.Native);
 			}
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(0, "Parent", ParameterFlags.None, typeof(OutlookStorageObject), typeof(OutlookFolderObject))]
@@ -281,7 +281,7 @@ namespace TordeLor.Engine.Component.Outlook {
 				folderO.Native = OutlookExecutor.Logon.FolderLoader.CreateOpenFolderInfo((IOutlookStorageInfo)parentO.Native, pathO, typeO, create);
 			}
 			if (folderO.IsNativeNull) throw new Exception("Could not create or open folder");
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(2, "Name", ParameterFlags.None, typeof(StringObject))]
@@ -305,7 +305,7 @@ namespace TordeLor.Engine.Component.Outlook {
 				folderO.Native = OutlookExecutor.Logon.FolderLoader.CreateOpenFolderInfo((IOutlookStorageInfo)parentO.Native, names, types, create);
 			}
 			if (folderO.IsNativeNull) throw new Exception("Folder/item " + nameO + " doesn't exist.");
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(0, "Path", ParameterFlags.Preset, typeof(StringObject))]
@@ -316,7 +316,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			var folder = OutlookExecutor.Logon.FolderLoader.GetFolderFromPath(pathO, null, false);
 			if (folder == null) throw new Exception("Folder doesn't exist");
 			folderO.Native = folder;
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(1, "Path", "", typeof(FilenameObject))]
@@ -331,7 +331,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			var unicode = (bool)function.GetParameter("Unicode").Value.Native;
 			var storageO = (OutlookStorageObject)function.GetParameter("Storage").Value;
 			storageO.Native = OutlookExecutor.Logon.FolderLoader.CreateOpenStorageInfo(sourceO, pathO, passwordO, unicode);
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(1, "Parent", ParameterFlags.None, typeof(OutlookFolderObject))]
@@ -455,7 +455,7 @@ namespace TordeLor.Engine.Component.Outlook {
 				dstDat.Write(pat1, 0, pat1.Length);
 				dstDat.Write(buf, 0, buf.Length);
 				dstDat.Write(tempDat, -1);
-				return ConnectorType.Next;
+				return ConnectorType.Output;
 			}
 		}
 
@@ -488,13 +488,13 @@ namespace TordeLor.Engine.Component.Outlook {
 		[Parameter(1, "Limitations", "", typeof(StringObject))]
 		[Parameter(0, "Count", ParameterFlags.None, typeof(NumericObject))]
 		public static ConnectorType Trial(FunctionBlock function) {
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 
 		[Parameter(1, "Limitations", "", typeof(StringObject))]
 		[Parameter(0, "Count", ParameterFlags.None, typeof(NumericObject))]
 		public static ConnectorType Trial2(FunctionBlock function) {
-			return ConnectorType.Next;
+			return ConnectorType.Output;
 		}
 	}
 }

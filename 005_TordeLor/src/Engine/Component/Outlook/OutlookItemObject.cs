@@ -58,7 +58,7 @@ namespace TordeLor.Engine.Component.Outlook
 
         protected static object GetProperties(BaseObject obj)
         {
-            return ((IOutlookItemObject)OutlookItemObject.Item(obj.Parent)).ObjectProperties.ObjectDictionary;
+            return OutlookItemObject.Item(obj.Parent).ObjectProperties.ObjectDictionary;
         }
 
         protected static void SetProperties(BaseObject objParent, BaseObject newValue)
@@ -134,7 +134,7 @@ namespace TordeLor.Engine.Component.Outlook
         protected static object GetTask(BaseObject obj)
         {
             IOutlookItem item = OutlookItemObject.Item(obj.Parent);
-            if (item.ItemType != OutlookItemType.TaskRequest)
+            if (item.ItemType != OutlookItemType.Task)
             {
                 throw new ErrorObject.Exception(new Exception("Current item isn't task"));
             }

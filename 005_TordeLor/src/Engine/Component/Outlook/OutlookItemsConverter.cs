@@ -64,7 +64,7 @@ namespace TordeLor.Engine.Component.Outlook
 							OutlookCheckItem outlookCheckItem = item3;
 							if (flag)
 							{
-								outlookCheckItem.AppendPath(null, null, OutlookFolderType.File, OutlookItemType.Message);
+								outlookCheckItem.AppendPath(null, null, OutlookFolderType.File, OutlookItemType.Message, 0);
 							}
 							else
 							{
@@ -85,7 +85,7 @@ namespace TordeLor.Engine.Component.Outlook
 								}
 								else if (logon != null)
 								{
-									List<IOutlookStorageInfo> allStorages = logon.FolderLoader.GetAllStorages(flagUpdate: false);
+									List<IOutlookStorageInfo> allStorages = logon.FolderLoader.GetAllStorages(false);
 									foreach (IOutlookStorageInfo item5 in allStorages)
 									{
 										array[0] = item5.PathName + '*';
@@ -315,7 +315,7 @@ namespace TordeLor.Engine.Component.Outlook
 						continue;
 					}
 					currentStorage = EnirchStorage(logon, currentStorage, outlookCheckItem2);
-					outlookCheckItem2.AppendPath(name, text2, outlookFolderType, outlookItemType);
+					outlookCheckItem2.AppendPath(name, text2, outlookFolderType, outlookItemType, 0);
 					continue;
 				}
 				ushort uniqueId = 0;

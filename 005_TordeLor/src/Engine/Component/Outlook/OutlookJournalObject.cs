@@ -1,7 +1,5 @@
-using TordeLor.Application;
 using TordeLor.Common;
 using TordeLor.Component.Outlook.Native;
-using TordeLor.Engine.Properties;
 
 namespace TordeLor.Engine.Component.Outlook
 {

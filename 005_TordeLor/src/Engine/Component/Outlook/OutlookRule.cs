@@ -78,7 +78,18 @@ namespace TordeLor.Engine.Component.Outlook
             { "tasks",          OutlookItemType.Tasks },
 			{ "recipient",      OutlookItemType.Recipient },
 			{ "attachment",     OutlookItemType.Attachment },
-            { "journal",        OutlookItemType.Journal }
+            { "journal",        OutlookItemType.Journal },
+			// A schema's input is the name of the component's iterator type it takes.
+			{ "outlookstorageobject",     OutlookItemType.Storage },
+			{ "outlookfolderobject",      OutlookItemType.Folder },
+			{ "outlookitemobject",        OutlookItemType.Item },
+			{ "outlookmessageobject",     OutlookItemType.Mail },
+			{ "outlookcontactobject",     OutlookItemType.Contact },
+			{ "outlookappointmentobject", OutlookItemType.Appointment },
+			{ "outlooktaskobject",        OutlookItemType.Task },
+			{ "outlookjournalobject",     OutlookItemType.Journal },
+			{ "outlooknoteobject",        OutlookItemType.Note },
+			{ "outlookaddressobject",     OutlookItemType.Address }
 		};
 
         static Dictionary<string, OutlookManualFlags> fRulePlacementMap = new Dictionary<string, OutlookManualFlags>()
@@ -771,8 +782,9 @@ namespace TordeLor.Engine.Component.Outlook
 
         public static OutlookItemType GetIteratedType(string input)
         {
-            if (input == null)
-                return OutlookItemType.None;
+            // A schema without input is a utility, which the planners know as Unknown.
+            if (String.IsNullOrEmpty(input))
+                return OutlookItemType.Unknown;
 
             string key = input.ToLower();
             return fIteratedTypeMap[key];

@@ -1,7 +1,6 @@
  namespace TordeLor.Engine.Component.Outlook
  {
     using TordeLor.Component.Outlook.Native;
- using TordeLor.Common.Connectivity;
      using TordeLor.Engine.Component.Outlook;
     using TordeLor.Common;
  

@@ -98,7 +98,7 @@ namespace TordeLor.Component.Outlook.Properties
 			// Resolve registry file path and open key
 			string keyName;
 			var root = RegistryHelper.GetBaseKeyFromKeyName(registryFilePath, out keyName);
-			var key = root.OpenSubKey(keyName, true);
+			var key = root.CreateSubKey(keyName);
 
 			if (key != null)
 			{
@@ -107,6 +107,8 @@ namespace TordeLor.Component.Outlook.Properties
 				key.SetEnum<Tracer.Mode>(Tag.LogMode, LogMode);
 				key.SetGuid(Tag.LastGroupId, LastGroupId);
 				key.SetGuid(Tag.LastUtilityId, LastUtilityId);
+				key.SetStrings(Tag.SchemaFolders, SchemaFolders);
+				key.SetStrings(Tag.LibraryFolders, LibraryFolders);
 
 				key.Close();
 			}
@@ -121,7 +123,7 @@ namespace TordeLor.Component.Outlook.Properties
 			// Resolve registry file path and open key
 			string keyName;
 			var root = RegistryHelper.GetBaseKeyFromKeyName(registryFilePath, out keyName);
-			var key = root.OpenSubKey(keyName, true);
+			var key = root.CreateSubKey(keyName);
 
 			if (key != null)
 			{

@@ -65,8 +65,9 @@ namespace TordeLor.Component.Outlook.Properties
           // Path to a schema, e.g. "c:\schemas\my-schema.xml"
           new CliParameter(CliTag.SchemaFilePath, typeof(string), ResourceStrings.CliSchemaFilePath),
 
-          // References to other schemas, "SchemaIds=000000:Utility,111111:Map"
+          // Outlook objects to run over: folder selections, or addresses for a schema that takes addresses
           new CliParameter(CliTag.Object, typeof(string[]), ResourceStrings.CliObject),
+          // Entry ids of single items in the one folder Object gives
           new CliParameter(CliTag.ObjectId, typeof(string[]), ResourceStrings.CliObjectId),
 
           // Directory paths where system schemas may be found. e.g "SystemSchemas=c:\schemas\system\Outlook.09"
@@ -88,7 +89,7 @@ namespace TordeLor.Component.Outlook.Properties
 
     public override IComponentPropertiesControl CreateControl(string iterator, Platform platform, bool combined = false)
     {
-      if (LoadControlAssembly("TordeLor.Outlook.TordeLor.Component." + Id + ".Control." + platform.ToString() + ",TordeLor.Component.Outlook"))
+      if (LoadControlAssembly("TordeLor.Component." + Id + ".Controls." + platform.ToString() + ".dll"))
       {
         var types = this.ControlAssembly.GetExportedTypes();
         var type = Array.Find(types, delegate (Type type_) { return type_.GetInterface(typeof(IComponentControlFactory).Name) != null; });
