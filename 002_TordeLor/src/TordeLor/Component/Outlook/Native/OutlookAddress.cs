@@ -104,7 +104,7 @@ namespace TordeLor.Component.Outlook.Native {
                 eml,
                 displayName;
 
-            IOutlookProperty pID = this._Properties.GetProperty(EntryIdTagId);
+            IOutlookProperty pID = this._Properties.GetProperty(EntryIdTag);
 
             // Rebuilds only an entry ID that has already been loaded or set; an uninitialized one
             // is built on demand by the EntryId getter instead.
@@ -526,8 +526,8 @@ namespace TordeLor.Component.Outlook.Native {
         /// <include file='.\..\Documents\XmlComments.xml' path='/OutlookComponent/OutlookItemNativeObject[@name="OutlookItemNativeObject"]/items/*[@name="_OVERLOADED_PropTag_Dynamic_Get"]' />
         public virtual uint TypeTag {
             // The properties above read tags through these virtual getters, so a derived class can
-            // map them to other tags. RecreateEntryID, CopyPropertiesTo and some GetProperty calls
-            // use the static IDs directly, so an override does not reach them.
+            // map them to other tags. CopyPropertiesTo uses the static IDs directly, so an override
+            // does not reach it.
             get {
                 return TypeTagId;
             }

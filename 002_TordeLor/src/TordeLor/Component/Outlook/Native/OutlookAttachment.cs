@@ -89,21 +89,20 @@ namespace TordeLor.Component.Outlook.Native
         public virtual string FilePath
         {
             // Embedded messages have no path, so the getter returns empty and the setter does
-            // nothing. Link methods read another tag; other methods use the same tag that FileName
-            // uses.
+            // nothing. Link methods read the long path name; other methods the path name.
             get
             {
                 if (IsMessage)
                 {
                     return string.Empty;
                 }
-                return GetValidStringProp((IsLink ? ((uint)0x370d001fu) : ((uint)0x3707001fu)), ref _FilePath);
+                return GetValidStringProp((IsLink ? ((uint)0x370d001fu) : ((uint)0x3708001fu)), ref _FilePath);
             }
             set
             {
                 if (!IsMessage)
                 {
-                    SetValidStringProp((IsLink ? ((uint)0x370d001fu) : ((uint)0x3707001fu)), ref _FilePath, value);
+                    SetValidStringProp((IsLink ? ((uint)0x370d001fu) : ((uint)0x3708001fu)), ref _FilePath, value);
                 }
             }
         }
@@ -256,7 +255,7 @@ namespace TordeLor.Component.Outlook.Native
                if (_Method != OutlookAttachmentMethod.EmbededMessage)
                {
                    SetValidStringProp(0x3707001fu, ref _FileName, _FileName);
-                   SetValidStringProp((IsLink ? ((uint)0x370d001fu) : ((uint)0x3707001fu)), ref _FilePath, _FilePath);
+                   SetValidStringProp((IsLink ? ((uint)0x370d001fu) : ((uint)0x3708001fu)), ref _FilePath, _FilePath);
                    if (_Method == OutlookAttachmentMethod.ByValue)
                    {
                        _Content = SetValidLongBinaryProp(0x37010102u, ref _Content, _Content);

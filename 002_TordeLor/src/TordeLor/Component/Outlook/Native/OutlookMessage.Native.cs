@@ -22,6 +22,8 @@ namespace TordeLor.Component.Outlook.Native
         const uint PR_HTML = 0x10130102;
         const uint PR_NATIVE_BODY_INFO = 0x10160003;
         const uint PR_MESSAGE_DELIVERY_TIME = 0x0E060040;
+        const uint PR_REPLY_RECIPIENT_ENTRIES = 0x004F0102;
+        const uint PR_REPLY_RECIPIENT_NAMES = 0x0050001F;
         const int MAPI_TO = 1;
         const int MAPI_CC = 2;
         const int MAPI_BCC = 3;
@@ -143,7 +145,10 @@ namespace TordeLor.Component.Outlook.Native
             get { return ReplyTo; }
             set
             {
-                Utils.SafeSet(ref _ReplyTo, value ?? new List<IOutlookAddress>());
+                List<IOutlookAddress> copy = value == null ? new List<IOutlookAddress>() : new List<IOutlookAddress>(value);
+                CollectAllRecipients();
+                Utils.SafeSet(ref _ReplyTo, copy);
+                _IsReplyToDirty = true;
                 IsRecipientsDirty = true;
             }
         }
@@ -158,8 +163,11 @@ namespace TordeLor.Component.Outlook.Native
             }
         }
 
+        private bool _IsReplyToDirty;
+
         /// <summary>
-        /// Reads the recipient table once into the To, Cc and Bcc lists.
+        /// Reads the recipient table once into the To, Cc and Bcc lists, and the reply-to
+        /// addresses into ReplyTo.
         /// </summary>
         internal unsafe void CollectAllRecipients()
         {
@@ -201,11 +209,73 @@ namespace TordeLor.Component.Outlook.Native
                 }
                 Mapi32.FreeProws(rows);
             }
+            _ReplyTo = ReadReplyTo((IMAPIProp*)message);
+            _IsReplyToDirty = false;
             _recipientsLoaded = true;
         }
 
         /// <summary>
-        /// Writes the To, Cc and Bcc lists back as the message's whole recipient table.
+        /// The reply-to addresses, kept as a flat entry list of their entry ids
+        /// (PR_REPLY_RECIPIENT_ENTRIES: count, size, then each entry id's size and bytes padded
+        /// to four bytes).
+        /// </summary>
+        unsafe List<IOutlookAddress> ReadReplyTo(IMAPIProp* native)
+        {
+            List<IOutlookAddress> result = new List<IOutlookAddress>();
+            byte[] list = null;
+            OutlookAddressLoader loader = _Logon == null ? null : _Logon.AddressLoader as OutlookAddressLoader;
+            if (native == null || loader == null || Module1.goa(native, PR_REPLY_RECIPIENT_ENTRIES, ref list) < 0 || list.Length < 8)
+            {
+                return result;
+            }
+            int count = BitConverter.ToInt32(list, 0);
+            for (int i = 0, offset = 8; i < count && offset + 4 <= list.Length; i++)
+            {
+                byte[] entryId = new byte[BitConverter.ToInt32(list, offset)];
+                Array.Copy(list, offset + 4, entryId, 0, entryId.Length);
+                offset += 4 + ((entryId.Length + 3) & ~3);
+                IOutlookAddress address = loader.CreateAddressFromEntryId(entryId);
+                if (address != null)
+                {
+                    address.Properties.Init(OutlookAddress.RecipientTypeTagId, (int)OutlookAddressType.ReplyTo);
+                    result.Add(address);
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Writes the ReplyTo list as the reply-to entry ids and names (joined by ';').
+        /// </summary>
+        unsafe int UpdateReplyTo(IMAPIProp* native)
+        {
+            List<IOutlookAddress> addresses = _ReplyTo == null ? new List<IOutlookAddress>() : _ReplyTo.FindAll(a => !a.IsDeleted);
+            _IsReplyToDirty = false;
+            if (addresses.Count == 0)
+            {
+                Module1.DeleteProp(native, PR_REPLY_RECIPIENT_ENTRIES);
+                return Module1.DeleteProp(native, PR_REPLY_RECIPIENT_NAMES);
+            }
+            List<byte> list = new List<byte>(BitConverter.GetBytes(addresses.Count));
+            list.AddRange(new byte[4]);
+            List<string> names = new List<string>();
+            foreach (IOutlookAddress address in addresses)
+            {
+                byte[] entryId = address.EntryId ?? address.OneOffEntryId ?? new byte[0];
+                list.AddRange(BitConverter.GetBytes(entryId.Length));
+                list.AddRange(entryId);
+                list.AddRange(new byte[((entryId.Length + 3) & ~3) - entryId.Length]);
+                names.Add(string.IsNullOrEmpty(address.DisplayName) ? address.Email : address.DisplayName);
+            }
+            byte[] data = list.ToArray();
+            BitConverter.GetBytes(data.Length - 8).CopyTo(data, 4);
+            int hr = Module1.SetBinaryProp(native, PR_REPLY_RECIPIENT_ENTRIES, data);
+            return hr < 0 ? hr : Module1.gqh(native, PR_REPLY_RECIPIENT_NAMES, string.Join(";", names));
+        }
+
+        /// <summary>
+        /// Writes the To, Cc and Bcc lists back as the message's whole recipient table, and the
+        /// ReplyTo list when it was set.
         /// </summary>
         internal unsafe void UpdateAllRecipients()
         {
@@ -244,6 +314,10 @@ namespace TordeLor.Component.Outlook.Native
             }
             int hr = message->ModifyRecipients(0, rows);
             Mapi32.FreeProws(rows);
+            if (hr >= 0 && _IsReplyToDirty)
+            {
+                hr = UpdateReplyTo((IMAPIProp*)message);
+            }
             if (hr < 0)
             {
                 DebugWriter.COMException(string.Format("{0}: failed", DebugWriter.GetPrefix(5)), hr);

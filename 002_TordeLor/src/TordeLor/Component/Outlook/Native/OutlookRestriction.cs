@@ -1,7 +1,8 @@
 /*
  * A filter for listing a folder's items: a list of simple conditions (received from or up to a
- * date, has attachments) that all must hold. Build turns it into a MAPI restriction tree in one
- * MAPI buffer, which the caller frees with MAPIFreeBuffer.
+ * date, has attachments) that all must hold; others (none, all items) filter nothing. Build
+ * turns it into a MAPI restriction tree in one MAPI buffer, which the caller frees with
+ * MAPIFreeBuffer.
  */
 using System;
 using System.Collections.Generic;
@@ -41,7 +42,7 @@ namespace TordeLor.Component.Outlook.Native
 		/// </summary>
 		internal unsafe _SRestriction* Build()
 		{
-			List<IOutlookRestrictionItem> items = _Items.FindAll(i => i.Type != OutlookRestrictionType.None);
+			List<IOutlookRestrictionItem> items = _Items.FindAll(i => i.Type == OutlookRestrictionType.DateFrom || i.Type == OutlookRestrictionType.DateTo || i.Type == OutlookRestrictionType.HasAttachments);
 			if (items.Count == 0)
 			{
 				return null;

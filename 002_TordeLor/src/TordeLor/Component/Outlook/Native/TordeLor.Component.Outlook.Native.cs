@@ -387,6 +387,7 @@ namespace TordeLor.Component.Outlook.Native
                     {
                         return true;
                     }
+                    parser.SkipLine();
                     count = parser.GetNextLine();
                 } while (count > 0);
             }
@@ -448,6 +449,7 @@ namespace TordeLor.Component.Outlook.Native
                             this.CreateEnternetHeader(buff, i);
                         }
                     }
+                    parser.SkipLine();
                     count = parser.GetNextLine();
                 } while (count > 0);
             }

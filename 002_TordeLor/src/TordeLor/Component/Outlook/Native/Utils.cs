@@ -211,6 +211,18 @@ namespace TordeLor.Component.Outlook.Native
 			// end of stream.
 			return (count > 0 ? counter : -1);
 		}
+		/// <summary>
+		/// Moves past the rest of the current line, its LF included, so the next GetNextLine
+		/// starts at the following line.
+		/// </summary>
+		public void SkipLine()
+		{
+			int chr;
+			do
+			{
+				chr = this.data.ReadByte();
+			} while (chr != -1 && chr != 10);
+		}
 		ulong current;
 		Common.DataStream data;
 	}
