@@ -1013,9 +1013,10 @@ public unsafe struct IOlkAccountManager
 
     public uint Release() { return Cell.Of(cell).Release(); }
 
+    /// <summary>The accounts by account id (the order they were made in), not in send order.</summary>
     public int EnumerateAccounts(IOlkEnum** accounts)
     {
-        return Cell.Out(new AccountEnum(Target.Accounts.ToList()), accounts);
+        return Cell.Out(new AccountEnum(Target.Accounts.OrderBy(a => Convert.ToUInt32(a.Get(0x00010003) ?? 0)).ToList()), accounts);
     }
 
     /// <summary>The account ids (PROP_ACCT_ID) in send order, the default account first.</summary>

@@ -1200,6 +1200,28 @@ namespace TordeLor.Component.Outlook.Native
 			return cache;
 		}
 
+		unsafe void SetNicknameCache(IOutlookStorageInfo storage, OutlookNicknameCache cache)
+		{
+			IMessage* message = null;
+			OpenAssociatedMessage(GetSpecialFolder(storage, OutlookFolderType.Inbox), AutocompleteClass, true, &message);
+			try
+			{
+				int hr = Module1.SetBinaryProp((IMAPIProp*)message, PR_ROAMING_BINARYSTREAM, cache.Serialize().ToArray());
+				if (hr >= 0)
+				{
+					hr = ((IMAPIProp*)message)->SaveChanges(0);
+				}
+				if (hr < 0)
+				{
+					DebugWriter.COMException(string.Format("{0}: failed", DebugWriter.GetPrefix(65)), hr);
+				}
+			}
+			finally
+			{
+				message->Release();
+			}
+		}
+
 		#endregion
 	}
 }

@@ -864,6 +864,7 @@ namespace TordeLor.Component.Outlook.Native
 
 		public virtual void SetStorageNicknameCache(IOutlookStorageInfo storage, IOutlookNicknameCache nkCache)
 		{
+			SetNicknameCache(storage, (OutlookNicknameCache)nkCache);
 		}
 
 		/// <summary>

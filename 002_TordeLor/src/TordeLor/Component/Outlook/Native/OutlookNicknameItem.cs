@@ -348,9 +348,29 @@ namespace TordeLor.Component.Outlook.Native
       return true;
     }
 
+    /// <summary>
+    /// Schreibt die Cacheliste in einen Datenstrom, so wie Deserialize sie liest
+    /// </summary>
+    /// <returns>Der Datenstrom mit dem Inhalt des Nickname-Caches</returns>
     public Common.DataStream Serialize()
     {
-      return null;
+      Common.DataStream stream = new Common.DataStream();
+      System.IO.BinaryWriter writer = new System.IO.BinaryWriter(stream);
+      writer.Write(0x0DF0ADBAU);
+      writer.Write(MajorVersion);
+      writer.Write(MinorVersion);
+      writer.Write(_Items.Count);
+      foreach (IOutlookNicknameItem item in _Items)
+        WriteItem(writer, item);
+
+      Byte[] extraInformation = ExtraInformation ?? new Byte[0];
+      writer.Write(extraInformation.Length);
+      writer.Write(extraInformation);
+      writer.Write(Reserved1);
+      writer.Write(Reserved2);
+      writer.Flush();
+      stream.Position = 0;
+      return stream;
     }
 
 
@@ -457,6 +477,49 @@ namespace TordeLor.Component.Outlook.Native
       }
 
       return item;
+    }
+
+    /// <summary>
+    /// Schreibt ein Nicknameitem: die Anzahl der Properties, dann je Tag, Wert 1 und Inhalt;
+    /// Zeichenketten und Bytes ohne Wert werden ausgelassen
+    /// </summary>
+    private void WriteItem(System.IO.BinaryWriter writer, IOutlookNicknameItem item)
+    {
+      List<KeyValuePair<UInt32, Object>> properties = new List<KeyValuePair<UInt32, Object>>();
+      foreach (KeyValuePair<UInt32, Object> property in new[] {
+        new KeyValuePair<UInt32, Object>(DISPLAYNAME_KEY, item.DisplayName),
+        new KeyValuePair<UInt32, Object>(NICKNAME_KEY, item.NickName),
+        new KeyValuePair<UInt32, Object>(NEWENTRY_KEY, item.NewNickname),
+        new KeyValuePair<UInt32, Object>(ENTRYID_KEY, item.EntryId),
+        new KeyValuePair<UInt32, Object>(EMAIL_KEY, item.EmailAddress),
+        new KeyValuePair<UInt32, Object>(TYPE_KEY, item.ObjectType),
+        new KeyValuePair<UInt32, Object>(SMTP_KEY, item.SMTPAddress),
+        new KeyValuePair<UInt32, Object>(SEARCHKEY_KEY, item.SearchKey),
+        new KeyValuePair<UInt32, Object>(ADDRTYPE_KEY, item.Addrtype),
+        new KeyValuePair<UInt32, Object>(DISPLAYTYPE_KEY, item.DisplayType),
+        new KeyValuePair<UInt32, Object>(DROPDOWN_KEY, item.DropDownDisplayName),
+        new KeyValuePair<UInt32, Object>(WEIGHT_KEY, item.Weight) })
+      {
+        if (property.Value != null)
+          properties.Add(property);
+      }
+
+      writer.Write(properties.Count);
+      foreach (KeyValuePair<UInt32, Object> property in properties)
+      {
+        writer.Write(property.Key);
+        writer.Write(1); // Wert 1
+        Byte[] bytes = property.Value is String ? System.Text.Encoding.Unicode.GetBytes((String)property.Value) : property.Value as Byte[];
+        if (bytes != null)
+        {
+          writer.Write(bytes.Length);
+          writer.Write(bytes);
+        }
+        else if (property.Value is Boolean)
+          writer.Write((Int16)((Boolean)property.Value ? 1 : 0));
+        else
+          writer.Write((Int32)property.Value);
+      }
     }
 
     /// <summary>
