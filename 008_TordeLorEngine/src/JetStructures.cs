@@ -22,10 +22,7 @@ namespace TordeLor.Engine
         Error   = 8,
         End     = 16,
         Input   = 256,
-        Next    = 512,
-        // The Outlook component's names for the same connectors.
-        True    = Yes,
-        False   = No
+        Next    = 512
     }
 
     public enum RunGroup { Root, Begin, End }

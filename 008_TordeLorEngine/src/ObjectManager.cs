@@ -204,6 +204,10 @@ namespace TordeLor.Engine
 		/// </summary>
 		public static string EncodeType(Type type)
 		{
+			// A list type is its element type's name and "[]", since all list types share one
+			// generic name.
+			if (type.IsGenericType && typeof(ListObject).IsAssignableFrom(type))
+				return EncodeType(type.GetGenericArguments()[0]) + "[]";
 			if (type.Assembly == typeof(BaseObject).Assembly)
 				return type.Name;
 			else
@@ -216,6 +220,8 @@ namespace TordeLor.Engine
 		/// </summary>
 		public static Type DecodeType(string type)
 		{
+			if (type.EndsWith("[]"))
+				return ListObject.CreateType(DecodeType(type.Substring(0, type.Length - 2)));
 			int sep = type.IndexOf('.');
 			// A dot after the first character marks a component prefix. "X.Foo" looks up Foo in
 			// component X's assembly; a name without a prefix is searched with a null assembly.

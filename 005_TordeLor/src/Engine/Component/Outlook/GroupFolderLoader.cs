@@ -311,20 +311,20 @@ namespace TordeLor.Engine.Component.Outlook
 
         #endregion
 
-        // A selection's states as OutlookItemsConverter reads them: Mixed is the folder alone,
-        // Checked the folder with its subfolders, Indeterminate only its subfolders.
+        // A selection's states as OutlookItemsConverter reads them: SimpleCheck is the folder
+        // alone, CompleteCheck the folder with its subfolders, OnlyChildren only its subfolders.
         private void FillFromRule(IOutlookRule rule, IOutlookCheckItem folder)
         {
-            if (folder.CheckState == OutlookCheckState.Mixed
-                || folder.CheckState == OutlookCheckState.Checked
-                || folder.CheckState == OutlookCheckState.Indeterminate)
+            if (folder.CheckState == OutlookCheckState.SimpleCheck
+                || folder.CheckState == OutlookCheckState.CompleteCheck
+                || folder.CheckState == OutlookCheckState.OnlyChildren)
             {
-                if (folder.FolderType == OutlookFolderType.UnknownImap)
+                if (folder.FolderType == OutlookFolderType.All)
                 {
-                    if (folder.CheckState == OutlookCheckState.Checked || folder.CheckState == OutlookCheckState.Indeterminate)
+                    if (folder.CheckState == OutlookCheckState.CompleteCheck || folder.CheckState == OutlookCheckState.OnlyChildren)
                         FillFromAllStorages(rule);
                 }
-                else if (folder.FolderType == OutlookFolderType.Oulook)
+                else if (folder.FolderType == OutlookFolderType.Storages)
                 {
                     IOutlookStorageInfo storage = FolderLoader.GetStorageFromCheck(folder);
                     if (storage != null)
@@ -338,7 +338,7 @@ namespace TordeLor.Engine.Component.Outlook
                         IOutlookStorageInfo storage = FolderLoader.GetStorageFromId(checkFolder.Store);
                         Dictionary<IOutlookFolderInfo, bool> storageFolders = this.FillFromStorage(rule, storage, false);
 
-                        FillFromFolder(rule, checkFolder, storageFolders, folder.CheckState == OutlookCheckState.Checked || folder.CheckState == OutlookCheckState.Indeterminate, folder.CheckState != OutlookCheckState.Indeterminate);
+                        FillFromFolder(rule, checkFolder, storageFolders, folder.CheckState == OutlookCheckState.CompleteCheck || folder.CheckState == OutlookCheckState.OnlyChildren, folder.CheckState != OutlookCheckState.OnlyChildren);
                     }
                 }
             }
@@ -359,10 +359,10 @@ namespace TordeLor.Engine.Component.Outlook
                 switch (rule.IteratedType)
                 {
                     case OutlookItemType.Item:
-                    case OutlookItemType.Mail:
+                    case OutlookItemType.Message:
                     case OutlookItemType.Appointment:
                     case OutlookItemType.Contact:
-                    case OutlookItemType.Journal:
+                    case OutlookItemType.JournalEntry:
                     case OutlookItemType.ContactsGroup:
                     case OutlookItemType.Note:
                     case OutlookItemType.Task:
@@ -465,10 +465,10 @@ namespace TordeLor.Engine.Component.Outlook
                 switch (rule.IteratedType)
                 {
                     case OutlookItemType.Item:
-                    case OutlookItemType.Mail:
+                    case OutlookItemType.Message:
                     case OutlookItemType.Appointment:
                     case OutlookItemType.Contact:
-                    case OutlookItemType.Journal:
+                    case OutlookItemType.JournalEntry:
                     case OutlookItemType.ContactsGroup:
                     case OutlookItemType.Note:
                     case OutlookItemType.Task:

@@ -5,9 +5,9 @@ using TordeLor.Component.Outlook.Native;
 namespace TordeLor.Engine.Component.Outlook
 {
 	/// <summary>
-	/// The folders a folder selection stands for, in its order and each once: a Mixed folder
-	/// alone, a Checked one with all its subfolders, an Indeterminate one only its subfolders; a
-	/// store (or all stores) gives its root folders the same way.
+	/// The folders a folder selection stands for, in its order and each once: a SimpleCheck folder
+	/// alone, a CompleteCheck one with all its subfolders, an OnlyChildren one only its
+	/// subfolders; a store (or all stores) gives its root folders the same way.
 	/// </summary>
 	public class ItemsConverter
 	{
@@ -30,8 +30,8 @@ namespace TordeLor.Engine.Component.Outlook
 			IOutlookFolderLoader loader = logon.FolderLoader;
 			foreach (IOutlookCheckItem item in items)
 			{
-				bool self = item.CheckState == OutlookCheckState.Mixed || item.CheckState == OutlookCheckState.Checked;
-				bool children = item.CheckState == OutlookCheckState.Checked || item.CheckState == OutlookCheckState.Indeterminate;
+				bool self = item.CheckState == OutlookCheckState.SimpleCheck || item.CheckState == OutlookCheckState.CompleteCheck;
+				bool children = item.CheckState == OutlookCheckState.CompleteCheck || item.CheckState == OutlookCheckState.OnlyChildren;
 				if (!self && !children)
 				{
 					continue;

@@ -32,25 +32,54 @@ namespace TordeLor.Engine.Component.Outlook
 		#region Email
 		protected static object GetEmail(BaseObject obj)
 		{
-			return OutlookContactObject.CreateEmailObject(obj, OutlookItemObjectType.Email1Address);
+			return OutlookContactObject.CreateEmailObject(obj, OutlookItemObjectType.ContactEmail1);
 		}
 		#endregion // Email
 
 		#region Email2
 		protected static object GetEmail2(BaseObject obj)
 		{
-			return OutlookContactObject.CreateEmailObject(obj, OutlookItemObjectType.Email2Address);
+			return OutlookContactObject.CreateEmailObject(obj, OutlookItemObjectType.ContactEmail2);
 		}
 		#endregion // Email2
 
 		#region Email3
 		protected static object GetEmail3(BaseObject obj)
 		{
-			return OutlookContactObject.CreateEmailObject(obj, OutlookItemObjectType.Email3Address);
+			return OutlookContactObject.CreateEmailObject(obj, OutlookItemObjectType.ContactEmail3);
 		}
 		#endregion // Email3
 
+		protected static void SetEmail(BaseObject objParent, BaseObject newValue)
+		{
+			SetEmailObject(objParent, newValue, OutlookItemObjectType.ContactEmail1);
+		}
+
+		protected static void SetEmail2(BaseObject objParent, BaseObject newValue)
+		{
+			SetEmailObject(objParent, newValue, OutlookItemObjectType.ContactEmail2);
+		}
+
+		protected static void SetEmail3(BaseObject objParent, BaseObject newValue)
+		{
+			SetEmailObject(objParent, newValue, OutlookItemObjectType.ContactEmail3);
+		}
+
 		#region Private Email
+		/// <summary>
+		/// Writes the address given into the contact's e-mail slot.
+		/// </summary>
+		private static void SetEmailObject(BaseObject objParent, BaseObject newValue, OutlookItemObjectType objectId)
+		{
+			IOutlookContact contact = OutlookContactObject.Contact(objParent);
+			IOutlookAddress slot = (IOutlookAddress)OutlookExecutor.Logon.AddressLoader.CreateObject(contact, objectId);
+			IOutlookAddress value = (IOutlookAddress)newValue.Native;
+			slot.DisplayName = value.DisplayName;
+			slot.Type = value.Type;
+			slot.Email = value.Email;
+			objParent.Native = contact;
+		}
+
 		private static object CreateEmailObject(BaseObject obj, OutlookItemObjectType objectId)
 		{
 			IOutlookAddressLoader loader = OutlookExecutor.Logon.AddressLoader;
@@ -82,6 +111,10 @@ namespace TordeLor.Engine.Component.Outlook
 		}
 		private static void SetMembers(BaseObject objParent, BaseObject newValue)
 		{
+		}
+		private static void UpdateMembers(BaseObject objList, UpdatePropertyAction action, object key, ref object native)
+		{
+			OutlookAddressObject.UpdateGroupMembers(OutlookContactObject.Contact(objList.Parent).Group, action, key, native);
 		}
 		#endregion // Members
 

@@ -176,7 +176,7 @@ namespace TordeLor.Engine.Component.Outlook
 			if (folder != null)
 			{
 				IOutlookCheckItem f = this.logon.FolderLoader.CreateCheckItemFromFolder(folder);
-				f.CheckState = OutlookCheckState.Checked;
+				f.CheckState = OutlookCheckState.CompleteCheck;
 				folders = new IOutlookCheckItem[1];
 				folders[0] = f;
 			}

@@ -553,7 +553,7 @@ namespace TordeLor.Engine.Component.Outlook
 
 		static string GetSubject(IOutlookItem item)
 		{
-			return item == null ? null : item.ObjectProperties.GetStringValue(OutlookPropertyTags.PR_SUBJECT);
+			return item == null ? null : item.Properties.GetString(Tags.PR_SUBJECT);
 		}
 
 		#endregion

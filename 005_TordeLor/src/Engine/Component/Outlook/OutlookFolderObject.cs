@@ -44,7 +44,7 @@ namespace TordeLor.Engine.Component.Outlook
 		#region Native Processing
 		
 		static List<string> emptyFolderPath = new List<string>(new string[] { string.Empty });									// optimalization PropertyFolders
-		static List<OutlookFolderType> emptyFolderPathType = new List<OutlookFolderType>(new OutlookFolderType[] { OutlookFolderType.RootPrivateFolders });	// optimalization PropertyFolders				
+		static List<OutlookFolderType> emptyFolderPathType = new List<OutlookFolderType>(new OutlookFolderType[] { OutlookFolderType.TopFolder });	// optimalization PropertyFolders				
 
 		static object CreateNative(BaseObject obj)
 		{

@@ -15,10 +15,10 @@ namespace TordeLor.Engine.Component.Outlook
         static OutlookFolderTypeObject() 
         {
             Initialize(new object[] {
-                OutlookFolderType.NotSpecified,
-				OutlookFolderType.RootPrivateFolders,
-                OutlookFolderType.RootPersonalFolders,
-                OutlookFolderType.RootPublicFolders,
+                OutlookFolderType.Unknown,
+				OutlookFolderType.TopFolder,
+                OutlookFolderType.Root,
+                OutlookFolderType.PublicFolders,
                 OutlookFolderType.PublicForms,
                 OutlookFolderType.PublicFormsRegistry,
                 OutlookFolderType.PublicFormsTemplateRegistry,

@@ -43,7 +43,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			return ConnectorType.Output;
 		}
 
-		[Parameter(0, "Storage", ParameterFlags.None, typeof(OutlookFolderObject))]
+		[Parameter(0, "Storage", ParameterFlags.None, typeof(OutlookStorageObject))]
 		[Parameter(1, "Path", ParameterFlags.Output, typeof(StringObject))]
 		public static ConnectorType DeleteStorage(FunctionBlock function) {
 			var storageO = function.GetParameter("Storage").Value;
@@ -335,26 +335,26 @@ namespace TordeLor.Engine.Component.Outlook {
 		}
 
 		[Parameter(1, "Parent", ParameterFlags.None, typeof(OutlookFolderObject))]
-		[Connectors(ConnectorType.True, ConnectorType.False)]
+		[Connectors(ConnectorType.Yes, ConnectorType.No)]
 		[Parameter(0, "Folder", ParameterFlags.None, typeof(OutlookFolderObject))]
 		public static ConnectorType IsSubfolderOf(FunctionBlock function) {
 			var folderO = (IOutlookFolderInfo)function.GetParameter("Folder").Value.Native;
 			var parentO = (IOutlookFolderInfo)function.GetParameter("Parent").Value.Native;
-			if (!OutlookExecutor.Logon.FolderLoader.IsSubfolderOf(folderO, parentO)) return ConnectorType.False;
-			return ConnectorType.True;
+			if (!OutlookExecutor.Logon.FolderLoader.IsSubfolderOf(folderO, parentO)) return ConnectorType.No;
+			return ConnectorType.Yes;
 		}
 
 		[Parameter(1, "Type", ParameterFlags.None, typeof(OutlookFolderTypeObject))]
 		[Parameter(0, "Folder", ParameterFlags.None, typeof(OutlookFolderObject))]
-		[Connectors(ConnectorType.True, ConnectorType.False)]
+		[Connectors(ConnectorType.Yes, ConnectorType.No)]
 		public static ConnectorType IsSubfolderOfType(FunctionBlock function) {
 			var folderO = (IOutlookFolderInfo)function.GetParameter("Folder").Value.Native;
 			var typeO = (OutlookFolderType)function.GetParameter("Type").Value.Native;
-			if (!OutlookExecutor.Logon.FolderLoader.IsSubfolderOfType(folderO, typeO)) return ConnectorType.False;
-			return ConnectorType.True;
+			if (!OutlookExecutor.Logon.FolderLoader.IsSubfolderOfType(folderO, typeO)) return ConnectorType.No;
+			return ConnectorType.Yes;
 		}
 
-		[Connectors(ConnectorType.True, ConnectorType.False)]
+		[Connectors(ConnectorType.Yes, ConnectorType.No)]
 		[Parameter(1, "Address", ParameterFlags.None, typeof(StringObject), typeof(OutlookAddressObject))]
 		[Parameter(2, "Release", true, typeof(BooleanObject))]
 		[Parameter(0, "Group", ParameterFlags.None, typeof(OutlookAddressObject), typeof(OutlookFolderObject))]
@@ -374,10 +374,10 @@ namespace TordeLor.Engine.Component.Outlook {
 			ConnectorType conn;
 			var groupO = function.GetParameter("Group").Value.Native;
 			if (groupO is IOutlookAddress) {
-				conn = OutlookExecutor.Logon.AddressLoader.UpdateAddressGroup((IOutlookAddress)groupO, oAddress) ? ConnectorType.True : ConnectorType.False;
+				conn = OutlookExecutor.Logon.AddressLoader.UpdateAddressGroup((IOutlookAddress)groupO, oAddress) ? ConnectorType.Yes : ConnectorType.No;
 			}
 			else {
-				conn = OutlookExecutor.Logon.AddressLoader.UpdateFolderGroup((IOutlookFolderInfo)groupO, oAddress) ? ConnectorType.True : ConnectorType.False;
+				conn = OutlookExecutor.Logon.AddressLoader.UpdateFolderGroup((IOutlookFolderInfo)groupO, oAddress) ? ConnectorType.Yes : ConnectorType.No;
 			}
 			var releaseO = (bool)function.GetParameter("Release").Value.Native;
 			if (releaseO) oAddress.ReleaseInternalObject(false, true);
@@ -463,7 +463,7 @@ namespace TordeLor.Engine.Component.Outlook {
 		[Parameter(2, "Html", ParameterFlags.Static, typeof(BooleanObject))]
 		[Parameter("Expanded", ParameterFlags.Output, typeof(StringObject))]
 		[Parameter(0, "Text", ParameterFlags.None, typeof(StringObject))]
-		[Connectors(ConnectorType.True, ConnectorType.False)]
+		[Connectors(ConnectorType.Yes, ConnectorType.No)]
 		public static ConnectorType ExpandMacros(FunctionBlock function) {
 			var text = function.GetParameter("Text").Value.ToString();
 			StringBuilder expandedO = new StringBuilder(text);
@@ -481,8 +481,8 @@ namespace TordeLor.Engine.Component.Outlook {
 				}
 			}
 			function.GetParameter("Expanded").Value.Native = expandedO.ToString();
-			if (text != null) return ConnectorType.False;
-			return ConnectorType.True;
+			if (text != null) return ConnectorType.No;
+			return ConnectorType.Yes;
 		}
 
 		[Parameter(1, "Limitations", "", typeof(StringObject))]

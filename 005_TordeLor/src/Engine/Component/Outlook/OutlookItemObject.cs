@@ -154,7 +154,7 @@ namespace TordeLor.Engine.Component.Outlook
         protected static object GetJournal(BaseObject obj)
         {
             IOutlookItem item = OutlookItemObject.Item(obj.Parent);
-            if (item.ItemType != OutlookItemType.Journal)
+            if (item.ItemType != OutlookItemType.JournalEntry)
             {
                 throw new ErrorObject.Exception(new Exception("Current item isn't journal entry"));
             }
@@ -164,7 +164,7 @@ namespace TordeLor.Engine.Component.Outlook
         protected static object GetMessage(BaseObject obj)
         {
             IOutlookItem item = OutlookItemObject.Item(obj.Parent);
-            if ((item.ItemType != OutlookItemType.Mail) && (item.ItemType != OutlookItemType.MailAttachment))
+            if ((item.ItemType != OutlookItemType.Message) && (item.ItemType != OutlookItemType.MailAttachment))
             {
                 throw new ErrorObject.Exception(new Exception("Current item isn't message"));
             }

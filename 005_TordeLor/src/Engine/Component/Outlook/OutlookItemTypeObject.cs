@@ -9,11 +9,11 @@ namespace TordeLor.Engine.Component.Outlook
 		{
 			EnumObject<OutlookItemTypeObject>.Initialize(new object[8]
 			{
-				OutlookItemType.Undefined,
+				OutlookItemType.None,
 				OutlookItemType.Message,
 				OutlookItemType.Contact,
 				OutlookItemType.Appointment,
-				OutlookItemType.Journal,
+				OutlookItemType.JournalEntry,
 				OutlookItemType.Note,
 				OutlookItemType.Task,
 				OutlookItemType.Post

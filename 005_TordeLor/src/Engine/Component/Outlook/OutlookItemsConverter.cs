@@ -49,7 +49,7 @@ namespace TordeLor.Engine.Component.Outlook
 						if (items[i] == "\\")
 						{
 							OutlookCheckItem item = new OutlookCheckItem();
-							item.CheckState = OutlookCheckState.Checked;
+							item.CheckState = OutlookCheckState.CompleteCheck;
 							OutlookCheckItem item2 = item;
 							EnirchStorage(logon, null, item2);
 							AddItem(list, item2, items[i]);
@@ -60,11 +60,11 @@ namespace TordeLor.Engine.Component.Outlook
 						if (text == "*")
 						{
 							OutlookCheckItem item3 = new OutlookCheckItem();
-							item3.CheckState = OutlookCheckState.Checked;
+							item3.CheckState = OutlookCheckState.CompleteCheck;
 							OutlookCheckItem outlookCheckItem = item3;
 							if (flag)
 							{
-								outlookCheckItem.AppendPath(null, null, OutlookFolderType.File, OutlookItemType.Message, 0);
+								outlookCheckItem.AppendPath(null, null, OutlookFolderType.All, OutlookItemType.Message, 0);
 							}
 							else
 							{
@@ -133,7 +133,7 @@ namespace TordeLor.Engine.Component.Outlook
 				for (int i = 0; i < items.Length; i++)
 				{
 					IOutlookCheckItem outlookCheckItem = items[i];
-					if (outlookCheckItem.CheckState != OutlookCheckState.Mixed && outlookCheckItem.CheckState != OutlookCheckState.Checked)
+					if (outlookCheckItem.CheckState != OutlookCheckState.SimpleCheck && outlookCheckItem.CheckState != OutlookCheckState.CompleteCheck)
 					{
 						continue;
 					}
@@ -150,15 +150,15 @@ namespace TordeLor.Engine.Component.Outlook
 						{
 							switch (outlookCheckItem.FolderType)
 							{
-							case OutlookFolderType.PublicFolderRoot:
+							case OutlookFolderType.PublicFolders:
 							case (OutlookFolderType)1:
-							case OutlookFolderType.Note:
+							case OutlookFolderType.Notes:
 							case OutlookFolderType.Journal:
-							case OutlookFolderType.Post:
+							case OutlookFolderType.Tasks:
 							case (OutlookFolderType)5:
-							case OutlookFolderType.Contact:
-							case OutlookFolderType.Appointment:
-							case OutlookFolderType.File:
+							case OutlookFolderType.Contacts:
+							case OutlookFolderType.Calendar:
+							case OutlookFolderType.All:
 							case (OutlookFolderType)10:
 							case (OutlookFolderType)11:
 							case (OutlookFolderType)13:
@@ -182,7 +182,7 @@ namespace TordeLor.Engine.Component.Outlook
 						{
 							AppendEscaped(stringBuilder, outlookPathItem.DisplayName);
 						}
-						if (outlookPathItem.FolderType == OutlookFolderType.Storage)
+						if (outlookPathItem.FolderType == OutlookFolderType.Storages)
 						{
 							if (outlookPathItem.UniqueId != 0)
 							{
@@ -202,7 +202,7 @@ namespace TordeLor.Engine.Component.Outlook
 							stringBuilder.Append("|" + outlookPathItem.ItemType.ToString() + "}");
 						}
 					}
-					if (outlookCheckItem.CheckState == OutlookCheckState.Checked)
+					if (outlookCheckItem.CheckState == OutlookCheckState.CompleteCheck)
 					{
 						stringBuilder.Append('*');
 					}
@@ -258,7 +258,7 @@ namespace TordeLor.Engine.Component.Outlook
 			string text = string.Empty;
 			OutlookFolderType outlookFolderType = (OutlookFolderType)(-3);
 			OutlookCheckItem outlookCheckItem = new OutlookCheckItem();
-			outlookCheckItem.CheckState = OutlookCheckState.Mixed;
+			outlookCheckItem.CheckState = OutlookCheckState.SimpleCheck;
 			OutlookCheckItem outlookCheckItem2 = outlookCheckItem;
 			for (int i = 0; i < stringItems.Length; i++)
 			{
@@ -298,7 +298,7 @@ namespace TordeLor.Engine.Component.Outlook
 						outlookFolderType = OutlookFolderType.Root;
 						outlookItemType = OutlookItemType.Message;
 					}
-					if (outlookFolderType == OutlookFolderType.PublicFolderRoot)
+					if (outlookFolderType == OutlookFolderType.PublicFolders)
 					{
 						if (logon != null)
 						{
@@ -322,7 +322,7 @@ namespace TordeLor.Engine.Component.Outlook
 				outlookItemType = OutlookItemType.Message;
 				if (i == 0 && flag)
 				{
-					outlookFolderType = OutlookFolderType.Storage;
+					outlookFolderType = OutlookFolderType.Storages;
 					if (currentStorage == null)
 					{
 						if (!string.IsNullOrEmpty(type))
@@ -378,7 +378,7 @@ namespace TordeLor.Engine.Component.Outlook
 			}
 			if (text == "*")
 			{
-				outlookCheckItem2.CheckState = OutlookCheckState.Checked;
+				outlookCheckItem2.CheckState = OutlookCheckState.CompleteCheck;
 			}
 			return outlookCheckItem2;
 		}
@@ -388,15 +388,15 @@ namespace TordeLor.Engine.Component.Outlook
 			switch (it)
 			{
 			case OutlookItemType.Contact:
-				return OutlookFolderType.Contact;
-			case OutlookItemType.Journal:
+				return OutlookFolderType.Contacts;
+			case OutlookItemType.JournalEntry:
 				return OutlookFolderType.Journal;
 			case OutlookItemType.Note:
-				return OutlookFolderType.Note;
+				return OutlookFolderType.Notes;
 			case OutlookItemType.Post:
-				return OutlookFolderType.Post;
+				return OutlookFolderType.Tasks;
 			case OutlookItemType.Appointment:
-				return OutlookFolderType.Appointment;
+				return OutlookFolderType.Calendar;
 			default:
 				return OutlookFolderType.Root;
 			}
@@ -406,15 +406,15 @@ namespace TordeLor.Engine.Component.Outlook
 		{
 			switch (ft)
 			{
-			case OutlookFolderType.Contact:
+			case OutlookFolderType.Contacts:
 				return OutlookItemType.Contact;
 			case OutlookFolderType.Journal:
-				return OutlookItemType.Journal;
-			case OutlookFolderType.Note:
+				return OutlookItemType.JournalEntry;
+			case OutlookFolderType.Notes:
 				return OutlookItemType.Note;
-			case OutlookFolderType.Post:
+			case OutlookFolderType.Tasks:
 				return OutlookItemType.Post;
-			case OutlookFolderType.Appointment:
+			case OutlookFolderType.Calendar:
 			case (OutlookFolderType)14:
 				return OutlookItemType.Appointment;
 			default:
@@ -434,7 +434,7 @@ namespace TordeLor.Engine.Component.Outlook
 			{
 				for (int i = 0; i < SpecialStrings.Length; i++)
 				{
-					str = str.Replace(SpecialStrings[i], "" + SpecialStrings[i]);
+					str = str.Replace(SpecialStrings[i], Globals.SpecialSeparator + SpecialStrings[i]);
 				}
 				sb.Append(str);
 			}
@@ -537,7 +537,7 @@ namespace TordeLor.Engine.Component.Outlook
 					flag = false;
 					i++;
 				}
-				else if (ps[i] == "\\"[0])
+				else if (ps[i] == Globals.SpecialSeparator)
 				{
 					stringBuilder.Append(ps[i]);
 					flag = true;

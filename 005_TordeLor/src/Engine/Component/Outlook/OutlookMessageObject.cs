@@ -71,12 +71,12 @@ namespace TordeLor.Engine.Component.Outlook
 		protected static object GetSubject(BaseObject obj)
 		{
 			IOutlookMessage message = Message(obj.Parent);
-			return message.ObjectProperties.GetStringValue(OutlookPropertyTags.PR_SUBJECT);
+			return message.Properties.GetString(Tags.PR_SUBJECT);
 		}
 		protected static void SetSubject(BaseObject objParent, BaseObject newValue)
 		{
 			IOutlookMessage message = Message(objParent);
-			message.ObjectProperties.SetStringValue(OutlookPropertyTags.PR_SUBJECT, newValue);
+			message.Properties.Set(Tags.PR_SUBJECT, newValue.ToString());
 			objParent.Native = message;
 		}
 		#endregion

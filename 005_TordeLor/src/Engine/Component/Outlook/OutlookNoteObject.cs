@@ -26,12 +26,12 @@ namespace TordeLor.Engine.Component.Outlook
 		protected static object GetSubject(BaseObject obj)
 		{
 			IOutlookNote note = Note(obj.Parent);
-			return note.ObjectProperties.GetStringValue(OutlookPropertyTags.PR_SUBJECT);
+			return note.Properties.GetString(Tags.PR_SUBJECT);
 		}
 		protected static void SetSubject(BaseObject objParent, BaseObject newValue)
 		{
 			IOutlookNote note = Note(objParent);
-			note.ObjectProperties.SetStringValue(OutlookPropertyTags.PR_SUBJECT, newValue);
+			note.Properties.Set(Tags.PR_SUBJECT, newValue.ToString());
 			objParent.Native = note;
 		}
 		#endregion

@@ -78,16 +78,16 @@ namespace TordeLor.Engine.Component.Outlook
             { "tasks",          OutlookItemType.Tasks },
 			{ "recipient",      OutlookItemType.Recipient },
 			{ "attachment",     OutlookItemType.Attachment },
-            { "journal",        OutlookItemType.Journal },
+            { "journal",        OutlookItemType.JournalEntry },
 			// A schema's input is the name of the component's iterator type it takes.
 			{ "outlookstorageobject",     OutlookItemType.Storage },
 			{ "outlookfolderobject",      OutlookItemType.Folder },
 			{ "outlookitemobject",        OutlookItemType.Item },
-			{ "outlookmessageobject",     OutlookItemType.Mail },
+			{ "outlookmessageobject",     OutlookItemType.Message },
 			{ "outlookcontactobject",     OutlookItemType.Contact },
 			{ "outlookappointmentobject", OutlookItemType.Appointment },
 			{ "outlooktaskobject",        OutlookItemType.Task },
-			{ "outlookjournalobject",     OutlookItemType.Journal },
+			{ "outlookjournalobject",     OutlookItemType.JournalEntry },
 			{ "outlooknoteobject",        OutlookItemType.Note },
 			{ "outlookaddressobject",     OutlookItemType.Address }
 		};
@@ -693,7 +693,7 @@ namespace TordeLor.Engine.Component.Outlook
                                     {
                                         // ReceivedDate
                                         dt = new DateTime(dt.Year, dt.Month, dt.Day, 0, 0, 0);
-                                        list.Add(new OutlookRestrictionItem(OutlookRestrictionType.ReceivedDate, OutlookRestrictionRelop.GreaterThanOrEqual, dt));
+                                        list.Add(new OutlookRestrictionItem(OutlookRestrictionType.DateFrom, OutlookRestrictionRelop.RelopGe, dt));
                                     }
                                     break;
 
@@ -705,13 +705,13 @@ namespace TordeLor.Engine.Component.Outlook
                                     {
                                         // ReceivedDateEnd
                                         dt = new DateTime(dt.Year, dt.Month, dt.Day, 23, 59, 59);
-                                        list.Add(new OutlookRestrictionItem(OutlookRestrictionType.ReceivedDateEnd, OutlookRestrictionRelop.LessThanOrEqual, dt));
+                                        list.Add(new OutlookRestrictionItem(OutlookRestrictionType.DateTo, OutlookRestrictionRelop.RelopLe, dt));
                                     }
                                     break;
 
 
                                 case ConstNames.ExternalDefaultFilter:
-                                    list.Add(new OutlookRestrictionItem(OutlookRestrictionType.AllItems, OutlookRestrictionRelop.Equal, null));
+                                    list.Add(new OutlookRestrictionItem(OutlookRestrictionType.AllItems, OutlookRestrictionRelop.RelopEq, null));
                                     break;
                             }
                         }

@@ -48,7 +48,7 @@ namespace TordeLor.Engine.Component.Outlook
         private static object GetDefault(BaseObject objStaticProp)
         {
             Native.OutlookAccountInfo obj = new Native.OutlookAccountInfo(null);
-            obj.Type = Native::OutlookAccountType.Default;
+            obj.Type = Native::OutlookAccountType.UseDefault;
             return obj;
         }
 
@@ -65,7 +65,7 @@ namespace TordeLor.Engine.Component.Outlook
         private static object GetMessage(BaseObject objStaticProp)
         {
             Native.OutlookAccountInfo obj = new Native.OutlookAccountInfo(null);
-            obj.Type = Native::OutlookAccountType.Message;
+            obj.Type = Native::OutlookAccountType.UseMessage;
             obj.Address.Email = "no-reply@mailer.example";
             obj.Address.SaveChanges(true);
             return obj;
@@ -185,7 +185,7 @@ namespace TordeLor.Engine.Component.Outlook
             Native.IOutlookAccountInfo account = Account(obj.Parent);
             Native.IOutlookFolderInfo nativeFolder = null;
             Native.IOutlookFolderLoader folderLoader = OutlookExecutor.Logon.FolderLoader;
-            if (account.Type == Native::OutlookAccountType.Default)
+            if (account.Type == Native::OutlookAccountType.UseDefault)
             {
                 Native.IOutlookStorageInfo stInfo = folderLoader.CurrentStorage;
                 nativeFolder = folderLoader.GetSpecialFolder(stInfo, Native::OutlookFolderType.Outbox);
@@ -331,12 +331,12 @@ namespace TordeLor.Engine.Component.Outlook
                     account = (Native.OutlookAccountInfo)a.Clone();
                     break;
                 }
-                account.Type = Native.OutlookAccountType.Default;
+                account.Type = Native.OutlookAccountType.UseDefault;
             }
             else if(str == OutlookAccountsConverter.MessageAccount)
             {
                 account.Address.Email = "no-reply@mailer.example";
-                account.Type = Native.OutlookAccountType.Message;
+                account.Type = Native.OutlookAccountType.UseMessage;
             }
             else
             {

@@ -70,6 +70,37 @@ namespace TordeLor.Engine.Component.Outlook
         {
         }
 
+        private static void UpdateMembers(BaseObject objList, UpdatePropertyAction action, object key, ref object native)
+        {
+            UpdateGroupMembers(Address(objList.Parent), action, key, native);
+        }
+
+        /// <summary>
+        /// Adds, replaces or deletes (all, for a null key) a member of a contact group and writes
+        /// the group's members back.
+        /// </summary>
+        internal static void UpdateGroupMembers(Native.IOutlookAddress group, UpdatePropertyAction action, object key, object native)
+        {
+            int index = key == null ? -1 : (int)key;
+            Native.IOutlookAddressCollection members = OutlookExecutor.Logon.AddressLoader.GetAddressMembers(group);
+            switch (action)
+            {
+                case UpdatePropertyAction.Insert:
+                    members.Add((Native.IOutlookAddress)native);
+                    break;
+                case UpdatePropertyAction.Replace:
+                    members[index] = (Native.IOutlookAddress)native;
+                    break;
+                case UpdatePropertyAction.Delete:
+                    if (index < 0)
+                        members.Clear();
+                    else
+                        members.RemoveAt(index);
+                    break;
+            }
+            group.UpdateMembers(members);
+        }
+
         #endregion
 
         #region Email

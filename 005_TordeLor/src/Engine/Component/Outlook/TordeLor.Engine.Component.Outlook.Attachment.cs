@@ -256,7 +256,7 @@ namespace TordeLor.Engine.Component.Outlook
 
         private static object CreateNative(BaseObject obj)
         {
-            return CreateNative(obj, (int)Native::OutlookAttachmentMethod.AttachByValue);
+            return CreateNative(obj, (int)Native::OutlookAttachmentMethod.ByValue);
         }
 
         #endregion

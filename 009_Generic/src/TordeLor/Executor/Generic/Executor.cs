@@ -84,7 +84,7 @@ namespace TordeLor.Executor.Generic
             bool logging = Tracer.Open(path, fileName, mode, Data.Options.LogSize);
             if (ComponentInfo.Loaded.Length > 0)
             {
-                SetCurrent(ComponentInfo.Loaded[0].CreateExecutor());
+                SetCurrent(FindComponent(rules).CreateExecutor());
                 Current.NewLine = true;
                 Current.Initialize(properties, rules, _createProgress, _cancellationPending, _writeInfo, _passThru);
             }
@@ -100,6 +100,34 @@ namespace TordeLor.Executor.Generic
             {
                 _thread.Start();
             }
+        }
+
+        /// <summary>
+        /// The component of the first rule's schema: the one with an iterator of the schema's input
+        /// type, else one its metadata lists among its components, else the first loaded.
+        /// </summary>
+        private static ComponentInfo FindComponent(ExecutorRule[] rules)
+        {
+            DataCollection metadata = null;
+            if (rules != null && rules.Length > 0 && System.IO.File.Exists(rules[0].Schema))
+            {
+                using (TordeLor.Common.Files.SchemaFile schema = TordeLor.Common.Files.SchemaFile.Open(rules[0].Schema))
+                {
+                    metadata = schema.ReadMetadata();
+                }
+            }
+            if (metadata != null)
+            {
+                string input = metadata.Get<string>(TordeLor.Common.Files.SchemaFile.DataInput);
+                string components = metadata.Get<string>(TordeLor.Common.Files.SchemaFile.DataComponents) ?? string.Empty;
+                ComponentInfo found = Array.Find(ComponentInfo.Loaded, info => input != null && Array.Exists(info.Iterators, type => type.Name == input))
+                    ?? Array.Find(ComponentInfo.Loaded, info => Array.IndexOf(components.Split(','), info.Id) >= 0);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return ComponentInfo.Loaded[0];
         }
 
         public static void Stop()

@@ -49,8 +49,5 @@ namespace TordeLor.Component.Outlook.Native
 		/// Account type is unknown or is system user account.
 		/// </summary>
 		Unknown = 0,
-		// The Outlook component's (005) names.
-		Default = UseDefault,
-		Message = UseMessage,
 	}
 }

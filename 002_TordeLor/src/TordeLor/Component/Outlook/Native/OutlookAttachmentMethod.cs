@@ -40,7 +40,5 @@ namespace TordeLor.Component.Outlook.Native
 		/// Attachment method is unknown or don't specified.
 		/// </summary>
 		None = 0,
-		// The Outlook component's (005) name.
-		AttachByValue = ByValue,
 	}
 }

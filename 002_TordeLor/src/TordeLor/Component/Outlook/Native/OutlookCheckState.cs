@@ -29,10 +29,5 @@ namespace TordeLor.Component.Outlook.Native
 		/// Unhecked
 		/// </summary>
 		Unchecked = 0,
-		// The names the Outlook component (005), its selection strings and the add-in's folder tree
-		// use: a checked folder with its subfolders, a folder alone, only the subfolders.
-		Checked = CompleteCheck,
-		Mixed = SimpleCheck,
-		Indeterminate = OnlyChildren,
 	}
 }

@@ -156,21 +156,7 @@ namespace TordeLor.Component.Outlook.Native
 		AccountGroup = 49,
 		IpmSubtree = 50,
 		Finder = 51,
-		// The names the Outlook component (005) uses for the same folders, and the public forms folders
-		// 002 has no number for.
-		NotSpecified = Unknown,
-		RootPrivateFolders = TopFolder,
-		RootPersonalFolders = Root,
-		RootPublicFolders = PublicFolders,
-		PublicFolderRoot = PublicFolders,
-		Storage = Storages,
-		Oulook = Storages,
-		File = All,
-		UnknownImap = All,
-		Appointment = Calendar,
-		Contact = Contacts,
-		Note = Notes,
-		Post = Tasks,
+		// The public forms folders of the Outlook component (005), which 002 has no number for.
 		PublicForms = 52,
 		PublicFormsRegistry = 53,
 		PublicFormsTemplateRegistry = 54,

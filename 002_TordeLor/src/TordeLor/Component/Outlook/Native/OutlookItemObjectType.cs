@@ -25,9 +25,5 @@ namespace TordeLor.Component.Outlook.Native
 		/// Item object type is unspecified.
 		/// </summary>
 		None = 0,
-		// The Outlook component's (005) names.
-		Email1Address = ContactEmail1,
-		Email2Address = ContactEmail2,
-		Email3Address = ContactEmail3,
 	}
 }

@@ -61,12 +61,9 @@ namespace TordeLor.Component.Outlook.Native
 		/// Distribution list item.
 		/// </summary>
 		Address = 256,
-		// The names the Outlook component (005) uses: the same kinds, a distribution list, a group of
-		// rules, an attached message, the kinds of a rule's input that pick where it runs in Outlook,
-		// and Custom for "not read yet".
-		Mail = Message,
-		Journal = JournalEntry,
-		Undefined = None,
+		// Kinds the Outlook component (005) uses: a distribution list, a group of rules, an attached
+		// message, the kinds of a rule's input that pick where it runs in Outlook, and Custom for
+		// "not read yet".
 		ContactsGroup = 512,
 		Group = 1024,
 		MailAttachment = 2048,

@@ -25,9 +25,7 @@ namespace TordeLor.Component.Outlook.Native
 		/// Empty restriction.
 		/// </summary>
 		None = 0,
-		// The Outlook component's (005) names: received from, received up to, and all items.
-		ReceivedDate = DateFrom,
-		ReceivedDateEnd = DateTo,
+		// The Outlook component's (005) restriction that takes all items.
 		AllItems = 4,
 	}
 }
