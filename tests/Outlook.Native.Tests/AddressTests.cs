@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using TordeLor.Component.Outlook.Native;
 using Xunit;
 
@@ -54,6 +55,51 @@ namespace TordeLor.Tests.Outlook
 			IOutlookAddress group = loader.GetAddressFromCheck(new OutlookCheckEmail { EntryId = club.EntryId });
 			Assert.Equal(@"Personal Folders\Contacts\Lunch Club", loader.GetPersonalGroupPath(club.EntryId));
 			Assert.Equal(new[] { "bob@example.net", "jane.smith@example.com" }, loader.GetAddressMembers(group).Select(a => a.Email).OrderBy(e => e));
+		}
+
+		/// <summary>
+		/// Works the picker EditCheckEmails shows, as a user would, once it is up.
+		/// </summary>
+		IOutlookCheckEmail[] Pick(IOutlookCheckEmail[] given, Action<Form> work)
+		{
+			EventHandler idle = null;
+			idle = delegate
+			{
+				Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Recipients" && f.Visible);
+				if (form != null)
+				{
+					Application.Idle -= idle;
+					work(form);
+				}
+			};
+			Application.Idle += idle;
+			return logon.EditCheckEmails(given, "recipients", "Recipients", null, null, IntPtr.Zero);
+		}
+
+		static void Click(Form form, string button)
+		{
+			((Button)form.Controls[button]).PerformClick();
+		}
+
+		[Fact]
+		public void PicksAndChecksAddressesInTheAddressPicker()
+		{
+			IOutlookCheckEmail[] given = { new OutlookCheckEmail { Name = "bmiller" } };
+			IOutlookCheckEmail[] result = Pick(given, form =>
+			{
+				((ListBox)form.Controls["entries"]).SelectedIndex = 0;
+				Click(form, "add");
+				form.Controls["newEntry"].Text = "carol@example.org";
+				Click(form, "create");
+				Click(form, "ok");
+			});
+			Assert.Equal(new[] { "Bob Miller", "Jane Smith", "carol@example.org" }, result.Select(e => e.Name));
+			Assert.Equal(new[] { "bob@example.net", "jane.smith@example.com", "carol@example.org" }, result.Select(e => e.Email));
+			Assert.Equal(new[] { true, true, false }, result.Select(e => e.IsValid));
+			Assert.NotNull(result[1].EntryId);
+			Assert.Null(given[0].Email);
+
+			Assert.Null(Pick(given, form => Click(form, "cancel")));
 		}
 
 		[Fact]

@@ -43,7 +43,7 @@ namespace TordeLor.Component.Outlook.Native
         /// <summary>
         /// The address book's global list, read once.
         /// </summary>
-        unsafe List<OutlookAddressEntry> GlobalList
+        internal unsafe List<OutlookAddressEntry> GlobalList
         {
             get
             {

@@ -8,6 +8,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 using TordeLor.Common;
 
 namespace TordeLor.Component.Outlook.Native
@@ -457,34 +458,41 @@ namespace TordeLor.Component.Outlook.Native
 		#region CHECK NAMES
 
 		/// <summary>
-		/// Checks the names of the given addresses against the address book, the way its
-		/// check-names dialog does: each address that resolves to one entry takes that entry's
-		/// name, type, address and entry id and becomes valid; the others stay as they are.
+		/// The address picker (SelectNamesForm) over the address book, its well filled with the
+		/// given addresses; null when it is cancelled. The addresses chosen are checked against
+		/// the address book, the way its check-names does: each one that resolves to one entry
+		/// takes that entry's name, type, address and entry id and becomes valid; the others stay
+		/// as they are.
 		/// </summary>
 		public virtual IOutlookCheckEmail[] EditCheckEmails(IOutlookCheckEmail[] items, string mode, string caption, string newEntryTitle, string destWellsTitle, IntPtr parentWindow)
 		{
-			if (items == null || !IsConnected)
+			if (!IsConnected)
 			{
 				return items;
 			}
-			foreach (IOutlookCheckEmail item in items)
+			OutlookAddressLoader loader = (OutlookAddressLoader)AddressLoader;
+			IOutlookCheckEmail[] result;
+			using (SelectNamesForm form = new SelectNamesForm(loader.GlobalList, items, caption, newEntryTitle, destWellsTitle))
+			{
+				if (form.ShowDialog(parentWindow == IntPtr.Zero ? null : Control.FromHandle(parentWindow)) != DialogResult.OK)
+				{
+					return null;
+				}
+				result = form.Emails;
+			}
+			foreach (IOutlookCheckEmail item in result)
 			{
 				if (item.IsValid)
 				{
 					continue;
 				}
-				IOutlookAddressEntry entry = AddressLoader.GetAddressEntry(!string.IsNullOrEmpty(item.Email) ? item.Email : !string.IsNullOrEmpty(item.Address) ? item.Address : item.Name);
+				IOutlookAddressEntry entry = loader.GetAddressEntry(!string.IsNullOrEmpty(item.Email) ? item.Email : !string.IsNullOrEmpty(item.Address) ? item.Address : item.Name);
 				if (entry != null)
 				{
-					item.Name = entry.DisplayName;
-					item.Type = entry.AddressType;
-					item.Address = entry.EmailAddress;
-					item.Email = string.IsNullOrEmpty(entry.SMTPAddress) ? entry.EmailAddress : entry.SMTPAddress;
-					item.EntryId = entry.EntryId;
-					item.IsValid = true;
+					SelectNamesForm.Fill(item, entry);
 				}
 			}
-			return items;
+			return result;
 		}
 
 		/// <summary>
