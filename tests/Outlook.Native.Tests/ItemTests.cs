@@ -171,6 +171,13 @@ namespace TordeLor.Tests.Outlook
 			Assert.Equal("Smith", jane.Properties.GetString(0x3A11001F));
 			IOutlookAddress email1 = (IOutlookAddress)logon.AddressLoader.CreateObject(jane, OutlookItemObjectType.ContactEmail1);
 			Assert.Equal("jane.smith@example.com", email1.OriginalAddress);
+			IOutlookAddress email2 = (IOutlookAddress)logon.AddressLoader.CreateObject(jane, OutlookItemObjectType.ContactEmail2);
+			email2.DisplayName = "Jane (home)";
+			email2.Type = "SMTP";
+			email2.Email = "jane@home.example";
+			jane.SaveChanges(false);
+			IOutlookItem saved = loader.OpenItem(jane.EntryId, OutlookItemType.Unknown);
+			Assert.Equal("jane@home.example", ((IOutlookAddress)logon.AddressLoader.CreateObject(saved, OutlookItemObjectType.ContactEmail2)).OriginalAddress);
 			IOutlookContact club = contacts.OfType<IOutlookContact>().Single(c => c.IsGroup);
 			Assert.Equal("bob@example.net", logon.AddressLoader.GetAddressMembers(club.Group).Cast<IOutlookAddress>().Single().Email);
 

@@ -530,5 +530,21 @@ namespace TordeLor.Component.Outlook.Native
         {
             get { return _Tags == null ? EntryIdTagId : _Tags[3]; }
         }
+
+        /// <summary>
+        /// A change is written into the contact's message at once, so it is saved with the
+        /// contact (which knows nothing of its slot objects).
+        /// </summary>
+        public override bool IsDirty
+        {
+            set
+            {
+                base.IsDirty = value;
+                if (value)
+                {
+                    UpdateInternalObject();
+                }
+            }
+        }
     }
 }
