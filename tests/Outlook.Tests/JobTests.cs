@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using TordeLor.Common;
 using TordeLor.Component.Outlook.Native;
@@ -36,6 +37,9 @@ namespace TordeLor.Tests.Outlook
 				Assert.All(items, i => Assert.True(i.IsRead));
 				Assert.All(items, i => Assert.Contains("Processed", i.Categories));
 			}
+			var exe = RunExe(CliTag.SchemaFilePath + "=" + schema, CliTag.Object + "=\\Inbox");
+			Assert.True(exe.code == 0, exe.error);
+			Assert.Contains("Mark.rjs: Lunch on Friday?: Output", exe.output);
 		}
 
 		[Fact]
@@ -140,6 +144,175 @@ namespace TordeLor.Tests.Outlook
 				Assert.Equal(new[] { "report.txt" }, moved.GetAttachments(false).Select(a => a.FileName));
 				Assert.Contains(logon.ItemLoader.GetItems(null, Folder(logon, "Sent Items")), i => Subject(i) == "Status report");
 			}
+		}
+
+		[Fact]
+		public void VersionMacrosAndAddressGroupFunctionsWork()
+		{
+			var root = new RootContext(true);
+			var group = root.RootGroup;
+			Global(root, typeof(NumericObject), "Version");
+			Global(root, typeof(OutlookFolderObject), "Inbox");
+			Global(root, typeof(OutlookFolderObject), "Contacts");
+			Global(root, typeof(OutlookMessageObject), "Msg");
+			Global(root, typeof(StringObject), "Expanded");
+			Sequence(group,
+				Call(group, "GetOutlookVersion", ("Version", Ref("Version"))),
+				Check(group, Ref("Version"), BlockCondition.Equal, "0"),
+				Call(group, "OpenFolder", ("Path", Texts(Store, "Inbox")), ("Folder", Ref("Inbox"))),
+				Action(group, ActionVerb.Set, Ref("Msg"), At("Inbox", "Items", 0)),
+				Call(group, "ExpandMacros", ("Text", Text("Re: %{subject} from %{from}")), ("Parameter", Ref("Msg")), ("Html", Bool(false)), ("Expanded", Ref("Expanded"))),
+				Check(group, Ref("Expanded"), BlockCondition.Equal, "Re: Status report from Jane Smith"),
+				Call(group, "OpenFolder", ("Path", Texts(Store, "Contacts")), ("Folder", Ref("Contacts"))),
+				Call(group, "UpdateAddressGroup", ("Group", Value(typeof(OutlookAddressObject), "\\Contacts\\Lunch Club")), ("Address", Text("new.friend@example.org")), ("Release", Bool(true))));
+
+			using (var logon = Logon())
+			{
+				var run = Run(Save(root, "Functions"));
+				Assert.True(run.error == null, run.error?.ToString());
+				Assert.Equal(new[] { "Functions.rjs: Output" }, run.info);
+				IOutlookContact lunch = (IOutlookContact)logon.ItemLoader.GetItems(null, Folder(logon, "Contacts")).Single(i => Subject(i) == "Lunch Club");
+				Assert.Equal(new[] { "bob@example.net", "new.friend@example.org" }, logon.AddressLoader.GetAddressMembers(lunch.Group).Select(a => a.Email));
+			}
+		}
+
+		[Fact]
+		public void MimeBecomesAnMboxMessage()
+		{
+			string mime = "From: Jane Smith <jane.smith@example.com>\r\nSubject: Hi\r\n\r\nFrom here on\r\nit works.";
+			var root = new RootContext(true);
+			var group = root.RootGroup;
+			Global(root, typeof(DataObject), "Mime");
+			var mbox = Global(root, typeof(DataObject), "Mbox", external: true);
+			Sequence(group,
+				Action(group, ActionVerb.Set, Ref("Mime", DataObject.PropertyBase64), Text(Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(mime)))),
+				Call(group, "ConvertMimeToMbox", ("Mime", Ref("Mime")), ("Mbox", Ref("Mbox"))));
+			Assert.True(root.Register());
+			Assert.Equal(ConnectorType.Output, root.Run(RunGroup.Root, LoggingLevel.None));
+			string text = System.Text.Encoding.ASCII.GetString(((DataStream)mbox.Native).ToArray());
+			Assert.Matches("^From - \\w{3} \\w{3} \\d+ \\d\\d:\\d\\d:\\d\\d \\d{4}\r\n"
+				+ "From: Jane Smith <jane.smith@example.com>\r\nSubject: Hi\r\nContent-Length: 24\r\n\r\n>From here on\r\nit works\\.$", text);
+		}
+
+		/// <summary>
+		/// A schema over items of the given type that runs the blocks on each, saved under the
+		/// type's name.
+		/// </summary>
+		static string Over(Type input, Func<BlockGroup, BaseBlock[]> blocks)
+		{
+			var root = new RootContext(true);
+			Global(root, input, "Input", external: true);
+			Sequence(root.RootGroup, blocks(root.RootGroup));
+			return Save(root, input.Name, input);
+		}
+
+		[Fact]
+		public void ItemsOfEveryKindAreIterated()
+		{
+			var kinds = new (string folder, string schema, string[] outcomes)[]
+			{
+				("Contacts", Over(typeof(OutlookContactObject), g => new BaseBlock[] { Check(g, Ref("Input", "IsDistList"), BlockCondition.Equal, "False") }),
+					new[] { "Jane Smith: Output", "Lunch Club: No" }),
+				("Calendar", Over(typeof(OutlookAppointmentObject), g => new BaseBlock[0]), new[] { "Team meeting: Output" }),
+				("Tasks", Over(typeof(OutlookTaskObject), g => new BaseBlock[0]), new[] { "Prepare the budget: Output" }),
+				("Notes", Over(typeof(OutlookNoteObject), g => new BaseBlock[] { Check(g, Ref("Input", "BodyText"), BlockCondition.Equal, "Call the plumber about the leak.") }),
+					new[] { "Call the plumber: Output" }),
+			};
+			foreach (var (folder, schema, outcomes) in kinds)
+			{
+				var run = Run(schema, CliTag.Object + "=\\" + folder);
+				Assert.True(run.error == null, run.error?.ToString());
+				Assert.Equal(outcomes.Select(o => Path.GetFileName(schema) + ": " + o), run.info.OrderBy(i => i));
+			}
+
+			// The journal is empty: a utility run first adds an entry to it.
+			var root = new RootContext(true);
+			var group = root.RootGroup;
+			Global(root, typeof(OutlookFolderObject), "Journal");
+			Global(root, typeof(OutlookJournalObject), "Entry");
+			Sequence(group,
+				Call(group, "OpenFolder", ("Path", Texts(Store, "Journal")), ("Folder", Ref("Journal"))),
+				Action(group, ActionVerb.Set, Ref("Entry", "Subject"), Text("Called Bob")),
+				Action(group, ActionVerb.New, Ref("Journal", "Items"), Ref("Entry")));
+			string journal = Over(typeof(OutlookJournalObject), g => new BaseBlock[0]);
+			var logged = Run(new[] { Save(root, "NewEntry"), journal }, CliTag.Object + "=\\Journal");
+			Assert.True(logged.error == null, logged.error?.ToString());
+			Assert.Equal(new[] { "NewEntry.rjs: Output", "OutlookJournalObject.rjs: Called Bob: Output" }, logged.info);
+		}
+
+		/// <summary>
+		/// Blocks that add the given property of each item of a list, and a comma, to the global
+		/// Names, then end in Output when Names is as expected, else in No.
+		/// </summary>
+		static void Collect(BlockGroup group, Reference list, string property, string expected)
+		{
+			group.Root.GlobalManager.Register(BaseObject.Create(typeof(StringObject), "Names", null, null));
+			group.ObjectManager.Register(BaseObject.Create(typeof(NumericObject), "i", null, null));
+			var index = new Reference(ReferenceKind.Local, "i");
+			var item = new Reference(list.Kind, list.Name, (list.Path ?? new Reference.PathItem[0]).Concat(new[] {
+				new Reference.PathItem(ListObject.PropertyIndex, new Reference.Parameter(0, new Reference(ReferenceKind.Local, "i"))),
+				new Reference.PathItem(property) }).ToArray());
+			var iterator = new IteratorBlock(group);
+			group.Blocks.Add(iterator);
+			iterator.Data[IteratorBlock.DataList] = list;
+			iterator.Data[IteratorBlock.DataIndex] = index;
+			var add = Action(group, ActionVerb.Set, Ref("Names"), Value(typeof(StringObject), "\uFFFC\uFFFC,", Ref("Names"), item));
+			var check = Check(group, Ref("Names"), BlockCondition.Equal, expected);
+			Link(group.Blocks.Start.Connectors[ConnectorType.Output], iterator.Connectors.Inputs[0]);
+			Link(iterator.Connectors[ConnectorType.Output], add.Connectors.Inputs[0]);
+			Link(add.Connectors[ConnectorType.Output], iterator.Connectors.Inputs[1]);
+			Link(iterator.Connectors[ConnectorType.End], check.Connectors.Inputs[0]);
+			Link(check.Connectors[ConnectorType.Yes], Finish(group, ConnectorType.Output));
+			Link(check.Connectors[ConnectorType.No], Finish(group, ConnectorType.No));
+			foreach (BaseBlock block in new BaseBlock[] { iterator, add, check })
+				Link(block.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
+		}
+
+		[Fact]
+		public void AttachmentsAddressesAccountsAndCategoriesAreIterated()
+		{
+			var root = new RootContext(true);
+			Global(root, typeof(OutlookMessageObject), "Input", external: true);
+			Collect(root.RootGroup, Ref("Input", "Attachments"), "FileName", "report.txt,");
+			var attachments = Run(Save(root, "Attachments", typeof(OutlookMessageObject)), CliTag.Object + "=\\Inbox");
+			Assert.True(attachments.error == null, attachments.error?.ToString());
+			Assert.Equal(new[] { "Attachments.rjs: Invoice 2024-017: No", "Attachments.rjs: Lunch on Friday?: No", "Attachments.rjs: Status report: Output" }, attachments.info.OrderBy(i => i));
+
+			string addresses = Over(typeof(OutlookAddressObject), g => new BaseBlock[] { Check(g, Ref("Input", "Type"), BlockCondition.Equal, "SMTP") });
+			var run = Run(addresses, CliTag.Object + "=\"Jane Smith\" [SMTP:jane.smith@example.com],\"Bob Miller\" [SMTP:bob@example.net]");
+			Assert.True(run.error == null, run.error?.ToString());
+			Assert.Equal(new[] { "OutlookAddressObject.rjs: Jane Smith <jane.smith@example.com>: Output", "OutlookAddressObject.rjs: Bob Miller <bob@example.net>: Output" }, run.info);
+
+			root = new RootContext(true);
+			Global(root, ListObject.CreateType(typeof(OutlookAccountObject)), "Accounts");
+			Collect(root.RootGroup, Ref("Accounts"), "Name", "Work,Private,");
+			root.RootGroup.Blocks.Start.Connectors[ConnectorType.Output].External.External = null;
+			var set = Action(root.RootGroup, ActionVerb.Set, Ref("Accounts"), Value(ListObject.CreateType(typeof(OutlookAccountObject)), "Work\nPrivate"));
+			var iterator = root.RootGroup.Blocks.OfType<IteratorBlock>().Single();
+			Link(root.RootGroup.Blocks.Start.Connectors[ConnectorType.Output], set.Connectors.Inputs[0]);
+			Link(set.Connectors[ConnectorType.Output], iterator.Connectors.Inputs[0]);
+			Link(set.Connectors[ConnectorType.Error], Finish(root.RootGroup, ConnectorType.Error));
+			string accounts = Save(root, "Accounts");
+
+			root = new RootContext(true);
+			Collect(root.RootGroup, new Reference(ReferenceKind.Static, typeof(OutlookProfileObject).Name, new Reference.PathItem("Categories")), "Name", "Red Category,Projects,");
+			string categories = Save(root, "Categories");
+			run = Run(new[] { accounts, categories });
+			Assert.True(run.error == null, run.error?.ToString());
+			Assert.Equal(new[] { "Accounts.rjs: Output", "Categories.rjs: Output" }, run.info);
+		}
+
+		[Fact]
+		public void AMissingFolderEndsInTheErrorConnectorWithItsPath()
+		{
+			var root = new RootContext(true);
+			var group = root.RootGroup;
+			Global(root, typeof(OutlookFolderObject), "Folder");
+			Sequence(group, Call(group, "OpenFolder", ("Path", Texts(Store, "Inbox", "Nowhere")), ("Folder", Ref("Folder"))));
+			var run = RunExe(CliTag.SchemaFilePath + "=" + Save(root, "Missing"));
+			Assert.Equal(1, run.code);
+			Assert.Contains("Missing.rjs: " + ConnectorType.Error, run.output);
+			Assert.Contains("Folder doesn't exist: Personal Folders\\Inbox\\Nowhere", run.error);
 		}
 	}
 }

@@ -222,6 +222,8 @@ namespace TordeLor.Engine.Component.Outlook
 					}
 					ExecuteFolderGroup(logon.FolderLoader, context);
 				}
+				// Contact groups the rules changed are written.
+				logon.AddressLoader.Close(true, false);
 			}
 			finally
 			{

@@ -182,10 +182,11 @@ namespace TordeLor.Engine.Component.Outlook
 				break;
 				case (UpdatePropertyAction.Add):
 				{
-					// Create item
+					// Create item: it joins the folder when saved
 					if (index < 0)
 					{
 						native = itemLoader.CreateItem(folderInfo, (IOutlookItem)native);
+						((IOutlookItem)native).SaveChanges(true);
 					}
 					else
 					{

@@ -314,7 +314,7 @@ namespace TordeLor.Engine.Component.Outlook {
 			var pathO = (IList)function.GetParameter("Path").Value.Native;
 			var folderO = (OutlookFolderObject)function.GetParameter("Folder").Value;
 			var folder = OutlookExecutor.Logon.FolderLoader.GetFolderFromPath(pathO, null, false);
-			if (folder == null) throw new Exception("Folder doesn't exist");
+			if (folder == null) throw new Exception("Folder doesn't exist: " + string.Join("\\", pathO.Cast<object>()));
 			folderO.Native = folder;
 			return ConnectorType.Output;
 		}
@@ -395,7 +395,8 @@ namespace TordeLor.Engine.Component.Outlook {
 			src.Position = 0;
 			var dstStart = 0L;
 			dstDat.SetLength(0);
-			var pattern = System.Text.Encoding.ASCII.GetBytes(Environment.NewLine + Environment.NewLine);
+			// MIME ends its lines with CR LF, whatever the machine's new line.
+			var pattern = System.Text.Encoding.ASCII.GetBytes("\r\n\r\n");
 			var tempDat = new DataStream();
 			if (src.SeekTo(pattern)) {
 				src.Position += pattern.Length;
@@ -424,12 +425,19 @@ namespace TordeLor.Engine.Component.Outlook {
 					tempDat.Write(src, size + pattern.Length);
 					dstStart = src.Position;
 				}
+				// The last line may end without a line break.
+				src.Position = dstStart;
+				tempDat.Write(src, -1);
 			}
 			else {
 				Array.Resize(ref pattern, pattern.Length / 2);
 			}
 			{
 				var pat1 = System.Text.Encoding.ASCII.GetBytes("From ");
+				// The message starts with its From line, then its headers (a From line they
+				// already hold is dropped), its length and its quoted body.
+				var fromLine = System.Text.Encoding.ASCII.GetBytes("From - " + DateTime.Now.ToString("ddd MMM d HH:mm:ss yyyy", System.Globalization.CultureInfo.InvariantCulture) + "\r\n");
+				dst.Write(fromLine, 0, fromLine.Length);
 				src.Position = dstStart = 0;
 				while (src.SeekTo(pattern)) {
 					var size = (int)(src.Position - dstStart);
@@ -443,7 +451,7 @@ namespace TordeLor.Engine.Component.Outlook {
 							}
 						}
 						if (src.Position != dstStart) {
-							src.Position = dstStart + size + pattern.Length;
+							src.Position = dstStart = dstStart + size + pattern.Length;
 							continue;
 						}
 					}
@@ -451,8 +459,7 @@ namespace TordeLor.Engine.Component.Outlook {
 					dstStart = src.Position;
 				}
 				tempDat.Position = 0;
-				var buf = System.Text.Encoding.ASCII.GetBytes((tempDat.Length).ToString() + Environment.NewLine + Environment.NewLine);
-				dstDat.Write(pat1, 0, pat1.Length);
+				var buf = System.Text.Encoding.ASCII.GetBytes("Content-Length: " + (tempDat.Length).ToString() + "\r\n\r\n");
 				dstDat.Write(buf, 0, buf.Length);
 				dstDat.Write(tempDat, -1);
 				return ConnectorType.Output;
