@@ -276,6 +276,7 @@ namespace TordeLor.Engine.Component.Outlook
 					bool processed = false;
 					foreach (IOutlookStorageInfo storage in plan.GetStorages())
 					{
+						processed = true;
 						if (progress != null)
 						{
 							progress.Header = string.Format(Resources.Fmt1ProgressStoragesHeader, storage.Name);
@@ -287,7 +288,6 @@ namespace TordeLor.Engine.Component.Outlook
 							{
 								break;
 							}
-							processed = true;
 							if (progress != null)
 							{
 								progress.Footer = string.Format(Resources.Fmt1ProgressFoldersHeader, folder.Name);

@@ -23,6 +23,10 @@ namespace TordeLor.Engine.Component.Outlook
 
         public static OutlookTrigger Create(IOutlookLogon logon, OutlookTriggerType type)
         {
+            if (type == OutlookTriggerType.Scheduler)
+                return new TriggerScheduler(logon);
+            if (type == OutlookTriggerType.Manual)
+                return new TriggerManual(logon);
             return new OutlookTrigger(logon, type);
         }
 
