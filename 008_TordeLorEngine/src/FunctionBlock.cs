@@ -398,6 +398,7 @@ public partial class FunctionBlock : BaseBlock
     /// <summary>
     /// Returns null when there is no collection, when the id is absent, or when the parameter has
     /// neither a Resolvable nor a Reference, so a non-null result always has a source for Value.
+    /// A parameter left unbound that the function gives a default takes that default.
     /// </summary>
     public Parameter? GetParameter(string id)
     {
@@ -414,6 +415,15 @@ public partial class FunctionBlock : BaseBlock
                     return parameter;
                 }
             }
+        }
+
+        Function.Parameter? declared = this.Function == null ? null : System.Array.Find(this.Function.Parameters, p => p.Id == id);
+
+        if (declared != null && declared.Default != null)
+        {
+            Resolvable value = Resolvable.Create(declared.Types[0]);
+            value.Format = System.Convert.ToString(declared.Default, System.Globalization.CultureInfo.InvariantCulture);
+            return new Parameter(id) { Type = declared.Types[0], Resolvable = value };
         }
 
         return null;

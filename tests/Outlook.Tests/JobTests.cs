@@ -64,7 +64,8 @@ namespace TordeLor.Tests.Outlook
 				Check(group, Ref("Count"), BlockCondition.Equal, "3"),
 				Call(group, "GetItemsSize", ("Parent", Ref("Inbox")), ("Subfolders", Bool(true)), ("Size", Ref("Size"))),
 				Check(group, Ref("Size"), BlockCondition.Greater, "0"),
-				Call(group, "DeleteFolder", ("Folder", Ref("Reports")), ("Permanently", Bool(true))),
+				// Permanently is left to its default.
+				Call(group, "DeleteFolder", ("Folder", Ref("Reports"))),
 				Call(group, "CreateOpenStorage", ("Name", Text("Archive")), ("Path", Value(typeof(FilenameObject), file)), ("Password", Text("")),
 					("Unicode", Bool(true)), ("Storage", Ref("Archive"))),
 				Call(group, "GetItemsCount", ("Parent", Ref("Archive")), ("Subfolders", Bool(true)), ("Count", Ref("Count"))),
