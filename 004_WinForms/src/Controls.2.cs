@@ -407,39 +407,39 @@ internal sealed class ActionProcessor : OutlookSessionBase
                 // This action takes an OutlookGroupList from the payload and replaces the
                 // session's group list with it; a payload of any other type throws
                 // InvalidCastException.
-                case OutlookMessageAction.DeactivateAutomaticMode:
+                case OutlookMessageAction.ReloadGroups:
                     DebugWriter.WriteDebug("ReloadGroupList");
 
                     SetGroupList((OutlookGroupList)state.Payload);
 
                     break;
-                case OutlookMessageAction.ReloadAutoLoader:
+                case OutlookMessageAction.ReloadFolders:
                     DebugWriter.WriteDebug("ReloadAutoLoader");
                     
                     Refresh();
                     
                     break;
-                case OutlookMessageAction.ProcessIncomingItem:
+                case OutlookMessageAction.IncomingMessage:
                     DebugWriter.WriteDebug("ProcessIncomingItem");
 
-                    ProcessItem(state, OutlookMessageAction.ProcessIncomingItem);
+                    ProcessItem(state, OutlookMessageAction.IncomingMessage);
 
                     break;
-                case OutlookMessageAction.ProcessOutgoingItem:
+                case OutlookMessageAction.OutgoingMessage:
                     DebugWriter.WriteDebug("ProcessOutgoingItem");
 
-                    ProcessItem(state, OutlookMessageAction.ProcessOutgoingItem);
+                    ProcessItem(state, OutlookMessageAction.OutgoingMessage);
 
                     break;
-                case OutlookMessageAction.ProcessGroupNew:
+                case OutlookMessageAction.UnknownMessage:
                     DebugWriter.WriteDebug("ProcessGroupNew");
 
-                    ProcessItem(state, OutlookMessageAction.ProcessGroupNew);
+                    ProcessItem(state, OutlookMessageAction.UnknownMessage);
 
                     break;
                 // These two actions are taken off the queue and dropped without any work.
-                case OutlookMessageAction.ProcessGroupUpdate:
-                case OutlookMessageAction.ProcessLoadItems:
+                case OutlookMessageAction.Scheduler:
+                case OutlookMessageAction.ReloadStorage:
                     break;
             }
         }

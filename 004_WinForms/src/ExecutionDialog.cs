@@ -231,7 +231,7 @@ internal sealed partial class ExecutionDialog : Form
             logon = this.GetOutlookLogon(out executor);
 
             if (_executionContext.IsDebugEnabled)
-                DebugWriter.Level = LoggingLevel.Expert;
+                DebugWriter.Level = LoggingLevel.Debug;
 
             if (_executionContext.Rule.IteratedType == OutlookItemType.Contact)
                 executor.ExecuteAddressGroup(_component.GetAddressLoader(), _executionContext);
@@ -323,7 +323,7 @@ internal sealed partial class ExecutionDialog : Form
         }
 
         _hide = true;
-        buttonCancel.Text = Resources2.TextResource28();
+        buttonCancel.Text = Resources2.TextResource28;
         buttonCancel.Image = null;
         buttonBack.Enabled = true;
         checkBoxExit.Visible = false;

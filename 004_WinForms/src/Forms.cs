@@ -327,7 +327,7 @@ internal sealed class CategoryPickerForm : Form
 	private void OnCreateNewCategory(object sender, EventArgs e)
 	{
 		EditValueForm dialog = new EditValueForm();
-		dialog.Text = Resources2.TextResource21();
+		dialog.Text = Resources2.TextResource21;
 		if(dialog.ShowDialog(this) == DialogResult.OK)
 		{
 			string item = dialog.Value;

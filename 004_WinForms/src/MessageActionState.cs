@@ -10,6 +10,16 @@ using TordeLor.Component.Outlook.Native;
 /// </summary>
 internal partial class MessageActionState
 {
+    #region Constructors
+
+    public MessageActionState(OutlookMessageAction action, object payload)
+    {
+        this.MessageAction = action;
+        this.Payload = payload;
+    }
+
+    #endregion
+
     #region Properties
 
     /// <summary>

@@ -18,14 +18,14 @@ internal sealed class OutlookDisplayHelper
             return null;
 
         if (checkEmails.Length > 10)
-            return String.Format(Resources2.TextResource01(), checkEmails.Length);
+            return String.Format(Resources2.TextResource01, checkEmails.Length);
 
         var email = new StringBuilder();
 
         foreach (var checkEmail in checkEmails)
         {
             if (checkEmail.Address == OutlookConstants.AllAddressBookAddress)
-                return Resources2.TextResource42();
+                return Resources2.TextResource42;
 
             if (checkEmails.Length == 1 && checkEmail.Type == OutlookPersonalDistlist.AddressType)
             {
@@ -68,7 +68,7 @@ internal sealed class OutlookDisplayHelper
 
         if (check != null)
         {
-            result += String.Format(Resources2.TextResource08(), check);
+            result += String.Format(Resources2.TextResource08, check);
 
             if ((mode & DescriptionMode.Single) == 0)
                 result += Environment.NewLine;
@@ -84,14 +84,14 @@ internal sealed class OutlookDisplayHelper
             {
                 if (checkItem.FolderType == OutlookFolderType.Root)
                 {
-                    if (checkItem.CheckState == OutlookCheckState.Checked)
+                    if (checkItem.CheckState == OutlookCheckState.CompleteCheck)
                     {
-                        result += (mode & DescriptionMode.Storages) == 0 ? Resources2.TextResource22() : Resources2.TextResource23();
+                        result += (mode & DescriptionMode.Storages) == 0 ? Resources2.TextResource22 : Resources2.TextResource23;
                         rootSelected = true;
                     }
                     else if (checkItem.CheckState == OutlookCheckState.Unchecked)
                     {
-                        result += (mode & DescriptionMode.Storages) == 0 ? Resources2.TextResource60() : Resources2.TextResource64();
+                        result += (mode & DescriptionMode.Storages) == 0 ? Resources2.TextResource60 : Resources2.TextResource64;
                         rootSelected = false;
                     }
                 }
@@ -107,13 +107,13 @@ internal sealed class OutlookDisplayHelper
                             folders.Add(pathHash);
                     }
 
-                    if (checkItem.FolderType == OutlookFolderType.Storage)
+                    if (checkItem.FolderType == OutlookFolderType.Storages)
                     {
                         if (checkItem.CheckState != OutlookCheckState.Unchecked)
                             corrupted = checkItem;
                     }
-                    else if (checkItem.CheckState == OutlookCheckState.Checked ||
-                             checkItem.CheckState == OutlookCheckState.Mixed)
+                    else if (checkItem.CheckState == OutlookCheckState.CompleteCheck ||
+                             checkItem.CheckState == OutlookCheckState.SimpleCheck)
                     {
                         pathItem = checkItem;
 
@@ -129,10 +129,10 @@ internal sealed class OutlookDisplayHelper
                 {
                     string visiblePath = OutlookUtils.VisiblePath(pathItem.FullPath);
 
-                    if (pathItem.CheckState == OutlookCheckState.Checked)
-                        result = String.Format(Resources2.TextResource10(), visiblePath);
+                    if (pathItem.CheckState == OutlookCheckState.CompleteCheck)
+                        result = String.Format(Resources2.TextResource10, visiblePath);
                     else
-                        result = String.Format(Resources2.TextResource09(), visiblePath);
+                        result = String.Format(Resources2.TextResource09, visiblePath);
                 }
                 else
                 {
@@ -142,9 +142,9 @@ internal sealed class OutlookDisplayHelper
                             result += OutlookConstants.EmailsSeparator;
 
                         if (folders.Count == 1 && pathHashes.Count < 2 && corrupted != null && corrupted.Name != null)
-                            result += String.Format(Resources2.TextResource12(), corrupted.Name);
+                            result += String.Format(Resources2.TextResource12, corrupted.Name);
                         else
-                            result += String.Format(Resources2.TextResource13(), folders.Count);
+                            result += String.Format(Resources2.TextResource13, folders.Count);
 
                         if ((mode & DescriptionMode.Single) == 0)
                             result += Environment.NewLine;
@@ -156,9 +156,9 @@ internal sealed class OutlookDisplayHelper
                             result += OutlookConstants.EmailsSeparator;
 
                         if (pathHashes.Count == 1 && folders.Count < 2 && pathItem != null && pathItem.Name != null)
-                            result += String.Format(Resources2.TextResource04(), pathItem.Name);
+                            result += String.Format(Resources2.TextResource04, pathItem.Name);
                         else
-                            result += String.Format(Resources2.TextResource05(), pathHashes.Count);
+                            result += String.Format(Resources2.TextResource05, pathHashes.Count);
 
                         if ((mode & DescriptionMode.Single) == 0)
                             result += Environment.NewLine;
@@ -168,13 +168,13 @@ internal sealed class OutlookDisplayHelper
                         result = null;
 
                     if ((mode & DescriptionMode.Single) != 0 && !String.IsNullOrEmpty(result))
-                        result += OutlookConstants.EmailsSeparator + Resources2.TextResource30();
+                        result += OutlookConstants.EmailsSeparator + Resources2.TextResource30;
                 }
             }
         }
 
         if (String.IsNullOrEmpty(result))
-            result = (mode & DescriptionMode.Empty) != 0 ? null : Resources2.TextResource22();
+            result = (mode & DescriptionMode.Empty) != 0 ? null : Resources2.TextResource22;
 
         return result;
     }
@@ -187,7 +187,7 @@ internal sealed class OutlookDisplayHelper
         {
             if (checkItem != null)
             {
-                if (checkItem.FolderType == OutlookFolderType.Contact)
+                if (checkItem.FolderType == OutlookFolderType.Distlist)
                 {
                     IOutlookAddress address = logon.FolderLoader.GetAddressFromCheck(checkItem);
 
@@ -205,7 +205,7 @@ internal sealed class OutlookDisplayHelper
                 {
                     IOutlookStorageObject storageObject = null;
 
-                    if (checkItem.FolderType == OutlookFolderType.Storage)
+                    if (checkItem.FolderType == OutlookFolderType.Storages)
                     {
                         storageObject = logon.FolderLoader.GetStorageFromCheck(checkItem);
                     }

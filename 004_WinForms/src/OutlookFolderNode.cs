@@ -9,34 +9,34 @@ internal sealed class OutlookFolderNode : TreeItemNode {
         this.folderInfo = folderInfo;
     }
 
-    public override OutlookFolderType FolderType {
-        get { return folderInfo.FolderType; }
+    public override OutlookFolderType GetFolderType() {
+        return folderInfo.FolderType;
     }
-    public override ushort UniqueId {
-        get { return folderInfo.UniqueId; }
+    public override ushort GetFlags() {
+        return folderInfo.UniqueId;
     }
-    public override OutlookItemType ItemType {
-        get { return folderInfo.ItemType; }
+    public override OutlookItemType GetItemType() {
+        return folderInfo.ItemType;
     }
-    public override byte[] EntryId {
-        get { return folderInfo.EntryId; }
+    public override byte[] GetEntryData() {
+        return folderInfo.EntryId;
     }
-    public override ulong EntryHash {
-        get { return folderInfo.EntryHash; }
+    public override ulong GetEntryHash() {
+        return folderInfo.EntryHash;
     }
-    public override ulong PathHash {
-        get { return folderInfo.PathHash; }
+    public override ulong GetPathHash() {
+        return folderInfo.PathHash;
     }
-    public override ulong Key {
-        get { return folderInfo.DisplayPathHash; }
+    public override ulong Key() {
+        return folderInfo.DisplayPathHash;
     }
 
-    public override uint Id {
-        get { return folderInfo.Id; }
+    public override ulong GetEntryId() {
+        return folderInfo.Id;
     }
 
     public override bool CanHoldItems(OutlookItemType itemType) {
-        if(itemType == OutlookItemType.Any) {
+        if(itemType == OutlookItemType.None) {
             return true;
         }
         return folderInfo.ItemType == itemType;
@@ -46,7 +46,7 @@ internal sealed class OutlookFolderNode : TreeItemNode {
     }
     public override IOutlookCheckItem LoadCheckItem(IOutlookFolderLoader loader) {
         IOutlookCheckItem item = loader.CreateCheckItemFromFolder(folderInfo);
-        item.CheckState = OutlookCheckState.Checked;
+        item.CheckState = OutlookCheckState.CompleteCheck;
         return item;
     }
 }

@@ -30,32 +30,32 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 		InitializeComponent();
 		checkItemMenu.Closed += OnCheckItemMenuClosed;
 		ToolStripItemCollection items = checkItemMenu.Items;
-		ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(Resources2.TextResource47(), StateImageList.Images[1], OnCheckItemMenu);
+		ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(Resources2.TextResource47, StateImageList.Images[1], OnCheckItemMenu);
 		toolStripMenuItem.Name = OutlookFolderType.Root.ToString() + "1";
-		toolStripMenuItem.Tag = OutlookCheckState.Checked;
+		toolStripMenuItem.Tag = OutlookCheckState.CompleteCheck;
 		menuItems[0] = toolStripMenuItem;
-		ToolStripMenuItem toolStripMenuItem2 = new ToolStripMenuItem(Resources2.TextResource51(), StateImageList.Images[0], OnCheckItemMenu);
+		ToolStripMenuItem toolStripMenuItem2 = new ToolStripMenuItem(Resources2.TextResource51, StateImageList.Images[0], OnCheckItemMenu);
 		toolStripMenuItem2.Name = OutlookFolderType.Root.ToString() + "0";
 		toolStripMenuItem2.Tag = OutlookCheckState.Unchecked;
 		menuItems[1] = toolStripMenuItem2;
-		ToolStripMenuItem toolStripMenuItem3 = new ToolStripMenuItem(Resources2.TextResource49(), StateImageList.Images[1], OnCheckItemMenu);
-		toolStripMenuItem3.Name = OutlookFolderType.Store.ToString() + "1";
-		toolStripMenuItem3.Tag = OutlookCheckState.Checked;
+		ToolStripMenuItem toolStripMenuItem3 = new ToolStripMenuItem(Resources2.TextResource49, StateImageList.Images[1], OnCheckItemMenu);
+		toolStripMenuItem3.Name = OutlookFolderType.Storages.ToString() + "1";
+		toolStripMenuItem3.Tag = OutlookCheckState.CompleteCheck;
 		menuItems[2] = toolStripMenuItem3;
-		ToolStripMenuItem toolStripMenuItem4 = new ToolStripMenuItem(Resources2.TextResource53(), StateImageList.Images[0], OnCheckItemMenu);
-		toolStripMenuItem4.Name = OutlookFolderType.Store.ToString() + "0";
+		ToolStripMenuItem toolStripMenuItem4 = new ToolStripMenuItem(Resources2.TextResource53, StateImageList.Images[0], OnCheckItemMenu);
+		toolStripMenuItem4.Name = OutlookFolderType.Storages.ToString() + "0";
 		toolStripMenuItem4.Tag = OutlookCheckState.Unchecked;
 		menuItems[3] = toolStripMenuItem4;
-		ToolStripMenuItem toolStripMenuItem5 = new ToolStripMenuItem(Resources2.TextResource48(), StateImageList.Images[2], OnCheckItemMenu);
-		toolStripMenuItem5.Tag = OutlookCheckState.Mixed;
+		ToolStripMenuItem toolStripMenuItem5 = new ToolStripMenuItem(Resources2.TextResource48, StateImageList.Images[2], OnCheckItemMenu);
+		toolStripMenuItem5.Tag = OutlookCheckState.SimpleCheck;
 		menuItems[4] = toolStripMenuItem5;
-		ToolStripMenuItem toolStripMenuItem6 = new ToolStripMenuItem(Resources2.TextResource50(), StateImageList.Images[1], OnCheckItemMenu);
-		toolStripMenuItem6.Tag = OutlookCheckState.Checked;
+		ToolStripMenuItem toolStripMenuItem6 = new ToolStripMenuItem(Resources2.TextResource50, StateImageList.Images[1], OnCheckItemMenu);
+		toolStripMenuItem6.Tag = OutlookCheckState.CompleteCheck;
 		menuItems[5] = toolStripMenuItem6;
-		ToolStripMenuItem toolStripMenuItem7 = new ToolStripMenuItem(Resources2.TextResource52(), StateImageList.Images[3], OnCheckItemMenu);
-		toolStripMenuItem7.Tag = OutlookCheckState.Indeterminate;
+		ToolStripMenuItem toolStripMenuItem7 = new ToolStripMenuItem(Resources2.TextResource52, StateImageList.Images[3], OnCheckItemMenu);
+		toolStripMenuItem7.Tag = OutlookCheckState.ChildrenCheck;
 		menuItems[6] = toolStripMenuItem7;
-		ToolStripMenuItem toolStripMenuItem8 = new ToolStripMenuItem(Resources2.TextResource54(), StateImageList.Images[0], OnCheckItemMenu);
+		ToolStripMenuItem toolStripMenuItem8 = new ToolStripMenuItem(Resources2.TextResource54, StateImageList.Images[0], OnCheckItemMenu);
 		toolStripMenuItem8.Tag = OutlookCheckState.Unchecked;
 		menuItems[7] = toolStripMenuItem8;
 		items.AddRange(menuItems);
@@ -109,7 +109,7 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 	protected TreeItemNode FindNodeForItem(IOutlookCheckItem checkItem, bool expand)
 	{
 		TreeItemNode node = null;
-		if (checkItem.FolderType != OutlookFolderType.Root && checkItem.FolderType != OutlookFolderType.Store && GetFolderLoader().ValidateItemCheck(checkItem))
+		if (checkItem.FolderType != OutlookFolderType.Root && checkItem.FolderType != OutlookFolderType.Storages && GetFolderLoader().ValidateItemCheck(checkItem))
 		{
 			IOutlookFolderInfo folderInfo = GetFolderLoader().CreateFolderInfo(checkItem.EntryId);
 			if (folderInfo != null && GetItemsById().TryGetValue(folderInfo.Store, out node))
@@ -129,7 +129,7 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 					node = null;
 					foreach (TreeItemNode child in children)
 					{
-						if (child.GetId() == pathFolder.Id)
+						if (child.GetEntryId() == pathFolder.Id)
 						{
 							node = child;
 							break;
@@ -194,13 +194,13 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 				{
 					if (node.IsStorage())
 					{
-						bool visible = menuItem.Name.StartsWith(node.IsStoreRoot() ? OutlookFolderType.Root.ToString() : OutlookFolderType.Store.ToString());
+						bool visible = menuItem.Name.StartsWith(node.IsStoreRoot() ? OutlookFolderType.Root.ToString() : OutlookFolderType.Storages.ToString());
 						menuItem.Visible = visible;
 						if (!visible)
 						{
 							continue;
 						}
-						if (node.GetCheckState() == OutlookCheckState.Checked)
+						if (node.GetCheckState() == OutlookCheckState.CompleteCheck)
 						{
 							menuItem.Enabled = menuItem.Name[menuItem.Name.Length - 1] == '0';
 						}
@@ -215,14 +215,14 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 					}
 					else
 					{
-						bool visible = !menuItem.Name.StartsWith(OutlookFolderType.Root.ToString()) && !menuItem.Name.StartsWith(OutlookFolderType.Store.ToString());
+						bool visible = !menuItem.Name.StartsWith(OutlookFolderType.Root.ToString()) && !menuItem.Name.StartsWith(OutlookFolderType.Storages.ToString());
 						menuItem.Visible = visible;
 						if (visible)
 						{
 							OutlookCheckState outlookCheckState = (OutlookCheckState)menuItem.Tag;
-							if (outlookCheckState == OutlookCheckState.Indeterminate)
+							if (outlookCheckState == OutlookCheckState.ChildrenCheck)
 							{
-								menuItem.Enabled = node.GetCheckState() == OutlookCheckState.Checked || node.GetCheckState() == OutlookCheckState.Mixed;
+								menuItem.Enabled = node.GetCheckState() == OutlookCheckState.CompleteCheck || node.GetCheckState() == OutlookCheckState.SimpleCheck;
 							}
 							else
 							{
@@ -274,14 +274,14 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 				}
 				if (single)
 				{
-					if (node == null && checkItem.FolderType == OutlookFolderType.Store)
+					if (node == null && checkItem.FolderType == OutlookFolderType.Storages)
 					{
 						IOutlookStorageInfo storageInfo = logon.FolderLoader.GetStorageFromCheck(checkItem);
 						if (storageInfo != null)
 						{
 							foreach (TreeItemNode item in GetCurrentItem().GetChildItems())
 							{
-								if (item.GetId() == storageInfo.Id)
+								if (item.GetEntryId() == storageInfo.Id)
 								{
 									node = item;
 									break;
@@ -305,7 +305,7 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 		foreach (TreeNode treeNode in nodes)
 		{
 			TreeItemNode node = GetItemFromNode(treeNode);
-			node.SetCheckState(isChecked ? OutlookCheckState.Checked : OutlookCheckState.Unchecked);
+			node.SetCheckState(isChecked ? OutlookCheckState.CompleteCheck : OutlookCheckState.Unchecked);
 			SetNodesChecked(treeNode.Nodes, isChecked);
 		}
 	}
@@ -321,7 +321,7 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 			{
 				ApplyStoredStates(treeNode.Nodes);
 			}
-			if (outlookCheckState == OutlookCheckState.Checked)
+			if (outlookCheckState == OutlookCheckState.CompleteCheck)
 			{
 				SetChildrenChecked(treeNode, isChecked: true);
 			}
@@ -354,7 +354,7 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 				foreach (IOutlookStorageInfo storage in storages)
 				{
 					TreeItemNode node = TreeItemNode.AddStorageNode(GetCurrentItem(), storage);
-					if (rootState == OutlookCheckState.Checked)
+					if (rootState == OutlookCheckState.CompleteCheck)
 					{
 						this.checkStates[storage.EntryHash] = rootState;
 						node.SetCheckState(rootState);
@@ -397,10 +397,10 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 					foreach (IOutlookFolderInfo folderInfo in folders)
 					{
 						TreeItemNode folderNode = node.AddFolder(folderInfo);
-						if (outlookCheckState == OutlookCheckState.Checked)
+						if (outlookCheckState == OutlookCheckState.CompleteCheck)
 						{
-							folderNode.SetCheckState(OutlookCheckState.Checked);
-							this.checkStates[folderInfo.EntryHash] = OutlookCheckState.Checked;
+							folderNode.SetCheckState(OutlookCheckState.CompleteCheck);
+							this.checkStates[folderInfo.EntryHash] = OutlookCheckState.CompleteCheck;
 						}
 						else
 						{
@@ -417,9 +417,9 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 						if (folderInfo.HasChildren || folderNode.GetAddresses() != null)
 						{
 							TreeItemNode placeholderNode = folderNode.AddFolder(null);
-							if (outlookCheckState == OutlookCheckState.Checked)
+							if (outlookCheckState == OutlookCheckState.CompleteCheck)
 							{
-								placeholderNode.SetCheckState(OutlookCheckState.Checked);
+								placeholderNode.SetCheckState(OutlookCheckState.CompleteCheck);
 							}
 						}
 						children.Add(folderNode);
@@ -431,10 +431,10 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 					foreach (IOutlookAddress address in node.GetAddresses())
 					{
 						TreeItemNode addressNode = TreeItemNode.AddAddressNode(node, address);
-						if (outlookCheckState == OutlookCheckState.Checked)
+						if (outlookCheckState == OutlookCheckState.CompleteCheck)
 						{
-							addressNode.SetCheckState(OutlookCheckState.Checked);
-							this.checkStates[address.EntryHash] = OutlookCheckState.Checked;
+							addressNode.SetCheckState(OutlookCheckState.CompleteCheck);
+							this.checkStates[address.EntryHash] = OutlookCheckState.CompleteCheck;
 						}
 						else
 						{
@@ -460,9 +460,9 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 		{
 			bool changed = false;
 			TreeItemNode node = GetItemFromNode(treeNode.Nodes[index]);
-			if (isChecked && node.GetCheckState() != OutlookCheckState.Checked)
+			if (isChecked && node.GetCheckState() != OutlookCheckState.CompleteCheck)
 			{
-				node.SetCheckState(OutlookCheckState.Checked);
+				node.SetCheckState(OutlookCheckState.CompleteCheck);
 				changed = true;
 			}
 			else if (!isChecked && node.GetCheckState() != OutlookCheckState.Unchecked)
@@ -486,7 +486,7 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 			TreeItemNode node = GetItemFromNode(treeNode.Nodes[index]);
 			if (isChecked)
 			{
-				if (node.GetCheckState() == OutlookCheckState.Checked)
+				if (node.GetCheckState() == OutlookCheckState.CompleteCheck)
 				{
 					count++;
 				}
@@ -522,20 +522,20 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 			{
 				if (fullyChecked == total && node.IsStorage())
 				{
-					node.SetCheckState(OutlookCheckState.Checked);
+					node.SetCheckState(OutlookCheckState.CompleteCheck);
 					changed = true;
 				}
 				else
 				{
-					node.SetCheckState(OutlookCheckState.Indeterminate);
+					node.SetCheckState(OutlookCheckState.ChildrenCheck);
 					changed = true;
 				}
 			}
 			break;
-		case OutlookCheckState.Mixed:
+		case OutlookCheckState.SimpleCheck:
 			if (anyChecked > 0 && anyChecked == total)
 			{
-				node.SetCheckState(OutlookCheckState.Checked);
+				node.SetCheckState(OutlookCheckState.CompleteCheck);
 				changed = true;
 			}
 			else if (anyChecked == 0 && node.IsStorage())
@@ -544,19 +544,19 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 				changed = true;
 			}
 			break;
-		case OutlookCheckState.Checked:
+		case OutlookCheckState.CompleteCheck:
 			if (anyChecked == 0)
 			{
-				node.SetCheckState(node.IsStorage() ? OutlookCheckState.Unchecked : OutlookCheckState.Mixed);
+				node.SetCheckState(node.IsStorage() ? OutlookCheckState.Unchecked : OutlookCheckState.SimpleCheck);
 				changed = true;
 			}
 			else if (fullyChecked < total)
 			{
-				node.SetCheckState(node.IsStorage() ? OutlookCheckState.Indeterminate : OutlookCheckState.Mixed);
+				node.SetCheckState(node.IsStorage() ? OutlookCheckState.ChildrenCheck : OutlookCheckState.SimpleCheck);
 				changed = true;
 			}
 			break;
-		case OutlookCheckState.Indeterminate:
+		case OutlookCheckState.ChildrenCheck:
 			if (anyChecked == 0)
 			{
 				node.SetCheckState(OutlookCheckState.Unchecked);
@@ -564,7 +564,7 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 			}
 			else if (fullyChecked == total)
 			{
-				node.SetCheckState(OutlookCheckState.Checked);
+				node.SetCheckState(OutlookCheckState.CompleteCheck);
 				changed = true;
 			}
 			break;
@@ -582,26 +582,26 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 		switch (node.GetCheckState())
 		{
 		case OutlookCheckState.Unchecked:
-			node.SetCheckState(OutlookCheckState.Checked);
+			node.SetCheckState(OutlookCheckState.CompleteCheck);
 			SetChildrenChecked(treeNode, isChecked: true);
 			break;
-		case OutlookCheckState.Mixed:
-			node.SetCheckState(OutlookCheckState.Checked);
+		case OutlookCheckState.SimpleCheck:
+			node.SetCheckState(OutlookCheckState.CompleteCheck);
 			SetChildrenChecked(treeNode, isChecked: true);
 			break;
-		case OutlookCheckState.Checked:
+		case OutlookCheckState.CompleteCheck:
 			node.SetCheckState(OutlookCheckState.Unchecked);
 			SetChildrenChecked(treeNode, isChecked: false);
 			break;
-		case OutlookCheckState.Indeterminate:
+		case OutlookCheckState.ChildrenCheck:
 			if (node.IsStorage())
 			{
-				node.SetCheckState(OutlookCheckState.Checked);
+				node.SetCheckState(OutlookCheckState.CompleteCheck);
 				SetChildrenChecked(treeNode, isChecked: true);
 			}
 			else
 			{
-				node.SetCheckState(OutlookCheckState.Mixed);
+				node.SetCheckState(OutlookCheckState.SimpleCheck);
 			}
 			break;
 		}
@@ -616,7 +616,7 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 		TreeItemNode node = GetItemFromNode(treeNode);
 		switch (outlookCheckState)
 		{
-		case OutlookCheckState.Checked:
+		case OutlookCheckState.CompleteCheck:
 			node.SetCheckState(outlookCheckState);
 			SetChildrenChecked(treeNode, isChecked: true);
 			break;
@@ -624,11 +624,11 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 			node.SetCheckState(outlookCheckState);
 			SetChildrenChecked(treeNode, isChecked: false);
 			break;
-		case OutlookCheckState.Mixed:
+		case OutlookCheckState.SimpleCheck:
 			node.SetCheckState(outlookCheckState);
 			SetChildrenChecked(treeNode, isChecked: false);
 			break;
-		case OutlookCheckState.Indeterminate:
+		case OutlookCheckState.ChildrenCheck:
 			node.SetCheckState((CountChildren(treeNode, isChecked: false) > 0) ? outlookCheckState : OutlookCheckState.Unchecked);
 			break;
 		}
@@ -668,14 +668,14 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 			}
 			if (folderNode.IsChecked() || folderNode.IsStoreRoot())
 			{
-				if (folderNode.GetCheckState() == OutlookCheckState.Checked || folderNode.GetCheckState() == OutlookCheckState.Mixed)
+				if (folderNode.GetCheckState() == OutlookCheckState.CompleteCheck || folderNode.GetCheckState() == OutlookCheckState.SimpleCheck)
 				{
 					OutlookCheckItem item = (OutlookCheckItem)logon.CreateObject(OutlookObjectType.CheckItem);
-					((OutlookObjectImpl)item).EntryId = folderNode.GetEntryId();
+					((OutlookObjectImpl)item).EntryId = folderNode.GetEntryData();
 					((OutlookStorageImpl)item).CheckState = folderNode.GetCheckState();
 					if (folderNode.IsStoreRoot())
 					{
-						((OutlookStorageImpl)item).AppendPath(null, null, OutlookFolderType.Root, OutlookItemType.User, 0);
+						((OutlookStorageImpl)item).AppendPath(null, null, OutlookFolderType.Root, OutlookItemType.Message, 0);
 					}
 					else
 					{
@@ -683,7 +683,7 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 					}
 					outlookCheckItems.Add(item);
 				}
-				if (folderNode.GetCheckState() != OutlookCheckState.Checked)
+				if (folderNode.GetCheckState() != OutlookCheckState.CompleteCheck)
 				{
 					CollectCheckedItems(outlookCheckItems, treeNode.Nodes);
 				}

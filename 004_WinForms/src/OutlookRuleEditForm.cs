@@ -310,13 +310,13 @@ internal sealed class OutlookRuleEditForm: Form
         layout.Apply();
         bool enableUpdateForm = true;
 
-        if (context.Rule.RuleType == OutlookRuleType.Simple || (flags & consumeFlags) != 0)
+        if (context.Rule.RuleType == OutlookRuleType.Utility || (flags & consumeFlags) != 0)
         {
             if ((flags & OutlookManualFlags.CustomizationOutput) != 0)
             {
                 if (context.MessagesCount != 0)
                 {
-                    labelInput.Text = String.Format(Resources2.TextResource11(), context.MessagesCount);
+                    labelInput.Text = String.Format(Resources2.TextResource11, context.MessagesCount);
                     layoutInput.Visible = true;
                 }
                 else
@@ -340,7 +340,7 @@ internal sealed class OutlookRuleEditForm: Form
 
             if (context.Folders == null && context.Emails == null)
             {
-                labelInput.Text = Resources2.TextResource56();
+                labelInput.Text = Resources2.TextResource56;
                 labelInput.ForeColor = Color.Red;
                 enableUpdateForm = false;
             }
@@ -515,9 +515,9 @@ internal sealed class OutlookRuleEditForm: Form
 
     private void OnButtonOptionClick(object sender, EventArgs e)
     {
-        if (context.Rule.RuleType == OutlookRuleType.Default)
+        if (context.Rule.RuleType == OutlookRuleType.Rule)
         {
-            IOutlookControl control = (IOutlookControl)ControlFactory.Create(context.Rule.InputType, false);
+            IOutlookControl control = (IOutlookControl)new ComponentControlFactory().CreateControl(context.Rule.InputType, false);
             if (control != null)
             {
                 control.Logon = manager.Logon;
@@ -586,7 +586,7 @@ internal sealed class OutlookRuleEditForm: Form
     {
         if (HasChanges())
         {
-            string text = String.Format(Resources2.TextResource15(), Resources2.TextResource87(), Resources2.TextResource40());
+            string text = String.Format(Resources2.TextResource15, Resources2.TextResource87, Resources2.TextResource40);
             if (MessageBox.Show(text, Globals.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
                 SaveChanges();

@@ -188,7 +188,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 			}
 			instance.window.Create();
 
-			new AboutForm();
+			new AboutDialog();
 			string loadingText = TordeLor.Engine.Component.Outlook.Properties.Resources.StrLoading;
 
 			DebugWriter.WriteDebug("Initialize finished");
@@ -260,7 +260,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 		OutlookMessageAction action
 		)
 	{
-		if ((action == OutlookMessageAction.RunMail) && 
+		if ((action == OutlookMessageAction.RunCustomAction) && 
 			(this.window != null))
 		{
 			try
@@ -281,7 +281,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 			StateSnapshot message = new StateSnapshot(
 				storageIDs, folderIDs, itemIDs, null, action);
 
-			this.undoRedo.NotifyDo(message);
+			this.undoRedo.Enqueue(message);
 		}
 	}
 
@@ -289,10 +289,10 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 	{
 		switch (eventType)
 		{
-			case OutlookStorageEvent.Added:
-			case OutlookStorageEvent.Moved:
-			case OutlookStorageEvent.Renamed:
-			case OutlookStorageEvent.Removed:
+			case OutlookStorageEvent.FolderCreated:
+			case OutlookStorageEvent.FolderMoved:
+			case OutlookStorageEvent.FolderCopied:
+			case OutlookStorageEvent.FolderDeleted:
 				if (storageID != null)
 				{
 					List<byte[]> parentIDs = OutlookUtils.BytesToList(parentFolderIDs);
@@ -301,7 +301,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 					GetFolderLoader().ReloadFolders(id, parentIDs, eventType);
 
 					if (undoRedo != null)
-						this.undoRedo.NotifyDo(new MessageActionState(OutlookMessageAction.RefreshFolders, null));
+						this.undoRedo.Enqueue(new MessageActionState(OutlookMessageAction.ReloadFolders, null));
 				}
 				break;
 		}
@@ -401,14 +401,15 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 	{
 		if (!ShowBackForm())
 		{
-			AboutForm form = new AboutForm();
+			AboutDialog form = new AboutDialog();
 			form.ShowDialog(new OwnerWindow(windowHandle));
 		}
 	}
 
 	public void EditSchemaFolders(IWin32Window owner)
 	{
-		FolderListForm folderForm = new FolderListForm(this.Settings.SchemaFolders);
+		FolderListForm folderForm = new FolderListForm();
+		folderForm.SetFolders(this.Settings.SchemaFolders);
 
 		if (folderForm.ShowDialog(owner) == DialogResult.OK)
 		{
@@ -419,7 +420,8 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 	public void EditLibraryFolders(IWin32Window owner)
 	{
-		FolderListForm folderForm = new FolderListForm(this.Settings.LibraryFolders);
+		FolderListForm folderForm = new FolderListForm();
+		folderForm.SetFolders(this.Settings.LibraryFolders);
 
 		if (folderForm.ShowDialog(owner) == DialogResult.OK)
 		{
@@ -430,17 +432,16 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 	public void EditLogSettings(IWin32Window owner)
 	{
-		LogSettingsDialog logForm = new LogSettingsDialog(
-			this.Settings.LogFolder, 
-			this.Settings.LogMode, 
-			this.Settings.LogSize
-			);
+		LogSettingsDialog logForm = new LogSettingsDialog();
+		logForm.SetLogFolder(this.Settings.LogFolder);
+		logForm.SetLogMode(this.Settings.LogMode);
+		logForm.SetLogSize(this.Settings.LogSize);
 
 		if (logForm.ShowDialog(owner) == DialogResult.OK)
 		{
-			this.Settings.LogFolder = logForm.GetFolder();
-			this.Settings.LogMode = logForm.GetMode();
-			this.Settings.LogSize = logForm.GetSize();
+			this.Settings.LogFolder = logForm.GetLogFolder();
+			this.Settings.LogMode = logForm.GetLogMode();
+			this.Settings.LogSize = logForm.GetLogSize();
 			SaveSettings();
 		}
 	}
@@ -474,8 +475,8 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 		GetGroupStore().RefreshGroups(GetSettingsFile());
 
 		DebugWriter.WriteDebug("ExecutionSettings loading");
-		Settings.LoadLastIds(GetSettingsFile());
 		Settings.Load(GetSettingsRoot());
+		Settings.LoadLastIds(GetSettingsFile());
 		QuickTexts.Load(GetSettingsRoot());
 		QuickTexts.SaveDefaults(GetSettingsRoot());
 
@@ -674,12 +675,12 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 			return true;
 
 		if (MessageBox.Show(
-			Resources2.TextResource44(),
+			Resources2.TextResource44,
 			Globals.ProductName, 
 			MessageBoxButtons.YesNo,
 			MessageBoxIcon.Warning) == DialogResult.Yes)
 		{
-			Process.Start(ResourceStrings.GetString(-2085456806) + WebSource.Site);
+			Process.Start(ResourceStrings.GetString(-2085456806) + WebSource.AddinIncompatible);
 		}
 
 		return false;
@@ -723,8 +724,8 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 	private void CheckLogonGroups()
 	{
 		if (this.undoRedo != null)
-			this.undoRedo.NotifyDo(new MessageActionState(
-				OutlookMessageAction.TestCompatibility, GetGroupStore().GetGroups()));
+			this.undoRedo.Enqueue(new MessageActionState(
+				OutlookMessageAction.ReloadGroups, GetGroupStore().GetGroups()));
 	}
 
 	private void BackForm_Closed(object sender, FormClosedEventArgs e)

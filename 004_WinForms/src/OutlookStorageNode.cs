@@ -9,36 +9,36 @@ internal sealed class OutlookStorageNode : TreeItemNode {
         this.storeInfo = storeInfo;
     }
 
-    public override OutlookFolderType FolderType {
-        get { return OutlookFolderType.Root; }
+    public override OutlookFolderType GetFolderType() {
+        return OutlookFolderType.Root;
     }
 
-    public override OutlookItemType ItemType {
-        get { return storeInfo.ItemType; }
+    public override OutlookItemType GetItemType() {
+        return storeInfo.ItemType;
     }
 
-    public override uint Id {
-        get { return storeInfo.Id; }
+    public override ulong GetEntryId() {
+        return storeInfo.Id;
     }
 
-    public override ushort UniqueId {
-        get { return storeInfo.UniqueId; }
+    public override ushort GetFlags() {
+        return storeInfo.UniqueId;
     }
 
-    public override byte[] EntryId {
-        get { return storeInfo.EntryId; }
+    public override byte[] GetEntryData() {
+        return storeInfo.EntryId;
     }
 
-    public override ulong EntryHash {
-        get { return storeInfo.EntryHash; }
+    public override ulong GetEntryHash() {
+        return storeInfo.EntryHash;
     }
 
-    public override ulong PathHash {
-        get { return storeInfo.PathHash; }
+    public override ulong GetPathHash() {
+        return storeInfo.PathHash;
     }
 
-    public override ulong Key {
-        get { return storeInfo.DisplayPathHash; }
+    public override ulong Key() {
+        return storeInfo.DisplayPathHash;
     }
 
     public override IOutlookFolderCollection LoadFolders(IOutlookFolderLoader loader) {
@@ -46,7 +46,7 @@ internal sealed class OutlookStorageNode : TreeItemNode {
     }
     public override IOutlookCheckItem LoadCheckItem(IOutlookFolderLoader loader) {
         IOutlookCheckItem item = loader.CreateCheckItemFromStore(storeInfo);
-        item.CheckState = OutlookCheckState.Checked;
+        item.CheckState = OutlookCheckState.CompleteCheck;
         return item;
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using TordeLor.Engine.Component.Outlook;
 using TordeLor.Component.Outlook.Native;
-using TordeLor.Component.Outlook.Properties;
+using TordeLor.Component.Outlook.Controls.WinForms.Properties;
 
 /// <summary>
 ///  Design time editor to graphically edit a OutlookTrigger
@@ -139,10 +139,10 @@ internal sealed class OutlookTriggerPanel : TriggerEditorBase
             target.PollPeriod = period;
             // Date from
             target.DateFrom = this.fDateFrom.Value;
-            if (this.fDateFrom.Checked == true) target.Flags |= OutlookSchedulerFlags.UsedDateFrom;
+            if (this.fDateFrom.Checked == true) target.Flags |= OutlookSchedulerFlags.DateFrom;
             // Date to
             target.DateTo = this.fDateTo.Value;
-            if (this.fDateTo.Checked == true) target.Flags |= OutlookSchedulerFlags.UsedDateTo;
+            if (this.fDateTo.Checked == true) target.Flags |= OutlookSchedulerFlags.DateTo;
         }
         else
         {
@@ -175,9 +175,9 @@ internal sealed class OutlookTriggerPanel : TriggerEditorBase
             if (target.PollPeriod == 0) target.PollPeriod = 15;
             this.fPollPeriod.Text = target.PollPeriod.ToString();
             this.fDateFrom.Value =  target.DateFrom;
-            this.fDateFrom.Checked = this.IsFlagSet(OutlookSchedulerFlags.UsedDateFrom);
+            this.fDateFrom.Checked = this.IsFlagSet(OutlookSchedulerFlags.DateFrom);
             this.fDateTo.Value = target.DateTo;
-            this.fDateTo.Checked = this.IsFlagSet(OutlookSchedulerFlags.UsedDateTo);
+            this.fDateTo.Checked = this.IsFlagSet(OutlookSchedulerFlags.DateTo);
             this.loading = false;
             this.SetNotifications(true);
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using TordeLor.Common;
-using TordeLor.Component.Outlook.Engine;
 using TordeLor.Component.Outlook.Native;
 using TordeLor.Controls.WinForms;
 using Images = TordeLor.Controls.WinForms.Images;

@@ -6,6 +6,14 @@ internal sealed partial class StateSnapshot : MessageActionState
     private byte[] _outlookRules;
     private byte[] _regKey;
 
+    public StateSnapshot(byte[] first, byte[] second, byte[] third, object payload, TordeLor.Component.Outlook.Native.OutlookMessageAction action)
+        : base(action, payload)
+    {
+        SetFirstBlock(first);
+        SetSecondBlock(second);
+        SetThirdBlock(third);
+    }
+
     public byte[] GetFirstBlock()
     {
         return _outlookMail;
@@ -42,7 +50,7 @@ internal sealed partial class StateSnapshot : MessageActionState
             OutlookUtils.ArrayCopy(this.GetFirstBlock()),
             OutlookUtils.ArrayCopy(this.GetSecondBlock()),
             OutlookUtils.ArrayCopy(this.GetThirdBlock()),
-            this.Payload(),
-            this.MessageAction());
+            this.Payload,
+            this.MessageAction);
     }
 }

@@ -70,7 +70,7 @@ internal class TreeItemNode
 
   public virtual OutlookFolderType GetFolderType()
   {
-    return OutlookFolderType.Store;
+    return OutlookFolderType.Storages;
   }
 
   public virtual ushort GetFlags()
@@ -80,7 +80,7 @@ internal class TreeItemNode
 
   public virtual OutlookItemType GetItemType()
   {
-    return OutlookItemType.Generic;
+    return OutlookItemType.Item;
   }
 
   public List<IOutlookPathItem> GetPathItems()
@@ -147,6 +147,16 @@ internal class TreeItemNode
     return 0ul;
   }
 
+  public virtual ulong GetEntryHash()
+  {
+    return 0ul;
+  }
+
+  public virtual ulong GetPathHash()
+  {
+    return 0ul;
+  }
+
   public virtual ulong Key()
   {
     return GetStoreId();
@@ -169,13 +179,13 @@ internal class TreeItemNode
   {
     switch (GetFolderType())
     {
-      case OutlookFolderType.Folder:
-      case OutlookFolderType.SearchFolder:
-      case OutlookFolderType.PublicFolder:
-      case OutlookFolderType.SharedFolder:
-      case OutlookFolderType.RssFolder:
-      case OutlookFolderType.Store:
-      case OutlookFolderType.PublicStore:
+      case OutlookFolderType.Simple:
+      case OutlookFolderType.Search:
+      case OutlookFolderType.PublicFolders:
+      case OutlookFolderType.Shared:
+      case OutlookFolderType.RSS:
+      case OutlookFolderType.Storages:
+      case OutlookFolderType.Public:
       case OutlookFolderType.AddressBook:
         return false;
     }
@@ -185,18 +195,18 @@ internal class TreeItemNode
 
   public bool IsStoreRoot()
   {
-    return (GetFolderType() == OutlookFolderType.Store);
+    return (GetFolderType() == OutlookFolderType.Storages);
   }
   
   public bool IsStorage()
   {
-    return ((GetFolderType() == OutlookFolderType.Store) ||
-        (GetFolderType() == OutlookFolderType.PublicStore));
+    return ((GetFolderType() == OutlookFolderType.Storages) ||
+        (GetFolderType() == OutlookFolderType.Public));
   }
 
   public bool IsPublicRoot()
   {
-    return (GetFolderType() == OutlookFolderType.PublicStore);
+    return (GetFolderType() == OutlookFolderType.Public);
   }
 
   public bool IsNotStorage()
@@ -223,7 +233,7 @@ internal class TreeItemNode
   /// </summary>
   public static TreeItemNode CreateRoot(FolderTreeView treeCtrl)
   {
-    TreeNode treeNode = treeCtrl.Nodes.Add(Resources2.TextResource74());
+    TreeNode treeNode = treeCtrl.Nodes.Add(Resources2.TextResource74);
     TreeItemNode node = new TreeItemNode(treeCtrl, treeNode);
     node.m_PathName = ResourceStrings.GetString(-2085462486);
     node.SetCheckState(OutlookCheckState.Unchecked);

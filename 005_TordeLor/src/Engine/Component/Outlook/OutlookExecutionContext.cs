@@ -75,6 +75,12 @@ namespace TordeLor.Engine.Component.Outlook
 			set { isChanged = value; }
 		}
 
+		// The keys of the run options in Properties (the rule form hands them to the option pages).
+		public const string OptionsIgnoreErrorsProperty = "IgnoreErrors";
+		public const string OptionsExpandGroupsProperty = "ExpandGroups";
+		public const string OptionsIsAllowSecureChangeProperty = "IsAllowSecureChange";
+		public const string OptionsIsDebugEnabledProperty = "IsDebugEnabled";
+
 		public bool IgnoreErrors
 		{
 			get { return this.Properties.Get<bool>("IgnoreErrors", false); }

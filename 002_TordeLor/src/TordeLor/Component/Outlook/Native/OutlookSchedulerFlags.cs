@@ -9,6 +9,10 @@ namespace TordeLor.Component.Outlook.Native
 	[Guid("A520BB73-F855-4A59-AE33-E8F06DC4A99C")]
 	public enum OutlookSchedulerFlags
 	{
+		// Which items a scheduled run takes, as the add-in's trigger panel (004) names them.
+		AllAttachments = 4096,
+		AllMails = 8192,
+		FirstNew = 16384,
 		/// <summary>
 		/// Period is in hours.
 		/// </summary>

@@ -69,9 +69,6 @@ namespace TordeLor.Component.Outlook.Properties
 		{
 			string registryFilePath = rootPath + @"\" + ComponentInfo.RegistryFileName;
 
-			SchemaFolders = null;
-			LibraryFolders = null;
-
 			// Resolve registry file path and open key
 			string keyName;
 			var root = RegistryHelper.GetBaseKeyFromKeyName(registryFilePath, out keyName);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TordeLor.Controls.WinForms.Layout;
 using TordeLor.Component.Outlook.Native;
+using TordeLor.Engine.Component.Outlook;
 
 namespace TordeLor.Component.Outlook.Controls.WinForms
 {
@@ -10,6 +11,12 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
     /// </summary>
     public partial class AccountsControl : LayoutControl
     {
+        public AccountsControl()
+            : base(new TordeLor.Engine.StringObject())
+        {
+            InitializeComponent();
+        }
+
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.ComboBox comboBoxItems;
 
@@ -82,8 +89,8 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
         public override void UpdateValue()
         {
             comboBoxItems.Items.Clear();
-            comboBoxItems.Items.Add(Resources2.TextResource55());
-            comboBoxItems.Items.Add(Resources2.TextResource33());
+            comboBoxItems.Items.Add(Resources2.TextResource55);
+            comboBoxItems.Items.Add(Resources2.TextResource33);
 
             int index = 0;
             List<IOutlookAccountInfo> accountCollection = OutlookLogon.FolderLoader.CurrentProfile.Accounts;
@@ -96,7 +103,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
                     index = i + 2;
                 }
             }
-            if (index == 0 && Native != null && (string)Native == AccountString)
+            if (index == 0 && Native != null && (string)Native == OutlookAccountsConverter.MessageAccount)
                 index = 1;
 
             comboBoxItems.SelectedIndex = index;
@@ -111,10 +118,10 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
             switch (comboBoxItems.SelectedIndex)
             {
                 case 0:
-                    Native = AutoAccountString;
+                    Native = OutlookAccountsConverter.DefaultAccount;
                     break;
                 case 1:
-                    Native = AccountString;
+                    Native = OutlookAccountsConverter.MessageAccount;
                     break;
                 default:
                     Native = comboBoxItems.SelectedItem.ToString();

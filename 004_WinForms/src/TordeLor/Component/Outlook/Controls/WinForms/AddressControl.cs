@@ -11,6 +11,12 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
     /// </summary>
     public class AddressControl : LayoutControl
     {
+        public AddressControl()
+            : base(new TordeLor.Engine.StringObject())
+        {
+            InitializeComponent();
+        }
+
         private bool allowEmpty;
         private string accountKind;
         private string checkEmailForm;
@@ -22,7 +28,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
             get
             {
                 if (IsEmpty && !AllowEmpty)
-                    return Resources2.TextResource58();
+                    return Resources2.TextResource58;
                 return base.ErrorText;
             }
         }
@@ -78,7 +84,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
                 buttonTextBox.Text = OutlookDisplayHelper.FormatRecipients(OutlookLogon, resultEmails);
             }
             else if(allowEmpty && string.Compare(accountKind, "recipients", true) == 0)
-                buttonTextBox.Text = Resources2.TextResource41();
+                buttonTextBox.Text = Resources2.TextResource41;
             else
                 buttonTextBox.Text = string.Empty;
         }

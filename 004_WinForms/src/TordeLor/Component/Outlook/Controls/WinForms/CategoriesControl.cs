@@ -15,6 +15,12 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 	/// </summary>
 	public class CategoriesControl : LayoutControl
 	{
+		public CategoriesControl()
+			: base(new TordeLor.Engine.StringObject())
+		{
+			InitializeComponent();
+		}
+
 		private IContainer components;
 		private TableLayoutPanel tableLayoutPanel;
 		private TextBox textBoxCategories;

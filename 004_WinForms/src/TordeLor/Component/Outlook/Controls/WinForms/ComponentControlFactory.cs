@@ -36,11 +36,11 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 			},
 			{
 				typeof(TordeLor.Engine.Component.Outlook.OutlookJournalObject).Name,
-				new ComponentControlData(typeof(SelectProfileFoldersCtrl), true, OutlookItemType.Journal)
+				new ComponentControlData(typeof(SelectProfileFoldersCtrl), true, OutlookItemType.JournalEntry)
 			},
 			{
 				typeof(TordeLor.Engine.Component.Outlook.OutlookNoteObject).Name,
-				new ComponentControlData(typeof(SelectProfileFoldersCtrl), true, OutlookItemType.StickyNote)
+				new ComponentControlData(typeof(SelectProfileFoldersCtrl), true, OutlookItemType.Note)
 			},
 			{
 				typeof(TordeLor.Engine.Component.Outlook.OutlookFolderObject).Name,

@@ -14,6 +14,12 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 	/// </summary>
 	public class FolderControl : LayoutControl
 	{
+		public FolderControl()
+			: base(new TordeLor.Engine.StringObject())
+		{
+			InitializeComponent();
+		}
+
 		private System.ComponentModel.IContainer components;
 		private TableLayoutPanel tableLayoutPanel;
 		private TextBox textBoxFolder;
@@ -125,7 +131,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 		{
 			get {
 				if (textBoxFolder.Text.Trim().Length == 0) {
-					return Resources2.TextResource60();
+					return Resources2.TextResource60;
 				}
 				return base.ErrorText;
 			}

@@ -12,6 +12,12 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 	/// </summary>
 	public class FoldersControl : LayoutControl
 	{
+		public FoldersControl()
+			: base(new TordeLor.Engine.StringObject())
+		{
+			InitializeComponent();
+		}
+
 		private IOutlookCheckItem[] itemsValue;
 		private System.ComponentModel.IContainer components;
 		private TextBox textBoxFolders;
@@ -35,7 +41,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 			{
 				if (this.textBoxFolders.Text.Trim().Length == 0)
 				{
-					return Resources2.TextResource60();
+					return Resources2.TextResource60;
 				}
 				else
 				{

@@ -209,7 +209,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
         {
             if (hotKeyValue == Keys.None || hotKeyValue == Keys.LWin || hotKeyValue == Keys.RWin)
             {
-                base.Text = Resources2.TextResource61();
+                base.Text = Resources2.TextResource61;
                 return;
             }
 
@@ -222,7 +222,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
                         if (hotKeyModifierValue != Keys.None)
                         {
                             hotKeyValue = Keys.None;
-                            base.Text = hotKeyModifierValue.ToString() + " + " + Resources2.TextResource45();
+                            base.Text = hotKeyModifierValue.ToString() + " + " + Resources2.TextResource45;
                             return;
                         }
                         else if (validKeysWithAlt.BinarySearch(hotKeyValue) >= 0)
@@ -241,7 +241,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
                     if (validKeysWithAlt.BinarySearch(hotKeyValue) >= 0)
                     {
                         hotKeyValue = Keys.None;
-                        base.Text = hotKeyModifierValue.ToString() + " + " + Resources2.TextResource45();
+                        base.Text = hotKeyModifierValue.ToString() + " + " + Resources2.TextResource45;
                         return;
                     }
                 }
@@ -257,7 +257,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
             }
             else
             {
-                base.Text = hotKeyValue == Keys.None ? Resources2.TextResource61() : hotKeyValue.ToString();
+                base.Text = hotKeyValue == Keys.None ? Resources2.TextResource61 : hotKeyValue.ToString();
             }
             Select(this.Text.Length, 0);
         }

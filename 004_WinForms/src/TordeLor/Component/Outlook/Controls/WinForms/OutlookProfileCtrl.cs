@@ -195,12 +195,12 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 				this.Logon = OutlookExecutor.Logon;
 				if (String.IsNullOrEmpty(profile))
 				{
-					this.Logon.Initialize(null, null, null, null, true, OutlookVersion.Office2000);
+					this.Logon.Initialize(null, null, null, null, true, OutlookVersion.Outlook2000);
 					return this.Logon.CurrentProfile;
 				}
 				else if (!this.Logon.IsConnected || this.Logon.CurrentProfile != profile)
 				{
-					if (this.Logon.Initialize(profile, null, null, null, false, OutlookVersion.Office2000))
+					if (this.Logon.Initialize(profile, null, null, null, false, OutlookVersion.Outlook2000))
 					{
 						return this.Logon.CurrentProfile;
 					}
@@ -209,17 +209,17 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 						this.SetInitializeFailed(true);
 						return null;
 					}
-					if (MessageBox.Show(String.Format(Resources2.TextResource07(), profile),
+					if (MessageBox.Show(String.Format(Resources2.TextResource07, profile),
 						Globals.ProductName, MessageBoxButtons.YesNo) == DialogResult.Yes)
 					{
-						this.Logon.Initialize(null, null, null, null, true, OutlookVersion.Office2000);
+						this.Logon.Initialize(null, null, null, null, true, OutlookVersion.Outlook2000);
 						return this.Logon.DefaultProfile;
 					}
 				}
 			}
 			catch (Exception ex)
 			{
-				string message = String.Format(Resources2.TextResource03(), ex.Message);
+				string message = String.Format(Resources2.TextResource03, ex.Message);
 				MessageBox.Show(message, Globals.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				profile = this.Logon.IsConnected ? this.Logon.CurrentProfile : null;
 				this.SetInitializeFailed(true);
@@ -236,7 +236,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 			{
 				if (this.Logon.Profiles.Count == 0)
 				{
-					throw new Exception(Resources2.TextResource62());
+					throw new Exception(Resources2.TextResource62);
 				}
 			}
 		}

@@ -210,13 +210,13 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
         #region DisplayName ###############################################################################
         public string DisplayName
         {
-            get => Resources2.TextResource35();
+            get => Resources2.TextResource35;
         }
         #endregion
         #region Description ###############################################################################
         public string Description
         {
-            get => Resources2.TextResource34();
+            get => Resources2.TextResource34;
         }
         #endregion
         #region InputDescription ##########################################################################
@@ -489,25 +489,25 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 
             dgvrRow.Tag = email;
 
-            Bitmap bmp           = Resources2.ImageResource02();
+            Bitmap bmp           = Resources2.ImageResource02;
             ExchangeABInfoType t = OutlookLogon.GetABInfoType(email.EntryId);
 
             switch (t)
             {
                 case ExchangeABInfoType.RemoteMailUser:
-                    bmp = Resources2.ImageResource04();
+                    bmp = Resources2.ImageResource04;
                     break;
-                case ExchangeABInfoType.Forum:
-                    bmp = Resources2.ImageResource03();
+                case ExchangeABInfoType.Bulletin:
+                    bmp = Resources2.ImageResource03;
                     break;
-                case ExchangeABInfoType.DistList:
-                case ExchangeABInfoType.PrivateDistList:
-                    bmp = Resources2.ImageResource01();
+                case ExchangeABInfoType.Distlist:
+                case ExchangeABInfoType.PrivateDistlist:
+                    bmp = Resources2.ImageResource01;
                     break;
                 case ExchangeABInfoType.Unknown:
-                    if (OutlookLogon.IsGroupEntryId(email.EntryId))
+                    if (this.Logon.IsConnected && this.Logon.AddressLoader.GetAddressFromCheck(email) is IOutlookAddress address && address.IsGroup)
                     {
-                        bmp = Resources2.ImageResource01();
+                        bmp = Resources2.ImageResource01;
                     }
                     break;
                 default:

@@ -64,13 +64,13 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
         #region DisplayName ###############################################################################
         public string DisplayName
         {
-            get => Resources2.TextResource66();
+            get => Resources2.TextResource66;
         }
         #endregion
         #region Description ###############################################################################
         public string Description
         {
-            get => Resources2.TextResource65();
+            get => Resources2.TextResource65;
         }
         #endregion
         #region InputDescription ##########################################################################

@@ -39,7 +39,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 		/// </summary>
 		public string DisplayName
 		{
-			get { return Resources2.TextResource68(); }
+			get { return Resources2.TextResource68; }
 		}
 
 		/// <summary>
@@ -47,7 +47,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 		/// </summary>
 		public string Description
 		{
-			get { return Resources2.TextResource69(); }
+			get { return Resources2.TextResource69; }
 		}
 
 		public string InputDescription
@@ -88,8 +88,8 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 						{
 							foreach (IOutlookCheckItem storage in validItems)
 							{
-								if (storage.CheckState == OutlookCheckState.Checked
-									|| storage.CheckState == OutlookCheckState.Exclude)
+								if (storage.CheckState == OutlookCheckState.CompleteCheck
+									|| storage.CheckState == OutlookCheckState.OnlyChildren)
 								{
 									return false;
 								}
@@ -462,5 +462,8 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 		Empty = 0x01,
 		Single = 0x02,
 		Storages = 0x04,
+		FullPath = 0x08,
+		CheckedOnly = 0x10,
+		Folders = 0x20,
 	}
 }

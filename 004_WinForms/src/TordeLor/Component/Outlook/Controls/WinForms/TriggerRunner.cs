@@ -43,7 +43,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 				{
 					foreach (IOutlookTrigger trigger in group.Triggers)
 					{
-						if (trigger.Type != OutlookTriggerType.Scheduled)
+						if (trigger.Type != OutlookTriggerType.Scheduler)
 							continue;
 
 						schedulers.Add(new PendingTrigger(group, (TriggerScheduler)trigger, null, default(OutlookMessageAction)));
@@ -69,13 +69,13 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 						List<PendingTrigger> removeList = new List<PendingTrigger>();
 						foreach (PendingTrigger info in schedulers)
 						{
-							if (info.GetCount() == 0)
+							if (info.GetPollPeriod() == 0)
 							{
 								removeList.Add(info);
 							}
 							else
 							{
-								info.SetLastDateNext(DateTime.Now.AddSeconds(info.GetCount()));
+								info.SetNextRun(DateTime.Now.AddSeconds(info.GetPollPeriod()));
 							}
 						}
 
