@@ -210,7 +210,7 @@ namespace TordeLor.Engine.Component.Outlook
 						if (!String.IsNullOrEmpty(email.Name))
 						{
 							sb.Append(@"""");
-							sb.Append(email.Name.Trim('"'));
+							OutlookEmailsConverter.ConvertEscape(sb, email.Name.Trim('"'));
 							sb.Append(@"""");
 							sb.Append(' ');
 						}
@@ -230,7 +230,7 @@ namespace TordeLor.Engine.Component.Outlook
 							}
 							if (!String.IsNullOrEmpty(email.Address))
 							{
-								sb.Append(email.Address);
+								OutlookEmailsConverter.ConvertEscape(sb, email.Address);
 							}
 							sb.Append(']');
 						}

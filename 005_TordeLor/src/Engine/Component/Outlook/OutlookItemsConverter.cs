@@ -55,8 +55,9 @@ namespace TordeLor.Engine.Component.Outlook
 							AddItem(list, item2, items[i]);
 							continue;
 						}
+						// A selection written with its storage first starts with the mark "{".
 						bool flag = items[i].StartsWith("{");
-						string text = items[i].Trim('\\');
+						string text = (flag ? items[i].Substring(1) : items[i]).Trim('\\');
 						if (text == "*")
 						{
 							OutlookCheckItem item3 = new OutlookCheckItem();
@@ -475,6 +476,7 @@ namespace TordeLor.Engine.Component.Outlook
 						flag2 = true;
 						break;
 					case '{':
+					case '|':
 						if (pathMode != PathMode.Mask)
 						{
 							pathMode = PathMode.Type;
@@ -485,9 +487,6 @@ namespace TordeLor.Engine.Component.Outlook
 						{
 							pathMode = PathMode.Name;
 						}
-						break;
-					case '|':
-						flag2 = true;
 						break;
 					default:
 						if (str[num] == '\u2261')

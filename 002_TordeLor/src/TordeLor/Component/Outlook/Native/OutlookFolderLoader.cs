@@ -334,7 +334,8 @@ namespace TordeLor.Component.Outlook.Native
 		/// <summary>
 		/// Resolves a saved check item in rounds. With UniqueId set, it tries PathHash,
 		/// DisplayPathHash and then the full path. If that fails, it zeroes UniqueId, retries both
-		/// hashes, restores UniqueId and tries the full path once more. A found folder whose
+		/// hashes, restores UniqueId and tries the full path once more; an item without UniqueId
+		/// tries both hashes and then the full path. A found folder whose
 		/// EntryHash differs from the item's overwrites the item's EntryId, so the item is changed
 		/// in place.
 		/// </summary>
@@ -391,11 +392,12 @@ namespace TordeLor.Component.Outlook.Native
 					if (uniqueId != 0)
 					{
 						item.UniqueId = uniqueId; // restore unique id
+					}
 
-						if (result == null)
-						{
-							result = GetFolderFromFullPath(item.FullPath, false);
-						}
+					// A folder not loaded yet is found by walking its path.
+					if (result == null)
+					{
+						result = GetFolderFromFullPath(item.FullPath, false);
 					}
 				}
 
