@@ -7,6 +7,7 @@ using System.Text;
 using TordeLor.Common;
 using TordeLor.Common.Files;
 using TordeLor.Component.Outlook.Native;
+using TordeLor.Engine;
 using TordeLor.Engine.Component.Outlook;
 using Xunit;
 
@@ -18,6 +19,14 @@ namespace TordeLor.Tests.Rules
 	internal static class Rules
 	{
 		public static readonly string Home = Path.Combine(Path.GetTempPath(), "RulesTests", Guid.NewGuid().ToString("N"));
+
+		static Rules()
+		{
+			ComponentInfo.Load();
+			PropertyMetadata.Initialize();
+			Function.Initialize();
+			ComponentInfo.FindBy("Outlook").Initialize();
+		}
 
 		public static OutlookLogon Logon()
 		{
@@ -49,12 +58,35 @@ namespace TordeLor.Tests.Rules
 			Directory.CreateDirectory(Home);
 			using (SchemaFile file = SchemaFile.Open(path))
 			{
+				file.UpdateNative(Native(input != null, externals), null);
 				file.UpdateMetadata(metadata, null);
 				file.UpdateExternals(list, null);
 				file.UpdateLayout(new MemoryStream(Encoding.UTF8.GetBytes("<Layout />")), new[] { texts });
 				file.Save();
 			}
 			return path;
+		}
+
+		/// <summary>
+		/// A schema's block graph that goes from its start straight to the Output finish, with its
+		/// externals (Input, of the iterated type, among them when it takes one).
+		/// </summary>
+		static Stream Native(bool input, string[] externals)
+		{
+			var root = new RootContext(true);
+			foreach (string name in input ? externals.Concat(new[] { "Input" }) : externals)
+			{
+				BaseObject obj = BaseObject.Create(name == "Input" ? typeof(OutlookItemObject) : typeof(StringObject), name, null, null);
+				obj.Flags |= ObjectFlags.External;
+				root.GlobalManager.Register(obj);
+			}
+			BlockGroup group = root.RootGroup;
+			Connector output = group.Blocks.Start.Connectors[ConnectorType.Output], finish = group.Blocks.FinishBlocks[0].Connectors.Inputs[0];
+			output.External = finish;
+			finish.External = output;
+			var native = new MemoryStream();
+			SerializerFactory.Get(typeof(RootContext.XmlData), Library.XmlTypes).Serialize(native, root.Serialize());
+			return native;
 		}
 
 		public static OutlookRule Rule(IOutlookLogon logon, string schema, int index)

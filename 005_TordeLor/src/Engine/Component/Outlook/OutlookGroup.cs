@@ -4,7 +4,8 @@ namespace TordeLor.Engine.Component.Outlook
     using TordeLor.Engine;
     using TordeLor.Common;
     using System;
-    using System.IO;
+    using System.Collections.Generic;
+    using System.Linq;
     using TordeLor.Component.Outlook.Native;
 
     public partial class OutlookGroup : IOutlookGroup, IOutlookPersist
@@ -275,6 +276,10 @@ namespace TordeLor.Engine.Component.Outlook
             }
         }
 
+        /// <summary>
+        /// Loads the rules in the order of their Index (the registry lists keys in an order of
+        /// its own). A rule whose schema file is missing is kept: running it reports the file.
+        /// </summary>
         void LoadRules(string path)
         {
             this.Rules.Clear();
@@ -282,6 +287,7 @@ namespace TordeLor.Engine.Component.Outlook
             RegistryHelper rulesKey = RegistryHelper.OpenReadKey(rulesPath);
             if (rulesKey != null)
             {
+                List<OutlookRule> loaded = new List<OutlookRule>();
                 foreach (string subKeyName in rulesKey.GetSubKeyNames())
                 {
                     OutlookRule rule;
@@ -289,16 +295,17 @@ namespace TordeLor.Engine.Component.Outlook
                     {
                         rule = new OutlookRule(this.Logon);
                         rule.Load(rulesPath + @"\" + subKeyName);
-                        if (File.Exists(rule.Schema))
-                        {
-                            this.Rules.Add(rule);
-                        }
+                        loaded.Add(rule);
                     }
                     catch
                     {
                     }
                 }
                 rulesKey.Close();
+                foreach (OutlookRule rule in loaded.OrderBy(r => r.Index))
+                {
+                    this.Rules.Add(rule);
+                }
             }
         }
 

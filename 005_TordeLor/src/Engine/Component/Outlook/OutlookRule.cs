@@ -321,6 +321,7 @@ namespace TordeLor.Engine.Component.Outlook
                 // Basic RegName's
                 this.Id = rKey.GetGuid(string.Empty);
 
+                this.Name = rKey.GetString(RegName.Name);
                 this.Schema = rKey.GetString(RegName.Schema);
                 this.IsEnabled = rKey.GetBool(RegName.IsEnabled);
                 this.LoggingLevel = rKey.GetEnum<LoggingLevel>(RegName.LoggingLevel);
@@ -330,10 +331,12 @@ namespace TordeLor.Engine.Component.Outlook
                 this.Index = rKey.GetInt(RegName.Index);
 
 
+                LoadFolders(rKey);  // Load folders
+                LoadEmails(rKey);   // Load emails
+
+                // A rule whose schema file is missing keeps its name, settings and selections.
                 if (System.IO.File.Exists(this.Schema))
                 {
-                    LoadFolders(rKey);  // Load folders
-                    LoadEmails(rKey);   // Load emails
                     LoadExternals(rKey);// Load externals
 
                     // Load schema
@@ -457,7 +460,7 @@ namespace TordeLor.Engine.Component.Outlook
             if (this.Externals != null && this.Externals.Count > 0)
             {
                 int m = 0;
-                RegistryHelper eKey = hKey.OpenSubKey(RegName.Externals, true);
+                RegistryHelper eKey = hKey.CreateSubKey(RegName.Externals);
                 foreach (SchemaExternals.External item in this.Externals)
                 {
                     if (item.Value != null)
@@ -529,14 +532,17 @@ namespace TordeLor.Engine.Component.Outlook
             }
         }
 
+        /// <summary>
+        /// A utility for a schema that takes no input (the rule form reads it so), else a rule.
+        /// </summary>
         public OutlookRuleType RuleType
         {
             get
             {
-                if (this.Externals != null && this.Externals.Contains(ConstNames.ExternalReceivedDate))
-                    return OutlookRuleType.Addin;
+                if (this.IteratedType == OutlookItemType.Unknown)
+                    return OutlookRuleType.Utility;
 
-                return OutlookRuleType.Classic;
+                return OutlookRuleType.Rule;
             }
         }
 
@@ -874,6 +880,7 @@ namespace TordeLor.Engine.Component.Outlook
             OutlookRule rule = new OutlookRule(Logon);
 
             rule.Id = this.Id;
+            rule.fName = fName;
             rule.IsEnabled = this.IsEnabled;
             rule.LoggingLevel = this.LoggingLevel;
             rule.IsIgnoreErrors = this.IsIgnoreErrors;

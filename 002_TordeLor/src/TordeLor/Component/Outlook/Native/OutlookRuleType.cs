@@ -18,8 +18,5 @@ namespace TordeLor.Component.Outlook.Native
 		/// Rule.
 		/// </summary>
 		Rule = 0,
-		// The Outlook component's (005) names: a rule run on received items, and a rule run on demand.
-		Addin = 2,
-		Classic = 3,
 	}
 }
