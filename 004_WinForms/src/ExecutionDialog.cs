@@ -135,7 +135,7 @@ internal sealed partial class ExecutionDialog : Form
         _executionContext.ParentWindow = parentHwnd;
         _executionContext.ManualFlags = manualFlags;
 
-        if ((manualFlags & OutlookManualFlags.Confirm) != OutlookManualFlags.Empty)
+        if ((manualFlags & OutlookManualFlags.ModalDialog) != OutlookManualFlags.None)
         {
             if (_executionContext.Rule.HasLayout)
                 buttonBack.Visible = true;

@@ -100,50 +100,50 @@ internal sealed class ManualTriggerPanel : TriggerEditorBase
 
             if (this.checkBox1.Checked)
             {
-                manual.ManualFlags |= OutlookManualFlags.Explorer;
+                manual.ManualFlags |= OutlookManualFlags.ShowOnToolbar;
             }
 
             if (this.checkBox2.Checked)
             {
-                manual.ManualFlags |= OutlookManualFlags.Explorer;
+                manual.ManualFlags |= OutlookManualFlags.ShowOnToolbar;
             }
 
             if (this.checkBox3.Checked)
             {
-                manual.ManualFlags |= OutlookManualFlags.Inspector;
+                manual.ManualFlags |= OutlookManualFlags.ShowOnInspector;
             }
 
             if (this.checkBox4.Checked)
             {
-                manual.ManualFlags |= OutlookManualFlags.Folder;
+                manual.ManualFlags |= OutlookManualFlags.ShowOnFolderMenu;
             }
 
             if (this.checkBox5.Checked)
             {
-                manual.ManualFlags |= OutlookManualFlags.Store;
+                manual.ManualFlags |= OutlookManualFlags.ShowOnStorageMenu;
             }
 
             if (this.checkBox6.Checked)
             {
-                manual.ManualFlags |= OutlookManualFlags.Attachment;
+                manual.ManualFlags |= OutlookManualFlags.ShowOnCustomAction;
             }
 
             if (this.checkBox7.Checked)
             {
-                manual.ManualFlags |= OutlookManualFlags.CommandLine;
+                manual.ManualFlags |= OutlookManualFlags.ShowOnMainMenu;
             }
         }
         else
         {
             this.EnableEvents(false);
 
-            this.checkBox1.Checked = this.IsFlagSet(OutlookManualFlags.Explorer);
-            this.checkBox2.Checked = this.IsFlagSet(OutlookManualFlags.Explorer);
-            this.checkBox3.Checked = this.IsFlagSet(OutlookManualFlags.Inspector);
-            this.checkBox4.Checked = this.IsFlagSet(OutlookManualFlags.Folder);
-            this.checkBox5.Checked = this.IsFlagSet(OutlookManualFlags.Store);
-            this.checkBox6.Checked = this.IsFlagSet(OutlookManualFlags.Attachment);
-            this.checkBox7.Checked = this.IsFlagSet(OutlookManualFlags.CommandLine);
+            this.checkBox1.Checked = this.IsFlagSet(OutlookManualFlags.ShowOnToolbar);
+            this.checkBox2.Checked = this.IsFlagSet(OutlookManualFlags.ShowOnToolbar);
+            this.checkBox3.Checked = this.IsFlagSet(OutlookManualFlags.ShowOnInspector);
+            this.checkBox4.Checked = this.IsFlagSet(OutlookManualFlags.ShowOnFolderMenu);
+            this.checkBox5.Checked = this.IsFlagSet(OutlookManualFlags.ShowOnStorageMenu);
+            this.checkBox6.Checked = this.IsFlagSet(OutlookManualFlags.ShowOnCustomAction);
+            this.checkBox7.Checked = this.IsFlagSet(OutlookManualFlags.ShowOnMainMenu);
 
             this.EnableEvents(true);
         }

@@ -354,7 +354,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 		{
 			bool permit = true;
 
-			if ((manualFlags & OutlookManualFlags.DisableGeneric) != 0)
+			if ((manualFlags & OutlookManualFlags.AskParameters) != 0)
 			{
 				const OutlookManualFlags lMask = (OutlookManualFlags)0x95;
 
@@ -521,17 +521,17 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 				OutlookManualFlags classFlags = 0;
 
-				if ((manualFlags & OutlookManualFlags.Deleted) == 0)
+				if ((manualFlags & OutlookManualFlags.PR_RULE_COMMENT_DELETED) == 0)
 					group = Utilities.Find<IOutlookGroup>(
 						GetGroupStore().GetPendingGroups(), 
 						delegate(IOutlookGroup g) 
 							{ 
-								return ((g.ManualFlags & OutlookManualFlags.Deleted) == 0) &&
+								return ((g.ManualFlags & OutlookManualFlags.PR_RULE_COMMENT_DELETED) == 0) &&
 									string.Compare(schemaFile, g.Rules[0].Schema, true) == 0; 
 							}
 						);
 				else
-					classFlags = OutlookManualFlags.Deleted;
+					classFlags = OutlookManualFlags.PR_RULE_COMMENT_DELETED;
 
 				if (group == null)
 					group = GetSchemaFileGroup(schemaFile, classFlags, true);
@@ -569,7 +569,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 		OutlookManualFlags placementFlags = OutlookRule.GetRulePlacement(itemType, iterator);
 
 		OutlookManualFlags accessFlags = 
-			OutlookManualFlags.WaitSelection | OutlookManualFlags.DisableGeneric;
+			OutlookManualFlags.WaitSelection | OutlookManualFlags.AskParameters;
 
 		if ((placementFlags & LocalPlacementMask) == 0)
 			accessFlags |= LocalPlacementMask;
@@ -583,7 +583,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 		foreach (IOutlookGroup group in list)
 		{
-			if ((group.ManualFlags & OutlookManualFlags.Deleted) != 0)
+			if ((group.ManualFlags & OutlookManualFlags.PR_RULE_COMMENT_DELETED) != 0)
 				continue;
 
 			if (group.Rules.Count > 0 && (group.ManualFlags & mask) == mask)
@@ -606,7 +606,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 		foreach (IOutlookGroup group in list)
 		{
-			if ((group.ManualFlags & OutlookManualFlags.Deleted) != 0
+			if ((group.ManualFlags & OutlookManualFlags.PR_RULE_COMMENT_DELETED) != 0
 				|| group.Rules.Count <= 0)
 				continue;
 
@@ -647,7 +647,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 		OutlookGroup inGroup = new OutlookGroup(Logon);
 		inGroup.IsEnabled = true;
-		inGroup.ManualFlags |= manualFlags | OutlookManualFlags.DisableGeneric;
+		inGroup.ManualFlags |= manualFlags | OutlookManualFlags.AskParameters;
 		inGroup.Rules.Add(rule);
 
 		inGroup.Name = rule.Name;

@@ -123,24 +123,13 @@ namespace TordeLor.Component.Outlook.Native
 		PR_RULE_COMMENT_RECIPIENT_ONLY = 536870912,
 		PR_RULE_COMMENT_ATTACHMENT_ONLY = 1073741824,
 		PR_RULE_COMMENT_TASKS_ONLY = int.MinValue,
-		// The add-in's (004) names for these bits: where a manual trigger shows, how a run is asked
-		// for (Confirm: a modal run with Back; WaitSelection: Back restarts with the new selection;
-		// DisableGeneric: a group made from a schema file asks its parameters), how the rule form
-		// shows, and a group that is deleted.
-		Empty = None,
-		Explorer = ShowOnToolbar,
-		Store = ShowOnStorageMenu,
-		Folder = ShowOnFolderMenu,
-		Inspector = ShowOnInspector,
-		CommandLine = ShowOnMainMenu,
-		Attachment = ShowOnCustomAction,
-		DisableGeneric = AskParameters,
-		Confirm = ModalDialog,
+		// The add-in's (004) names for the bits of how a run is asked for and how its rule form shows:
+		// Back restarts the run with the new selection (WaitSelection), the form takes the input or
+		// shows the output (Customization*), the options, or an error. No other name has them.
 		WaitSelection = MarkProcessed,
 		CustomizationInput = Report,
 		CustomizationOutput = ExecuteImmediatly,
 		OptionsInput = CloseInspector,
 		Error = PR_RULE_COMMENT_STOP_PROCESSING,
-		Deleted = PR_RULE_COMMENT_DELETED,
 	}
 }
