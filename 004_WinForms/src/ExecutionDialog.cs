@@ -144,7 +144,8 @@ internal sealed partial class ExecutionDialog : Form
         }
         else
         {
-            this.Show(new OwnerWindow(parentHwnd));
+            // No owner when the host gives no window (Mono finds no control behind a null handle).
+            this.Show(parentHwnd == IntPtr.Zero ? null : new OwnerWindow(parentHwnd));
         }
 
         return true;

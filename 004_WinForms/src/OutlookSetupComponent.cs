@@ -627,7 +627,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 				}
 
 			if (!found)
-				group.ManualFlags &= ~(mask & (OutlookManualFlags)255);
+				group.ManualFlags &= ~(mask & ~(OutlookManualFlags.WaitSelection | OutlookManualFlags.AskParameters));
 		}
 
 		if (selectedFiles != null)

@@ -156,18 +156,21 @@ namespace TordeLor.Tests.Addin
 				new ExecutionSettings { SchemaFolders = new[] { schemas } }.Save(settings);
 				const string placement = "Flags=InboxOnReceived";
 
-				Assert.Equal("True", Run(settings, new[] { placement, "EditMenu" },
-					() =>
-					{
-						Form f = Dialog("SelectSchemaForm");
-						var grid = f == null ? null : Field<DataGridView>(f, "dgvFiles");
-						if (grid == null || Field<ProgressBar>(f, "pbrFiles").Visible || grid.RowCount < 2)
-							return false;
-						grid.ClearSelection();
-						grid.Rows.Cast<DataGridViewRow>().Single(r => (string)((System.Data.DataRowView)r.DataBoundItem).Row["1566816029"] == archive).Selected = true;
-						Field<ToolStripButton>(f, "btnMarkFavorite").PerformClick();
-						return Click("SelectSchemaForm", "btnOK");
-					}));
+				Func<bool, Func<bool>> mark = favorite => () =>
+				{
+					Form f = Dialog("SelectSchemaForm");
+					var grid = f == null ? null : Field<DataGridView>(f, "dgvFiles");
+					if (grid == null || Field<ProgressBar>(f, "pbrFiles").Visible || grid.RowCount < 2)
+						return false;
+					DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)((System.Data.DataRowView)r.DataBoundItem).Row["1566816029"] == archive);
+					// Shown as the groups have it: marked only once it was chosen.
+					Assert.Equal(!favorite, (bool)((System.Data.DataRowView)row.DataBoundItem).Row["1566816098"]);
+					grid.ClearSelection();
+					row.Selected = true;
+					Field<ToolStripButton>(f, favorite ? "btnMarkFavorite" : "btnUnfavorite").PerformClick();
+					return Click("SelectSchemaForm", "btnOK");
+				};
+				Assert.Equal("True", Run(settings, new[] { placement, "EditMenu" }, mark(true)));
 
 				// One group, of the chosen schema, for the placement; the next start answers its placement.
 				string groups = settings.Substring(@"HKEY_CURRENT_USER\".Length) + "-2085467940Outlook\\-2085456781";
@@ -175,6 +178,12 @@ namespace TordeLor.Tests.Addin
 				var placed = (OutlookManualFlags)Enum.Parse(typeof(OutlookManualFlags), Run(settings, new[] { "GetGroupPlacement", id }));
 				Assert.Equal(OutlookManualFlags.InboxOnReceived, placed & OutlookManualFlags.InboxOnReceived);
 				Assert.Equal("None", Run(settings, new[] { "GetGroupPlacement", Guid.NewGuid().ToString() }));
+
+				// Taken off the menu again, the group keeps its schema but not the placement.
+				Assert.Equal("True", Run(settings, new[] { placement, "EditMenu" }, mark(false)));
+				Assert.Equal(id, Registry.CurrentUser.OpenSubKey(groups).GetSubKeyNames().Single());
+				var flags = (OutlookManualFlags)(int)Registry.CurrentUser.OpenSubKey(groups + "\\" + id).GetValue("ManualFlags");
+				Assert.Equal(OutlookManualFlags.AskParameters, flags);
 			}
 			finally
 			{
