@@ -12,8 +12,9 @@
  * Methods: EditOptions, ShowAboutDialog, EditMenu, EditQuickText, CreatePropertyPage,
  * GetGroupPlacement <group id>, ExecuteContext <group id> [<message entry id>...],
  * AutoRunGroups <folder entry id> <message entry id> <group id>[,<group id>...] [<OutlookMessageAction>],
- * OnStorageEvent <store entry id> <folder entry id> <parent entry id>[,<entry id>...] <OutlookStorageEvent>.
- * Entry ids are hex. Without a method the add-in is only started and stopped.
+ * OnStorageEvent <store entry id> <folder entry id>,<parent entry id>[,<entry id>,<old parent entry id>] <OutlookStorageEvent>.
+ * Entry ids are hex. Without a method the add-in is only started and stopped. A method that fails
+ * is reported, and the exit code is 1.
  */
 using System;
 using System.Collections.Generic;
@@ -70,7 +71,15 @@ namespace AddinHost
 				List<Form> hostWindows = Application.OpenForms.Cast<Form>().ToList();
 				if (call.Length > 0)
 				{
-					output.WriteLine(Call(setup, call[0], call.Skip(1).ToArray(), flags));
+					try
+					{
+						output.WriteLine(Call(setup, call[0], call.Skip(1).ToArray(), flags));
+					}
+					catch (Exception e)
+					{
+						output.WriteLine(e.Message);
+						return 1;
+					}
 				}
 				while (Application.OpenForms.Cast<Form>().Any(form => !hostWindows.Contains(form)))
 				{
@@ -129,8 +138,9 @@ namespace AddinHost
 					setup.AutoRunGroups(Hex(args[0]), Hex(args[1]), groups, null, action);
 					return method;
 				case "OnStorageEvent":
-					byte[] parents = args[2].Split(',').SelectMany(id => BitConverter.GetBytes(id.Length / 2).Concat(Hex(id))).ToArray();
-					setup.OnStorageEvent(Hex(args[0]), parents, Hex(args[1]), (OutlookStorageEvent)Enum.Parse(typeof(OutlookStorageEvent), args[3]));
+					string[] folders = args[1].Split(',');
+					byte[] packed = folders.SelectMany(id => BitConverter.GetBytes(id.Length / 2).Concat(Hex(id))).ToArray();
+					setup.OnStorageEvent(Hex(args[0]), packed, Hex(folders[0]), (OutlookStorageEvent)Enum.Parse(typeof(OutlookStorageEvent), args[2]));
 					return method;
 				default:
 					throw new ArgumentException("No such method: " + method);
