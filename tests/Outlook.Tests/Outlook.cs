@@ -219,6 +219,8 @@ namespace TordeLor.Tests.Outlook
 			TordeLor.Executor.Generic.Executor.Initialize(e => { error = e; done.Set(); }, null, null, (text, separator) => { lock (info) info.Add(text); }, false);
 			TordeLor.Executor.Generic.Executor.Run(rules, data, false);
 			Assert.True(done.WaitOne(30000));
+			// The run's thread clears the executor after reporting; the next run waits for it.
+			while (TordeLor.Executor.Generic.Executor.IsRunning) Thread.Sleep(1);
 			return (info, error);
 		}
 
