@@ -1,10 +1,11 @@
 /*
  * A background worker owns a mail session on its own STA thread and handles queued actions one at
- * a time. RunLoop either replaces or reloads the group list held by the auto-loader, or hands item
+ * a time. RunLoop either replaces or reloads the group list held by the auto-loader, hands item
  * snapshots to ProcessItem, which matches the folder against incoming, outgoing or per-folder
- * groups. PendingTrigger carries a group with its scheduler and works out when a trigger first
- * runs and how often it polls. Start3 blocks until the session is ready, and Dispose blocks until
- * the thread has finished.
+ * groups and runs the matching groups on the item, or runs a scheduled group that the trigger
+ * runner queued. PendingTrigger carries a group with its scheduler and works out when a trigger
+ * first runs, how often it polls and whether it is due. Start3 blocks until the session is ready,
+ * and Dispose blocks until the thread has finished.
  */
 using System;
 using System.Collections.Generic;
@@ -113,6 +114,23 @@ internal sealed class PendingTrigger : MessageActionState
     private void SetScheduler(TriggerScheduler value)
     {
         this.scheduler = value;
+    }
+
+    /// <summary>
+    /// Due once its next run has come, on a day the scheduler names, between its start and end
+    /// times of day when the DateFrom and DateTo flags are set.
+    /// </summary>
+    public bool IsDue(DateTime now)
+    {
+        OutlookSchedulerFlags flags = GetScheduler().Flags;
+
+        if (now < this.nextRun || ((int)flags & (1 << (int)now.DayOfWeek)) == 0)
+            return false;
+
+        if ((flags & OutlookSchedulerFlags.DateFrom) != 0 && now.TimeOfDay < GetScheduler().DateFrom.TimeOfDay)
+            return false;
+
+        return (flags & OutlookSchedulerFlags.DateTo) == 0 || now.TimeOfDay <= GetScheduler().DateTo.TimeOfDay;
     }
 
     /// <summary>
@@ -303,11 +321,12 @@ internal class OutlookSessionBase : IDisposable
             {
                 // The state must be a StateSnapshot whose first block identifies a folder and
                 // whose second block identifies an item; any other state type throws
-                // InvalidCastException, which the catch below logs.
+                // InvalidCastException, which the catch below logs. Only mail folders (folders
+                // of messages) are matched.
                 StateSnapshot snapshot = (StateSnapshot)state;
                 IOutlookFolderInfo folder = GetFolderLoader().CreateFolderInfo(snapshot.GetFirstBlock());
 
-                if (folder != null && folder.ItemType == OutlookItemType.Folder)
+                if (folder != null && folder.ItemType == OutlookItemType.Message)
                 {
                     List<IOutlookQueueItem> items = null;
 
@@ -329,16 +348,16 @@ internal class OutlookSessionBase : IDisposable
 
                     if (items != null)
                     {
-                        GetFolderLoader().CreateItemInfo(folder, snapshot.GetSecondBlock());
+                        foreach (IOutlookQueueItem item in items)
+                            RunGroup(item.Group, snapshot.GetFirstBlock(), snapshot.GetSecondBlock(), null);
+
                         Tracer.Flush();
                     }
                 }
             }
             catch (Exception ex)
             {
-                TordeLor.Engine.ErrorObject.Exception errorObject = ex as TordeLor.Engine.ErrorObject.Exception;
-                string text = errorObject != null ? errorObject.ToString() : Utilities.GetFullExceptionText(ex, true);
-                Tracer.Write(text);
+                WriteError(ex);
             }
         }
         finally
@@ -347,6 +366,61 @@ internal class OutlookSessionBase : IDisposable
             // RemoveInternalItem called before the next queued action is taken.
             GetItemLoader().Close();
             GetItemLoader().RemoveInternalItem(null);
+        }
+    }
+
+    /// <summary>
+    /// Runs the group of a trigger that came due over the folders its rules select.
+    /// </summary>
+    protected void ProcessScheduled(PendingTrigger trigger)
+    {
+        try
+        {
+            RunGroup(trigger.GetGroup(), null, null, null);
+            Tracer.Flush();
+        }
+        catch (Exception ex)
+        {
+            WriteError(ex);
+        }
+        finally
+        {
+            GetItemLoader().Close();
+        }
+    }
+
+    private static void WriteError(Exception ex)
+    {
+        TordeLor.Engine.ErrorObject.Exception errorObject = ex as TordeLor.Engine.ErrorObject.Exception;
+        string text = errorObject != null ? errorObject.ToString() : Utilities.GetFullExceptionText(ex, true);
+        Tracer.Write(text);
+        Tracer.Flush();
+    }
+
+    /// <summary>
+    /// Runs a group through the executor, on the message the host names in the folder it names
+    /// (both null: over the folders the group's rules select).
+    /// </summary>
+    public void RunGroup(IOutlookGroup group, byte[] folderId, byte[] messageId, object nativeMessage)
+    {
+        OutlookExecutionContext context = new OutlookExecutionContext(GetLogon(), null, null);
+        context.SetGroup(group);
+
+        if (folderId != null)
+            context.OverrideFolders(OutlookUtils.ConvertBytesToHexString(folderId));
+
+        if (messageId != null)
+            context.AddMessage(OutlookUtils.ConvertBytesToHexString(messageId));
+
+        context.SetNativeMessage(nativeMessage);
+
+        try
+        {
+            GetExecutor().ExecuteFolderGroup(GetFolderLoader(), context);
+        }
+        finally
+        {
+            context.Destroy();
         }
     }
 }
@@ -365,6 +439,8 @@ internal sealed class ActionProcessor : OutlookSessionBase
 
     private System.Threading.Thread workerThread;
 
+    private readonly TordeLor.Component.Outlook.Controls.WinForms.TriggerRunner triggerRunner;
+
     /// <summary>
     /// Initializes a new instance of the <see cref="ActionProcessor"/> class.
     /// </summary>
@@ -381,6 +457,7 @@ internal sealed class ActionProcessor : OutlookSessionBase
 
         this.workerThread.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo(uiCultureLCID);
         this.workerThread.SetApartmentState(System.Threading.ApartmentState.STA);
+        this.triggerRunner = new TordeLor.Component.Outlook.Controls.WinForms.TriggerRunner(this, uiCultureLCID);
     }
 
     public System.Threading.Thread GetWorkerThread()
@@ -405,12 +482,13 @@ internal sealed class ActionProcessor : OutlookSessionBase
             switch (state.MessageAction)
             {
                 // This action takes an OutlookGroupList from the payload and replaces the
-                // session's group list with it; a payload of any other type throws
-                // InvalidCastException.
+                // session's group list and the trigger runner's schedules with it; a payload of
+                // any other type throws InvalidCastException.
                 case OutlookMessageAction.ReloadGroups:
                     DebugWriter.WriteDebug("ReloadGroupList");
 
                     SetGroupList((OutlookGroupList)state.Payload);
+                    this.triggerRunner.LoadGroups((OutlookGroupList)state.Payload);
 
                     break;
                 case OutlookMessageAction.ReloadFolders:
@@ -437,8 +515,14 @@ internal sealed class ActionProcessor : OutlookSessionBase
                     ProcessItem(state, OutlookMessageAction.UnknownMessage);
 
                     break;
-                // These two actions are taken off the queue and dropped without any work.
+                // A scheduled group that the trigger runner found due.
                 case OutlookMessageAction.Scheduler:
+                    DebugWriter.WriteDebug("ProcessScheduler");
+
+                    ProcessScheduled((PendingTrigger)state);
+
+                    break;
+                // This action is taken off the queue and dropped without any work.
                 case OutlookMessageAction.ReloadStorage:
                     break;
             }
@@ -467,13 +551,16 @@ internal sealed class ActionProcessor : OutlookSessionBase
 
     /// <summary>
     /// Blocks the caller until InitializeSession has finished on the worker thread and StartedEvent
-    /// is set; call it only once, since a thread can be started only once.
+    /// is set, then starts the trigger runner; call it only once, since a thread can be started
+    /// only once.
     /// </summary>
     public void Start3()
     {
         this.GetWorkerThread().Start();
 
         StartedEvent.WaitOne();
+
+        this.triggerRunner.Start2();
     }
 
     /// <summary>
@@ -481,12 +568,14 @@ internal sealed class ActionProcessor : OutlookSessionBase
     /// </summary>
     public override void Dispose()
     {
-        // After closing the queue this waits on StoppedEvent, which is set only at the end of
-        // RunLoop, so the base class disposes the logon only after the worker has destroyed the
-        // folder loader.
+        // The trigger runner stops queueing first. After closing the queue this waits on
+        // StoppedEvent, which is set only at the end of RunLoop (when the worker was started), so
+        // the base class disposes the logon only after the worker has destroyed the folder loader.
+        this.triggerRunner.Dispose();
         MessageQueue.Close();
         
-        StoppedEvent.WaitOne();
+        if (this.GetWorkerThread().ThreadState != System.Threading.ThreadState.Unstarted)
+            StoppedEvent.WaitOne();
 
         base.Dispose();
     }

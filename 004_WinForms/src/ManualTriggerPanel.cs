@@ -105,7 +105,7 @@ internal sealed class ManualTriggerPanel : TriggerEditorBase
 
             if (this.checkBox2.Checked)
             {
-                manual.ManualFlags |= OutlookManualFlags.ShowOnToolbar;
+                manual.ManualFlags |= OutlookManualFlags.ShowOnItemsMenu;
             }
 
             if (this.checkBox3.Checked)
@@ -138,7 +138,7 @@ internal sealed class ManualTriggerPanel : TriggerEditorBase
             this.EnableEvents(false);
 
             this.checkBox1.Checked = this.IsFlagSet(OutlookManualFlags.ShowOnToolbar);
-            this.checkBox2.Checked = this.IsFlagSet(OutlookManualFlags.ShowOnToolbar);
+            this.checkBox2.Checked = this.IsFlagSet(OutlookManualFlags.ShowOnItemsMenu);
             this.checkBox3.Checked = this.IsFlagSet(OutlookManualFlags.ShowOnInspector);
             this.checkBox4.Checked = this.IsFlagSet(OutlookManualFlags.ShowOnFolderMenu);
             this.checkBox5.Checked = this.IsFlagSet(OutlookManualFlags.ShowOnStorageMenu);

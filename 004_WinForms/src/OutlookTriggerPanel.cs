@@ -116,7 +116,9 @@ internal sealed class OutlookTriggerPanel : TriggerEditorBase
             (TriggerScheduler)this.trigger;
         if (toObject == true)
         {
-            target.Flags = (OutlookSchedulerFlags)0;
+            // The poll period's unit stays (minutes when none is set yet)
+            const OutlookSchedulerFlags units = OutlookSchedulerFlags.PeriodSeconds | OutlookSchedulerFlags.PeriodMinutes | OutlookSchedulerFlags.PeriodHours;
+            target.Flags = (target.Flags & units) != 0 ? target.Flags & units : OutlookSchedulerFlags.PeriodMinutes;
             // The day
             if (this.fSunday.Checked == true) target.Flags |= OutlookSchedulerFlags.Sunday;
             if (this.fMonday.Checked == true) target.Flags |= OutlookSchedulerFlags.Monday;

@@ -238,6 +238,7 @@ internal sealed class QuickTextForm : Form
 		{
 			newItem = new QuickTextItem()
 			{
+				Id = Guid.NewGuid(),
 				Name = Resources2.TextResource70
 			};
 		}

@@ -7,6 +7,11 @@ using TordeLor.Engine.Component.Outlook;
 
 namespace TordeLor.Component.Outlook.Controls.WinForms
 {
+	/// <summary>
+	/// Watches the enabled groups' enabled scheduler triggers on a thread of its own and, as each
+	/// comes due, queues its group on the action processor, which runs it; a trigger with a poll
+	/// period comes due again after it, one without is done.
+	/// </summary>
 	internal sealed class TriggerRunner : IDisposable
 	{
 		public readonly AutoResetEvent Started;
@@ -15,9 +20,11 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 		private readonly Thread thread;
 		private readonly object lockObj;
 		private readonly List<PendingTrigger> schedulers;
+		private readonly ActionProcessor processor;
 
 		public TriggerRunner(ActionProcessor processor, int cultureId)
 		{
+			this.processor = processor;
 			schedulers = new List<PendingTrigger>();
 			Started = new AutoResetEvent(false);
 			Stopped = new AutoResetEvent(false);
@@ -43,10 +50,10 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 				{
 					foreach (IOutlookTrigger trigger in group.Triggers)
 					{
-						if (trigger.Type != OutlookTriggerType.Scheduler)
+						if (trigger.Type != OutlookTriggerType.Scheduler || !group.IsEnabled || !trigger.IsEnabled)
 							continue;
 
-						schedulers.Add(new PendingTrigger(group, (TriggerScheduler)trigger, null, default(OutlookMessageAction)));
+						schedulers.Add(new PendingTrigger(group, (TriggerScheduler)trigger, null, OutlookMessageAction.Scheduler));
 					}
 				}
 			}
@@ -69,6 +76,11 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 						List<PendingTrigger> removeList = new List<PendingTrigger>();
 						foreach (PendingTrigger info in schedulers)
 						{
+							if (!info.IsDue(DateTime.Now))
+								continue;
+
+							processor.Enqueue(info.Clone());
+
 							if (info.GetPollPeriod() == 0)
 							{
 								removeList.Add(info);
@@ -98,7 +110,9 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 		public void Dispose()
 		{
 			StopRequested.Set();
-			Stopped.WaitOne();
+
+			if (thread.ThreadState != ThreadState.Unstarted)
+				Stopped.WaitOne();
 		}
 	}
 }
