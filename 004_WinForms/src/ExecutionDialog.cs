@@ -234,7 +234,7 @@ internal sealed partial class ExecutionDialog : Form
             if (_executionContext.IsDebugEnabled)
                 DebugWriter.Level = LoggingLevel.Debug;
 
-            if (_executionContext.Rule.IteratedType == OutlookItemType.Contact)
+            if (_executionContext.Rule.IteratedType == OutlookItemType.Address)
                 executor.ExecuteAddressGroup(_component.GetAddressLoader(), _executionContext);
             else
                 executor.ExecuteFolderGroup(_component.GetFolderLoader(), _executionContext);

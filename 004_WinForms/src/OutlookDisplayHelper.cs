@@ -35,7 +35,7 @@ internal sealed class OutlookDisplayHelper
             }
 
             if (email.Length > 0)
-                email.Append(';');
+                email.Append(OutlookConstants.EmailsSeparator);
 
             if (checkEmail.Type != OutlookSmtpAddress.AddressType)
             {
@@ -44,7 +44,7 @@ internal sealed class OutlookDisplayHelper
             }
             else if (checkEmail.Name != checkEmail.Address && checkEmails.Length < 4 && !String.IsNullOrEmpty(checkEmail.Name) && !String.IsNullOrEmpty(checkEmail.Address))
             {
-                email.Append("; '");
+                email.Append("'");
                 email.Append(checkEmail.Name);
                 email.Append("' (");
                 email.Append(checkEmail.Address);

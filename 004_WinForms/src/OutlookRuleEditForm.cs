@@ -494,7 +494,7 @@ internal sealed class OutlookRuleEditForm: Form
         context.Rule.IsAllowSecureChange = context.IsAllowSecureChange;
         context.Rule.IsIgnoreErrors = context.IgnoreErrors;
         context.Rule.IsExpandGroups = context.ExpandGroups;
-        context.IsDebugEnabled = context.Rule.IsDebugEnabled;
+        context.Rule.IsDebugEnabled = context.IsDebugEnabled;
     }
 
     private void SaveChanges()

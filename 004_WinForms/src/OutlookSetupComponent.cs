@@ -551,10 +551,9 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 		if ((context.Rule != null) && IsCompatibleRule(context.Rule))
 		{
-			OutlookRuleEditForm manualForm = new OutlookRuleEditForm(this, context, manualFlags);
-			
-			if (manualForm.ShowDialog(new OwnerWindow(windowHandle)) == DialogResult.OK)
-				return true;
+			using (OutlookRuleEditForm manualForm = new OutlookRuleEditForm(this, context, manualFlags))
+				if (manualForm.ShowDialog(new OwnerWindow(windowHandle)) == DialogResult.OK)
+					return true;
 		}
 
 		return false;

@@ -277,7 +277,9 @@ namespace TordeLor.Controls.WinForms.Layout
 
             if (text.Length > 1)
             {
-                string mixinName = "mixins." + text[0];
+                // A component's field control ("Outlook.FolderControl") is in the component's WinForms
+                // control assembly, whose namespace is its name.
+                string mixinName = "TordeLor.Component." + text[0] + ".Controls.WinForms";
                 layoutType = Assembly.LoadFrom(Globals.ProductFolder + Path.DirectorySeparatorChar + mixinName + ".dll").GetType(mixinName + "." + text[1]);
             }
             else

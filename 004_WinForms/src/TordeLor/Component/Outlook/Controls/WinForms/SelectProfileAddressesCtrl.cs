@@ -276,6 +276,8 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
             {
                 ProfileName           = this.profileName;
                 this.AddressesStrings = OutlookEmailsConverter.CreateStringsFromEmails(this.Logon, this.addresses);
+                // The executor's run reads the addresses as its Object parameter.
+                this.SetProperty(CliTag.Object, this.AddressesStrings);
                 this.IgnoreErrors     = this.ignoreErrors;
                 this.CommonOption     = this.putAllAddressesInBCC;
 

@@ -213,6 +213,8 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 			{                                  
 				ProfileName = profileName;
 				PropertyItems = OutlookItemsConverter.CreateStringsFromItems(Logon, items);
+				// The executor's run reads the selection as its Object parameter.
+				SetProperty(CliTag.Object, PropertyItems);
 				PropertyShowSpecialFolders = showSpecialFolders;
 				IgnoreErrors = ignoreErrors;
 

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using TordeLor.Component.Outlook.Native;
+using Xunit;
+using Timer = System.Windows.Forms.Timer;
+
+namespace TordeLor.Tests.AddinRun
+{
+	/// <summary>
+	/// Starts the add-in as the host example (stubs/AddinHost) does: a session of the MAPI stand-in,
+	/// the setup object created by name, Initialize, LoadSettings on a settings key of its own (its
+	/// schema folder the test's), then the call, the add-in's windows kept going until they close,
+	/// Destroy. A timer works the dialogs step by step meanwhile (a step returning false is tried
+	/// again).
+	/// </summary>
+	internal static unsafe class Addin
+	{
+		public const string SettingsKey = @"Software\QuareTia.example\Tests\";
+		public const OutlookManualFlags OnMessages = OutlookManualFlags.AskParameters | OutlookManualFlags.ShowOnMessageItem;
+
+		public static T Run<T>(string schemas, Func<IOutlookNativeSetup, T> call, params Func<bool>[] steps)
+		{
+			string settings = @"HKEY_CURRENT_USER\" + SettingsKey + Guid.NewGuid().ToString("N");
+			Exception error = null;
+			int next = 0;
+			DateTime deadline = DateTime.Now.AddSeconds(40);
+			var timer = new Timer { Interval = 50 };
+			timer.Tick += delegate
+			{
+				if (next >= steps.Length)
+					return;
+				int step = next++;
+				try
+				{
+					if (DateTime.Now > deadline)
+						throw new TimeoutException("Step " + step + " never completed.");
+					if (!steps[step]())
+						next = step;
+				}
+				catch (Exception e)
+				{
+					error = error ?? e;
+					next = steps.Length;
+					foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible).Reverse().ToList())
+						form.Close();
+				}
+			};
+			Mapi32.MAPIInitialize(null);
+			IMAPISession* session = null;
+			IAddrBook* book = null;
+			IOutlookNativeSetup setup = null;
+			T result;
+			try
+			{
+				Assert.True(Mapi32.MAPILogonEx(0, "Outlook", null, MapiCodes.MAPI_NEW_SESSION | MapiCodes.MAPI_UNICODE, &session) >= 0);
+				session->OpenAddressBook(0, 0, &book);
+				Type type = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TordeLor.Component.Outlook.Controls.WinForms.dll")).GetType("OutlookSetupComponent", true);
+				setup = (IOutlookNativeSetup)Activator.CreateInstance(type, true);
+				setup.Initialize(OutlookVersion.Outlook2010, "Outlook", new object(), Mapi32.GetObjectForIUnknown((IntPtr)session), Mapi32.GetObjectForIUnknown((IntPtr)book), 1033);
+				setup.LoadSettings(settings);
+				object executionSettings = type.GetField("Settings").GetValue(setup);
+				executionSettings.GetType().GetProperty("SchemaFolders").SetValue(executionSettings, new[] { schemas });
+				List<Form> before = Application.OpenForms.Cast<Form>().ToList();
+				timer.Start();
+				result = call(setup);
+				while (Application.OpenForms.Cast<Form>().Any(f => !before.Contains(f)) || (next < steps.Length && error == null))
+				{
+					Application.DoEvents();
+					Thread.Sleep(10);
+				}
+			}
+			finally
+			{
+				timer.Dispose();
+				setup?.Destroy();
+				if (book != null)
+					book->Release();
+				if (session != null)
+					session->Release();
+				Mapi32.MAPIUninitialize();
+				Registry.CurrentUser.DeleteSubKeyTree(settings.Substring(settings.IndexOf('\\') + 1), false);
+			}
+			if (error != null)
+				throw new Exception(error.Message, error);
+			return result;
+		}
+
+		/// <summary>The last opened visible form of the type (by name), or null.</summary>
+		public static Form Dialog(string typeName)
+		{
+			return Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.GetType().Name == typeName);
+		}
+
+		/// <summary>Does the action on the open dialog of the type, once the dialog is there.</summary>
+		public static bool On(string typeName, Action<Form> action)
+		{
+			Form form = Dialog(typeName);
+			if (form == null)
+				return false;
+			action(form);
+			return true;
+		}
+
+		/// <summary>Clicks (after the current message) the named button of the open dialog of the type.</summary>
+		public static bool Click(string typeName, string button, Action<Form> fill = null)
+		{
+			return On(typeName, form =>
+			{
+				fill?.Invoke(form);
+				object target = Field<object>(form, button);
+				form.BeginInvoke((MethodInvoker)(target is ToolStripItem item ? (MethodInvoker)item.PerformClick : ((Button)target).PerformClick));
+			});
+		}
+
+		public static T Field<T>(object obj, string name)
+		{
+			for (Type type = obj.GetType(); type != null; type = type.BaseType)
+			{
+				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				if (field != null)
+					return (T)field.GetValue(obj);
+			}
+			throw new MissingFieldException(obj.GetType().Name, name);
+		}
+
+		public static object Call(object obj, string method, params object[] args)
+		{
+			return obj.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(obj, args);
+		}
+
+		public static IEnumerable<Control> All(Control parent)
+		{
+			foreach (Control child in parent.Controls)
+			{
+				yield return child;
+				foreach (Control grandChild in All(child))
+					yield return grandChild;
+			}
+		}
+
+		public static string Hex(byte[] bytes)
+		{
+			return BitConverter.ToString(bytes).Replace("-", "");
+		}
+	}
+}
