@@ -47,6 +47,10 @@ internal sealed partial class ComponentForm : Form
             {
                 IComponentPropertiesControl icontrol = (IComponentPropertiesControl)tabPage.Controls[0];
                 icontrol.PropertiesChanged -= PropertiesChanged;
+                // A page that edits a copy of the properties gives them back on OK.
+                if (DialogResult == DialogResult.OK && icontrol.Properties[0] != componentData)
+                    foreach (System.Collections.Generic.KeyValuePair<string, object> property in icontrol.Properties[0])
+                        componentData[property.Key] = property.Value;
                 tabPage.Controls.Clear();
             }
             this.tabControl.TabPages.RemoveAt(i);

@@ -27,6 +27,42 @@ namespace TordeLor.Tests.AddinRun
 		public static T Run<T>(string schemas, Func<IOutlookNativeSetup, T> call, params Func<bool>[] steps)
 		{
 			string settings = @"HKEY_CURRENT_USER\" + SettingsKey + Guid.NewGuid().ToString("N");
+			Mapi32.MAPIInitialize(null);
+			IMAPISession* session = null;
+			IAddrBook* book = null;
+			IOutlookNativeSetup setup = null;
+			try
+			{
+				Assert.True(Mapi32.MAPILogonEx(0, "Outlook", null, MapiCodes.MAPI_NEW_SESSION | MapiCodes.MAPI_UNICODE, &session) >= 0);
+				session->OpenAddressBook(0, 0, &book);
+				Type type = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TordeLor.Component.Outlook.Controls.WinForms.dll")).GetType("OutlookSetupComponent", true);
+				setup = (IOutlookNativeSetup)Activator.CreateInstance(type, true);
+				setup.Initialize(OutlookVersion.Outlook2010, "Outlook", new object(), Mapi32.GetObjectForIUnknown((IntPtr)session), Mapi32.GetObjectForIUnknown((IntPtr)book), 1033);
+				setup.LoadSettings(settings);
+				object executionSettings = type.GetField("Settings").GetValue(setup);
+				executionSettings.GetType().GetProperty("SchemaFolders").SetValue(executionSettings, new[] { schemas });
+				T result = default(T);
+				Drive(() => result = call(setup), steps);
+				return result;
+			}
+			finally
+			{
+				setup?.Destroy();
+				if (book != null)
+					book->Release();
+				if (session != null)
+					session->Release();
+				Mapi32.MAPIUninitialize();
+				Registry.CurrentUser.DeleteSubKeyTree(settings.Substring(settings.IndexOf('\\') + 1), false);
+			}
+		}
+
+		/// <summary>
+		/// Calls the body with a timer working the steps, then keeps the windows it opened going
+		/// until they are closed and the steps done.
+		/// </summary>
+		public static void Drive(Action body, params Func<bool>[] steps)
+		{
 			Exception error = null;
 			int next = 0;
 			DateTime deadline = DateTime.Now.AddSeconds(40);
@@ -51,24 +87,11 @@ namespace TordeLor.Tests.AddinRun
 						form.Close();
 				}
 			};
-			Mapi32.MAPIInitialize(null);
-			IMAPISession* session = null;
-			IAddrBook* book = null;
-			IOutlookNativeSetup setup = null;
-			T result;
+			List<Form> before = Application.OpenForms.Cast<Form>().ToList();
+			timer.Start();
 			try
 			{
-				Assert.True(Mapi32.MAPILogonEx(0, "Outlook", null, MapiCodes.MAPI_NEW_SESSION | MapiCodes.MAPI_UNICODE, &session) >= 0);
-				session->OpenAddressBook(0, 0, &book);
-				Type type = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TordeLor.Component.Outlook.Controls.WinForms.dll")).GetType("OutlookSetupComponent", true);
-				setup = (IOutlookNativeSetup)Activator.CreateInstance(type, true);
-				setup.Initialize(OutlookVersion.Outlook2010, "Outlook", new object(), Mapi32.GetObjectForIUnknown((IntPtr)session), Mapi32.GetObjectForIUnknown((IntPtr)book), 1033);
-				setup.LoadSettings(settings);
-				object executionSettings = type.GetField("Settings").GetValue(setup);
-				executionSettings.GetType().GetProperty("SchemaFolders").SetValue(executionSettings, new[] { schemas });
-				List<Form> before = Application.OpenForms.Cast<Form>().ToList();
-				timer.Start();
-				result = call(setup);
+				body();
 				while (Application.OpenForms.Cast<Form>().Any(f => !before.Contains(f)) || (next < steps.Length && error == null))
 				{
 					Application.DoEvents();
@@ -78,17 +101,50 @@ namespace TordeLor.Tests.AddinRun
 			finally
 			{
 				timer.Dispose();
-				setup?.Destroy();
-				if (book != null)
-					book->Release();
-				if (session != null)
-					session->Release();
-				Mapi32.MAPIUninitialize();
-				Registry.CurrentUser.DeleteSubKeyTree(settings.Substring(settings.IndexOf('\\') + 1), false);
 			}
 			if (error != null)
 				throw new Exception(error.Message, error);
-			return result;
+		}
+
+		/// <summary>A step that is tried again while it throws InvalidOperationException (not ready yet).</summary>
+		public static Func<bool> Try(Func<bool> step)
+		{
+			return () => { try { return step(); } catch (InvalidOperationException) { return false; } };
+		}
+
+		/// <summary>Calls the action once the current step has returned (it may show a modal dialog).</summary>
+		public static bool Later(Action action)
+		{
+			System.Threading.SynchronizationContext.Current.Post(state => action(), null);
+			return true;
+		}
+
+		public static Form Top()
+		{
+			return Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+		}
+
+		/// <summary>Picks the address-book entries in the address picker and closes it.</summary>
+		public static bool PickNames(params string[] names)
+		{
+			return On("SelectNamesForm", form =>
+			{
+				var entries = (ListBox)form.Controls["entries"];
+				foreach (string name in names)
+					entries.SetSelected(entries.Items.Cast<string>().ToList().FindIndex(e => e.StartsWith(name)), true);
+				((Button)form.Controls["add"]).PerformClick();
+				((Button)form.Controls["ok"]).PerformClick();
+			});
+		}
+
+		public static TreeNode Node(TreeView tree, string text)
+		{
+			return Nodes(tree.Nodes).First(n => n.Text == text);
+		}
+
+		public static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
+		{
+			return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
 		}
 
 		/// <summary>The last opened visible form of the type (by name), or null.</summary>

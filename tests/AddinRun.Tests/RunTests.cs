@@ -32,12 +32,6 @@ namespace TordeLor.Tests.AddinRun
 			});
 		}
 
-		/// <summary>A step that is tried again while it throws InvalidOperationException (not ready yet).</summary>
-		static Func<bool> Try(Func<bool> step)
-		{
-			return () => { try { return step(); } catch (InvalidOperationException) { return false; } };
-		}
-
 		static Control FieldControl(string field)
 		{
 			return All(Dialog("OutlookRuleEditForm")).Single(c => c.Tag as string == field);
@@ -48,18 +42,6 @@ namespace TordeLor.Tests.AddinRun
 		{
 			return () => Top() == Dialog("OutlookRuleEditForm") && On("OutlookRuleEditForm",
 				form => form.BeginInvoke((MethodInvoker)Field<ToolStripButton>(FieldControl(field), button).PerformClick));
-		}
-
-		/// <summary>Calls the action once the current step has returned (it may show a modal dialog).</summary>
-		static bool Later(Action action)
-		{
-			System.Threading.SynchronizationContext.Current.Post(state => action(), null);
-			return true;
-		}
-
-		static Form Top()
-		{
-			return Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
 		}
 
 		/// <summary>Starts the run from the rule form once its Start button is enabled.</summary>
@@ -81,29 +63,6 @@ namespace TordeLor.Tests.AddinRun
 				form.BeginInvoke((MethodInvoker)Field<Button>(form, "buttonCancel").PerformClick);
 				return true;
 			};
-		}
-
-		/// <summary>Picks the address-book entries in the address picker and closes it.</summary>
-		static bool PickNames(params string[] names)
-		{
-			return On("SelectNamesForm", form =>
-			{
-				var entries = (ListBox)form.Controls["entries"];
-				foreach (string name in names)
-					entries.SetSelected(entries.Items.Cast<string>().ToList().FindIndex(e => e.StartsWith(name)), true);
-				((Button)form.Controls["add"]).PerformClick();
-				((Button)form.Controls["ok"]).PerformClick();
-			});
-		}
-
-		static TreeNode Node(TreeView tree, string text)
-		{
-			return Nodes(tree.Nodes).First(n => n.Text == text);
-		}
-
-		static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
-		{
-			return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
 		}
 
 		static IOutlookFolderInfo Folder(OutlookLogon logon, params string[] path)

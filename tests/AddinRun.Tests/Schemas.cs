@@ -87,7 +87,7 @@ namespace TordeLor.Tests.AddinRun
 			var metadata = new DataCollection
 			{
 				{ StorageFile.DataId, Guid.NewGuid().ToString() }, { StorageFile.DataName, name }, { StorageFile.DataVersion, version },
-				{ StorageFile.DataDescription, "About " + name }, { SchemaFile.DataComponents, new[] { "Outlook" } },
+				{ StorageFile.DataDescription, "About " + name }, { SchemaFile.DataComponents, "Outlook" },
 				{ "1566815417", name }, { "1566815435", version }, { "1566815299", "About " + name },
 			};
 			if (input != null)
