@@ -53,7 +53,10 @@ namespace TordeLor.Tests.AddinRun
 				if (session != null)
 					session->Release();
 				Mapi32.MAPIUninitialize();
-				Registry.CurrentUser.DeleteSubKeyTree(settings.Substring(settings.IndexOf('\\') + 1), false);
+				// The settings key, and the profile's key beside it (its name, then a hidden id and the profile).
+				string key = settings.Substring(settings.IndexOf('\\') + 1);
+				Registry.CurrentUser.DeleteSubKeyTree(key, false);
+				Registry.CurrentUser.DeleteSubKeyTree(key + "-2085467940Outlook", false);
 			}
 		}
 
