@@ -14,7 +14,7 @@ namespace TordeLor.Common
     /// <summary>
     /// Implements a dynamically growing and shrinking memory stream.
     /// </summary>
-    public class DataStream : Stream
+    public partial class DataStream : Stream
     {
         /// <summary>
         /// One link of the chunk list; every Data array has ChunkSize bytes whether or not they are

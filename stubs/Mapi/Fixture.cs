@@ -148,6 +148,15 @@ namespace Mapi
                 {
                     LoadFolder(child, folder);
                 }
+                else if (child.Name == "member")
+                {
+                    PropBag member = new PropBag();
+                    string name = (string)child.Attribute("name");
+                    member.Set(Tag.PR_MEMBER_ID, name == "Default" ? 0L : name == "Anonymous" ? -1L : (long)folder.Acl.Count + 1);
+                    member.Set(Tag.PR_MEMBER_NAME, name);
+                    member.Set(Tag.PR_MEMBER_RIGHTS, Convert.ToInt32((string)child.Attribute("rights"), 16));
+                    folder.Acl.Add(member);
+                }
                 else if (child.Name == "message")
                 {
                     Message message = new Message { Folder = folder, IsAssociated = (bool?)child.Attribute("associated") ?? false };

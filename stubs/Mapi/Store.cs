@@ -12,6 +12,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
+// The native add-in's stand-in (stubs/Addin) serves its IRJ* objects over this same store.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("TordeLor.Component.Outlook.Addin")]
+
 namespace Mapi
 {
     /// <summary>Property tags the stand-in computes or looks at.</summary>
@@ -83,6 +86,9 @@ namespace Mapi
         public const uint PR_ATTACH_METHOD = 0x37050003;
         public const uint PR_ATTACH_DATA_BIN = 0x37010102;
         public const uint PR_ATTACH_DATA_OBJ = 0x3701000D;
+        public const uint PR_MEMBER_ID = 0x66710014;
+        public const uint PR_MEMBER_NAME = 0x6672001F;
+        public const uint PR_MEMBER_RIGHTS = 0x66730003;
 
         /// <summary>The special folders a store names, by fixture role, with the tag that holds each.</summary>
         public static readonly Dictionary<string, uint> SpecialFolders = new Dictionary<string, uint>(StringComparer.OrdinalIgnoreCase)
@@ -463,6 +469,8 @@ namespace Mapi
         internal readonly List<Folder> Children = new List<Folder>();
         internal readonly List<Message> Messages = new List<Message>();
         internal readonly List<Message> Associated = new List<Message>();
+        /// <summary>The folder's permission rows (PR_MEMBER_ID, _NAME, _RIGHTS, _ENTRYID), as Exchange's ACL table.</summary>
+        internal readonly List<PropBag> Acl = new List<PropBag>();
         internal int FolderType = 1;
 
         internal override int ObjectType

@@ -1,9 +1,11 @@
 using System;
 using System.Runtime.InteropServices;
-using System.Runtime.InteropServices.ComTypes;
 
 namespace TordeLor.Component.Outlook.Native
 {
+    // Inside the namespace: the MAPI stand-in's IStream in the global namespace would win otherwise.
+    using IStream = System.Runtime.InteropServices.ComTypes.IStream;
+
     [ComVisible(true)]
     [Guid("F20B6D83-F1D5-461A-82CA-2517F360ED1A")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]

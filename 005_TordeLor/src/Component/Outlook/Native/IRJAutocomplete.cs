@@ -1,8 +1,10 @@
 using System.Runtime.InteropServices;
-using System.Runtime.InteropServices.ComTypes;
 
 namespace TordeLor.Component.Outlook.Native
 {
+    // Inside the namespace: the MAPI stand-in's IStream in the global namespace would win otherwise.
+    using IStream = System.Runtime.InteropServices.ComTypes.IStream;
+
     [ComVisible(true)]
     [Guid("C8046ACD-D1BA-4F55-81A1-FD22C4ADBFCE")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]

@@ -1,9 +1,11 @@
 using System;
 using System.Runtime.InteropServices;
-using System.Runtime.InteropServices.ComTypes;
 
 namespace TordeLor.Component.Outlook.Native
 {
+    // Inside the namespace: the MAPI stand-in's IStream in the global namespace would win otherwise.
+    using IStream = System.Runtime.InteropServices.ComTypes.IStream;
+
     [ComVisible(true)]
     [Guid("F1E13C7A-1113-473C-A1C1-AAB0BDEC1D9B")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]

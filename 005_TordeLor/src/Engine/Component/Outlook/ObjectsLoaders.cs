@@ -40,6 +40,49 @@ public class OutlookSensitivityObject
     }
 }
 
+/// <summary>
+/// Turns the native add-in's objects (IRJ*) into the session's (IOutlook*), which the schema's
+/// Outlook objects work on, and back.
+/// </summary>
+internal static class NativeObjectsConverter
+{
+    /// <summary>The add-in's addresses as a list of the session's, for an Outlook object's property.</summary>
+    public static IList Wrap(this IList<IRJAddressInfo> items, ComCleaner cleaner)
+    {
+        IList list = (IList)ListObject.CreateNative(null);
+        foreach(var item in items)
+            list.Add(ToAddress(item));
+        return list;
+    }
+
+    public static IOutlookAddress ToAddress(IRJAddressInfo info)
+    {
+        if(info == null)
+            return null;
+        IOutlookAddress address = OutlookUtils.CreateAddress(OutlookExecutor.Logon);
+        address.DisplayName = info.DisplayName;
+        address.Type = info.AddressType;
+        address.OriginalAddress = info.OriginalAddress;
+        address.Email = info.Email;
+        return address;
+    }
+
+    public static IRJAddressInfo ToAddressInfo(IOutlookAddress address)
+    {
+        IRJAddressInfo info = StaticLoaders.CreateAddress();
+        info.DisplayName = address.DisplayName;
+        info.AddressType = address.Type;
+        info.OriginalAddress = address.OriginalAddress;
+        info.Email = address.Email;
+        return info;
+    }
+
+    public static IOutlookStorageInfo ToStorage(IRJStorageInfo info)
+    {
+        return info == null ? null : OutlookExecutor.Logon.FolderLoader.CreateStorageInfo(info.EntryId);
+    }
+}
+
 /// <summary>Инструментарий для обработки выбранных папок</summary>
 internal sealed class OutlookStoragesLoader
 {
@@ -89,9 +132,40 @@ internal sealed class OutlookStoragesLoader
 /// <summary>Инициализация потоко зависимых обьектов сбоки</summary>
 public class StaticLoaders
 {
+    private const string AddinFileName = "TordeLor.Component.Outlook.Addin.dll";
+
     /// <summary>Получение адреса менеджера потока</summary>
-    [DllImport("TordeLor.Component.Outlook.Addin.dll", EntryPoint = "#8", CallingConvention = CallingConvention.Cdecl)]
+    [DllImport(AddinFileName, EntryPoint = "#8", CallingConvention = CallingConvention.Cdecl)]
     private static extern uint RJ_GetThreadManagerAddress(out IntPtr manager);
+
+    /// <summary>
+    /// Off Windows there is no native add-in: the host's stand-in, a managed assembly of the same
+    /// name beside this one, serves the export; its address is a GCHandle of the manager.
+    /// </summary>
+    private static readonly bool IsNativeHost = Environment.OSVersion.Platform == PlatformID.Win32NT;
+
+    private static uint GetThreadManagerAddress(out IntPtr manager)
+    {
+        if(IsNativeHost)
+            return RJ_GetThreadManagerAddress(out manager);
+
+        object[] args = { IntPtr.Zero };
+        var export = System.Reflection.Assembly.LoadFrom(Path.Combine(Globals.ProductFolder, AddinFileName)).GetType("Exports").GetMethod("RJ_GetThreadManagerAddress");
+        uint result = (uint)export.Invoke(null, args);
+        manager = (IntPtr)args[0];
+        return result;
+    }
+
+    private static object GetObjectAt(IntPtr address)
+    {
+        return IsNativeHost ? Marshal.GetUniqueObjectForIUnknown(address) : GCHandle.FromIntPtr(address).Target;
+    }
+
+    private static void Release(object obj)
+    {
+        if(Marshal.IsComObject(obj))
+            Marshal.ReleaseComObject(obj);
+    }
 
     private static IntPtr rootManagerAddress;
     private static readonly object syncRoot = new object();
@@ -104,13 +178,13 @@ public class StaticLoaders
         {
             if(rootManagerAddress == IntPtr.Zero)
             {
-                RJ_GetThreadManagerAddress(out rootManagerAddress);
+                GetThreadManagerAddress(out rootManagerAddress);
 
                 if(rootManagerAddress == IntPtr.Zero)
                     throw new Exception("Не удалось получить адрес рутового менеджера.");
             }
 
-            return Marshal.GetUniqueObjectForIUnknown(rootManagerAddress) as IRJSessionManager;
+            return GetObjectAt(rootManagerAddress) as IRJSessionManager;
         }
     }
 
@@ -132,7 +206,7 @@ public class StaticLoaders
                     throw new Exception(Resources.StrFailedCreateSessionManager);
 
                 Utilities.SetUICulture();
-                DebugWriter.Initialize(manager);
+                DebugWriter.Initialize();
 
                 try
                 {
@@ -144,6 +218,12 @@ public class StaticLoaders
                     throw new Exception(string.Format(Resources.Fmt1FailedInitializeMAPISession, exc.Message));
                 }
             }
+
+            // The manager works on the session of this thread's Outlook logon (the add-in's or the
+            // executor's), taken again when that logon has logged on anew.
+            IOutlookLogon logon = OutlookExecutor.Logon;
+            if(!manager.IsConnected && logon.IsConnected)
+                manager.Initialize(logon.Session, logon.Version, manager.Flags);
 
             return manager;
         }
@@ -217,7 +297,7 @@ public class StaticLoaders
                         }
 
                         manager.Free();
-                        Marshal.ReleaseComObject(manager);
+                        Release(manager);
                     }
                     else
                     {
@@ -263,17 +343,20 @@ public class StaticLoaders
 
             if(rootManagerAddress != IntPtr.Zero)
             {
-                IRJSessionManager session = (IRJSessionManager)Marshal.GetUniqueObjectForIUnknown(rootManagerAddress);
+                IRJSessionManager session = (IRJSessionManager)GetObjectAt(rootManagerAddress);
 
                 session.Free();
-                Marshal.ReleaseComObject(session);
-                Marshal.Release(rootManagerAddress);
+                Release(session);
+                if(IsNativeHost)
+                    Marshal.Release(rootManagerAddress);
+                else
+                    GCHandle.FromIntPtr(rootManagerAddress).Free();
                 rootManagerAddress = IntPtr.Zero;
             }
         }
     }
     /// <summary>Создание адреса</summary>
-    public static IRJAddressInfo CreateAddress() { return (IRJAddressInfo)Manager.CreateObject(OutlookObjectType.AddressInfo); }
+    public static IRJAddressInfo CreateAddress() { return (IRJAddressInfo)Manager.CreateObject(OutlookObjectType.Address); }
     /// <summary>Создание учетной записи</summary>
     public static IRJAccount CreateAccount() { return (IRJAccount)Manager.CreateObject(OutlookObjectType.AccountInfo); }
     /// <summary>Создание встречи</summary>

@@ -158,7 +158,7 @@ namespace TordeLor.Engine.Component.Outlook
             BaseObject objProp
         )
         {
-            return AddressBook(objProp.Parent).Storage;
+            return NativeObjectsConverter.ToStorage(AddressBook(objProp.Parent).Storage);
         }
 
         internal static IRJAddressBook AddressBook
@@ -169,7 +169,30 @@ namespace TordeLor.Engine.Component.Outlook
             return (IRJAddressBook)obj.Native;
         }
 
+        /// <summary>
+        /// An address-book selection's text (as OutlookAddressConverter writes it) names the book.
+        /// </summary>
+        public override void Parse
+        (
+            string internalString
+        )
+        {
+            using (ComCleaner comCleaner = new ComCleaner())
+            {
+                IRJCheckItem item = comCleaner.Get<IRJCheckItem>(OutlookAddressConverter.CreateItemFromString(internalString, false));
+                base.Native = item == null ? null : StaticLoaders.Manager.SearchAddressBook(item);
+            }
+        }
+
         public override bool TryParse
+        (
+            string anyString
+        )
+        {
+            return this.TryParse(anyString, false);
+        }
+
+        public bool TryParse
         (
             string anyString,
             bool throwException

@@ -176,11 +176,11 @@ namespace TordeLor.Engine.Component.Outlook
                                     }
                                     if (captures == null)
                                     {
-                                        recipientMode.CheckState = cleaned ? OutlookCheckState.OnlyFolder : OutlookCheckState.CompleteFolder;
+                                        recipientMode.CheckState = cleaned ? OutlookCheckState.SimpleCheck : OutlookCheckState.CompleteCheck;
                                     }
                                 }
                             }
-                            if(captures != null && recipientMode.CheckState == OutlookCheckState.NoCheck)
+                            if(captures != null && recipientMode.CheckState == OutlookCheckState.Unchecked)
                             {
                                 if (path == null)
                                 {
@@ -200,7 +200,7 @@ namespace TordeLor.Engine.Component.Outlook
                                 }
                                 ConvertItemPathUserData(recipientMode, captures, isRecipient);
                             }
-                            if (recipientMode.CheckState != OutlookCheckState.NoCheck)
+                            if (recipientMode.CheckState != OutlookCheckState.Unchecked)
                             {
                                 items.Add(comCleaner.Remove(recipientMode));
                             }
@@ -234,7 +234,7 @@ namespace TordeLor.Engine.Component.Outlook
         public static string CreateStringFromItems(IList<IRJCheckItem> items)
         {
             var strings = CreateStringsFromItems(items);
-            return strings != null ? string.Join(";", strings) : null;
+            return strings != null ? string.Join("\n", strings) : null;
         }
 
         public static string CreateStringFromItem(IRJCheckItem item)
@@ -260,15 +260,17 @@ namespace TordeLor.Engine.Component.Outlook
                         continue;
                     }
                     var fl = cc.Items(item.Path);
-                    if (fl != null && fl.Count > 0)
+                    // The reader puts every selection in the default account, so an account isn't written.
+                    var first = fl != null && fl.Count > 0 && fl[0].FolderType == OutlookFolderType.Account ? 1 : 0;
+                    if (fl != null && fl.Count > first)
                     {
                         builder.Append("\\");
-                        var fl0 = fl[0];
+                        var fl0 = fl[first];
                         if (!string.IsNullOrEmpty(fl0.Name))
                         {
                             AppendItemPathName(builder, fl0.Name);
                         }
-                        for (var j = 1; j < fl.Count; j++)
+                        for (var j = first + 1; j < fl.Count; j++)
                         {
                             fl0 = fl[j];
                             builder.Append('\\');
@@ -299,7 +301,8 @@ namespace TordeLor.Engine.Component.Outlook
                         {
                             if (item.CheckState != OutlookCheckState.CompleteCheck)
                             {
-                                builder.Append('\\');
+                                // The container alone, as the reader reads it.
+                                builder.Append('≡');
                                 if (item.UserEmail != null)
                                 {
                                     builder.Append(item.UserEmail);
@@ -313,7 +316,7 @@ namespace TordeLor.Engine.Component.Outlook
                     var entryId = item.UserEntryId;
                     if (entryId != null && entryId.Length > 0)
                     {
-                        builder.Append('{').Append(OutlookUtils.Bytes2Hex(entryId)).Append('}');
+                        builder.Append('{').Append(OutlookUtils.ConvertBytesToHexString(entryId)).Append('}');
                     }
 
                     if (builder.Length > 0)
@@ -359,7 +362,7 @@ namespace TordeLor.Engine.Component.Outlook
             nm = match.Groups["e"];
             if (nm.Success)
             {
-                item.UserEntryId = OutlookUtils.Hex2Bytes(nm.Value);
+                item.UserEntryId = OutlookUtils.ConvertHexStringToBytes(nm.Value);
             }
             return !string.IsNullOrEmpty(item.UserName) || !string.IsNullOrEmpty(item.UserEmail) || (item.UserEntryId != null && item.UserEntryId.Length > 0);
         }
@@ -386,7 +389,7 @@ namespace TordeLor.Engine.Component.Outlook
                     {
                         if (value == "≡")
                         {
-                            item.CheckState = captures.Length==1 ? OutlookCheckState.OnlyFolder : OutlookCheckState.PrivateCheck;
+                            item.CheckState = captures.Length==1 ? OutlookCheckState.SimpleCheck : OutlookCheckState.OnlyChildren;
                             return;
                         }
                         cleaned = ConvertItemPathUserData(ref value);
@@ -413,7 +416,7 @@ namespace TordeLor.Engine.Component.Outlook
                 value = value.Replace('≡'.ToString(), string.Empty);
                 item.AppendPath(value, value, OutlookFolderType.AddressBook, OutlookItemType.Address);
             }
-            item.CheckState = cleaned ? OutlookCheckState.OnlyFolder : OutlookCheckState.CompleteFolder;
+            item.CheckState = cleaned ? OutlookCheckState.SimpleCheck : OutlookCheckState.CompleteCheck;
         }
 
         private static void AppendItemPathName(StringBuilder builder, string name)

@@ -13,7 +13,7 @@ namespace TordeLor.Engine.Component.Outlook
 	/// Factories of the Outlook layer's objects for a logon, the list and byte helpers the
 	/// component and the add-in share, and the marks of the selection strings.
 	/// </summary>
-	public static class OutlookUtils
+	public static partial class OutlookUtils
 	{
 		#region Selection strings
 

@@ -7,31 +7,31 @@ namespace TordeLor.Engine.Component.Outlook
 {
 	public class OutlookAutocompleteItemObject : BaseObject
 	{
-		[PropertyMetadataAttribute(typeof(DictionaryObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(DictionaryObject), PropertyFlags.Default)]
 		public const string PropertyProperties = "Properties";
 
-		[PropertyMetadataAttribute(typeof(StringObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(StringObject), PropertyFlags.Default)]
 		public const string PropertyName = "Name";
 
-		[PropertyMetadataAttribute(typeof(StringObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(StringObject), PropertyFlags.Default)]
 		public const string PropertyEmail = "Email";
 
-		[PropertyMetadataAttribute(typeof(StringObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(StringObject), PropertyFlags.Default)]
 		public const string PropertyAddress = "Address";
 
-		[PropertyMetadataAttribute(typeof(StringObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(StringObject), PropertyFlags.Default)]
 		public const string PropertyAddressType = "AddressType";
 
-		[PropertyMetadataAttribute(typeof(StringObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(StringObject), PropertyFlags.Default)]
 		public const string PropertyDisplayName = "DisplayName";
 
-		[PropertyMetadataAttribute(typeof(DataObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(DataObject), PropertyFlags.Default)]
 		public const string PropertyEntryId = "EntryId";
 
-		[PropertyMetadataAttribute(typeof(StringObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(StringObject), PropertyFlags.Default)]
 		public const string PropertyValue = "Value";
 
-		[PropertyMetadataAttribute(typeof(NumericObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(NumericObject), PropertyFlags.Default)]
 		public const string PropertyWeight = "Weight";
 
 		private const uint TagName = 0x6001001F;

@@ -9,11 +9,11 @@ namespace TordeLor.Engine.Component.Outlook
 {
 	public class OutlookAutocompleteObject : BaseObject
 	{
-		[PropertyMetadataAttribute(typeof(DataObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(DataObject), PropertyFlags.Default)]
 		[PropertyParameterAttribute(0, "Outlook2010", typeof(BooleanObject), false)]
 		public const string PropertyData = "Data";
 
-		[PropertyMetadataAttribute(typeof(OutlookAutocompleteItemObject), PropertyFlags.ReadOnly | PropertyFlags.ForceList)]
+		[PropertyMetadataAttribute(typeof(OutlookAutocompleteItemObject), PropertyFlags.Default | PropertyFlags.ForceList)]
 		public const string PropertyItems = "Items";
 
 		protected static object CreateNative(BaseObject obj)
@@ -35,7 +35,8 @@ namespace TordeLor.Engine.Component.Outlook
 		private static void SetData(BaseObject objParent, BaseObject newValue)
 		{
 			IRJAutocomplete item = Item(objParent);
-			DataStream ds = new DataStream();
+			DataStream ds = (DataStream)newValue.Native;
+			ds.Position = 0;
 			item.SetData(ds);
 		}
 
@@ -73,7 +74,7 @@ IList list = (IList)objList.Native;
 				objList.Parent.Properties[OutlookAutocompleteObject.PropertyItems].Native = null;
 				break;
 
-			case UpdatePropertyAction.Insert:
+			case UpdatePropertyAction.Replace:
 				native = item.Replace(index >= 0 ? index : list.Count - 1, (IRJAutocompleteItem)native);
 
 				objList.Parent.Properties[OutlookAutocompleteObject.PropertyItems].Native = null;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using TordeLor.Common;
 using TordeLor.Component.Outlook.Native;
 using TordeLor.Engine;
@@ -26,55 +27,55 @@ namespace TordeLor.Engine.Component.Outlook
 		}
 
 
-		[PropertyMetadataAttribute(typeof(StringObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(StringObject), PropertyFlags.Default)]
 		public const string PropertyName = "Name";
 
-		[PropertyMetadataAttribute(typeof(OutlookPermissionsRoleObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(OutlookPermissionsRoleObject), PropertyFlags.Default)]
 		public const string PropertyRole = "Role";
 
-		[PropertyMetadataAttribute(typeof(OutlookAddressObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(OutlookAddressObject), PropertyFlags.Default)]
 		public const string PropertyAddress = "Address";
 
-		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.Default)]
 		public const string PropertyIsDefault = "IsDefault";
 
-		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.Default)]
 		public const string PropertyIsAnonymous = "IsAnonymous";
 
-		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.Default)]
 		public const string PropertyEditOwned = "EditOwned";
 
-		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.Default)]
 		public const string PropertyDeleteOwned = "DeleteOwned";
 
-		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.Default)]
 		public const string PropertyEditAny = "EditAny";
 
-		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.Default)]
 		public const string PropertyDeleteAny = "DeleteAny";
 
-		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.Default)]
 		public const string PropertyReadAny = "ReadAny";
 
-		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.Default)]
 		public const string PropertyCreateItems = "CreateItems";
 
-		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.Default)]
 		public const string PropertyCreateSubFolders = "CreateSubFolders";
 
-		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.Default)]
 		public const string PropertyFreeBusy = "FreeBusy";
 
-		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.Default)]
 		public const string PropertyFreeBusyDetailed = "FreeBusyDetailed";
 
-		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.Default)]
 		public const string PropertyIsOwner = "IsOwner";
 
-		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.Default)]
 		public const string PropertyIsContact = "IsContact";
 
-		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.ReadOnly)]
+		[PropertyMetadataAttribute(typeof(BooleanObject), PropertyFlags.Default)]
 		public const string PropertyIsVisible = "IsVisible";
 
 		protected static object CreateNative(BaseObject obj)
@@ -108,13 +109,13 @@ namespace TordeLor.Engine.Component.Outlook
 
 		private static object GetAddress(BaseObject obj)
 		{
-			return Rights(obj.Parent).Address;
+			return NativeObjectsConverter.ToAddress(Rights(obj.Parent).Address);
 		}
 
 		private static void SetAddress(BaseObject objParent, BaseObject newValue)
 		{
 			IRJAccessControl rights = Rights(objParent);
-			rights.Address = (IRJAddressInfo)newValue.Native;
+			rights.Address = NativeObjectsConverter.ToAddressInfo((IOutlookAddress)newValue.Native);
 			objParent.Native = rights;
 		}
 
@@ -270,6 +271,25 @@ namespace TordeLor.Engine.Component.Outlook
 		private static void SetIsVisible(BaseObject objParent, BaseObject newValue)
 		{
 			SetFlag(objParent, FRights.Visible, newValue);
+		}
+
+		/// <summary>
+		/// A folder selection's text (as the folder fields write it) gives the permissions of the
+		/// folders it names.
+		/// </summary>
+		public override void Parse(IList list, string internalString)
+		{
+			IOutlookLogon logon = OutlookExecutor.Logon;
+			IRJFolderLoader loader = StaticLoaders.Manager.FolderLoader;
+			ItemsConverter converter = new ItemsConverter(logon, OutlookItemsConverter.CreateItemsFromString(logon, internalString, false));
+			foreach (IOutlookFolderInfo folder in converter.GetFolderInfoList())
+			{
+				IRJFolderInfo info = loader.GetFolderByEntryId(folder.EntryId, logon.FolderLoader.GetStorageFromId(folder.Store).EntryId);
+				foreach (IRJAccessControl rights in info.Rights.Items)
+				{
+					list.Add(rights);
+				}
+			}
 		}
 
 		// Util

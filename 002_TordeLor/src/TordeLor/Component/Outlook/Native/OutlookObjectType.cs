@@ -93,5 +93,25 @@ namespace TordeLor.Component.Outlook.Native
 		/// AddressItem object type.
 		/// </summary>
 		Address = 9,
+		/// <summary>
+		/// Native add-in's autocomplete list (the later version's number).
+		/// </summary>
+		Autocomplete = 22,
+		/// <summary>
+		/// Native add-in's autocomplete entry (the later version's number).
+		/// </summary>
+		AutocompleteItem = 23,
+		/// <summary>
+		/// Native add-in's folder permission (the later version's number).
+		/// </summary>
+		AccessControl = 24,
+		/// <summary>
+		/// Native add-in's folder permission list (the later version's number).
+		/// </summary>
+		AccessControlCollection = 25,
+		/// <summary>
+		/// Native add-in's address book (the later version's 21 is AccountInfo here).
+		/// </summary>
+		AddressBook = 26,
 	}
 }

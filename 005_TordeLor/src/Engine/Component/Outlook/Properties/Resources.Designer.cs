@@ -213,5 +213,27 @@ namespace TordeLor.Engine.Component.Outlook.Properties {
         ///   Returns the string No folders have been processed.
         /// </summary>
         public static string StrNoFoldersProcessed => ResourceManager.GetString(global::f.av(690844712), resourceCulture);
+
+        // The IRJ classes' strings, which the hidden table has no ids for, are keyed by their names.
+
+        /// <summary>
+        ///   Returns the string Failed to initialize the MAPI session: {0}.
+        /// </summary>
+        public static string Fmt1FailedInitializeMAPISession => ResourceManager.GetString("Fmt1FailedInitializeMAPISession", resourceCulture);
+
+        /// <summary>
+        ///   Returns the string Failed to create the session manager.
+        /// </summary>
+        public static string StrFailedCreateSessionManager => ResourceManager.GetString("StrFailedCreateSessionManager", resourceCulture);
+
+        /// <summary>
+        ///   Returns the string Failed to get the default account.
+        /// </summary>
+        public static string StrFailedGetDefaultAccount => ResourceManager.GetString("StrFailedGetDefaultAccount", resourceCulture);
+
+        /// <summary>
+        ///   Returns the string Failed to get the root manager.
+        /// </summary>
+        public static string StrFailedGetRootManager => ResourceManager.GetString("StrFailedGetRootManager", resourceCulture);
     }
 }
