@@ -188,6 +188,10 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 			}
 			instance.window.Create();
 
+			DebugWriter.WriteDebug("Action processor starting");
+			this.undoRedo = new ActionProcessor(this, lcid);
+			this.undoRedo.Start3();
+
 			new AboutDialog();
 			string loadingText = TordeLor.Engine.Component.Outlook.Properties.Resources.StrLoading;
 
@@ -211,6 +215,15 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 			DebugWriter.WriteDebug("backForm destroyed");
 		}
 
+		// The automatic runs still queued are done, and written to the log, before it closes.
+		if (this.undoRedo != null)
+		{
+			DebugWriter.WriteDebug("undoRedo destroying");
+			this.undoRedo.Dispose();
+			this.undoRedo = null;
+			DebugWriter.WriteDebug("undoRedo destroyed");
+		}
+
 		DebugWriter.WriteDebug("Finalize tracer");
 		Tracer.Close(false);
 
@@ -220,14 +233,6 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 			this.window.Dispose();
 			this.window = null;
 			DebugWriter.WriteDebug("window destroyed");
-		}
-
-		if (this.undoRedo != null)
-		{
-			DebugWriter.WriteDebug("undoRedo destroying");
-			this.undoRedo.Dispose();
-			this.undoRedo = null;
-			DebugWriter.WriteDebug("undoRedo destroyed");
 		}
 
 		if (this.Logon != null)
