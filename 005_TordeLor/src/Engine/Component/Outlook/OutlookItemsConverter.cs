@@ -7,7 +7,7 @@ using TordeLor.Engine.Component.Outlook.Properties;
 
 namespace TordeLor.Engine.Component.Outlook
 {
-	public static class OutlookItemsConverter
+	public static partial class OutlookItemsConverter
 	{
 		private enum PathMode
 		{

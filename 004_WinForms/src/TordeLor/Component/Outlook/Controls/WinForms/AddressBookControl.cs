@@ -5,7 +5,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 	using TordeLor.Common;
 	using TordeLor.Controls.WinForms;
 	using TordeLor.Controls.WinForms.Layout;
-	using TordeLor.Engine.Component.Outlook.StaticLoaders;
+	using static TordeLor.Engine.Component.Outlook.StaticLoaders;
 	using TordeLor.Engine.Component.Outlook;
 	using TordeLor.Component.Outlook.Native;
 	using TordeLor.Component.Outlook.Properties;
@@ -13,6 +13,12 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 	public partial class AddressBookControl : LayoutControl
 	{
 		private string mMapiFolderType;
+
+		public AddressBookControl()
+			: base(new TordeLor.Engine.StringObject())
+		{
+			InitializeComponent();
+		}
 
 		#region Services
 
@@ -22,7 +28,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 		{
 			get
 			{
-				return this.textAddressBook.Text.Trim().Length == 0 ? LocalizedStrings.ValidationIsEmpty : base.ErrorText;
+				return this.textAddressBook.Text.Trim().Length == 0 ? Resources2.TextResource60 : base.ErrorText;
 			}
 		}
 
@@ -30,7 +36,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 
 		#region IsEmpty
 
-		public override bool IsEmpty
+		protected override bool IsEmpty
 		{
 			get
 			{
@@ -44,6 +50,12 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 
 		public override void UpdateValue()
 		{
+			using (ComCleaner lcoComTracker = new ComCleaner())
+			{
+				this.SetFolderDescritpion(this.GetFolderObject(lcoComTracker));
+
+				base.UpdateValue();
+			}
 		}
 
 		#endregion
@@ -107,6 +119,8 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 						IRJCheckItem loData = lcoForm.Data;
 
 						this.SetFolderDescritpion(loData);
+
+						this.Native = OutlookAddressConverter.CreateStringFromItem(loData);
 					}
 				}
 			}
@@ -124,6 +138,8 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 				
 			if (Manager.IsConnected)
 			{
+				loData = comCleaner.Get<IRJCheckItem>(OutlookAddressConverter.CreateItemFromString(this.Native as string, true));
+
 				if (!ComplexControlHelpers.Cleanup(comCleaner, loData))
 				{
 					loData = null;

@@ -7,13 +7,19 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 	using TordeLor.Common;
 	using TordeLor.Controls.WinForms;
 	using TordeLor.Controls.WinForms.Layout;
-	using TordeLor.Engine.Component.Outlook.StaticLoaders;
+	using static TordeLor.Engine.Component.Outlook.StaticLoaders;
 	using TordeLor.Engine.Component.Outlook;
 	using TordeLor.Component.Outlook.Native;
 	using TordeLor.Component.Outlook.Properties;
 
 	public partial class AddressBooksControl : LayoutControl
     {
+        public AddressBooksControl()
+            : base(new TordeLor.Engine.StringObject())
+        {
+            InitializeComponent();
+        }
+
         #region Services
 
         #region ErrorText
@@ -22,7 +28,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
         {
             get
             {
-                return (!this.AllowEmpty && this.textFolders.Text.Trim().Length == 0) ? LocalizedStrings.ValidationIsEmpty : base.ErrorText;
+                return (!this.AllowEmpty && this.textFolders.Text.Trim().Length == 0) ? Resources2.TextResource60 : base.ErrorText;
             }
         }
 
@@ -30,7 +36,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 
         #region IsEmpty
 
-        public override bool IsEmpty
+        protected override bool IsEmpty
         {
             get
             {

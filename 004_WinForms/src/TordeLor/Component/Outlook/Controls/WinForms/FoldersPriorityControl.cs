@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using TordeLor.Common;
+using TordeLor.Controls.WinForms;
 using TordeLor.Controls.WinForms.Layout;
 using System.ComponentModel;
 using TordeLor.Engine.Component.Outlook;
@@ -16,16 +17,22 @@ namespace TordeLor.Component.Outlook.Controls.WinForms {
         private TabbableToolStrip toolStrip;
         private Panel panelActiveFolders;
 
+		public FoldersPriorityControl()
+			: base(new TordeLor.Engine.StringObject())
+		{
+			InitializeComponent();
+		}
+
 		public override string ErrorText {
 			get {
 				if(!AllowEmpty
 				   && textBoxDisplay.Text.Trim().Length == 0)
-					return TordeLor.Component.Outlook.Controls.WinForms.Properties.Label.FoldersFolderRequired;
+					return Resources2.TextResource60;
 				return base.ErrorText;
 			}
 		}
 
-		public override bool IsEmpty {
+		protected override bool IsEmpty {
 			get {
 				return String.IsNullOrEmpty((String)base.Native);
 			}
@@ -53,7 +60,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms {
             bool enabled = false;
             if(StaticLoaders.Manager.IsConnected) {
                 if(items != null)
-                    result = OutlookItemsConverter.GetItemsDisplay(null, items, DescriptionMode.Empty | DescriptionMode.Single);
+                    result = ComplexControlHelpers.GetFolderDescription(null, items, DescriptionMode.Empty | DescriptionMode.Single);
                 enabled = true;
             }
             buttonFolders.Enabled = enabled;
@@ -82,7 +89,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms {
             if(StaticLoaders.Manager.IsConnected) {
                 items = cleaner.Items<IRJCheckItem>(OutlookItemsConverter
                     .CreateItemsFromString((String)base.Native, true));
-                if(!GetNativeString(cleaner, ref items)) {
+                if(!ComplexControlHelpers.Cleanup(cleaner, items)) {
                     base.Native = OutlookItemsConverter.CreateStringFromItems(items);
                 }
             }

@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using TordeLor.Common;
 using TordeLor.Component.Outlook.Native;
 using TordeLor.Controls.WinForms;
+using TordeLor.Engine.Component.Outlook;
+using Resources = TordeLor.Component.Outlook.Controls.WinForms.Properties.Resources;
 
 namespace TordeLor.Component.Outlook.Controls.WinForms
 {
@@ -41,7 +43,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 		/// <param name="cleaner">An instance of ComCleaner class.</param>
 		public SelectFoldersPriorityForm(ComCleaner cleaner)
 		{
-			OutlookSetup.SetupForm(this, null);
+			OutlookDisplayHelper.ApplyCulture(this, null);
 			InitializeComponent();
 
 			this.cleaner = cleaner;
@@ -115,7 +117,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 			int folderType = checkItem.FolderType > 0 ? (int) checkItem.FolderType : 0;
 
 			row.Tag = checkItem;
-			row.Cells[checkColumn.Index].Value = subfolderColorImages.Images[checkItem.CheckState == OutlookCheckState.Checked ? 1 : 0];
+			row.Cells[checkColumn.Index].Value = subfolderColorImages.Images[checkItem.CheckState == OutlookCheckState.CompleteCheck ? 1 : 0];
 			row.Cells[imageColumn.Index].Value = folderColorImages.Images[folderType];
 			row.Cells[folderColumn.Index].Value = checkItem.FolderType == OutlookFolderType.Root
 				? Resources.LocRoot()
@@ -134,7 +136,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 				{
 					IRJCheckItem checkItem = valuesInternal[i];
 					checkItem.Index = i;
-					if (checkItem.CheckState == OutlookCheckState.Unchecked || checkItem.CheckState == OutlookCheckState.Checked)
+					if (checkItem.CheckState == OutlookCheckState.Unchecked || checkItem.CheckState == OutlookCheckState.CompleteCheck)
 					{
 						if (checkItem.FolderType != OutlookFolderType.Root)
 						{
@@ -324,7 +326,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 						foreach (DataGridViewRow item in dataGridView.SelectedRows)
 						{
 							IRJCheckItem checkItem = (IRJCheckItem) item.Tag;
-							if (checkItem != null && checkItem.CheckState == OutlookCheckState.Checked)
+							if (checkItem != null && checkItem.CheckState == OutlookCheckState.CompleteCheck)
 							{
 								SetSelectedRowsCheckState(false);
 								return;
@@ -374,7 +376,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 				IRJCheckItem folder = (IRJCheckItem) row.Tag;
 				if (folder != null)
 				{
-					cell.ToolTipText = (folder.CheckState == OutlookCheckState.Checked)
+					cell.ToolTipText = (folder.CheckState == OutlookCheckState.CompleteCheck)
 						? Resources.LocTipRemoveFolderFromPriorityList()
 						: Resources.LocTipAddFolderToPriorityList();
 				}
@@ -421,9 +423,9 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 				{
 					//change checked state
 					checkItem.CheckState = (checkItem.CheckState == OutlookCheckState.Unchecked)
-						? OutlookCheckState.Checked
+						? OutlookCheckState.CompleteCheck
 						: OutlookCheckState.Unchecked;
-					row.Cells[checkColumn.Index].Value = subfolderColorImages.Images[checkItem.CheckState == OutlookCheckState.Checked ? 1 : 0];
+					row.Cells[checkColumn.Index].Value = subfolderColorImages.Images[checkItem.CheckState == OutlookCheckState.CompleteCheck ? 1 : 0];
 				}
 			}
 		}
@@ -460,8 +462,8 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 				if (checkItem != null)
 				{
 					//change the specified checked state
-					checkItem.CheckState = value ? OutlookCheckState.Checked : OutlookCheckState.Unchecked;
-					row.Cells[checkColumn.Index].Value = subfolderColorImages.Images[checkItem.CheckState == OutlookCheckState.Checked ? 1 : 0];
+					checkItem.CheckState = value ? OutlookCheckState.CompleteCheck : OutlookCheckState.Unchecked;
+					row.Cells[checkColumn.Index].Value = subfolderColorImages.Images[checkItem.CheckState == OutlookCheckState.CompleteCheck ? 1 : 0];
 				}
 			}
 		}

@@ -7,10 +7,28 @@ using TordeLor.Component.Outlook.Native;
 namespace TordeLor.Engine.Component.Outlook
 {
 	/// <summary>
-	/// The native add-in's property containers (IRJ*) as a schema's dictionary: tag to value.
+	/// The native add-in's objects (IRJ*) for schemas and fields: a property container as a
+	/// schema's dictionary (tag to value), a check item's path as shown.
 	/// </summary>
 	public static partial class OutlookUtils
 	{
+		/// <summary>
+		/// The names of the check item's path joined by '\'; without withAccount an account
+		/// leading the path is left out.
+		/// </summary>
+		public static string GetDisplayPath(IRJCheckItem item, bool withAccount)
+		{
+			List<string> names = new List<string>();
+			foreach (IRJPathItem pathItem in item.Path)
+			{
+				if (withAccount || pathItem.FolderType != OutlookFolderType.Account)
+				{
+					names.Add(pathItem.Path ?? pathItem.Name);
+				}
+			}
+			return string.Join("\\", names.ToArray());
+		}
+
 		/// <summary>
 		/// A dictionary of the properties, keyed by tag (or by name when byTag is false).
 		/// </summary>
