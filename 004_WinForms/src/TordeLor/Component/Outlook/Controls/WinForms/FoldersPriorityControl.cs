@@ -76,10 +76,10 @@ namespace TordeLor.Component.Outlook.Controls.WinForms {
                 dialog.CheckedItems = GetItems(cleaner);
 				if(dialog.ShowDialog(this) == DialogResult.OK) {
                     var newItems = cleaner.Items<IRJCheckItem>(dialog.CheckedItems);
+                    //display (before the value, whose change checks the text shown)
+                    SetItems(newItems);
                     //convert native string to item string
                     base.Native = OutlookItemsConverter.CreateStringFromItems(newItems);
-                    //display
-                    SetItems(newItems);
 				}
 			}
 		}

@@ -136,7 +136,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 				{
 					IRJCheckItem checkItem = valuesInternal[i];
 					checkItem.Index = i;
-					if (checkItem.CheckState == OutlookCheckState.Unchecked || checkItem.CheckState == OutlookCheckState.CompleteCheck)
+					if (checkItem.CheckState == OutlookCheckState.SimpleCheck || checkItem.CheckState == OutlookCheckState.CompleteCheck)
 					{
 						if (checkItem.FolderType != OutlookFolderType.Root)
 						{
@@ -422,9 +422,9 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 				if (checkItem != null)
 				{
 					//change checked state
-					checkItem.CheckState = (checkItem.CheckState == OutlookCheckState.Unchecked)
+					checkItem.CheckState = (checkItem.CheckState == OutlookCheckState.SimpleCheck)
 						? OutlookCheckState.CompleteCheck
-						: OutlookCheckState.Unchecked;
+						: OutlookCheckState.SimpleCheck;
 					row.Cells[checkColumn.Index].Value = subfolderColorImages.Images[checkItem.CheckState == OutlookCheckState.CompleteCheck ? 1 : 0];
 				}
 			}
@@ -462,7 +462,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 				if (checkItem != null)
 				{
 					//change the specified checked state
-					checkItem.CheckState = value ? OutlookCheckState.CompleteCheck : OutlookCheckState.Unchecked;
+					checkItem.CheckState = value ? OutlookCheckState.CompleteCheck : OutlookCheckState.SimpleCheck;
 					row.Cells[checkColumn.Index].Value = subfolderColorImages.Images[checkItem.CheckState == OutlookCheckState.CompleteCheck ? 1 : 0];
 				}
 			}
