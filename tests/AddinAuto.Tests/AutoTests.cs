@@ -146,7 +146,7 @@ namespace TordeLor.Tests.Addin
 			{
 				Group(settings, logon, "Scheduled", scheduled, @"\Inbox\Projects\Apollo", new TriggerScheduler(logon)
 				{
-					Flags = everyDay | OutlookSchedulerFlags.DateFrom | OutlookSchedulerFlags.PeriodSeconds, DateFrom = start.AddSeconds(5), PollPeriod = 20
+					Flags = everyDay | OutlookSchedulerFlags.DateFrom | OutlookSchedulerFlags.PeriodSeconds, DateFrom = start.AddSeconds(5), PollPeriod = 25
 				});
 				Group(settings, logon, "Delayed", delayed, @"\Inbox\Projects\Apollo", new TriggerScheduler(logon) { Flags = everyDay, IsDelayed = true, Delay = 1 });
 			}
