@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using TordeLor.Common;
+using TordeLor.Common.Files;
 
 namespace TordeLor.Engine
 {
@@ -142,6 +144,27 @@ namespace TordeLor.Engine
             this.SetCreateProgressInternal(createProgress);
             this.SetCancellationPendingInternal(cancellationPending);
             this.SetWriteInfoInternal(writeInfo);
+        }
+
+        /// <summary>
+        /// The root context of the schema file, its progress, info and cancellation going to this executor's.
+        /// </summary>
+        protected RootContext OpenSchema(string path)
+        {
+            if (!File.Exists(path))
+            {
+                throw new FileNotFoundException("Schema file not found: " + path, path);
+            }
+            RootContext root;
+            using (SchemaFile schema = SchemaFile.Open(path))
+            using (Stream native = schema.ReadNative())
+            {
+                root = RootContext.Deserialize(native);
+            }
+            root.WriteInfo = WriteInfo;
+            root.CreateProgress = CreateProgress;
+            root.CancellationPending = CancellationPending;
+            return root;
         }
 
         /// <summary>

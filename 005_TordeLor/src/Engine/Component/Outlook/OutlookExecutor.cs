@@ -15,7 +15,6 @@ using System.IO;
 using System.Text;
 
 using TordeLor.Common;
-using TordeLor.Common.Files;
 using TordeLor.Component.Outlook.Native;
 using TordeLor.Engine.Component.Outlook.Properties;
 
@@ -478,18 +477,7 @@ namespace TordeLor.Engine.Component.Outlook
 			RootContext root;
 			if (!roots.TryGetValue(rule.Schema, out root))
 			{
-				if (!File.Exists(rule.Schema))
-				{
-					throw new FileNotFoundException("Schema file not found: " + rule.Schema, rule.Schema);
-				}
-				using (SchemaFile schema = SchemaFile.Open(rule.Schema))
-				using (Stream native = schema.ReadNative())
-				{
-					root = RootContext.Deserialize(native);
-				}
-				root.WriteInfo = WriteInfo;
-				root.CreateProgress = CreateProgress;
-				root.CancellationPending = CancellationPending;
+				root = OpenSchema(rule.Schema);
 				SetExternals(root, rule.Externals ?? new SchemaExternals(), null);
 				root.Register();
 				roots[rule.Schema] = root;

@@ -8,7 +8,6 @@ using System.Xml.XPath;
 
 using TordeLor.Engine;
 using TordeLor.Common;
-using TordeLor.Common.Files;
 
 namespace TordeLor.Executor.Generic
 {
@@ -22,19 +21,7 @@ namespace TordeLor.Executor.Generic
                 {
                     break;
                 }
-                if (!File.Exists(rule.Schema))
-                {
-                    throw new FileNotFoundException("Schema file not found: " + rule.Schema, rule.Schema);
-                }
-                RootContext root;
-                using (SchemaFile schema = SchemaFile.Open(rule.Schema))
-                using (Stream native = schema.ReadNative())
-                {
-                    root = RootContext.Deserialize(native);
-                }
-                root.WriteInfo = WriteInfo;
-                root.CreateProgress = CreateProgress;
-                root.CancellationPending = CancellationPending;
+                RootContext root = OpenSchema(rule.Schema);
                 if (rule.Externals != null)
                 {
                     SetExternals(root, rule.Externals, null);
