@@ -1147,27 +1147,40 @@ namespace TordeLor.Component.Outlook.Native
 
 		unsafe void SetCategories(IOutlookStorageInfo storage, OutlookCategoryList list)
 		{
-			IMessage* message = null;
-			if (!OpenAssociatedMessage(GetSpecialFolder(storage, OutlookFolderType.Calendar), CategoryListClass, true, &message))
+			if (!WriteAssociatedMessage(GetSpecialFolder(storage, OutlookFolderType.Calendar), CategoryListClass, PR_ROAMING_XMLSTREAM, list.Serialize().ToArray(), 67))
 			{
 				throw OutlookExceptions.CannotUpdateMasterCategory();
 			}
+		}
+
+		/// <summary>
+		/// Writes the data to the property of the folder's hidden message of the class (created when
+		/// missing) and saves it; false when the message can't be opened.
+		/// </summary>
+		unsafe bool WriteAssociatedMessage(IOutlookFolderInfo folder, string messageClass, uint tag, byte[] data, int prefix)
+		{
+			IMessage* message = null;
+			if (!OpenAssociatedMessage(folder, messageClass, true, &message))
+			{
+				return false;
+			}
 			try
 			{
-				int hr = Module1.SetBinaryProp((IMAPIProp*)message, PR_ROAMING_XMLSTREAM, list.Serialize().ToArray());
+				int hr = Module1.SetBinaryProp((IMAPIProp*)message, tag, data);
 				if (hr >= 0)
 				{
 					hr = ((IMAPIProp*)message)->SaveChanges(0);
 				}
 				if (hr < 0)
 				{
-					DebugWriter.COMException(string.Format("{0}: failed", DebugWriter.GetPrefix(67)), hr);
+					DebugWriter.COMException(string.Format("{0}: failed", DebugWriter.GetPrefix(prefix)), hr);
 				}
 			}
 			finally
 			{
 				message->Release();
 			}
+			return true;
 		}
 
 		/// <summary>
@@ -1202,24 +1215,7 @@ namespace TordeLor.Component.Outlook.Native
 
 		unsafe void SetNicknameCache(IOutlookStorageInfo storage, OutlookNicknameCache cache)
 		{
-			IMessage* message = null;
-			OpenAssociatedMessage(GetSpecialFolder(storage, OutlookFolderType.Inbox), AutocompleteClass, true, &message);
-			try
-			{
-				int hr = Module1.SetBinaryProp((IMAPIProp*)message, PR_ROAMING_BINARYSTREAM, cache.Serialize().ToArray());
-				if (hr >= 0)
-				{
-					hr = ((IMAPIProp*)message)->SaveChanges(0);
-				}
-				if (hr < 0)
-				{
-					DebugWriter.COMException(string.Format("{0}: failed", DebugWriter.GetPrefix(65)), hr);
-				}
-			}
-			finally
-			{
-				message->Release();
-			}
+			WriteAssociatedMessage(GetSpecialFolder(storage, OutlookFolderType.Inbox), AutocompleteClass, PR_ROAMING_BINARYSTREAM, cache.Serialize().ToArray(), 65);
 		}
 
 		#endregion

@@ -45,15 +45,7 @@ namespace TordeLor.Component.Outlook.Native
 			}
 			finally
 			{
-				if (message != null)
-				{
-					message->Release();
-				}
-				if (stream != null)
-				{
-					stream->Release();
-				}
-				Mapi32.CloseIMsgSession(session);
+				Close(session, stream, message);
 			}
 		}
 
@@ -91,16 +83,21 @@ namespace TordeLor.Component.Outlook.Native
 			}
 			finally
 			{
-				if (message != null)
-				{
-					message->Release();
-				}
-				if (stream != null)
-				{
-					stream->Release();
-				}
-				Mapi32.CloseIMsgSession(session);
+				Close(session, stream, message);
 			}
+		}
+
+		static unsafe void Close(_MSGSESS* session, IStream* stream, IMessage* message)
+		{
+			if (message != null)
+			{
+				message->Release();
+			}
+			if (stream != null)
+			{
+				stream->Release();
+			}
+			Mapi32.CloseIMsgSession(session);
 		}
 
 		static unsafe DataStream ReadStream(IStream* stream)
