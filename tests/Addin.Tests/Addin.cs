@@ -34,9 +34,15 @@ namespace TordeLor.Tests.Addin
 
 		public static string Run(string settings, string[] call, params Func<bool>[] steps)
 		{
+			return Run(settings, 30, call, steps);
+		}
+
+		/// <summary>As Run, the steps given the seconds to complete.</summary>
+		public static string Run(string settings, int seconds, string[] call, params Func<bool>[] steps)
+		{
 			Exception error = null;
 			int next = 0;
-			DateTime deadline = DateTime.Now.AddSeconds(30);
+			DateTime deadline = DateTime.Now.AddSeconds(seconds);
 			var timer = new Timer { Interval = 50 };
 			timer.Tick += delegate
 			{

@@ -108,52 +108,6 @@ namespace TordeLor.Tests.Addin
 			return id.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		}
 
-		/// <summary>
-		/// Runs the host example on the settings with the call (as Addin.Run), the steps given the
-		/// seconds to complete.
-		/// </summary>
-		public static string Run(string settings, int seconds, string[] call, params Func<bool>[] steps)
-		{
-			Exception error = null;
-			int next = 0;
-			DateTime deadline = DateTime.Now.AddSeconds(seconds);
-			var timer = new Timer { Interval = 50 };
-			timer.Tick += delegate
-			{
-				try
-				{
-					if (next >= steps.Length)
-						return;
-					if (DateTime.Now > deadline)
-						throw new TimeoutException("Step " + next + " never completed.");
-					int step = next++;
-					if (!steps[step]())
-						next = step;
-				}
-				catch (Exception e)
-				{
-					error = error ?? e;
-					next = steps.Length;
-					foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
-						form.Close();
-				}
-			};
-			var output = new StringWriter();
-			timer.Start();
-			try
-			{
-				Assert.Equal(0, AddinHost.Program.Run(new[] { "Settings=" + settings }.Concat(call).ToArray(), output));
-			}
-			finally
-			{
-				timer.Dispose();
-			}
-			if (error != null)
-				throw new Exception(error.Message, error);
-			Assert.Equal(steps.Length, next);
-			return output.ToString().Trim();
-		}
-
 		/// <summary>The setup object of the host's add-in, once its options window is open.</summary>
 		public static IOutlookNativeSetup Setup()
 		{
