@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -81,12 +80,6 @@ namespace TordeLor.Tests.Addin
 			return output.ToString().Trim();
 		}
 
-		/// <summary>The last opened visible form of the type (by name), or null.</summary>
-		public static Form Dialog(string typeName)
-		{
-			return Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.GetType().Name == typeName);
-		}
-
 		/// <summary>Clicks the named button of the open dialog of the type, once the dialog is there.</summary>
 		public static bool Click(string typeName, string button, Action<Form> fill = null)
 		{
@@ -96,22 +89,6 @@ namespace TordeLor.Tests.Addin
 			fill?.Invoke(form);
 			form.BeginInvoke((MethodInvoker)Field<Button>(form, button).PerformClick);
 			return true;
-		}
-
-		public static T Field<T>(object obj, string name)
-		{
-			for (Type type = obj.GetType(); type != null; type = type.BaseType)
-			{
-				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (field != null)
-					return (T)field.GetValue(obj);
-			}
-			throw new MissingFieldException(obj.GetType().Name, name);
-		}
-
-		public static object Call(object obj, string method, params object[] args)
-		{
-			return obj.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(obj, args);
 		}
 
 		public static string NewFolder()

@@ -71,12 +71,6 @@ namespace TordeLor.Tests.Addin
 			return (path, group.Id);
 		}
 
-		static void Link(Connector output, Connector input)
-		{
-			output.External = input;
-			input.External = output;
-		}
-
 		/// <summary>
 		/// Saves an automatic group of one rule (the schema over the folder, its category the
 		/// group's name, its runs logged) with the trigger, and the settings that open the log.
@@ -111,8 +105,8 @@ namespace TordeLor.Tests.Addin
 		/// <summary>The setup object of the host's add-in, once its options window is open.</summary>
 		public static IOutlookNativeSetup Setup()
 		{
-			Form options = Addin.Dialog("OptionsForm");
-			return options == null ? null : Addin.Field<IOutlookNativeSetup>(options, "manager");
+			Form options = Forms.Dialog("OptionsForm");
+			return options == null ? null : Forms.Field<IOutlookNativeSetup>(options, "manager");
 		}
 
 		public static OutlookLogon Logon()

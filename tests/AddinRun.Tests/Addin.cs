@@ -150,12 +150,6 @@ namespace TordeLor.Tests.AddinRun
 			return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
 		}
 
-		/// <summary>The last opened visible form of the type (by name), or null.</summary>
-		public static Form Dialog(string typeName)
-		{
-			return Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.GetType().Name == typeName);
-		}
-
 		/// <summary>Does the action on the open dialog of the type, once the dialog is there.</summary>
 		public static bool On(string typeName, Action<Form> action)
 		{
@@ -175,32 +169,6 @@ namespace TordeLor.Tests.AddinRun
 				object target = Field<object>(form, button);
 				form.BeginInvoke((MethodInvoker)(target is ToolStripItem item ? (MethodInvoker)item.PerformClick : ((Button)target).PerformClick));
 			});
-		}
-
-		public static T Field<T>(object obj, string name)
-		{
-			for (Type type = obj.GetType(); type != null; type = type.BaseType)
-			{
-				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (field != null)
-					return (T)field.GetValue(obj);
-			}
-			throw new MissingFieldException(obj.GetType().Name, name);
-		}
-
-		public static object Call(object obj, string method, params object[] args)
-		{
-			return obj.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(obj, args);
-		}
-
-		public static IEnumerable<Control> All(Control parent)
-		{
-			foreach (Control child in parent.Controls)
-			{
-				yield return child;
-				foreach (Control grandChild in All(child))
-					yield return grandChild;
-			}
 		}
 
 		public static string Hex(byte[] bytes)

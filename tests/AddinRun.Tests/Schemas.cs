@@ -69,12 +69,6 @@ namespace TordeLor.Tests.AddinRun
 			Link(output, group.Blocks.FinishBlocks[0].Connectors.Inputs[0]);
 		}
 
-		static void Link(Connector output, Connector input)
-		{
-			output.External = input;
-			input.External = output;
-		}
-
 		public static string Save(RootContext root, string folder, string name, Type input, string layout)
 		{
 			var native = new MemoryStream();

@@ -31,7 +31,7 @@ namespace TordeLor.Tests.Controls
 
 		static T Field<T>(LayoutForm form) where T : Control
 		{
-			return Ui.All(form).OfType<T>().Single();
+			return Forms.All(form).OfType<T>().Single();
 		}
 
 		[Fact]
@@ -56,18 +56,18 @@ namespace TordeLor.Tests.Controls
 
 				// Built and shown from the externals
 				Assert.Equal("Pick the mail to move", form.Controls.OfType<Label>().First().Text);
-				Assert.Equal("Flagged only", Ui.Field<CheckBox>(Field<BooleanControl>(form), "checkBox").Text);
-				Assert.True(Ui.Field<CheckBox>(Field<BooleanControl>(form), "checkBox").Checked);
-				Assert.Equal(CheckState.Indeterminate, Ui.Field<CheckBox>(Field<ThreeStateControl>(form), "chkValue").CheckState);
-				Assert.Equal(new DateTime(2024, 3, 15), Ui.Field<DateTimePicker>(Field<DateControl>(form), "dateTimePicker").Value.Date);
+				Assert.Equal("Flagged only", Forms.Field<CheckBox>(Field<BooleanControl>(form), "checkBox").Text);
+				Assert.True(Forms.Field<CheckBox>(Field<BooleanControl>(form), "checkBox").Checked);
+				Assert.Equal(CheckState.Indeterminate, Forms.Field<CheckBox>(Field<ThreeStateControl>(form), "chkValue").CheckState);
+				Assert.Equal(new DateTime(2024, 3, 15), Forms.Field<DateTimePicker>(Field<DateControl>(form), "dateTimePicker").Value.Date);
 				TimeControl time = Field<TimeControl>(form);
-				Assert.True(Ui.Field<CheckBox>(time, "fridayCheck").Checked && !Ui.Field<CheckBox>(time, "tuesdayCheck").Checked);
+				Assert.True(Forms.Field<CheckBox>(time, "fridayCheck").Checked && !Forms.Field<CheckBox>(time, "tuesdayCheck").Checked);
 				RelativeDateControl due = Field<RelativeDateControl>(form);
-				Assert.Equal(-2, Ui.Field<NumericUpDown>(due, "txtOffset").Value);
-				Assert.Equal(new DateTime(2024, 3, 15), Ui.Field<DateTimePicker>(due, "txtDate").Value.Date);
+				Assert.Equal(-2, Forms.Field<NumericUpDown>(due, "txtOffset").Value);
+				Assert.Equal(new DateTime(2024, 3, 15), Forms.Field<DateTimePicker>(due, "txtDate").Value.Date);
 				DateRangeControl range = Field<DateRangeControl>(form);
-				Assert.Equal(5, Ui.Field<NumericUpDown>(range, "nudBefore").Value);
-				Assert.Equal("2 files", Ui.Field<TextBox>(Field<FilesControl>(form), "textBox").Text);
+				Assert.Equal(5, Forms.Field<NumericUpDown>(range, "nudBefore").Value);
+				Assert.Equal("2 files", Forms.Field<TextBox>(Field<FilesControl>(form), "textBox").Text);
 
 				// The required file is empty
 				FileControl report = Field<FileControl>(form);
@@ -75,12 +75,12 @@ namespace TordeLor.Tests.Controls
 				Assert.Equal(Color.Red, report.BorderColor);
 
 				// Input goes back to the externals
-				Ui.Field<TextBox>(report, "textBox").Text = "/tmp/report.txt";
-				Ui.Field<CheckBox>(Field<BooleanControl>(form), "checkBox").Checked = false;
-				Ui.Field<CheckBox>(Field<ThreeStateControl>(form), "chkValue").CheckState = CheckState.Checked;
-				Ui.Field<CheckBox>(time, "tuesdayCheck").Checked = true;
-				Ui.Field<ComboBox>(due, "cbUnit").SelectedIndex = 2;
-				Ui.Field<NumericUpDown>(range, "nudBefore").Value = 7;
+				Forms.Field<TextBox>(report, "textBox").Text = "/tmp/report.txt";
+				Forms.Field<CheckBox>(Field<BooleanControl>(form), "checkBox").Checked = false;
+				Forms.Field<CheckBox>(Field<ThreeStateControl>(form), "chkValue").CheckState = CheckState.Checked;
+				Forms.Field<CheckBox>(time, "tuesdayCheck").Checked = true;
+				Forms.Field<ComboBox>(due, "cbUnit").SelectedIndex = 2;
+				Forms.Field<NumericUpDown>(range, "nudBefore").Value = 7;
 				Assert.False(form.HasErrors);
 				Assert.Equal(Color.Transparent, report.BorderColor);
 			});

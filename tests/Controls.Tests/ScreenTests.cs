@@ -36,7 +36,7 @@ namespace TordeLor.Tests.Controls
 
 		static bool Loaded(SelectSchemaForm form)
 		{
-			return form.Visible && !Ui.Field<ProgressBar>(form, "pbrFiles").Visible && Ui.Field<DataGridView>(form, "dgvFiles").RowCount > 0;
+			return form.Visible && !Forms.Field<ProgressBar>(form, "pbrFiles").Visible && Forms.Field<DataGridView>(form, "dgvFiles").RowCount > 0;
 		}
 
 		static void Select(DataGridView grid, string path)
@@ -54,15 +54,15 @@ namespace TordeLor.Tests.Controls
 			File.WriteAllText(Path.Combine(folder, "notes.step"), "not a schema");
 			var form = new SelectSchemaForm(SchemaManagerMode.Run);
 			form.Initialize(new[] { folder }, null);
-			var grid = Ui.Field<DataGridView>(form, "dgvFiles");
+			var grid = Forms.Field<DataGridView>(form, "dgvFiles");
 			int listed = 0;
 			DialogResult result = DialogResult.None;
 
 			Ui.Run(host => result = form.ShowDialog(host),
 				() => Loaded(form),
-				() => { listed = grid.RowCount; Ui.Field<ToolStripSizableTextBox>(form, "txtFilter").Text = "old mail"; return true; },
+				() => { listed = grid.RowCount; Forms.Field<ToolStripSizableTextBox>(form, "txtFilter").Text = "old mail"; return true; },
 				() => grid.RowCount == 1,
-				() => { Select(grid, wanted); Ui.Field<Button>(form, "btnOK").PerformClick(); return true; });
+				() => { Select(grid, wanted); Forms.Field<Button>(form, "btnOK").PerformClick(); return true; });
 
 			Assert.Equal(2, listed);
 			Assert.Equal(DialogResult.OK, result);
@@ -76,13 +76,13 @@ namespace TordeLor.Tests.Controls
 			string keep = WriteSchema(folder, "keep", "Keep"), drop = WriteSchema(folder, "drop", "Drop");
 			var form = new SelectSchemaForm(SchemaManagerMode.Manager);
 			form.Initialize(new[] { folder }, null);
-			var grid = Ui.Field<DataGridView>(form, "dgvFiles");
+			var grid = Forms.Field<DataGridView>(form, "dgvFiles");
 
 			Ui.Run(host => form.ShowDialog(host),
 				() => Loaded(form),
-				() => { Select(grid, keep); Ui.Field<ToolStripButton>(form, "btnMarkFavorite").PerformClick(); return true; },
-				() => { Select(grid, drop); Ui.Field<ToolStripButton>(form, "btnDelete").PerformClick(); return true; },
-				() => { form.BeginInvoke((MethodInvoker)Ui.Field<Button>(form, "btnOK").PerformClick); return true; },
+				() => { Select(grid, keep); Forms.Field<ToolStripButton>(form, "btnMarkFavorite").PerformClick(); return true; },
+				() => { Select(grid, drop); Forms.Field<ToolStripButton>(form, "btnDelete").PerformClick(); return true; },
+				() => { form.BeginInvoke((MethodInvoker)Forms.Field<Button>(form, "btnOK").PerformClick); return true; },
 				() => Ui.Accept("MessageBoxForm"));
 
 			Assert.Equal(new[] { keep }, form.FavoriteFiles);
@@ -107,7 +107,7 @@ namespace TordeLor.Tests.Controls
 				Assert.True(first.Visible && second.Visible);
 				Assert.Equal(10, first.Maximum);
 				Assert.Equal(4, first.Value);
-				TextBox output = Ui.Field<TextBox>(progress, "tbOutput");
+				TextBox output = Forms.Field<TextBox>(progress, "tbOutput");
 				Assert.True(output.Visible);
 				Assert.StartsWith("Moved 3 items", output.Text);
 
@@ -128,16 +128,16 @@ namespace TordeLor.Tests.Controls
 			{
 				host.Controls.Add(list);
 				list.Initialize(new[] { "a", "b", "c" }, null);
-				ListBox box = Ui.Field<ListBox>(list, "_listBox");
+				ListBox box = Forms.Field<ListBox>(list, "_listBox");
 				box.ClearSelected();
 				box.SetSelected(2, true);
-				Ui.Field<ToolStripButton>(list, "_btnUp").PerformClick();
+				Forms.Field<ToolStripButton>(list, "_btnUp").PerformClick();
 				Assert.Equal(new[] { "a", "c", "b" }, list.Items);
 				box.ClearSelected();
 				box.SetSelected(0, true);
-				Ui.Field<ToolStripButton>(list, "_btnDelete").PerformClick();
+				Forms.Field<ToolStripButton>(list, "_btnDelete").PerformClick();
 				Assert.Equal(new[] { "c", "b" }, list.Items);
-				Ui.Field<ToolStripButton>(list, "_btnAdd").PerformClick();
+				Forms.Field<ToolStripButton>(list, "_btnAdd").PerformClick();
 				Assert.Equal(new[] { "c", "b", "d" }, list.Items);
 			}, () => Ui.Accept("EditValueForm", f => ((EditValueForm)f).Value = "d"));
 			Assert.Equal(new[] { ItemsChangedType.Moved, ItemsChangedType.Deleted }, changes.ToArray());
@@ -151,8 +151,8 @@ namespace TordeLor.Tests.Controls
 			Ui.Run(host =>
 			{
 				host.Controls.Add(list);
-				Ui.Field<FolderBrowserDialog>(list, "_folderBrowserDlg").SelectedPath = folder;
-				Ui.Field<ToolStripButton>(list, "_btnAdd").PerformClick();
+				Forms.Field<FolderBrowserDialog>(list, "_folderBrowserDlg").SelectedPath = folder;
+				Forms.Field<ToolStripButton>(list, "_btnAdd").PerformClick();
 			}, () => Ui.Accept("DialogForm"));
 			Assert.Equal(new[] { folder }, list.Items);
 		}
@@ -165,9 +165,9 @@ namespace TordeLor.Tests.Controls
 			Ui.Run(host =>
 			{
 				form.Show(host);
-				Assert.Equal("TordeLor.Executor.exe SchemaFilePath=inbox.rjs", Ui.Field<TextBox>(form, "txtText").Text);
-				Ui.Field<FolderBrowserDialog>(form, "fbdExport").SelectedPath = folder;
-				Ui.Field<Button>(form, "btnExport").PerformClick();
+				Assert.Equal("TordeLor.Executor.exe SchemaFilePath=inbox.rjs", Forms.Field<TextBox>(form, "txtText").Text);
+				Forms.Field<FolderBrowserDialog>(form, "fbdExport").SelectedPath = folder;
+				Forms.Field<Button>(form, "btnExport").PerformClick();
 				form.Close();
 			}, () => Ui.Accept("DialogForm"), () => Ui.Accept("MessageBoxForm"));
 			Assert.Equal("Folder=Inbox", File.ReadAllText(Path.Combine(folder, "inbox.txt")));
@@ -183,21 +183,21 @@ namespace TordeLor.Tests.Controls
 				File.WriteAllText(path, "x");
 			var files = new FilesControl();
 			Form dialog = null;
-			Func<string, ToolStripItem> button = name => Ui.All(dialog).OfType<ToolStrip>().Single().Items[name];
-			Func<ListView> view = () => Ui.All(dialog).OfType<ListView>().Single();
+			Func<string, ToolStripItem> button = name => Forms.All(dialog).OfType<ToolStrip>().Single().Items[name];
+			Func<ListView> view = () => Forms.All(dialog).OfType<ListView>().Single();
 			Ui.Run(host =>
 			{
 				host.Controls.Add(files);
 				files.Value = paths[0] + "\r\n" + paths[1] + "\r\n" + paths[2];
 				files.UpdateValue();
-				Ui.Field<ToolStripButton>(files, "buttonFiles").PerformClick();
+				Forms.Field<ToolStripButton>(files, "buttonFiles").PerformClick();
 			},
-			() => (dialog = Ui.Dialog("SelectMultipleFilesForm")) != null,
+			() => (dialog = Forms.Dialog("SelectMultipleFilesForm")) != null,
 			() => { view().Items[0].Selected = true; button("btnDown").PerformClick(); return true; },
 			() => { view().SelectedItems.Cast<ListViewItem>().ToList().ForEach(i => i.Selected = false); view().Items[2].Selected = true; button("btnDelete").PerformClick(); return true; },
 			() => { dialog.BeginInvoke((MethodInvoker)button("btnAdd").PerformClick); return true; },
-			() => Ui.Accept("DialogForm", f => Ui.All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = paths[3]),
-			() => { ((Button)Ui.All(dialog).Single(c => c.Name == "btnOk")).PerformClick(); return true; });
+			() => Ui.Accept("DialogForm", f => Forms.All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = paths[3]),
+			() => { ((Button)Forms.All(dialog).Single(c => c.Name == "btnOk")).PerformClick(); return true; });
 			Assert.Equal(string.Join("\r\n", paths[1], paths[0], paths[3]), files.Value);
 		}
 
@@ -210,9 +210,9 @@ namespace TordeLor.Tests.Controls
 				host.Controls.Add(status);
 				status.Set("3 rules ran", InfoType.Warning, "Folder Old was skipped");
 				Assert.True(status.Visible);
-				Assert.Equal("3 rules ran", Ui.Field<Label>(status, "labelStatus").Text);
-				Assert.True(Ui.Field<LinkLabel>(status, "linkDetails").Visible);
-				Assert.NotNull(Ui.Field<PictureBox>(status, "pictureStatus").Image);
+				Assert.Equal("3 rules ran", Forms.Field<Label>(status, "labelStatus").Text);
+				Assert.True(Forms.Field<LinkLabel>(status, "linkDetails").Visible);
+				Assert.NotNull(Forms.Field<PictureBox>(status, "pictureStatus").Image);
 				status.Set();
 				Assert.False(status.Visible);
 			});

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 
 namespace TordeLor.Tests.Controls
@@ -67,12 +66,6 @@ namespace TordeLor.Tests.Controls
 			return Application.OpenForms.Cast<Form>().Where(f => f != host && f.Visible).ToList();
 		}
 
-		/// <summary>The last opened visible form of the type (by name), or null.</summary>
-		public static Form Dialog(string typeName)
-		{
-			return Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.GetType().Name == typeName);
-		}
-
 		/// <summary>Clicks the accept button of the open common dialog (file, folder or message box).</summary>
 		public static bool Accept(string typeName, Action<Form> fill = null)
 		{
@@ -85,27 +78,6 @@ namespace TordeLor.Tests.Controls
 			else
 				form.DialogResult = DialogResult.OK;
 			return true;
-		}
-
-		public static T Field<T>(object obj, string name)
-		{
-			for (Type type = obj.GetType(); type != null; type = type.BaseType)
-			{
-				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (field != null)
-					return (T)field.GetValue(obj);
-			}
-			throw new MissingFieldException(obj.GetType().Name, name);
-		}
-
-		public static IEnumerable<Control> All(Control root)
-		{
-			foreach (Control child in root.Controls)
-			{
-				yield return child;
-				foreach (Control grandChild in All(child))
-					yield return grandChild;
-			}
 		}
 	}
 }

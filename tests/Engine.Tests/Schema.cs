@@ -45,15 +45,6 @@ namespace TordeLor.Tests.Engine
 			return new Reference.Parameter(0, "VT_BSTR:" + text, typeof(VariantObject));
 		}
 
-		public static Resolvable Value(Type type, string format, params Reference[] references)
-		{
-			Resolvable value = Resolvable.Create(type);
-			value.Format = format;
-			if (references.Length > 0)
-				value.References = references;
-			return value;
-		}
-
 		public static ActionBlock Action(BlockGroup group, ActionVerb verb, Reference target, object source = null, object format = null)
 		{
 			var block = Add(group, new ActionBlock(group));
@@ -73,37 +64,13 @@ namespace TordeLor.Tests.Engine
 			return block;
 		}
 
-		public static void Link(Connector output, Connector input)
-		{
-			output.External = input;
-			input.External = output;
-		}
-
 		/// <summary>
 		/// The group's finish block of the Output, Yes, No or Error outcome.
 		/// </summary>
-		public static Connector Finish(BlockGroup group, ConnectorType type)
-		{
-			int index = Array.IndexOf(new[] { ConnectorType.Output, ConnectorType.Yes, ConnectorType.No, ConnectorType.Error }, type);
-			return group.Blocks.FinishBlocks[index].Connectors.Inputs[0];
-		}
-
 		/// <summary>
 		/// Links Start, then each block's Output to the next one's input, the last to the Output
 		/// finish, and every Error connector to the Error finish.
 		/// </summary>
-		public static void Sequence(BlockGroup group, params BaseBlock[] blocks)
-		{
-			Connector output = group.Blocks.Start.Connectors[ConnectorType.Output];
-			foreach (BaseBlock block in blocks)
-			{
-				Link(output, block.Connectors.Inputs[0]);
-				output = block.Connectors[ConnectorType.Output];
-				Link(block.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
-			}
-			Link(output, Finish(group, ConnectorType.Output));
-		}
-
 		public static ConnectorType Run(RootContext root)
 		{
 			Assert.True(root.Register());

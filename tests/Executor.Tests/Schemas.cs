@@ -46,12 +46,6 @@ namespace TordeLor.Tests.Executor
 			}
 			return path;
 		}
-
-		static void Link(Connector output, Connector input)
-		{
-			output.External = input;
-			input.External = output;
-		}
 	}
 
 	/// <summary>

@@ -51,15 +51,6 @@ namespace TordeLor.Tests.Irj
 				: new Reference.PathItem(p)).ToArray());
 		}
 
-		public static Resolvable Value(Type type, string format, params Reference[] references)
-		{
-			Resolvable value = Resolvable.Create(type);
-			value.Format = format;
-			if (references.Length > 0)
-				value.References = references;
-			return value;
-		}
-
 		public static ActionBlock Action(BlockGroup group, ActionVerb verb, Reference target, object source)
 		{
 			var block = new ActionBlock(group);
@@ -78,18 +69,6 @@ namespace TordeLor.Tests.Irj
 		public static ActionBlock Set(BlockGroup group, Reference target, string text)
 		{
 			return Action(group, ActionVerb.Set, target, Value(typeof(StringObject), text));
-		}
-
-		public static void Link(Connector output, Connector input)
-		{
-			output.External = input;
-			input.External = output;
-		}
-
-		public static Connector Finish(BlockGroup group, ConnectorType type)
-		{
-			int index = Array.IndexOf(new[] { ConnectorType.Output, ConnectorType.Yes, ConnectorType.No, ConnectorType.Error }, type);
-			return group.Blocks.FinishBlocks[index].Connectors.Inputs[0];
 		}
 
 		/// <summary>Links output to the blocks one after another; gives the last one's output; errors end in Error.</summary>
