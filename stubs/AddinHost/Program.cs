@@ -10,7 +10,7 @@
  *                    [Flags=<OutlookManualFlags>] [<method> <arguments>]
  *
  * Methods: EditOptions, ShowAboutDialog, EditMenu, EditQuickText, CreatePropertyPage,
- * GetGroupPlacement <group id>, ExecuteContext <group id> [<message entry id>...],
+ * GetGroupPlacement <group id>, ExecuteContext <group id> [<folder entry id> <message entry id>...],
  * AutoRunGroups <folder entry id> <message entry id> <group id>[,<group id>...] [<OutlookMessageAction>],
  * OnStorageEvent <store entry id> <folder entry id>,<parent entry id>[,<entry id>,<old parent entry id>] <OutlookStorageEvent>.
  * Entry ids are hex. Without a method the add-in is only started and stopped. A method that fails
@@ -127,7 +127,11 @@ namespace AddinHost
 				case "ExecuteContext":
 					IOutlookExecutionContext context = setup.CreateExecutionContext();
 					context.SetGroup(new Guid(args[0]));
-					foreach (string message in args.Skip(1))
+					if (args.Length > 1)
+					{
+						context.OverrideFolders(args[1]);
+					}
+					foreach (string message in args.Skip(2))
 					{
 						context.AddMessage(message);
 					}

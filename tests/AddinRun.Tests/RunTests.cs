@@ -5,9 +5,11 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using TordeLor.Component.Outlook.Native;
+using TordeLor.Component.Outlook.Properties;
 using TordeLor.Controls.WinForms.Layout;
 using Xunit;
 using static TordeLor.Tests.AddinRun.Addin;
+using Host = TordeLor.Tests.Addin.Addin;
 
 namespace TordeLor.Tests.AddinRun
 {
@@ -243,6 +245,32 @@ namespace TordeLor.Tests.AddinRun
 				() => On("MessageBoxForm", form => form.DialogResult = DialogResult.No)));
 			Assert.False(started);
 			Assert.Empty(Messages("Inbox")["Status report"].categories);
+		}
+
+		/// <summary>
+		/// The host example hands over the messages with their folder (issue 19): the rule form
+		/// needs no input, and the run changes just those messages.
+		/// </summary>
+		[Fact]
+		public void TheHostExampleHandsOverTheSelectedMessagesWithTheirFolder()
+		{
+			string folder = Schemas.NewFolder(), schema = Schemas.MarkRead(folder), settings = Host.NewSettings();
+			var (inbox, ids) = Inbox();
+			new ExecutionSettings { SchemaFolders = new[] { folder } }.Save(settings);
+			string info = null;
+			try
+			{
+				Host.Run(settings, new[] { "Flags=" + OnMessages, "ExecuteContext", Guid.Empty.ToString(), inbox, ids["Invoice 2024-017"], ids["Lunch on Friday?"] },
+					Try(() => Pick(schema)),
+					Start,
+					Finished(text => info = text));
+			}
+			finally
+			{
+				Host.DeleteSettings(settings);
+			}
+			Assert.Equal(new[] { "Mark read.rjs: Invoice 2024-017: Output", "Mark read.rjs: Lunch on Friday?: Output" },
+				info.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).OrderBy(l => l));
 		}
 
 		[Fact]
