@@ -273,6 +273,25 @@ namespace TordeLor.Tests.AddinRun
 				info.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).OrderBy(l => l));
 		}
 
+		/// <summary>A date-range field without a value opens unset (issue 19).</summary>
+		[Fact]
+		public void ADateRangeFieldWithoutAValueOpensUnset()
+		{
+			string folder = Schemas.NewFolder(), schema = Schemas.Period(folder);
+			var (inbox, ids) = Inbox();
+			string info = null;
+			Assert.True(Run(folder, setup => Execute(setup, inbox, ids["Status report"]),
+				Try(() => Pick(schema)),
+				() => On("OutlookRuleEditForm", form =>
+				{
+					Assert.Equal(0, Field<ComboBox>(FieldControl("Period"), "dateRange").SelectedIndex);
+					Assert.False(Field<DateTimePicker>(FieldControl("Period"), "dateA").Checked);
+				}),
+				Start,
+				Finished(text => info = text)));
+			Assert.Equal("Period.rjs: Status report: Output", info.Trim());
+		}
+
 		[Fact]
 		public void ARunsErrorIsShownInTheDialog()
 		{

@@ -120,6 +120,17 @@ namespace TordeLor.Tests.AddinRun
 			return Save(root, folder, "Greet", typeof(OutlookAddressObject), null);
 		}
 
+		/// <summary>Runs once on each message it is given; a date-range field, which may stay empty.</summary>
+		public static string Period(string folder)
+		{
+			var root = new RootContext(true);
+			Global(root, typeof(OutlookMessageObject), "Input");
+			Global(root, typeof(StringObject), "Period");
+			Actions(root);
+			return Save(root, folder, "Period", typeof(OutlookMessageObject),
+				"<Layout><Control Type='DateRangeControl' FieldName='Period' Label='Period' AllowEmpty='true' /></Layout>");
+		}
+
 		/// <summary>Fails on the message it is given: it sets a value no object holds.</summary>
 		public static string Fail(string folder)
 		{

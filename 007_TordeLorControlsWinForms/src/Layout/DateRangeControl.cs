@@ -260,7 +260,8 @@ namespace TordeLor.Controls.WinForms.Layout
 		private void SetDate(string text, DateTimePicker dateTimePicker)
 		{
 			DateObject dateValue = new DateObject();
-			dateValue.Parse(text);
+			if (!String.IsNullOrEmpty(text))
+				dateValue.Parse(text);
 
 			DateTime dt = DateTime.FromOADate((double)dateValue.Native);
 			if (dt == DateObject.Empty)
