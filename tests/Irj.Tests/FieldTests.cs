@@ -25,12 +25,11 @@ namespace TordeLor.Tests.Irj
 			return new[] { "Books", "Folders" }.Select(n => All(All(form).Single(c => c.Tag as string == n)).OfType<TextBox>().Single().Text).ToArray();
 		}
 
-		static LayoutForm Fields(Form form, SchemaExternals externals, IOutlookLogon logon)
+		static LayoutForm Fields(Form form, SchemaExternals externals, IOutlookLogon logon,
+			string controls = "<Control Type='Outlook.AddressBooksControl' FieldName='Books' Label='Books' />" +
+				"<Control Type='Outlook.FoldersPriorityControl' FieldName='Folders' Label='Folders' Description='First these' />")
 		{
-			var fields = LayoutForm.Create(Layout.ReadXml(new MemoryStream(Encoding.UTF8.GetBytes("<Layout>" +
-				"<Control Type='Outlook.AddressBooksControl' FieldName='Books' Label='Books' />" +
-				"<Control Type='Outlook.FoldersPriorityControl' FieldName='Folders' Label='Folders' Description='First these' />" +
-				"</Layout>"))), null);
+			var fields = LayoutForm.Create(Layout.ReadXml(new MemoryStream(Encoding.UTF8.GetBytes("<Layout>" + controls + "</Layout>"))), null);
 			fields.Externals = externals;
 			fields.InternalProperties[typeof(IOutlookLogon)] = logon;
 			fields.Dock = DockStyle.Top;
@@ -97,6 +96,33 @@ namespace TordeLor.Tests.Irj
 			Assert.Equal("\\Global Address List≡\n\\Outlook Address Book\\Contacts≡", externals.Find("Books").Value);
 			Assert.Equal("{Personal Folders\\|Calendar}\n{Personal Folders\\|Inbox}*", externals.Find("Folders").Value);
 			Assert.All(shown, text => Assert.NotEmpty(text));
+			Assert.False(errors);
+		}
+
+		/// <summary>The single address-book field gets the book picked in its picker (issue 19).</summary>
+		[Fact]
+		public void TheAddressBookFieldGetsTheBookPicked()
+		{
+			var externals = new SchemaExternals { new SchemaExternals.External { Name = "Book" } };
+			bool errors = true;
+			using (var logon = Logon())
+			using (var form = new Form())
+			{
+				var fields = Fields(form, externals, logon, "<Control Type='Outlook.AddressBookControl' FieldName='Book' Label='Book' />");
+				Drive(form.Show,
+					() => Top() == form && Later(Field<ToolStripButton>(All(form).Single(c => c.Tag as string == "Book"), "buttonFolder").PerformClick),
+					() => Click("AddressBookControlForm", "buttonOK", f =>
+					{
+						var tree = Field<TreeView>(f, "treeBooks");
+						tree.SelectedNode = Node(tree, "Contacts");
+					}),
+					() => Top() == form && Later(() =>
+					{
+						errors = fields.HasErrors;
+						form.Close();
+					}));
+			}
+			Assert.Equal("\\Outlook Address Book\\Contacts≡", externals.Find("Book").Value);
 			Assert.False(errors);
 		}
 	}

@@ -20,6 +20,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 		readonly Button buttonOK = new Button();
 		readonly Button buttonCancel = new Button();
 		IList<IRJCheckItem> data;
+		TreeNode selected;
 
 		public AddressBooksControlForm(ComCleaner cleaner)
 		{
@@ -64,7 +65,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 		{
 			get
 			{
-				IEnumerable<TreeNode> picked = MultiSelect ? Nodes(treeBooks.Nodes).Where(n => n.Checked) : new[] { treeBooks.SelectedNode }.Where(n => n != null);
+				IEnumerable<TreeNode> picked = MultiSelect ? Nodes(treeBooks.Nodes).Where(n => n.Checked) : new[] { selected }.Where(n => n != null);
 				return picked.Select(n =>
 				{
 					IRJCheckItem item = ((IRJAddressBook)n.Tag).CreateCheckItem();
@@ -93,6 +94,13 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 				node.Checked = MultiSelect;
 				treeBooks.SelectedNode = node;
 			}
+		}
+
+		/// <summary>Keeps the picked node, which the tree no longer selects once the form has closed.</summary>
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			selected = treeBooks.SelectedNode;
+			base.OnFormClosing(e);
 		}
 
 		void AddBooks(TreeNodeCollection nodes, IRJAddressBook parent)
