@@ -136,11 +136,20 @@ internal static class Program
             Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo(culture);
         }
         string file;
-        using (SelectSchemaForm select = new SelectSchemaForm(SchemaManagerMode.SelectOne))
+        using (SelectSchemaForm select = new SelectSchemaForm(SchemaManagerMode.Favorites))
         {
             select.Initialize(new string[] { Globals.DefaultSchemasFolder, Globals.DefaultUserSchemasFolder },
                 Array.ConvertAll(ComponentInfo.Loaded, info => info.Id));
-            if (select.ShowDialog() != DialogResult.OK || (file = select.SelectedFile) == null)
+            select.FavoriteFiles = Data.Favorites.ConvertAll(schema => schema.File).ToArray();
+            DialogResult result = select.ShowDialog();
+            if (select.FavoriteFiles != null)
+            {
+                Data.Favorites.Clear();
+                Data.Favorites.AddRange(Array.ConvertAll(select.FavoriteFiles, favorite => new Schema(favorite)));
+                Data.Area favorites = Data.Area.Favorites;
+                Data.Save(ref favorites);
+            }
+            if (result != DialogResult.OK || (file = select.SelectedFile) == null)
             {
                 return 0;
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Data;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -147,6 +148,26 @@ namespace TordeLor.Tests.Executor
 			});
 		}
 
+		[Fact]
+		public void WindowKeepsASchemaMarkedFavoriteForTheNextStart()
+		{
+			string schema = Schemas.LimitCheck(Path.Combine(Globals.DefaultUserSchemasFolder, "limit.rjs"));
+			Start(() =>
+			{
+				PickSchema(grid => grid.ContextMenuStrip.Items[0].PerformClick());
+				Form properties = Window("ComponentForm");
+				On(properties, () => properties.DialogResult = DialogResult.Cancel);
+			});
+			Assert.Equal(new[] { schema }, Data.Favorites.Select(favorite => favorite.File));
+			Start(() =>
+			{
+				Form select = Window("SelectSchemaForm");
+				DataGridView grid = All(select).OfType<DataGridView>().Single();
+				Until(() => grid.RowCount > 0 ? grid : null);
+				On(select, () => { Assert.True(grid.Columns[0].Visible && (bool)((DataRowView)grid.Rows[0].DataBoundItem)[0]); select.DialogResult = DialogResult.Cancel; });
+			});
+		}
+
 		/// <summary>
 		/// Runs the executor without arguments while the test works its windows. Every start runs on
 		/// the same thread, as Mono's WinForms posts to the first thread that showed a window.
@@ -175,12 +196,12 @@ namespace TordeLor.Tests.Executor
 			Assert.Equal(0, result);
 		}
 
-		static void PickSchema()
+		static void PickSchema(Action<DataGridView> marks = null)
 		{
 			Form select = Window("SelectSchemaForm");
 			DataGridView grid = All(select).OfType<DataGridView>().Single();
 			Until(() => grid.RowCount > 0 ? grid : null);
-			On(select, () => { grid.Rows[0].Selected = true; select.DialogResult = DialogResult.OK; });
+			On(select, () => { grid.Rows[0].Selected = true; marks?.Invoke(grid); select.DialogResult = DialogResult.OK; });
 		}
 
 		static Form Window(string typeName)

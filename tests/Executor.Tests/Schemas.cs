@@ -15,6 +15,7 @@ namespace TordeLor.Tests.Executor
 		/// <summary>
 		/// A schema package whose root group ends in Yes when its external Limit is over 5, else No.
 		/// Limit is listed among the externals without a value, so a run takes it from the properties.
+		/// Its version is also keyed as the schema picker reads it (hidden-string id), so it can be marked there.
 		/// </summary>
 		public static string LimitCheck(string path)
 		{
@@ -39,7 +40,7 @@ namespace TordeLor.Tests.Executor
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			using (SchemaFile file = SchemaFile.Open(path))
 			{
-				file.UpdateMetadata(new DataCollection { { StorageFile.DataId, Guid.NewGuid().ToString() }, { StorageFile.DataName, "Limit check" }, { StorageFile.DataVersion, new VersionEx { Major = 2, Minor = 3 } } }, null);
+				file.UpdateMetadata(new DataCollection { { StorageFile.DataId, Guid.NewGuid().ToString() }, { StorageFile.DataName, "Limit check" }, { StorageFile.DataVersion, new VersionEx { Major = 2, Minor = 3 } }, { "1566815435", new VersionEx { Major = 2, Minor = 3 } } }, null);
 				file.UpdateNative(native, null);
 				file.UpdateExternals(new SchemaExternals { new SchemaExternals.External { Name = "Limit" } }, null);
 				file.Save();
