@@ -136,7 +136,7 @@ internal static class Program
             Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo(culture);
         }
         string file;
-        using (SelectSchemaForm select = new SelectSchemaForm(SchemaManagerMode.Favorites))
+        using (SelectSchemaForm select = new SelectSchemaForm(SchemaManagerMode.Manager))
         {
             select.Initialize(new string[] { Globals.DefaultSchemasFolder, Globals.DefaultUserSchemasFolder },
                 Array.ConvertAll(ComponentInfo.Loaded, info => info.Id));
