@@ -1,7 +1,10 @@
 global using static TordeLor.Tests.Blocks;
 
 using System;
+using System.IO;
 using System.Linq;
+using TordeLor.Common;
+using TordeLor.Common.Files;
 using TordeLor.Engine;
 
 namespace TordeLor.Tests
@@ -52,6 +55,40 @@ namespace TordeLor.Tests
 				Link(block.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
 			}
 			Link(output, Finish(group, ConnectorType.Output));
+		}
+	
+		/// <summary>
+		/// A block running the group of a library (.rjl) saved in the folder, which sets the object V handed
+		/// to it to V * 3 - 4. The library isn't loaded here: the program running the schema finds it there.
+		/// </summary>
+		public static GroupBlock LibraryCall(BlockGroup group, Reference v, string folder)
+		{
+			BlockGroup library = new RootContext(true).RootGroup;
+			library.ObjectManager.Register(BaseObject.Create(typeof(NumericObject), "V", null, null));
+			var set = new ActionBlock(library);
+			library.Blocks.Add(set);
+			set.Data[ActionBlock.DataVerb] = ActionVerb.Set;
+			set.Data[ActionBlock.DataTarget] = new Reference(ReferenceKind.Local, "V");
+			set.Data[ActionBlock.DataSource] = Value(typeof(NumericObject), "\uFFFC * 3 - 4", new Reference(ReferenceKind.Local, "V"));
+			Sequence(library, set);
+			var data = new MemoryStream();
+			SerializerFactory.Get(typeof(BlockGroup.XmlData), Library.XmlTypes).Serialize(data, library.Serialize());
+			data.Position = 0;
+			Guid id = Guid.NewGuid();
+			Directory.CreateDirectory(folder);
+			using (LibraryFile file = LibraryFile.Open(Path.Combine(folder, id + "." + Globals.Extension.Library)))
+			{
+				file.UpdateMetadata(new DataCollection { { "GroupId", id } }, null);
+				file.UpdateGroup(library.Id, data, null);
+				file.Save();
+			}
+			// Its outcomes are the library group's: Output and Error.
+			var call = new GroupBlock(group, id, library.Id);
+			group.Blocks.Add(call);
+			call.Connectors.Add(new Connector(call, ConnectorType.Output));
+			call.Connectors.Add(new Connector(call, ConnectorType.Error));
+			call.Data[GroupBlock.DataParameters] = new GroupParameterCollection { new FunctionBlock.Parameter("V") { Reference = v, Type = typeof(NumericObject) } };
+			return call;
 		}
 	}
 }

@@ -481,6 +481,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 		DebugWriter.WriteDebug("ExecutionSettings loading");
 		Settings.Load(GetSettingsRoot());
+		RootContext.Libraries.Load(Settings.LibraryFolders);
 		Settings.LoadLastIds(GetSettingsFile());
 		QuickTexts.Load(GetSettingsRoot());
 		QuickTexts.SaveDefaults(GetSettingsRoot());
@@ -494,6 +495,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 	public void SaveSettings()
 	{
 		this.Settings.Save(GetSettingsRoot());
+		RootContext.Libraries.Load(this.Settings.LibraryFolders);
 		this.QuickTexts.Save(GetSettingsRoot());
 		this.Settings.SaveLastIds(GetSettingsFile());
 		OpenLogFile();

@@ -25,9 +25,9 @@ namespace TordeLor.Engine
 			return false;
 		}
 
-		public void Load()
+		public void Load(string[] folders = null)
 		{
-			foreach (string folder in FolderPath) {
+			foreach (string folder in folders ?? FolderPath) {
 				string[] libraries;
 				try {
 					libraries = Directory.GetFiles(folder, "*." + Globals.Extension.Library);

@@ -305,6 +305,26 @@ namespace TordeLor.Tests.AddinRun
 			Assert.StartsWith("Fail.rjs: Status report: Error" + Environment.NewLine + "» Exception", info);
 		}
 
+		[Fact]
+		public void LibraryGroupsOfTheLibraryFoldersRun()
+		{
+			string folder = Schemas.NewFolder(), schema = Schemas.LibraryCheck(folder);
+			var (inbox, ids) = Inbox();
+			string info = null;
+			Assert.True(Run(folder, setup =>
+				{
+					// The library folders as the options' OK saves them.
+					object settings = setup.GetType().GetField("Settings").GetValue(setup);
+					settings.GetType().GetProperty("LibraryFolders").SetValue(settings, new[] { System.IO.Path.Combine(folder, "rjl") });
+					setup.GetType().GetMethod("SaveSettings").Invoke(setup, null);
+					return Execute(setup, inbox, ids["Status report"]);
+				},
+				Try(() => Pick(schema)),
+				Start,
+				Finished(text => info = text)));
+			Assert.Equal("Library check.rjs: Status report: Output", info.Trim());
+		}
+
 		static string Resources(string name)
 		{
 			Type type = Type.GetType("Resources2, TordeLor.Component.Outlook.Controls.WinForms", true);

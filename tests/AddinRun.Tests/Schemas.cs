@@ -141,6 +141,30 @@ namespace TordeLor.Tests.AddinRun
 		}
 
 		/// <summary>
+		/// Sets V to 5, runs on it a library group saved in the folder's rjl (V * 3 - 4), then ends in Output
+		/// when V is 11, else No; no fields.
+		/// </summary>
+		public static string LibraryCheck(string folder)
+		{
+			var root = new RootContext(true);
+			BlockGroup group = root.RootGroup;
+			Global(root, typeof(OutlookMessageObject), "Input");
+			Global(root, typeof(NumericObject), "V");
+			var set = new ActionBlock(group);
+			group.Blocks.Add(set);
+			set.Data[ActionBlock.DataVerb] = ActionVerb.Set;
+			set.Data[ActionBlock.DataTarget] = Ref("V");
+			set.Data[ActionBlock.DataSource] = Value(typeof(NumericObject), "5");
+			var condition = new ConditionBlock(group);
+			group.Blocks.Add(condition);
+			condition.Data[ConditionBlock.DataCondition] = BlockCondition.Equal;
+			condition.Data[ConditionBlock.DataSource] = Ref("V");
+			condition.Data[ConditionBlock.DataTargetValue] = "11";
+			Sequence(group, set, LibraryCall(group, Ref("V"), Path.Combine(folder, "rjl")), condition);
+			return Save(root, folder, "Library check", typeof(OutlookMessageObject), null);
+		}
+
+		/// <summary>
 		/// Tags the message it is given: a category from the categories field, and its body names
 		/// the account, recipients, folder and folders chosen in the other fields.
 		/// </summary>

@@ -61,6 +61,15 @@ namespace TordeLor.Tests.Executor
 		}
 
 		[Fact]
+		public void LibraryGroupsOfTheLibrariesFolderRun()
+		{
+			string schema = Schemas.LibraryCheck(Path.Combine(home, "cli", "library.rjs"));
+			var run = RunExe(CliTag.SchemaFilePath + "=" + schema, "V=5");
+			Assert.True(run.code == 0, run.error);
+			Assert.Contains("library.rjs: " + ConnectorType.Output, run.output);
+		}
+
+		[Fact]
 		public void MissingSchemaFileFailsWithItsName()
 		{
 			string missing = Path.Combine(home, "missing.rjs");

@@ -34,15 +34,40 @@ namespace TordeLor.Tests.Executor
 			Link(condition.Connectors[ConnectorType.Yes], group.Blocks.FinishBlocks[1].Connectors.Inputs[0]);
 			Link(condition.Connectors[ConnectorType.No], group.Blocks.FinishBlocks[2].Connectors.Inputs[0]);
 			Link(condition.Connectors[ConnectorType.Error], group.Blocks.FinishBlocks[3].Connectors.Inputs[0]);
+			return Save(root, path, "Limit check", "Limit");
+		}
 
+		/// <summary>
+		/// A schema whose group block runs a library group (saved in the executor's libraries folder) on its
+		/// external V, then ends in Output when V is 11, else No.
+		/// </summary>
+		public static string LibraryCheck(string path)
+		{
+			PropertyMetadata.Initialize();
+			var root = new RootContext(true);
+			var group = root.RootGroup;
+			BaseObject v = BaseObject.Create(typeof(NumericObject), "V", null, null);
+			v.Flags |= ObjectFlags.External;
+			root.GlobalManager.Register(v);
+			var condition = new ConditionBlock(group);
+			group.Blocks.Add(condition);
+			condition.Data[ConditionBlock.DataCondition] = BlockCondition.Equal;
+			condition.Data[ConditionBlock.DataSource] = new Reference(ReferenceKind.Global, "V");
+			condition.Data[ConditionBlock.DataTargetValue] = "11";
+			Sequence(group, LibraryCall(group, new Reference(ReferenceKind.Global, "V"), Globals.DefaultLibrariesFolder), condition);
+			return Save(root, path, "Library check", "V");
+		}
+
+		static string Save(RootContext root, string path, string name, string external)
+		{
 			var native = new MemoryStream();
 			SerializerFactory.Get(typeof(RootContext.XmlData), Library.XmlTypes).Serialize(native, root.Serialize());
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			using (SchemaFile file = SchemaFile.Open(path))
 			{
-				file.UpdateMetadata(new DataCollection { { StorageFile.DataId, Guid.NewGuid().ToString() }, { StorageFile.DataName, "Limit check" }, { StorageFile.DataVersion, new VersionEx { Major = 2, Minor = 3 } }, { "1566815435", new VersionEx { Major = 2, Minor = 3 } } }, null);
+				file.UpdateMetadata(new DataCollection { { StorageFile.DataId, Guid.NewGuid().ToString() }, { StorageFile.DataName, name }, { StorageFile.DataVersion, new VersionEx { Major = 2, Minor = 3 } }, { "1566815435", new VersionEx { Major = 2, Minor = 3 } } }, null);
 				file.UpdateNative(native, null);
-				file.UpdateExternals(new SchemaExternals { new SchemaExternals.External { Name = "Limit" } }, null);
+				file.UpdateExternals(new SchemaExternals { new SchemaExternals.External { Name = external } }, null);
 				file.Save();
 			}
 			return path;

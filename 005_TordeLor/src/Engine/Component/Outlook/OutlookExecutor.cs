@@ -151,7 +151,7 @@ namespace TordeLor.Engine.Component.Outlook
 
 		/// <summary>
 		/// Readies the engine inside Outlook, where no executor program loaded it: its own object
-		/// types and functions, and this component's functions.
+		/// types and functions, this component's functions and the libraries.
 		/// </summary>
 		public static void InitializeEngine()
 		{
@@ -170,6 +170,7 @@ namespace TordeLor.Engine.Component.Outlook
 			{
 				Function.Initialize(assembly);
 			}
+			RootContext.Libraries.Load();
 		}
 
 		/// <summary>

@@ -132,6 +132,7 @@ namespace TordeLor.Executor.Generic
             ComponentInfo.Load();
             PropertyMetadata.Initialize(null);
             Function.Initialize(null);
+            RootContext.Libraries.Load();
 
             // Set XmlTypes globally:
             LoadContext context = new LoadContext();
