@@ -88,8 +88,10 @@ namespace TordeLor.Engine
         {
             BaseObjectDictionaryList list = (BaseObjectDictionaryList)objParent.Native;
             // The key arrives as parameter 0 of the value being written, not as a separate
-            // argument.
-            BaseObject key = GetParameter<BaseObject>(newValue, 0);
+            // argument. A copy is stored, so a key bound to a reference keeps the value it had.
+            BaseObject parameter = GetParameter<BaseObject>(newValue, 0);
+            BaseObject key = Create(parameter.GetType(), null, null, null);
+            key.Native = parameter.CloneNative();
             object obj = newValue.Native;
 
             // The owner learns whether this write replaces an existing key or inserts a new one.

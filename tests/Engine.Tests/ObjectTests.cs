@@ -98,6 +98,35 @@ namespace TordeLor.Tests.Engine
 		}
 
 		[Fact]
+		public void DictionaryKeysTakenFromAReferenceKeepTheirValue()
+		{
+			var root = new RootContext(true);
+			var group = root.RootGroup;
+			Global(root, ListObject.CreateType(typeof(StringObject)), "Words", external: true);
+			Global(root, typeof(DictionaryObject), "Seen", external: true);
+			group.ObjectManager.Register(BaseObject.Create(typeof(NumericObject), "i", null, null));
+			var iterator = Add(group, new IteratorBlock(group));
+			iterator.Data[IteratorBlock.DataList] = Ref("Words");
+			iterator.Data[IteratorBlock.DataIndex] = new Reference(ReferenceKind.Local, "i");
+			// Seen[Words.Index(i)] = i
+			var word = new Reference.Parameter(0, Ref("Words", new Reference.PathItem("Index", new Reference.Parameter(0, new Reference(ReferenceKind.Local, "i")))));
+			var set = Action(group, ActionVerb.Set, Ref("Seen", Prop("Key", word)), Value(typeof(NumericObject), "\uFFFC", new Reference(ReferenceKind.Local, "i")));
+			Link(group.Blocks.Start.Connectors[ConnectorType.Output], iterator.Connectors.Inputs[0]);
+			Link(iterator.Connectors[ConnectorType.Output], set.Connectors.Inputs[0]);
+			Link(set.Connectors[ConnectorType.Output], iterator.Connectors.Inputs[1]);
+			Link(iterator.Connectors[ConnectorType.End], Finish(group, ConnectorType.Output));
+			Link(iterator.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
+			Link(set.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
+
+			root.SetExternal("Words", "pear\napple\npear\nfig", true);
+			Assert.Equal(ConnectorType.Output, Run(root));
+			Assert.Equal(3m, Bind(root, Ref("Seen", Prop("Size"))).Native);
+			Assert.Equal(2m, ((BaseObject)Bind(root, Ref("Seen", Prop("Key", Key("pear")))).Native).Native);
+			Assert.Equal(1m, ((BaseObject)Bind(root, Ref("Seen", Prop("Key", Key("apple")))).Native).Native);
+			Assert.Equal(3m, ((BaseObject)Bind(root, Ref("Seen", Prop("Key", Key("fig")))).Native).Native);
+		}
+
+		[Fact]
 		public void XmlReadChangeWrite()
 		{
 			var root = new RootContext(true);
