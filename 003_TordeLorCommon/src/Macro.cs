@@ -79,7 +79,7 @@ namespace TordeLor.Common {
         }
 
         public String Expand(Boolean html = false) {
-            if(this.Id[0] == '%') {
+            if(this.Id.Length > 0 && this.Id[0] == '%') {
                 String value = Environment.GetEnvironmentVariable(this.Id.Substring(1));
 
                 if(value != null)

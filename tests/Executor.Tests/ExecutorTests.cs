@@ -70,6 +70,15 @@ namespace TordeLor.Tests.Executor
 		}
 
 		[Fact]
+		public void ExternalsWithRawAndWidthMacrosRunAsWritten()
+		{
+			string schema = Schemas.Check(Path.Combine(home, "cli", "who.rjs"), "Who check", typeof(StringObject), "Who", BlockCondition.Equal, "50%% %L3");
+			var run = RunExe(CliTag.SchemaFilePath + "=" + schema, "Who=50%% %L3");
+			Assert.True(run.code == 0, run.error);
+			Assert.Contains("who.rjs: " + ConnectorType.Yes, run.output);
+		}
+
+		[Fact]
 		public void MissingSchemaFileFailsWithItsName()
 		{
 			string missing = Path.Combine(home, "missing.rjs");

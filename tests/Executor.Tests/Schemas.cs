@@ -19,22 +19,31 @@ namespace TordeLor.Tests.Executor
 		/// </summary>
 		public static string LimitCheck(string path)
 		{
+			return Check(path, "Limit check", typeof(NumericObject), "Limit", BlockCondition.Greater, "5");
+		}
+
+		/// <summary>
+		/// A schema package whose root group ends in Yes when its external (of the type) meets the
+		/// condition with the target value, else No.
+		/// </summary>
+		public static string Check(string path, string name, Type type, string external, BlockCondition test, string target)
+		{
 			PropertyMetadata.Initialize();
 			var root = new RootContext(true);
 			var group = root.RootGroup;
-			BaseObject limit = BaseObject.Create(typeof(NumericObject), "Limit", null, null);
-			limit.Flags |= ObjectFlags.External;
-			root.GlobalManager.Register(limit);
+			BaseObject obj = BaseObject.Create(type, external, null, null);
+			obj.Flags |= ObjectFlags.External;
+			root.GlobalManager.Register(obj);
 			var condition = new ConditionBlock(group);
 			group.Blocks.Add(condition);
-			condition.Data[ConditionBlock.DataCondition] = BlockCondition.Greater;
-			condition.Data[ConditionBlock.DataSource] = new Reference(ReferenceKind.Global, "Limit");
-			condition.Data[ConditionBlock.DataTargetValue] = "5";
+			condition.Data[ConditionBlock.DataCondition] = test;
+			condition.Data[ConditionBlock.DataSource] = new Reference(ReferenceKind.Global, external);
+			condition.Data[ConditionBlock.DataTargetValue] = target;
 			Link(group.Blocks.Start.Connectors[ConnectorType.Output], condition.Connectors.Inputs[0]);
 			Link(condition.Connectors[ConnectorType.Yes], group.Blocks.FinishBlocks[1].Connectors.Inputs[0]);
 			Link(condition.Connectors[ConnectorType.No], group.Blocks.FinishBlocks[2].Connectors.Inputs[0]);
 			Link(condition.Connectors[ConnectorType.Error], group.Blocks.FinishBlocks[3].Connectors.Inputs[0]);
-			return Save(root, path, "Limit check", "Limit");
+			return Save(root, path, name, external);
 		}
 
 		/// <summary>
