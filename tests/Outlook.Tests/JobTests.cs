@@ -304,6 +304,15 @@ namespace TordeLor.Tests.Outlook
 		}
 
 		[Fact]
+		public void ASendersEmailIsRead()
+		{
+			string schema = Over(typeof(OutlookMessageObject), g => new BaseBlock[] { Check(g, Ref("Input", "From", "Email"), BlockCondition.Equal, "bob@example.net") });
+			var run = Run(schema, CliTag.Object + "=\\Inbox");
+			Assert.True(run.error == null, run.error?.ToString());
+			Assert.Equal(new[] { "OutlookMessageObject.rjs: Invoice 2024-017: No", "OutlookMessageObject.rjs: Lunch on Friday?: Output", "OutlookMessageObject.rjs: Status report: No" }, run.info.OrderBy(i => i));
+		}
+
+		[Fact]
 		public void AMissingFolderEndsInTheErrorConnectorWithItsPath()
 		{
 			var root = new RootContext(true);

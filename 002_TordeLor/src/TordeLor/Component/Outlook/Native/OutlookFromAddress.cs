@@ -21,6 +21,12 @@ namespace TordeLor.Component.Outlook.Native
       }
     }
 
+    public override string Email
+    {
+      get { return _Email ?? (string.Compare(Type, "SMTP", System.StringComparison.OrdinalIgnoreCase) == 0 ? OriginalAddress : null); }
+      set { base.Email = value; }
+    }
+
     public override uint TypeTag
     {
       get { return 0x0064001FU; } // PR_SENT_REPRESENTING_ADDRTYPE

@@ -27,6 +27,12 @@ namespace TordeLor.Component.Outlook.Native
 			set{}
 		}
 
+		public override string Email
+		{
+			get{ return _Email ?? (string.Compare(Type, "SMTP", System.StringComparison.OrdinalIgnoreCase) == 0 ? OriginalAddress : null); }
+			set{ base.Email = value; }
+		}
+
 		/// <summary>
 		/// Base Property Tag
 		/// </summary>
