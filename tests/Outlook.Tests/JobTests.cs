@@ -313,6 +313,31 @@ namespace TordeLor.Tests.Outlook
 		}
 
 		[Fact]
+		public void AnItemsPriorityIsItsImportance()
+		{
+			// High: set to Low, Output; else Normal: Yes.
+			var root = new RootContext(true);
+			var group = root.RootGroup;
+			Global(root, typeof(OutlookMessageObject), "Input", external: true);
+			var high = Check(group, Ref("Input", "Priority"), BlockCondition.Equal, "High");
+			var normal = Check(group, Ref("Input", "Priority"), BlockCondition.Equal, "Normal");
+			var low = Action(group, ActionVerb.Set, Ref("Input", "Priority"), Value(typeof(OutlookImportanceObject), "Low"));
+			Sequence(group, high, low);
+			Link(high.Connectors[ConnectorType.No], normal.Connectors.Inputs[0]);
+			Link(normal.Connectors[ConnectorType.Yes], Finish(group, ConnectorType.Yes));
+			Link(normal.Connectors[ConnectorType.No], Finish(group, ConnectorType.No));
+			Link(normal.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
+
+			using (var logon = Logon())
+			{
+				var run = Run(Save(root, "Priority", typeof(OutlookMessageObject)), CliTag.Object + "=\\Inbox");
+				Assert.True(run.error == null, run.error?.ToString());
+				Assert.Equal(new[] { "Priority.rjs: Invoice 2024-017: Yes", "Priority.rjs: Lunch on Friday?: Yes", "Priority.rjs: Status report: Output" }, run.info.OrderBy(i => i));
+				Assert.Equal(OutlookImportance.Low, logon.ItemLoader.GetItems(null, Folder(logon, "Inbox")).Single(i => Subject(i) == "Status report").Importance);
+			}
+		}
+
+		[Fact]
 		public void AMissingFolderEndsInTheErrorConnectorWithItsPath()
 		{
 			var root = new RootContext(true);

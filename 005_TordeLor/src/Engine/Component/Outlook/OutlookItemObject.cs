@@ -10,7 +10,7 @@ namespace TordeLor.Engine.Component.Outlook
     {
         [PropertyMetadata(typeof(DateObject), PropertyFlags.ProducibleField)]
         public const string PropertyDate = "Date";
-        [PropertyMetadata(typeof(OutlookPriorityObject), PropertyFlags.ProducibleField)]
+        [PropertyMetadata(typeof(OutlookImportanceObject), PropertyFlags.ProducibleField)]
         public const string PropertyPriority = "Priority";
         [PropertyMetadata(typeof(BooleanObject), PropertyFlags.ProducibleField)]
         public const string PropertyIsSent = "IsSent";
