@@ -338,6 +338,27 @@ namespace TordeLor.Tests.Outlook
 		}
 
 		[Fact]
+		public void CategoriesSetAreReadBack()
+		{
+			var categories = new Reference(ReferenceKind.Static, typeof(OutlookProfileObject).Name, new Reference.PathItem("Categories"));
+			var root = new RootContext(true);
+			Sequence(root.RootGroup, Action(root.RootGroup, ActionVerb.Set, categories, Value(ListObject.CreateType(typeof(OutlookCategoryObject)), "Urgent\nHome\nR&D <lab>")));
+			string set = Save(root, "SetCategories");
+			root = new RootContext(true);
+			Collect(root.RootGroup, categories, "Name", "Urgent,Home,R&D <lab>,");
+			string read = Save(root, "ReadCategories");
+
+			using (Logon())
+			{
+				var run = Run(new[] { set, read });
+				Assert.True(run.error == null, run.error?.ToString());
+				Assert.Equal(new[] { "SetCategories.rjs: Output", "ReadCategories.rjs: Output" }, run.info);
+				run = Run(read);
+				Assert.Equal(new[] { "ReadCategories.rjs: Output" }, run.info);
+			}
+		}
+
+		[Fact]
 		public void AMissingFolderEndsInTheErrorConnectorWithItsPath()
 		{
 			var root = new RootContext(true);

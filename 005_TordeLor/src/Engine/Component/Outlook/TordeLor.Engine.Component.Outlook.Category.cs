@@ -142,6 +142,7 @@ namespace TordeLor.Engine.Component.Outlook
         public override void Parse(string path)
         {
             Native.IOutlookCategory item = (Native.IOutlookCategory)OutlookExecutor.Logon.CreateObject(Native::OutlookObjectType.Category);
+            item.Name = path;
             Native = (object)item;
         }
 
