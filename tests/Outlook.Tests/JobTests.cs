@@ -359,6 +359,15 @@ namespace TordeLor.Tests.Outlook
 		}
 
 		[Fact]
+		public void AMissingSchemaFileIsNamed()
+		{
+			string open = Over(typeof(OutlookMessageObject), g => new BaseBlock[0]), gone = Path.Combine(Home, "Gone.rjs");
+			var run = RunExe(CliTag.SchemaFilePath + "=" + open, CliTag.SchemaFilePath + "=" + gone, CliTag.Object + "=\\Inbox");
+			Assert.Equal(1, run.code);
+			Assert.Contains("Schema file not found: " + gone, run.error);
+		}
+
+		[Fact]
 		public void AMissingFolderEndsInTheErrorConnectorWithItsPath()
 		{
 			var root = new RootContext(true);

@@ -800,12 +800,12 @@ namespace TordeLor.Engine.Component.Outlook
         #region IOutlookSchemaItem Members
 
         /// <summary>
-        /// Load schema for this rule. If Schema property is not null, this will attempt to call 
+        /// Load schema for this rule. If Schema property names an existing file, this will attempt to call 
         /// OutlookRuleManager.LoadSchema method in order to initialize SchemaItem property.
         /// </summary>
         public void LoadSchema()
         {
-            if (this.Schema != null && fSchemaItem == null)
+            if (this.Schema != null && fSchemaItem == null && System.IO.File.Exists(this.Schema))
                 fSchemaItem = OutlookRuleManager.LoadSchema(this.Schema);
         }
 
