@@ -23,6 +23,29 @@ namespace TordeLor.Tests
 			return value;
 		}
 
+		public static BaseObject Global(RootContext root, Type type, string name, bool external = false)
+		{
+			BaseObject obj = BaseObject.Create(type, name, null, null);
+			if (external)
+				obj.Flags |= ObjectFlags.External;
+			root.GlobalManager.Register(obj);
+			return obj;
+		}
+
+		public static ActionBlock Action(BlockGroup group, ActionVerb verb, Reference target, object source = null, object format = null)
+		{
+			var block = new ActionBlock(group);
+			group.Blocks.Add(block);
+			block.Data[ActionBlock.DataVerb] = verb;
+			if (target != null)
+				block.Data[ActionBlock.DataTarget] = target;
+			if (source != null)
+				block.Data[ActionBlock.DataSource] = source;
+			if (format != null)
+				block.Data[ActionBlock.DataFormat] = format;
+			return block;
+		}
+
 		public static void Link(Connector output, Connector input)
 		{
 			output.External = input;
@@ -65,12 +88,8 @@ namespace TordeLor.Tests
 		{
 			BlockGroup library = new RootContext(true).RootGroup;
 			library.ObjectManager.Register(BaseObject.Create(typeof(NumericObject), "V", null, null));
-			var set = new ActionBlock(library);
-			library.Blocks.Add(set);
-			set.Data[ActionBlock.DataVerb] = ActionVerb.Set;
-			set.Data[ActionBlock.DataTarget] = new Reference(ReferenceKind.Local, "V");
-			set.Data[ActionBlock.DataSource] = Value(typeof(NumericObject), "\uFFFC * 3 - 4", new Reference(ReferenceKind.Local, "V"));
-			Sequence(library, set);
+			Sequence(library, Action(library, ActionVerb.Set, new Reference(ReferenceKind.Local, "V"),
+				Value(typeof(NumericObject), "\uFFFC * 3 - 4", new Reference(ReferenceKind.Local, "V"))));
 			var data = new MemoryStream();
 			SerializerFactory.Get(typeof(BlockGroup.XmlData), Library.XmlTypes).Serialize(data, library.Serialize());
 			data.Position = 0;

@@ -54,19 +54,7 @@ namespace TordeLor.Tests.AddinRun
 		public static void Actions(RootContext root, params (ActionVerb verb, Reference target, Resolvable source)[] actions)
 		{
 			BlockGroup group = root.RootGroup;
-			Connector output = group.Blocks.Start.Connectors[ConnectorType.Output];
-			foreach (var (verb, target, source) in actions)
-			{
-				var block = new ActionBlock(group);
-				group.Blocks.Add(block);
-				block.Data[ActionBlock.DataVerb] = verb;
-				block.Data[ActionBlock.DataTarget] = target;
-				block.Data[ActionBlock.DataSource] = source;
-				Link(output, block.Connectors.Inputs[0]);
-				Link(block.Connectors[ConnectorType.Error], group.Blocks.FinishBlocks[3].Connectors.Inputs[0]);
-				output = block.Connectors[ConnectorType.Output];
-			}
-			Link(output, group.Blocks.FinishBlocks[0].Connectors.Inputs[0]);
+			Sequence(group, actions.Select(a => (BaseBlock)Action(group, a.verb, a.target, a.source)).ToArray());
 		}
 
 		public static string Save(RootContext root, string folder, string name, Type input, string layout)

@@ -17,15 +17,6 @@ namespace TordeLor.Tests.Engine
 			PropertyMetadata.Initialize();
 		}
 
-		public static BaseObject Global(RootContext root, Type type, string name, bool external = false)
-		{
-			BaseObject obj = BaseObject.Create(type, name, null, null);
-			if (external)
-				obj.Flags |= ObjectFlags.External;
-			root.GlobalManager.Register(obj);
-			return obj;
-		}
-
 		public static Reference Ref(string name, params Reference.PathItem[] path)
 		{
 			return new Reference(ReferenceKind.Global, name, path);
@@ -45,32 +36,12 @@ namespace TordeLor.Tests.Engine
 			return new Reference.Parameter(0, "VT_BSTR:" + text, typeof(VariantObject));
 		}
 
-		public static ActionBlock Action(BlockGroup group, ActionVerb verb, Reference target, object source = null, object format = null)
-		{
-			var block = Add(group, new ActionBlock(group));
-			block.Data[ActionBlock.DataVerb] = verb;
-			if (target != null)
-				block.Data[ActionBlock.DataTarget] = target;
-			if (source != null)
-				block.Data[ActionBlock.DataSource] = source;
-			if (format != null)
-				block.Data[ActionBlock.DataFormat] = format;
-			return block;
-		}
-
 		public static T Add<T>(BlockGroup group, T block) where T : BaseBlock
 		{
 			group.Blocks.Add(block);
 			return block;
 		}
 
-		/// <summary>
-		/// The group's finish block of the Output, Yes, No or Error outcome.
-		/// </summary>
-		/// <summary>
-		/// Links Start, then each block's Output to the next one's input, the last to the Output
-		/// finish, and every Error connector to the Error finish.
-		/// </summary>
 		public static ConnectorType Run(RootContext root)
 		{
 			Assert.True(root.Register());

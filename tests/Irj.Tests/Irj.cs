@@ -51,16 +51,6 @@ namespace TordeLor.Tests.Irj
 				: new Reference.PathItem(p)).ToArray());
 		}
 
-		public static ActionBlock Action(BlockGroup group, ActionVerb verb, Reference target, object source)
-		{
-			var block = new ActionBlock(group);
-			group.Blocks.Add(block);
-			block.Data[ActionBlock.DataVerb] = verb;
-			block.Data[ActionBlock.DataTarget] = target;
-			block.Data[ActionBlock.DataSource] = source;
-			return block;
-		}
-
 		public static ActionBlock Set(BlockGroup group, Reference target, object source)
 		{
 			return Action(group, ActionVerb.Set, target, source);

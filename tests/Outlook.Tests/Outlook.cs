@@ -43,29 +43,9 @@ namespace TordeLor.Tests.Outlook
 			return TordeLor.Engine.Function.Loaded[Component.Id][name];
 		}
 
-		public static BaseObject Global(RootContext root, Type type, string name, bool external = false)
-		{
-			BaseObject obj = BaseObject.Create(type, name, null, null);
-			if (external)
-				obj.Flags |= ObjectFlags.External;
-			root.GlobalManager.Register(obj);
-			return obj;
-		}
-
 		public static Reference Ref(string name, params string[] path)
 		{
 			return new Reference(ReferenceKind.Global, name, path.Select(p => new Reference.PathItem(p)).ToArray());
-		}
-
-		public static ActionBlock Action(BlockGroup group, ActionVerb verb, Reference target, object source = null)
-		{
-			var block = new ActionBlock(group);
-			group.Blocks.Add(block);
-			block.Data[ActionBlock.DataVerb] = verb;
-			block.Data[ActionBlock.DataTarget] = target;
-			if (source != null)
-				block.Data[ActionBlock.DataSource] = source;
-			return block;
 		}
 
 		/// <summary>
@@ -122,13 +102,6 @@ namespace TordeLor.Tests.Outlook
 			return type;
 		}
 
-		/// <summary>
-		/// The group's finish block of the Output, Yes, No or Error outcome.
-		/// </summary>
-		/// <summary>
-		/// Start, then each block's Output (a function's or a condition's Yes) to the next one, the last to the
-		/// Output finish (a No to the No finish), every Error to the Error finish.
-		/// </summary>
 		/// <summary>
 		/// Saves the schema as a package: its input (the iterator type it takes, if any) in the
 		/// metadata and its externals, Input among them when it takes one.
