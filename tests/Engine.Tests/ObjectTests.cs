@@ -11,6 +11,11 @@ namespace TordeLor.Tests.Engine
 {
 	public class ObjectTests
 	{
+		static ObjectTests()
+		{
+			PropertyMetadata.Initialize();
+		}
+
 		[Fact]
 		public void NumericExpressionsFollowPrecedenceAndBrackets()
 		{

@@ -12,11 +12,6 @@ namespace TordeLor.Tests.Engine
 	/// </summary>
 	internal static class Schema
 	{
-		static Schema()
-		{
-			PropertyMetadata.Initialize();
-		}
-
 		public static Reference Ref(string name, params Reference.PathItem[] path)
 		{
 			return new Reference(ReferenceKind.Global, name, path);

@@ -11,6 +11,11 @@ namespace TordeLor.Tests.Engine
 {
 	public class SchemaTests
 	{
+		static SchemaTests()
+		{
+			PropertyMetadata.Initialize();
+		}
+
 		private sealed class Executor : ComponentExecutor
 		{
 			public override void Run() { }
