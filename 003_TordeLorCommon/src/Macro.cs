@@ -52,19 +52,19 @@ namespace TordeLor.Common {
                     Macro value = new Macro(match.Value);
 
                     value.SetQuote(m.Groups[@"RAW"].Success);
-                    value.SetId(m.Groups[@"ID"].Value);
+                    value.SetId(m.Groups[@"ID"].Success ? m.Groups[@"ID"].Value : m.Groups[@"ID2"].Value);
 
                     Group g = m.Groups[@"WIDTH"];
 
                     if(g.Success)
                         value.SetWidth(UInt16.Parse(g.Value));
 
-                    g = m.Groups[@"FORMAT"];
+                    g = m.Groups[@"FORMAT"].Success ? m.Groups[@"FORMAT"] : m.Groups[@"FORMAT2"];
 
                     if(g.Success)
                         value.SetFormat(g.Value);
 
-                    g = m.Groups[@"DEFAULT"];
+                    g = m.Groups[@"DEFAULT"].Success ? m.Groups[@"DEFAULT"] : m.Groups[@"DEFAULT2"];
 
                     if(g.Success)
                         value.SetDefault(g.Value);

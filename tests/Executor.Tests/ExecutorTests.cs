@@ -35,7 +35,7 @@ namespace TordeLor.Tests.Executor
 
 		static (int code, string output, string error) RunExe(params string[] args)
 		{
-			var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")))
+			var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + string.Join(" ", args.Select(a => "\"" + a.Replace("\"", "\\\"") + "\"")))
 			{
 				UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
 			};
@@ -76,6 +76,16 @@ namespace TordeLor.Tests.Executor
 			var run = RunExe(CliTag.SchemaFilePath + "=" + schema, "Who=50%% %L3");
 			Assert.True(run.code == 0, run.error);
 			Assert.Contains("who.rjs: " + ConnectorType.Yes, run.output);
+		}
+
+		[Fact]
+		public void ExternalsWithMacroTagsAreExpanded()
+		{
+			string schema = Schemas.Check(Path.Combine(home, "cli", "tags.rjs"), "Tags check", typeof(StringObject), "Who", BlockCondition.Equal, "Ann-nobody");
+			Environment.SetEnvironmentVariable("TL_WHO", "Annabel");
+			var run = RunExe(CliTag.SchemaFilePath + "=" + schema, "Who=<rj:macro Width=\"3\" Id=\"%TL_WHO\" />-<rj:macro Default=\"nobody\" Id=\"%TL_NONE\" />");
+			Assert.True(run.code == 0, run.error);
+			Assert.Contains("tags.rjs: " + ConnectorType.Yes, run.output);
 		}
 
 		[Fact]
