@@ -8,7 +8,7 @@ using System.Xml.Serialization;
 namespace TordeLor.Common {
     public partial class Macro {
         private static readonly Regex reMacro = new Regex(@"%%?", RegexOptions.IgnoreCase | RegexOptions.ExplicitCapture | RegexOptions.Compiled);
-        private static readonly Regex reHtml = new Regex(@"(\<[^\>\<]+)|(\<\/\>)", RegexOptions.ExplicitCapture | RegexOptions.Compiled);
+        private static readonly Regex reHtml = new Regex(@"(\<[^\>\<]+\>)|(\<\/\>)", RegexOptions.ExplicitCapture | RegexOptions.Compiled);
         private static readonly Regex reAll = new Regex(@"(?<RAW>%%)|(\%L(?<WIDTH>[0-9]+))|([%]\{(?<ID>[^\{\}:]+)(:(?<FORMAT>[^:\}]+))?(:(?<DEFAULT>[^\}]+))?\})|(<rj:macro (Width=""(\$rj:macro.Width\$|(?<WIDTH>\d+))"" )?(Trim=""(\$rj:macro.Trim\$|(?<TRIM>false|true))"" )?(XmlFormat=""(\$rj:macro.XmlFormat\$|(?<XMLFORMAT>false|true))"" )?(Format=""(\$rj:macro.Format\$|(?<FORMAT2>[^>]*))"" )?(Default=""(\$rj:macro.Default\$|(?<DEFAULT2>[^>]*))"" )?Id=""(\$rj:macro.Id\$|(?<ID2>[^>]+))"" />)", RegexOptions.ExplicitCapture | RegexOptions.Compiled);
 
         private String original;

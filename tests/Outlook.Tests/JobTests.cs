@@ -164,6 +164,9 @@ namespace TordeLor.Tests.Outlook
 				Action(group, ActionVerb.Set, Ref("Msg"), At("Inbox", "Items", 0)),
 				Call(group, "ExpandMacros", ("Text", Text("Re: %{subject} from %{from}")), ("Parameter", Ref("Msg")), ("Html", Bool(false)), ("Expanded", Ref("Expanded"))),
 				Check(group, Ref("Expanded"), BlockCondition.Equal, "Re: Status report from Jane Smith"),
+				Action(group, ActionVerb.Set, Ref("Msg", "Subject"), Text("Q&A <draft>")),
+				Call(group, "ExpandMacros", ("Text", Text("<p>Re: <rj:macro Id=\"subject\" /></p>")), ("Parameter", Ref("Msg")), ("Html", Bool(true)), ("Expanded", Ref("Expanded"))),
+				Check(group, Ref("Expanded"), BlockCondition.Equal, "<p>Re: Q&amp;A &lt;draft&gt;</p>"),
 				Call(group, "OpenFolder", ("Path", Texts(Store, "Contacts")), ("Folder", Ref("Contacts"))),
 				Call(group, "UpdateAddressGroup", ("Group", Value(typeof(OutlookAddressObject), "\\Contacts\\Lunch Club")), ("Address", Text("new.friend@example.org")), ("Release", Bool(true))));
 
