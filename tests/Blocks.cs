@@ -79,6 +79,20 @@ namespace TordeLor.Tests
 			}
 			Link(output, Finish(group, ConnectorType.Output));
 		}
+
+		/// <summary>
+		/// Start to the iterator, its Output to the body and the body's Output back to it, its End to the
+		/// Output finish, every Error to the Error finish.
+		/// </summary>
+		public static void Loop(BlockGroup group, IteratorBlock iterator, BaseBlock body)
+		{
+			Link(group.Blocks.Start.Connectors[ConnectorType.Output], iterator.Connectors.Inputs[0]);
+			Link(iterator.Connectors[ConnectorType.Output], body.Connectors.Inputs[0]);
+			Link(body.Connectors[ConnectorType.Output], iterator.Connectors.Inputs[1]);
+			Link(iterator.Connectors[ConnectorType.End], Finish(group, ConnectorType.Output));
+			Link(iterator.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
+			Link(body.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
+		}
 	
 		/// <summary>
 		/// A block running the group of a library (.rjl) saved in the folder, which sets the object V handed

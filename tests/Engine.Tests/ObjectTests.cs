@@ -116,12 +116,7 @@ namespace TordeLor.Tests.Engine
 			// Seen[Words.Index(i)] = i
 			var word = new Reference.Parameter(0, Ref("Words", new Reference.PathItem("Index", new Reference.Parameter(0, new Reference(ReferenceKind.Local, "i")))));
 			var set = Action(group, ActionVerb.Set, Ref("Seen", Prop("Key", word)), Value(typeof(NumericObject), "\uFFFC", new Reference(ReferenceKind.Local, "i")));
-			Link(group.Blocks.Start.Connectors[ConnectorType.Output], iterator.Connectors.Inputs[0]);
-			Link(iterator.Connectors[ConnectorType.Output], set.Connectors.Inputs[0]);
-			Link(set.Connectors[ConnectorType.Output], iterator.Connectors.Inputs[1]);
-			Link(iterator.Connectors[ConnectorType.End], Finish(group, ConnectorType.Output));
-			Link(iterator.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
-			Link(set.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
+			Loop(group, iterator, set);
 
 			root.SetExternal("Words", "pear\napple\npear\nfig", true);
 			Assert.Equal(ConnectorType.Output, Run(root));

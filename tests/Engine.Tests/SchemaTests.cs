@@ -76,12 +76,7 @@ namespace TordeLor.Tests.Engine
 			var item = Ref("Items", new Reference.PathItem("Index", new Reference.Parameter(0, new Reference(ReferenceKind.Local, "i"))));
 			var add = Action(group, ActionVerb.Set, Ref("Sum"), Value(typeof(NumericObject), "\uFFFC + \uFFFC", Ref("Sum"), item));
 
-			Link(group.Blocks.Start.Connectors[ConnectorType.Output], iterator.Connectors.Inputs[0]);
-			Link(iterator.Connectors[ConnectorType.Output], add.Connectors.Inputs[0]);
-			Link(add.Connectors[ConnectorType.Output], iterator.Connectors.Inputs[1]);
-			Link(iterator.Connectors[ConnectorType.End], Finish(group, ConnectorType.Output));
-			Link(iterator.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
-			Link(add.Connectors[ConnectorType.Error], Finish(group, ConnectorType.Error));
+			Loop(group, iterator, add);
 
 			root.SetExternal("Items", "10\n20\n30\n40\n50", true);
 			Assert.Equal(ConnectorType.Output, Run(root));
