@@ -67,6 +67,12 @@ namespace TordeLor.Tests.AddinRun
 			};
 		}
 
+		/// <summary>The lines of a run's info, sorted.</summary>
+		static IEnumerable<string> Lines(string info)
+		{
+			return info.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).OrderBy(l => l);
+		}
+
 		static IOutlookFolderInfo Folder(OutlookLogon logon, params string[] path)
 		{
 			return logon.FolderLoader.GetFolderFromPath(new[] { "Personal Folders" }.Concat(path).ToArray(), null, false);
@@ -146,7 +152,7 @@ namespace TordeLor.Tests.AddinRun
 				})));
 
 			Assert.Equal(new[] { "Tag messages.rjs: Invoice 2024-017: Output", "Tag messages.rjs: Status report: Output" },
-				info.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).OrderBy(l => l));
+				Lines(info));
 			foreach (string subject in new[] { "Status report", "Invoice 2024-017" })
 			{
 				Assert.Equal(new[] { "Projects" }, messages[subject].categories);
@@ -209,11 +215,11 @@ namespace TordeLor.Tests.AddinRun
 
 			Assert.NotEqual(Resources("TextResource56"), described);
 			Assert.Equal(new[] { "Mark read.rjs: Invoice 2024-017: Output", "Mark read.rjs: Lunch on Friday?: Output", "Mark read.rjs: Status report: Output" },
-				folderInfo.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).OrderBy(l => l));
+				Lines(folderInfo));
 			Assert.All(inbox.Values, m => Assert.True(m.read));
 			Assert.Equal("Jane Smith; Bob Miller", recipients);
 			Assert.Equal(new[] { "Greet.rjs: Bob Miller <bob@example.net>: Output", "Greet.rjs: Jane Smith <jane.smith@example.com>: Output" },
-				addressInfo.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).OrderBy(l => l));
+				Lines(addressInfo));
 		}
 
 		[Fact]
@@ -270,7 +276,7 @@ namespace TordeLor.Tests.AddinRun
 				Host.DeleteSettings(settings);
 			}
 			Assert.Equal(new[] { "Mark read.rjs: Invoice 2024-017: Output", "Mark read.rjs: Lunch on Friday?: Output" },
-				info.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).OrderBy(l => l));
+				Lines(info));
 		}
 
 		/// <summary>A date-range field without a value opens unset (issue 19).</summary>
