@@ -345,7 +345,9 @@ namespace TordeLor.Component.Outlook.Native
                     DebugWriter.GetPrefix(92),
                     tag);
 
-            if (data != value)
+            if (value == null)
+                data = null;
+            else if (data != value)
             {
                 var copy = new byte[value.Length];
                 data = copy;
