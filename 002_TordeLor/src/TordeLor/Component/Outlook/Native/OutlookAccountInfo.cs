@@ -179,6 +179,7 @@ namespace TordeLor.Component.Outlook.Native
             newObj.IsExchange = IsExchange;
             newObj.FolderEntryId = MAPIUtils.CloneArray(FolderEntryId);
             newObj.StorageEntryId = MAPIUtils.CloneArray(StorageEntryId);
+            newObj.ServiceEntryId = MAPIUtils.CloneArray(ServiceEntryId);
 
             OutlookAddress outlookaddress = _OutlookAddress;
             if (outlookaddress != null)
