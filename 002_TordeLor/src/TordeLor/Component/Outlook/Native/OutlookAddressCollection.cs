@@ -184,7 +184,7 @@ namespace TordeLor.Component.Outlook.Native
         public virtual IOutlookAddress SearchItemByName(string name)
         {
             var list = SearchItemsByName(name);
-            if (list.Count > 0)
+            if (list != null && list.Count > 0)
                 return list[0];
             else
                 return null;
@@ -243,7 +243,7 @@ namespace TordeLor.Component.Outlook.Native
         public virtual IOutlookAddress SearchItemByEmail(string email)
         {
             var list = SearchItemsByEmail(email);
-            if (list.Count > 0)
+            if (list != null && list.Count > 0)
                 return list[0];
             else
                 return null;
