@@ -314,6 +314,8 @@ namespace TordeLor.Component.Outlook.Native
             return false;
           MajorVersion = (UInt32)reader.ReadInt32();
           MinorVersion = (UInt32)reader.ReadInt32();
+          if (!IsValidLength(reader, 4))
+            return false;
           UInt32 numberOfEntries = (UInt32)reader.ReadInt32();
           if (!IsValidLength(reader, (Int64)numberOfEntries * 4))
             return false;
