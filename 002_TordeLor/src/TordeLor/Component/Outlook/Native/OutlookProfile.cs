@@ -167,7 +167,14 @@ namespace TordeLor.Component.Outlook.Native
           }
         }
       }
-      return displayName;
+      if (!found)
+        return displayName;
+      for (int i = 2; ; i++)
+      {
+        String candidate = displayName + " (" + i + ")";
+        if (GetUniqueDisplayName(candidate) == candidate)
+          return candidate;
+      }
     }
   }
 }
