@@ -393,8 +393,9 @@ namespace TordeLor.Component.Outlook.Native
         /// <returns>Результат</returns>
         public virtual int ChangeCurrentLong(int value)
         {
+            int r = _Long;
             _Long = value;
-            return value;
+            return r;
         }
 
         [SuppressMessage("Microsoft.Reliability", "CA2000:DisposeObjectsBeforeLosingScope", MessageId = "mapi")]
