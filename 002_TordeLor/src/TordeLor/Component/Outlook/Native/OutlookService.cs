@@ -241,11 +241,23 @@ namespace TordeLor.Component.Outlook.Native
 		/// <returns></returns>
 		private string GetUniqueDisplayName(string displayName)
 		{
-			foreach (IOutlookProvider provider in Providers )
-				if (!String.IsNullOrEmpty(provider.DisplayName))
-					String.Compare(provider.DisplayName, displayName, true);
+			string candidate = displayName;
+			int index = 1;
+			bool found = true;
 
-			return displayName;
+			while (found)
+			{
+				found = false;
+				foreach (IOutlookProvider provider in Providers )
+					if (!String.IsNullOrEmpty(provider.DisplayName) && String.Compare(provider.DisplayName, candidate, true) == 0)
+					{
+						candidate = displayName + " (" + index++ + ")";
+						found = true;
+						break;
+					}
+			}
+
+			return candidate;
 		}
 
 		#endregion Private Methods
