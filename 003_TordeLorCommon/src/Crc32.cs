@@ -68,7 +68,7 @@ namespace TordeLor.Common
                 {
                     hash = CrcCalc(hash, buffer, 0, count);
                 }
-            } while (count == buffer.Length);
+            } while (count > 0);
 
             return hash;
         }
@@ -213,7 +213,7 @@ namespace TordeLor.Common
                 {
                     hash = CrcCalc(hash, buffer, 0, count);
                 }
-            } while (count == buffer.Length);
+            } while (count > 0);
 
             return hash;
         }
