@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace TordeLor.Common
 {
@@ -32,7 +33,7 @@ namespace TordeLor.Common
 					}
 					else if	(type == typeof(decimal))
 					{
-						if (decimal.TryParse(stringValue, out decimal d)) value = d;
+						if (decimal.TryParse(stringValue, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal d)) value = d;
 					}
 
 					if (value != null) return (T)value;
