@@ -47,13 +47,18 @@ namespace TordeLor.Common.Files
             var stream = Read(Path.Combine("Req", "Externals.xml"));
             if (stream != null)
             {
-                var serializer = SerializerFactory.Get(typeof (SchemaExternals));
-                lock (serializer)
+                try
                 {
-                    result = (SchemaExternals)serializer.Deserialize(stream);
+                    var serializer = SerializerFactory.Get(typeof (SchemaExternals));
+                    lock (serializer)
+                    {
+                        result = (SchemaExternals)serializer.Deserialize(stream);
+                    }
                 }
-
-                stream.Close();
+                finally
+                {
+                    stream.Close();
+                }
             }
 
             return result;
