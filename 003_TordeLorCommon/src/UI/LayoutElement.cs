@@ -239,7 +239,7 @@ namespace TordeLor.Common.UI
 				else
 				{
 					if (e.Id != ElementId.Control) // Not found
-						throw new XmlException(String.Format("Property {0} not allowed for {1}", pid, e.Id)); // Some properties not support on specific elements
+						throw new XmlException(String.Format("Property {0} not allowed for {1}", reader.Name, e.Id)); // Some properties not support on specific elements
 
 					// Store custom properties, that are not part of the standard XmlNode
 					e.CustomProperties[reader.Name] = reader.Value;
