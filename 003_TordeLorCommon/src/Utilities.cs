@@ -31,7 +31,7 @@ namespace TordeLor.Common
 					String[] files = Directory.GetFiles(Globals.ProductFolder, @"*.resources.dll");
 					if (files.Length == 1)
 					{
-					    String fileculture = Path.GetExtension(files[0]);
+					    String fileculture = Path.GetExtension(Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(files[0])));
 					    if (fileculture.Length > 1)
 					        UICulture = CultureInfo.GetCultureInfo(fileculture.Substring(1));
 					}
@@ -272,7 +272,7 @@ namespace TordeLor.Common
 			String language = 
                 String.Compare(Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName, "es", true) == 0 ?
 				"es" : "en";
-			return String.Format(serviceUrl, idSupport, language, code);
+			return String.Format(serviceUrl, idSupport, code, language);
 		}
 
 		/// <summary>
