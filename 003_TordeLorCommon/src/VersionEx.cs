@@ -63,11 +63,19 @@ namespace TordeLor.Common
 			Match m = regex.Match(versionString);
 			if (m.Success)
 			{
-				version.Major = ushort.Parse(m.Groups["mj"].Value);
-				version.Minor = ushort.Parse(m.Groups["mn"].Value);
+				ushort mj, mn;
+				if (!ushort.TryParse(m.Groups["mj"].Value, out mj) || !ushort.TryParse(m.Groups["mn"].Value, out mn))
+					return false;
+				version.Major = mj;
+				version.Minor = mn;
 				Group g = m.Groups["bl"];
 				if (g.Success)
-					version.Build = ushort.Parse(g.Value);
+				{
+					ushort bl;
+					if (!ushort.TryParse(g.Value, out bl))
+						return false;
+					version.Build = bl;
+				}
 				g = m.Groups["fl"];
 				if (g.Success)
 					version.Flags = (VersionFlags)Enum.Parse(typeof(VersionFlags), g.Value);
