@@ -104,6 +104,7 @@ internal sealed partial class ExecutionDialog : Form
         resources.ApplyResources(this, "$this");
         this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
         this.CancelButton = this.buttonCancel;
+        this.buttonCancel.DialogResult = System.Windows.Forms.DialogResult.None;
         this.Controls.Add(this.progressControl);
         this.Controls.Add(this.checkBoxExit);
         this.Controls.Add(this.buttonBack);
