@@ -347,6 +347,7 @@ internal sealed class CategoryPickerForm : Form
 				newRow.Selected = true;
 			}
 		}
+		dialog.Dispose();
 	}
 
 	private void SelectItem(string value)
