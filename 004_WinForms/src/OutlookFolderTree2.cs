@@ -28,6 +28,7 @@ internal sealed class OutlookFolderTree2 : FolderTreeView
 		checkStates = new Dictionary<ulong, OutlookCheckState>();
 		checkItemMenu = new ContextMenuStrip();
 		InitializeComponent();
+		components.Add(checkItemMenu);
 		checkItemMenu.Closed += OnCheckItemMenuClosed;
 		ToolStripItemCollection items = checkItemMenu.Items;
 		ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(Resources2.TextResource47, StateImageList.Images[1], OnCheckItemMenu);
