@@ -98,7 +98,8 @@ sealed partial class OutlookGroupStore
 		}
 
 		if (changed)
-			SaveGroupList(GetPendingGroups(), parentKey);
+			foreach (IOutlookGroup ioGroup in GetPendingGroups())
+				SaveGroupUnder(ioGroup, PendingListKeyName, parentKey);
 	}
 
 
