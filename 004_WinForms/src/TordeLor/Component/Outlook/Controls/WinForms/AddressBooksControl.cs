@@ -111,6 +111,8 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 
                         this.Native = OutlookAddressConverter.CreateStringFromItems(loData);
                     }
+
+                    lcoForm.Dispose();
                 }
             }
         }
