@@ -36,6 +36,10 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 				if (components != null) {
 					components.Dispose();
 				}
+				if (dialog != null) {
+					dialog.Dispose();
+					dialog = null;
+				}
 			}
 			base.Dispose(disposing);
 		}
