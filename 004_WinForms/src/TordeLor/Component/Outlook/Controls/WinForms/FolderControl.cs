@@ -238,7 +238,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 		{
 			LayoutForm form = LayoutForm as LayoutForm;
 			if (form != null) {
-				ItemTypeForm dlg = new ItemTypeForm();
+				using (ItemTypeForm dlg = new ItemTypeForm()) {
 				dlg.SetAccountId(this.accountId);
 				if (allowedItemTypes != null) {
 					dlg.SetAllowedTypes(allowedItemTypes);
@@ -247,6 +247,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 				if (dlg.ShowDialog(this) == DialogResult.OK) {
 					UpdateFolderItem(dlg.GetFolderItem());
 					Native = TordeLor.Engine.Component.Outlook.OutlookItemsConverter.CreateStringFromItem(Logon, this.item);
+				}
 				}
 			}
 		}
