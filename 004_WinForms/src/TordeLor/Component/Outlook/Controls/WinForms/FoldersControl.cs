@@ -140,13 +140,15 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 			LayoutForm layoutForm = this.LayoutForm as LayoutForm;
 			if (layoutForm != null)
 			{
-				ConfigForm form = new ConfigForm();
-				form.Initialize(this.GetLogon(), itemsValue, this.ShowFolders, this.ShowDistlist);
-				if (form.ShowDialog(this) == DialogResult.OK)
+				using (ConfigForm form = new ConfigForm())
 				{
-					itemsValue = form.GetItems();
-					this.Update();
-					this.Native = OutlookItemsConverter.CreateStringFromItems(GetLogon(), itemsValue);
+					form.Initialize(this.GetLogon(), itemsValue, this.ShowFolders, this.ShowDistlist);
+					if (form.ShowDialog(this) == DialogResult.OK)
+					{
+						itemsValue = form.GetItems();
+						this.Update();
+						this.Native = OutlookItemsConverter.CreateStringFromItems(GetLogon(), itemsValue);
+					}
 				}
 			}
 		}
