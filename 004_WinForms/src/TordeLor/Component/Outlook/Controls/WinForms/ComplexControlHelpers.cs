@@ -86,7 +86,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 	/// The folder picker of the priority list: the folders field's picker (ConfigForm) on this
 	/// thread's Outlook logon, its checked folders given as the native add-in's check items.
 	/// </summary>
-	internal sealed class EditFolderPriorityForm
+	internal sealed class EditFolderPriorityForm : IDisposable
 	{
 		readonly ComCleaner cleaner;
 		readonly ConfigForm form = new ConfigForm();
@@ -115,6 +115,11 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 		public IList<IRJCheckItem> GetSelectedFolders()
 		{
 			return cleaner.Items<IRJCheckItem>(form.GetItems().Select(OutlookItemsConverter.ToCheckItem));
+		}
+
+		public void Dispose()
+		{
+			form.Dispose();
 		}
 	}
 }

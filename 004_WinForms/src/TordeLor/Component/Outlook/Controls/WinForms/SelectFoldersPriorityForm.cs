@@ -284,12 +284,14 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 		/// <param name="e">Event arguments.</param>
 		private void OnAddFolder(object sender, EventArgs e)
 		{
-			EditFolderPriorityForm dialog = new EditFolderPriorityForm(cleaner, false, false);
-			dialog.SetList(true);
-			if (dialog.ShowDialog(this) == DialogResult.OK)
+			using (EditFolderPriorityForm dialog = new EditFolderPriorityForm(cleaner, false, false))
 			{
-				DataBindResult(dialog.GetSelectedFolders());
-				RefreshButtonStatus();
+				dialog.SetList(true);
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					DataBindResult(dialog.GetSelectedFolders());
+					RefreshButtonStatus();
+				}
 			}
 		}
 
@@ -487,6 +489,10 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 			if (disposing && (components != null))
 			{
 				components.Dispose();
+			}
+			if (disposing)
+			{
+				subfolderColorImages.Dispose();
 			}
 			base.Dispose(disposing);
 		}
