@@ -230,6 +230,10 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
                 {
                     this.inputDescriptionLabel.Text = this.inputDescription;
                 }
+                else
+                {
+                    this.inputDescriptionLabel.Text = String.Empty;
+                }
                 this.inputDescriptionLabel.Visible = !String.IsNullOrEmpty(this.inputDescriptionLabel.Text);
             }
         }
@@ -275,7 +279,9 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
             get
             {
                 ProfileName           = this.profileName;
-                this.AddressesStrings = OutlookEmailsConverter.CreateStringsFromEmails(this.Logon, this.addresses);
+                this.AddressesStrings = ((this.addresses == null) && (this.addressesStrings != null))
+                    ? this.addressesStrings
+                    : OutlookEmailsConverter.CreateStringsFromEmails(this.Logon, this.addresses);
                 // The executor's run reads the addresses as its Object parameter.
                 this.SetProperty(CliTag.Object, this.AddressesStrings);
                 this.IgnoreErrors     = this.ignoreErrors;
@@ -448,7 +454,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
                         {
                             if (!this.profilesComboBox.Items.Contains(this.profileName))
                             {
-                                this.profilesComboBox.Items.Add(this.ProfileName);
+                                this.profilesComboBox.Items.Add(this.profileName);
                             }
                         }
                     }
