@@ -32,6 +32,10 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
                 this.components.Dispose();
             }
             base.Dispose(disposing);
+            if (disposing && (this.accountsFont != null))
+            {
+                this.accountsFont.Dispose();
+            }
         }
         #endregion
         #region Windows Form Designer generated code
@@ -139,7 +143,10 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            this.ltbAccounts.Font = new Font(this.ltbAccounts.Font.FontFamily.Name, this.ltbAccounts.Font.Size + 1);
+            Font previousFont = this.accountsFont;
+            this.accountsFont = new Font(this.ltbAccounts.Font.FontFamily.Name, this.ltbAccounts.Font.Size + 1);
+            this.ltbAccounts.Font = this.accountsFont;
+            previousFont?.Dispose();
             return;
         }
         #endregion
@@ -208,6 +215,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
         #endregion
         #region Preamble ##################################################################################
         private readonly ControlBinder controlBinder;
+        private Font accountsFont;
         #endregion
         #endregion
     }
