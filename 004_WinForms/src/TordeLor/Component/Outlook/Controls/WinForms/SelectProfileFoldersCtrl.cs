@@ -212,7 +212,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 			get
 			{                                  
 				ProfileName = profileName;
-				PropertyItems = OutlookItemsConverter.CreateStringsFromItems(Logon, items);
+				PropertyItems = (items == null && propertyItems != null) ? propertyItems : OutlookItemsConverter.CreateStringsFromItems(Logon, items);
 				// The executor's run reads the selection as its Object parameter.
 				SetProperty(CliTag.Object, PropertyItems);
 				PropertyShowSpecialFolders = showSpecialFolders;
