@@ -545,7 +545,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 				// returns, so the source dialog appears only on a later click.
 				if (StaticLoaders.Manager.Version >= OfficeVersion.E2016)
 				{
-					var key = Registry.CurrentUser.OpenSubKey(String.Format(Resources.Common_003, (int)StaticLoaders.Manager.Version), true);
+					using (var key = Registry.CurrentUser.OpenSubKey(String.Format(Resources.Common_003, (int)StaticLoaders.Manager.Version), true))
 					if ((int)key.GetValue(Resources.Common_005, 0) != 1)
 					{
 						if (MessageBox.Show(Resources.QuickLaunchManager_002, Globals.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
@@ -570,11 +570,13 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 			string formatVersion = Environment.Is64BitProcess ? @"\_64bit" : string.Empty;
 			string schemaName = Path.GetFileNameWithoutExtension(group.Rules[0].Schema);
 			Guid guid = group.Id;
-			CommandForm form = new CommandForm(
-				String.Format(sourceText, formatVersion, schemaName, guid.ToString("N")), null, null);
-			form.Font = this.Font;
-			form.SetHelp(Resources.Common_004, Resources.Common_006, true);
-			form.ShowDialog(this);
+			using (CommandForm form = new CommandForm(
+				String.Format(sourceText, formatVersion, schemaName, guid.ToString("N")), null, null))
+			{
+				form.Font = this.Font;
+				form.SetHelp(Resources.Common_004, Resources.Common_006, true);
+				form.ShowDialog(this);
+			}
 		}
 
 		void OnSelectedItemChanged (object sender, EventArgs e)
