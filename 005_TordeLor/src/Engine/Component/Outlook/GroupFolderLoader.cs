@@ -305,8 +305,12 @@ namespace TordeLor.Engine.Component.Outlook
                     return 0;
                 }
             }
-            else
+            else if (firstId == null && secondId == null)
+                return 0;
+            else if (firstId == null)
                 return -1;
+            else
+                return 1;
         }
 
         #endregion
