@@ -245,12 +245,15 @@ public class StaticLoaders
         int id = System.Threading.Thread.CurrentThread.ManagedThreadId;
         Dictionary<object, object> thread;
 
-        if(threadsProperties.TryGetValue(id, out thread))
+        lock(syncRoot)
         {
-            object prop;
+            if(threadsProperties.TryGetValue(id, out thread))
+            {
+                object prop;
 
-            if(thread.TryGetValue(key, out prop))
-                return (T)prop;
+                if(thread.TryGetValue(key, out prop))
+                    return (T)prop;
+            }
         }
         return default(T);
     }
@@ -328,6 +331,9 @@ public class StaticLoaders
                             manager.UninitializeMAPI();
                         }
                         catch {}
+
+                        manager.Free();
+                        Release(manager);
                     }
                     else
                     {
