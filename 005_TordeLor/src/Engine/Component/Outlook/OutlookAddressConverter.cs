@@ -145,6 +145,7 @@ namespace TordeLor.Engine.Component.Outlook
                                         foreach (var addressBook in comCleaner.Items<IRJAddressBook>(addressBooks.Items))
                                         {
                                             var clone = recipientMode.Clone();
+                                            clone.AppendPath(addressBook.Name, addressBook.Name, OutlookFolderType.AddressBook, OutlookItemType.Address);
                                             ConvertItemPathUserData(clone, captures, isRecipient);
                                             items.Add(clone);
                                         }
