@@ -262,8 +262,15 @@ namespace TordeLor.Engine.Component.Outlook
                     try
                     {
                         RegistryHelper triggerKey = triggersKey.OpenSubKey(subKeyName);
-                        OutlookTriggerType triggerType = triggerKey.GetEnum<OutlookTriggerType>("Type");
-                        triggerKey.Close();
+                        OutlookTriggerType triggerType;
+                        try
+                        {
+                            triggerType = triggerKey.GetEnum<OutlookTriggerType>("Type");
+                        }
+                        finally
+                        {
+                            triggerKey.Close();
+                        }
                         OutlookTrigger trigger = OutlookTrigger.Create(this.Logon, triggerType);
                         trigger.Load(triggersPath + @"\" + subKeyName);
                         this.Triggers.Add(trigger);
