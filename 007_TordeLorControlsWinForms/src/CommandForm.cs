@@ -55,8 +55,8 @@ namespace TordeLor.Controls.WinForms {
     }
     void lnk_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
       var ctrl                    = (Control) sender;
-      var dialog                  = new CommandForm((string) ctrl.Tag) { Font = this.Font, Text = ctrl.Text };
-      dialog.ShowDialog(this);
+      using (var dialog           = new CommandForm((string) ctrl.Tag) { Font = this.Font, Text = ctrl.Text })
+        dialog.ShowDialog(this);
     }
     void btnCopy_Click(object sender, EventArgs e) {
       try {
@@ -78,7 +78,7 @@ namespace TordeLor.Controls.WinForms {
         // generate main file
         var name                  = this.txtText.Tag + ".cmd";
         File.WriteAllText(this.fbdExport.SelectedPath + Path.DirectorySeparatorChar + name,
-                                  "\"%AppData%\\\\" + Globals.ProductFolder + "\"%AppData%\\\\" + Path.DirectorySeparatorChar + this.txtText.Text);
+                                  "\"" + Globals.ProductFolder + "\"" + Path.DirectorySeparatorChar + this.txtText.Text);
         MessageBox.Show(Strings.CommandFormScriptWritten, name, MessageBoxButtons.OK, MessageBoxIcon.Information);
       }
       catch (Exception ex) {
@@ -87,7 +87,7 @@ namespace TordeLor.Controls.WinForms {
     }
     void btnHelp_Click(object sender, EventArgs e) {
       if (string.IsNullOrEmpty(this.videoId))
-        Utilities.ShowHelp(this.helpId);
+        Utilities.ShowHelp(this.helpId, this.addin);
       else
         ShowHelpMenu(this.btnHelp, this.helpId, this.videoId, this.addin);
     }

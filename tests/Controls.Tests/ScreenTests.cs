@@ -171,7 +171,7 @@ namespace TordeLor.Tests.Controls
 				form.Close();
 			}, () => Ui.Accept("DialogForm"), () => Ui.Accept("MessageBoxForm"));
 			Assert.Equal("Folder=Inbox", File.ReadAllText(Path.Combine(folder, "inbox.txt")));
-			Assert.Contains("SchemaFilePath=inbox.rjs", File.ReadAllText(Path.Combine(folder, "inbox.cmd")));
+			Assert.Equal("\"" + Globals.ProductFolder + "\"" + Path.DirectorySeparatorChar + "TordeLor.Executor.exe SchemaFilePath=inbox.rjs", File.ReadAllText(Path.Combine(folder, "inbox.cmd")));
 		}
 
 		[Fact]
