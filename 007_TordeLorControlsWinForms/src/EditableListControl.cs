@@ -136,6 +136,7 @@ namespace TordeLor.Controls.WinForms {
                 if(_listBox.GetSelected(i)) {
                     _listBox.Items.RemoveAt(i);
                     _listBox.Items.Insert(i + (up ? -1 : 1), item);
+                    _listBox.SetSelected(i + (up ? -1 : 1), true);
                 }
             }
             if(ItemsChanged != null) ItemsChanged(this, new ItemsChangedEventArgs(ItemsChangedType.Moved, null));
@@ -162,6 +163,7 @@ namespace TordeLor.Controls.WinForms {
                     _listBox.SetSelected(_listBox.Items.IndexOf(item), true);
                 } else if(GetForm().ShowDialog() == DialogResult.OK) {
                     _listBox.Items.Add(new DataItem() { Id = GetForm().Value });
+                    if(ItemsChanged != null) ItemsChanged(this, new ItemsChangedEventArgs(ItemsChangedType.Added, new[] { GetForm().Value }));
                 }
             }
         }

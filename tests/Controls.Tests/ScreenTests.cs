@@ -140,7 +140,7 @@ namespace TordeLor.Tests.Controls
 				Forms.Field<ToolStripButton>(list, "_btnAdd").PerformClick();
 				Assert.Equal(new[] { "c", "b", "d" }, list.Items);
 			}, () => Ui.Accept("EditValueForm", f => ((EditValueForm)f).Value = "d"));
-			Assert.Equal(new[] { ItemsChangedType.Moved, ItemsChangedType.Deleted }, changes.ToArray());
+			Assert.Equal(new[] { ItemsChangedType.Moved, ItemsChangedType.Deleted, ItemsChangedType.Added }, changes.ToArray());
 		}
 
 		[Fact]
