@@ -497,7 +497,7 @@ namespace TordeLor.Controls.WinForms
 				if (string.IsNullOrEmpty(columnName))
 				{
 					foreach (DataGridViewColumn dgc in GetCopyableColumns())
-						text = text + (string)dr[dgc.Name] + '\t';
+						text = text + dr[dgc.Name] + '\t';
 					text = text.TrimEnd('\t');
 				}
 				else
