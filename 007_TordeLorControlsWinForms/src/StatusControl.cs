@@ -197,7 +197,7 @@ namespace TordeLor.Controls.WinForms
 			if (!String.IsNullOrEmpty(target))
 			{
 				var info = new ProcessStartInfo { UseShellExecute = true, FileName = target };
-				var process = new Process { StartInfo = info };
+				using (var process = new Process { StartInfo = info })
 				try { process.Start(); }
 				catch
 				{
