@@ -85,6 +85,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
         {
             var indices = new int[filePathsListView.SelectedIndices.Count];
             filePathsListView.SelectedIndices.CopyTo(indices, 0);
+            if (indices.Length == 0) return;
 
             var iStart = up ? indices[0] : indices[indices.Length - 1];
             for (var i = iStart; i != (up ? indices[indices.Length - 1] + 1 : indices[0] - 1); i = i + (up ? 1 : -1))
