@@ -134,7 +134,7 @@ namespace TordeLor.Controls.WinForms
 			set
 			{
 				m_UsePictureBackground = value;
-				bmBg = null;
+				if (bmBg != null) { bmBg.Dispose(); bmBg = null; }
 			}
 		}
 		protected override CreateParams CreateParams
@@ -185,20 +185,33 @@ namespace TordeLor.Controls.WinForms
 		
 		protected override void OnControlAdded(ControlEventArgs e)
 		{
-			bmBg = null;
+			if (bmBg != null) { bmBg.Dispose(); bmBg = null; }
 			base.OnControlAdded(e);
 		}
 		
 		protected override void OnControlRemoved(ControlEventArgs e)
 		{
-			bmBg = null;
+			if (bmBg != null) { bmBg.Dispose(); bmBg = null; }
 			base.OnControlRemoved(e);
 		}
 		
 		protected override void OnSizeChanged(EventArgs e)
 		{
-			bmBg = null;
+			if (bmBg != null) { bmBg.Dispose(); bmBg = null; }
 			base.OnSizeChanged(e);
+		}
+		
+		protected override void OnLocationChanged(EventArgs e)
+		{
+			if (bmBg != null) { bmBg.Dispose(); bmBg = null; }
+			base.OnLocationChanged(e);
+			this.Invalidate();
+		}
+		
+		protected override void OnFontChanged(EventArgs e)
+		{
+			base.OnFontChanged(e);
+			ResetFonts();
 		}
 		
 		protected override void OnPaint(PaintEventArgs e)
@@ -293,7 +306,7 @@ namespace TordeLor.Controls.WinForms
 				Graphics g = Graphics.FromImage(bmBg);
 
 				// Find parent form
-				if (this.Parent != null) {
+				if (this.Parent != null && this.FindForm() != null) {
 					Form oForm = (Form)this.FindForm();
 
 					// Translate offset to the position of this control.
@@ -377,6 +390,7 @@ namespace TordeLor.Controls.WinForms
 				g.DrawPath(PenBorder, gp);
 				// Draw the inner tab border
 				g.DrawRectangle(PenBorder, this.DisplayRectangle.X - 1, this.DisplayRectangle.Y - 1, this.DisplayRectangle.Width + 1, this.DisplayRectangle.Height + 1);
+				brush.Dispose(); gp.Dispose(); g.Dispose();
 			}
 			pevent.Graphics.DrawImage(bmBg, 0, 0);
 		}
@@ -394,7 +408,14 @@ namespace TordeLor.Controls.WinForms
 		private void ResetFonts()
 		{
 			// Recreate fonts and pens, clears the cached background image
-			bmBg = null;
+			if (bmBg != null) { bmBg.Dispose(); bmBg = null; }
+			if (FontHighlight != null) FontHighlight.Dispose();
+			if (PenBorder != null) PenBorder.Dispose();
+			if (PenCheckSelectedBackground != null) PenCheckSelectedBackground.Dispose();
+			if (PenCheckBackground != null) PenCheckBackground.Dispose();
+			if (PenSeparatorDark != null) PenSeparatorDark.Dispose();
+			if (PenSeparatorLight != null) PenSeparatorLight.Dispose();
+			if (BackBrush != null) BackBrush.Dispose();
 			FontHighlight = new Font(this.Font, FontStyle.Bold);
 			PenBorder = new Pen(SystemColors.ControlDark);
 
@@ -406,7 +427,8 @@ namespace TordeLor.Controls.WinForms
 				ColorRight = SystemColors.ControlLight;
 				VisualStyleRenderer r = new VisualStyleRenderer(VisualStyleElement.Button.PushButton.Normal);
 				Bitmap bm = new Bitmap(ItemSize.Height, ItemSize.Width);
-				r.DrawBackground(Graphics.FromImage(bm), new Rectangle(0, 0, bm.Width, bm.Height));
+				using (Graphics gBm = Graphics.FromImage(bm)) r.DrawBackground(gBm, new Rectangle(0, 0, bm.Width, bm.Height));
+				bm.Dispose();
 			} else {
 				PenCheckSelectedBackground = new Pen(SystemColors.ControlDark);
 				PenCheckBackground = new Pen(SystemColors.Control);
