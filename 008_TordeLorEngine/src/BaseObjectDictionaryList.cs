@@ -49,6 +49,14 @@ namespace TordeLor.Engine
         public virtual int Add(BaseObject key, BaseObject value)
         {
             Item item = new Item(key, value);
+            Item old;
+            if (itemsByKey.TryGetValue(key, out old))
+            {
+                int oldIndex = items.IndexOf(old);
+                itemsByKey[key] = item;
+                items[oldIndex] = item;
+                return oldIndex;
+            }
             itemsByKey[key] = item;
             items.Add(item);
             return items.Count - 1;
@@ -69,6 +77,13 @@ namespace TordeLor.Engine
         public virtual void InsertAt(int index, BaseObject key, BaseObject value)
         {
             Item item = new Item(key, value);
+            Item old;
+            if (itemsByKey.TryGetValue(key, out old))
+            {
+                int oldIndex = items.IndexOf(old);
+                items.RemoveAt(oldIndex);
+                if (oldIndex < index) index--;
+            }
             itemsByKey[key] = item;
             items.Insert(index, item);
         }
