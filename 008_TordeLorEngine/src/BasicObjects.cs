@@ -468,7 +468,7 @@ namespace TordeLor.Engine {
             return GetValue(objProp, VarEnum.VT_ARRAY);
         }
         private static void SetList(BaseObject objParent, BaseObject newValue) {
-            BaseObject obj = BaseObject.Create(typeof(VariantObject), null, null, null);
+            BaseObject obj = BaseObject.Create(ListObject.CreateType(typeof(VariantObject)), null, null, null);
             obj.Native = newValue.CloneNative();
             objParent.Native = obj;
         }
