@@ -30,7 +30,7 @@ namespace TordeLor.Engine
             {
                 // ListDictionary returns null for a missing key, so that case is turned into a
                 // KeyNotFoundException carrying the type's name.
-                Connector connector = (Connector)outputs[type];
+                Connector connector = outputs != null ? (Connector)outputs[type] : null;
                 if (connector == null) throw new KeyNotFoundException(type.ToString());
 
                 return connector;
