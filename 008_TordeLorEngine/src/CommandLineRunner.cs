@@ -55,12 +55,14 @@ namespace TordeLor.Engine
             if (waitForExit)
             {
                 string log = string.Empty;
-                Process process = new Process { StartInfo = psi };
-                process.OutputDataReceived += (sender, e) => log += e.Data;
-                process.Start();
-                process.BeginOutputReadLine();
-                process.StandardError.ReadToEnd();
-                process.WaitForExit();
+                using (Process process = new Process { StartInfo = psi })
+                {
+                    process.OutputDataReceived += (sender, e) => log += e.Data;
+                    process.Start();
+                    process.BeginOutputReadLine();
+                    process.StandardError.ReadToEnd();
+                    process.WaitForExit();
+                }
             }
             else
             {
