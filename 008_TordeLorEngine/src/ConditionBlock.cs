@@ -182,11 +182,12 @@ namespace TordeLor.Engine
 								obj = ((Resolvable)targetValue).Resolve();
 							else
 							{
-								preparedCompareTarget = obj = BaseObject.Create(source.Value.GetType(), null, null, null);
+								obj = BaseObject.Create(source.Value.GetType(), null, null, null);
 								if (targetValue is BlockDataCollection)
 									obj.Restore((BlockDataCollection)targetValue);
 								else
 									obj.Parse((string)targetValue);
+								preparedCompareTarget = obj;
 							}
 
 							if (source.Value.CompareTo(obj, condition))
