@@ -62,12 +62,12 @@ namespace TordeLor.Engine
         }
 
         /// <summary>
-        /// A null source yields Stream.Null, an empty stream. Any other source must hold a Stream
+        /// A null source yields a new, empty MemoryStream. Any other source must hold a Stream
         /// in Native, or the cast throws.
         /// </summary>
         internal static object CreateNative(BaseObject obj)
         {
-            return obj == null ? Stream.Null : ((Stream) obj.Native);
+            return obj == null ? new MemoryStream() : ((Stream) obj.Native);
         }
 
         /// <summary>
