@@ -92,7 +92,7 @@ namespace TordeLor.Engine
 			// For forward loops Count becomes the number of remaining items, so with StartIndex 2
 			// on 5 items the loop ends at 5.
 			if (count > 0 && step >= 0)
-				count -= startIndex;
+				count = Math.Max(0, count - startIndex);
 
 			ConnectorType ct = ConnectorType.Output;
 			if (count > 0) {
@@ -100,7 +100,7 @@ namespace TordeLor.Engine
 					if (currentIndex >= startIndex + count)
 						ct = ConnectorType.End;
 				} else {
-					if (currentIndex <= startIndex - count)
+					if (currentIndex <= startIndex - count || (list != null && currentIndex < 0))
 						ct = ConnectorType.End;
 				}
 			} else if (count == 0)

@@ -82,6 +82,15 @@ namespace TordeLor.Tests.Engine
 			Assert.Equal(ConnectorType.Output, Run(root));
 			// Items 1 and 3: step 2 from index 1.
 			Assert.Equal(60m, sum.Native);
+			// A start past the last item ends the loop at once.
+			iterator.Data[IteratorBlock.DataStartIndex] = Value(typeof(NumericObject), "7");
+			Assert.Equal(ConnectorType.Output, Run(root));
+			Assert.Equal(60m, sum.Native);
+			// Backwards from index 2, the loop stops after the first item.
+			iterator.Data[IteratorBlock.DataStartIndex] = Value(typeof(NumericObject), "2");
+			iterator.Data[IteratorBlock.DataStep] = Value(typeof(NumericObject), "-1");
+			Assert.Equal(ConnectorType.Output, Run(root));
+			Assert.Equal(120m, sum.Native);
 		}
 	
 		[Fact]
@@ -128,6 +137,7 @@ namespace TordeLor.Tests.Engine
 
 			Assert.Equal(ConnectorType.Output, Run(root));
 			Assert.Equal("done", File.ReadAllText(Path.Combine(folder, "out.txt")).Trim());
+
 		}
 
 		[Fact]
