@@ -19,7 +19,7 @@ internal static class NativeMethods
     [DllImport("kernel32.dll", EntryPoint = "GetCurrentProcess")]
     public static extern IntPtr GetCurrentProcess();
 
-    [StructLayout(LayoutKind.Sequential, Pack = 2)]
+    [StructLayout(LayoutKind.Sequential, Pack = 2, CharSet = CharSet.Unicode)]
     public struct ShFileOpStruct32
     {
         public IntPtr hwnd;
@@ -33,7 +33,7 @@ internal static class NativeMethods
         public string lpszProgressTitle;
     }
 
-    [StructLayout(LayoutKind.Sequential, Pack = 8)]
+    [StructLayout(LayoutKind.Sequential, Pack = 8, CharSet = CharSet.Unicode)]
     public struct ShFileOpStruct64
     {
         public IntPtr hwnd;
