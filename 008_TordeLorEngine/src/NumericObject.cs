@@ -104,7 +104,7 @@ namespace TordeLor.Engine
 							nfi.NumberGroupSeparator = numberData.GroupSeparator;
 						if (numberData.DecimalSeparator != null)
 							nfi.NumberDecimalSeparator = numberData.DecimalSeparator;
-						newObj.Native = ((decimal)Native).ToString("F", nfi);
+						newObj.Native = ((decimal)Native).ToString(String.IsNullOrEmpty(numberData.GroupSeparator) ? "F" : "N", nfi);
 					}
 				} else
 					newObj.Native = ((decimal)Native).ToString();
