@@ -376,11 +376,13 @@ namespace TordeLor.Engine
 					// Each step goes through the Properties indexer, which creates the property on
 					// demand and returns null for an unknown key, and that null ends the walk. For
 					// a path a.b, the result is root.Properties["a"].Properties["b"].
+					BaseObject[] owners = new BaseObject[reference.Path.Length];
 					for (int l = 0; l < reference.Path.Length && obj != null; ++l)
 					{
 						obj = obj.Properties[reference.Path[l].ToString()];
 						if (obj != null)
 						{
+							owners[l] = obj;
 							Reference.Parameter[] parameters = reference.Path[l].Parameters;
 							if (parameters != null)
 							{
@@ -448,6 +450,8 @@ namespace TordeLor.Engine
 								}
 							}
 						}
+						if (obj == null)
+							RollbackSteps(reference, owners, l);
 					}
 				}
 				// Only a full success records the reference, with no duplicate check. Value
@@ -461,6 +465,31 @@ namespace TordeLor.Engine
 			}
 
 			return reference.IsRegistered;
+		}
+
+		/// <summary>
+		/// Unregisters the nested references of the first count path steps and removes each
+		/// step's object from their parameter owners.
+		/// </summary>
+		private static void RollbackSteps(Reference reference, BaseObject[] owners, int count)
+		{
+			for (int s = 0; s < count; ++s)
+			{
+				Reference.Parameter[] parameters = reference.Path[s].Parameters;
+				if (parameters == null)
+					continue;
+
+				foreach (Reference.Parameter p in parameters)
+				{
+					if (p.Reference != null && p.Reference.IsRegistered)
+					{
+						if (p.Reference.Value != null && p.Reference.Value.ParameterOwners != null)
+							p.Reference.Value.ParameterOwners.Remove(owners[s]);
+
+						p.Reference.Unregister();
+					}
+				}
+			}
 		}
 
 		/// <summary>
