@@ -595,8 +595,8 @@ namespace TordeLor.Engine
 					// The wrapper is removed so the logged text shows the underlying exception.
 					ex = ex.InnerException;
 				}
-				this.WriteTo(this.LastError.ToString() + System.Environment.NewLine 
-					+ TordeLor.Common.Utilities.GetFullExceptionText(ex, false), new object[0]);
+				this.WriteTo("{0}", new object[1]{this.LastError.ToString() + System.Environment.NewLine 
+					+ TordeLor.Common.Utilities.GetFullExceptionText(ex, false)});
 			}
 
 			if (this.LoggingLevel >= TordeLor.Common.LoggingLevel.Debug)

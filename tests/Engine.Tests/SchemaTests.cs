@@ -138,6 +138,9 @@ namespace TordeLor.Tests.Engine
 			Assert.Equal(ConnectorType.Output, Run(root));
 			Assert.Equal("done", File.ReadAllText(Path.Combine(folder, "out.txt")).Trim());
 
+			// A command that can't start is the run's error, logged with its braces as written.
+			run.Data[CommandLineRunner.DataCommand] = Path.Combine(folder, "{missing}");
+			Assert.Equal(ConnectorType.Error, root.Run(RunGroup.Root, LoggingLevel.Errors));
 		}
 
 		[Fact]
