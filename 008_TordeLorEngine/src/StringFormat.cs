@@ -71,7 +71,7 @@ namespace TordeLor.Engine
 			public static TordeLor.Common.IXmlData Serialize(StringFormat format)
 			{
 				StringFormat.XmlData save = new StringFormat.XmlData();
-				save.Regex = (RegularExpression.XmlData) format.Regex.Serialize();
+				save.Regex = format.Regex == null ? null : (RegularExpression.XmlData) format.Regex.Serialize();
 
 				string tempTemplate = string.Empty;
 				// indexId advances once per marker, so the n-th marker takes the n-th index: with
@@ -91,7 +91,7 @@ namespace TordeLor.Engine
 			public object Deserialize()
 			{
 				StringFormat result = new StringFormat();
-				result.Regex = (RegularExpression) this.Regex.Deserialize();
+				result.Regex = this.Regex == null ? null : (RegularExpression) this.Regex.Deserialize();
 
 				System.Collections.Generic.List<int> references = new System.Collections.Generic.List<int>();
 				string str = System.Text.Encoding.Unicode.GetString(this.Template);
