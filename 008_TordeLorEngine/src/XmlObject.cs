@@ -341,6 +341,9 @@ namespace TordeLor.Engine
                     }
                     else
                     {
+                        if (node.Elements == null)
+                            node.Elements = new List<Node>();
+
                         node.Elements.Insert((int)index, newNode);
                     }
                     break;
