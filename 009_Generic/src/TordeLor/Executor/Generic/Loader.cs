@@ -107,6 +107,7 @@ namespace TordeLor.Executor.Generic
                 else
                 {
                     _event.Reset();
+                    _thread = new Thread(new ThreadStart(Run));
                 }
                 _thread.Start();
             }
