@@ -13,7 +13,7 @@ using static TordeLor.Tests.Addin.Addin;
 namespace TordeLor.Tests.Addin
 {
 	/// <summary>
-	/// The add-in's start (issue 11) through the host example on the MAPI stand-in's fixture.
+	/// The add-in's start through the host example on the MAPI stand-in's fixture.
 	/// </summary>
 	public class StartTests
 	{

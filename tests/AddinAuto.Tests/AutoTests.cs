@@ -12,7 +12,7 @@ using static TordeLor.Tests.Addin.Auto;
 namespace TordeLor.Tests.Addin
 {
 	/// <summary>
-	/// The add-in's quick texts and automatic runs (issue 13) through the host example on the MAPI
+	/// The add-in's quick texts and automatic runs through the host example on the MAPI
 	/// stand-in's fixture.
 	/// </summary>
 	public class AutoTests

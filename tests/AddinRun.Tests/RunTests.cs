@@ -14,7 +14,7 @@ using Host = TordeLor.Tests.Addin.Addin;
 namespace TordeLor.Tests.AddinRun
 {
 	/// <summary>
-	/// The add-in runs a schema (issue 12): ExecuteContext with what the host selected, the schema
+	/// The add-in runs a schema: ExecuteContext with what the host selected, the schema
 	/// picked, its fields or its input set in the rule form, the run shown by the execution dialog.
 	/// </summary>
 	[Collection("MAPI")]
@@ -254,7 +254,7 @@ namespace TordeLor.Tests.AddinRun
 		}
 
 		/// <summary>
-		/// The host example hands over the messages with their folder (issue 19): the rule form
+		/// The host example hands over the messages with their folder: the rule form
 		/// needs no input, and the run changes just those messages.
 		/// </summary>
 		[Fact]
@@ -279,7 +279,7 @@ namespace TordeLor.Tests.AddinRun
 				Lines(info));
 		}
 
-		/// <summary>A date-range field without a value opens unset (issue 19).</summary>
+		/// <summary>A date-range field without a value opens unset.</summary>
 		[Fact]
 		public void ADateRangeFieldWithoutAValueOpensUnset()
 		{

@@ -99,7 +99,7 @@ namespace TordeLor.Tests.Irj
 			Assert.False(errors);
 		}
 
-		/// <summary>The single address-book field gets the book picked in its picker (issue 19).</summary>
+		/// <summary>The single address-book field gets the book picked in its picker.</summary>
 		[Fact]
 		public void TheAddressBookFieldGetsTheBookPicked()
 		{
