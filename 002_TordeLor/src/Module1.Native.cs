@@ -1,7 +1,6 @@
 /*
  * The module's native helpers that the Outlook classes call: reading and writing one MAPI
- * property of an IMAPIProp (goa binary, gob string, god string through a stream, gqe long,
- * gqh string, gqu date), the shared object counter, the path hash and the account order. Each
+ * property of an IMAPIProp (binary, string, string through a stream, long, date), the shared object counter, the path hash and the account order. Each
  * goes through MAPI (HrGetOneProp, HrSetOneProp, IMAPIProp::OpenProperty) and returns MAPI's
  * HRESULT. Module1.cs, the C++/CLI runtime start-up, stays out of the build.
  */
@@ -26,7 +25,7 @@ internal partial class Module1
 	/// <summary>
 	/// Reads a binary property; on failure pVal keeps its value.
 	/// </summary>
-	internal static unsafe int goa(IMAPIProp* prop, uint tag, ref byte[] pVal)
+	internal static unsafe int GetBinaryProp(IMAPIProp* prop, uint tag, ref byte[] pVal)
 	{
 		if (prop == null)
 		{
@@ -50,7 +49,7 @@ internal partial class Module1
 	/// <summary>
 	/// Reads a string property, Unicode or 8-bit as the tag's type says.
 	/// </summary>
-	internal static unsafe int gob(IMAPIProp* prop, uint tag, ref string pVal)
+	internal static unsafe int GetStringProp(IMAPIProp* prop, uint tag, ref string pVal)
 	{
 		if (prop == null)
 		{
@@ -70,7 +69,7 @@ internal partial class Module1
 	/// Reads a string property through a stream (IMAPIProp::OpenProperty), the way a value too
 	/// large for HrGetOneProp is read.
 	/// </summary>
-	internal static unsafe int god(IMAPIProp* prop, uint tag, ref string pVal)
+	internal static unsafe int ReadStringStream(IMAPIProp* prop, uint tag, ref string pVal)
 	{
 		byte[] data = null;
 		int hr = ReadStream(prop, tag, ref data);
@@ -189,7 +188,7 @@ internal partial class Module1
 	/// <summary>
 	/// Writes a long (or, for a PT_BOOLEAN tag, boolean) property.
 	/// </summary>
-	internal static unsafe int gqe(IMAPIProp* prop, uint tag, int value)
+	internal static unsafe int SetLongProp(IMAPIProp* prop, uint tag, int value)
 	{
 		if (prop == null)
 		{
@@ -211,7 +210,7 @@ internal partial class Module1
 	/// <summary>
 	/// Writes a Unicode string property.
 	/// </summary>
-	internal static unsafe int gqh(IMAPIProp* prop, uint tag, string value)
+	internal static unsafe int SetStringProp(IMAPIProp* prop, uint tag, string value)
 	{
 		if (prop == null)
 		{
@@ -229,7 +228,7 @@ internal partial class Module1
 	/// <summary>
 	/// Writes a PT_SYSTIME property from a local OLE Automation date.
 	/// </summary>
-	internal static unsafe int gqu(IMAPIProp* prop, uint tag, double value)
+	internal static unsafe int SetDateProp(IMAPIProp* prop, uint tag, double value)
 	{
 		if (prop == null)
 		{

@@ -29,22 +29,22 @@ namespace TordeLor.Component.Outlook.Native
 
         protected static int MAPI_GetStringPropW(IMAPIProp* prop, uint tag, ref string value)
         {
-            return Module1.gob(prop, (tag & 0xFFFF0000u) | 0x001Fu, ref value);
+            return Module1.GetStringProp(prop, (tag & 0xFFFF0000u) | 0x001Fu, ref value);
         }
 
         protected static int MAPI_GetStringProp8(IMAPIProp* prop, uint tag, ref string value)
         {
-            return Module1.gob(prop, (tag & 0xFFFF0000u) | 0x001Eu, ref value);
+            return Module1.GetStringProp(prop, (tag & 0xFFFF0000u) | 0x001Eu, ref value);
         }
 
         protected static int MAPI_SetStringPropW(IMAPIProp* prop, uint tag, string value)
         {
-            return Module1.gqh(prop, tag, value);
+            return Module1.SetStringProp(prop, tag, value);
         }
 
         protected static int MAPI_SetLongProp(IMAPIProp* prop, uint tag, int value)
         {
-            return Module1.gqe(prop, tag, value);
+            return Module1.SetLongProp(prop, tag, value);
         }
 
         /// <summary>
@@ -53,23 +53,23 @@ namespace TordeLor.Component.Outlook.Native
         protected static int MAPI_GetLongStringPropW(IMAPIProp* prop, uint tag, ref string value)
         {
             tag = (tag & 0xFFFF0000u) | 0x001Fu;
-            int hr = Module1.gob(prop, tag, ref value);
+            int hr = Module1.GetStringProp(prop, tag, ref value);
             if (hr == Module1.MAPI_E_NOT_ENOUGH_MEMORY)
             {
-                hr = Module1.god(prop, tag, ref value);
+                hr = Module1.ReadStringStream(prop, tag, ref value);
             }
             return hr;
         }
 
         protected static int MAPI_SetLongStringPropW(IMAPIProp* prop, uint tag, string value)
         {
-            return Module1.gqh(prop, tag, value);
+            return Module1.SetStringProp(prop, tag, value);
         }
 
         protected static int MAPI_GetLongBinaryProp(IMAPIProp* prop, uint tag, ref DataStream value)
         {
             byte[] data = null;
-            int hr = Module1.goa(prop, tag, ref data);
+            int hr = Module1.GetBinaryProp(prop, tag, ref data);
             if (hr == Module1.MAPI_E_NOT_ENOUGH_MEMORY)
             {
                 hr = Module1.ReadStream(prop, tag, ref data);
@@ -90,7 +90,7 @@ namespace TordeLor.Component.Outlook.Native
 
         protected static int MAPI_GetBinaryProp(IMAPIProp* prop, uint tag, ref byte[] value)
         {
-            return Module1.goa(prop, tag, ref value);
+            return Module1.GetBinaryProp(prop, tag, ref value);
         }
 
         protected static int MAPI_SetBinaryProp(IMAPIProp* prop, uint tag, byte[] value)

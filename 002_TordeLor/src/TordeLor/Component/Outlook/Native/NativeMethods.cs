@@ -24,17 +24,17 @@ namespace TordeLor.Component.Outlook.Native
 		/// </summary>
 		internal static unsafe int GetStringProperty(IMAPIProp* prop, uint tag, ref string value)
 		{
-			int hr = Module1.gob(prop, tag, ref value);
+			int hr = Module1.GetStringProp(prop, tag, ref value);
 			if (hr == Module1.MAPI_E_NOT_ENOUGH_MEMORY)
 			{
-				hr = Module1.god(prop, tag, ref value);
+				hr = Module1.ReadStringStream(prop, tag, ref value);
 			}
 			return hr;
 		}
 
 		internal static unsafe int SetStringProperty(IMAPIProp* prop, uint tag, ref string value)
 		{
-			return Module1.gqh(prop, tag, value);
+			return Module1.SetStringProp(prop, tag, value);
 		}
 	}
 }

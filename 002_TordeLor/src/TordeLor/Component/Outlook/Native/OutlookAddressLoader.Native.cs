@@ -58,7 +58,7 @@ namespace TordeLor.Component.Outlook.Native
                     }
                     try
                     {
-                        Module1.goa((IMAPIProp*)container, PR_ENTRYID, ref _GlobalEntryID);
+                        Module1.GetBinaryProp((IMAPIProp*)container, PR_ENTRYID, ref _GlobalEntryID);
                         _GlobalList = ReadEntries(container);
                     }
                     finally
@@ -205,12 +205,12 @@ namespace TordeLor.Component.Outlook.Native
                 try
                 {
                     string messageClass = null, name = null;
-                    Module1.gob((IMAPIProp*)message, PR_MESSAGE_CLASS, ref messageClass);
+                    Module1.GetStringProp((IMAPIProp*)message, PR_MESSAGE_CLASS, ref messageClass);
                     if (string.Compare(messageClass, "IPM.DistList", StringComparison.OrdinalIgnoreCase) == 0)
                     {
-                        Module1.gob((IMAPIProp*)message, PR_SUBJECT, ref name);
+                        Module1.GetStringProp((IMAPIProp*)message, PR_SUBJECT, ref name);
                         byte[] parentEntry = null;
-                        Module1.goa((IMAPIProp*)message, PR_PARENT_ENTRYID, ref parentEntry);
+                        Module1.GetBinaryProp((IMAPIProp*)message, PR_PARENT_ENTRYID, ref parentEntry);
                         OutlookPersonalDistlist group = new OutlookPersonalDistlist(_Logon, _FolderLoader.CreateFolderInfo(parentEntry));
                         group.Properties.Init(OutlookAddress.EntryIdTagId, entryId);
                         group.Properties.Init(OutlookAddress.DisplayNameTagId, name ?? string.Empty);
@@ -395,7 +395,7 @@ namespace TordeLor.Component.Outlook.Native
             {
                 Module1.GetLongProp(native, tag, ref mask);
                 mask = visible ? mask | (1 << id) : mask & ~(1 << id);
-                hr = Module1.gqe(native, tag, mask);
+                hr = Module1.SetLongProp(native, tag, mask);
             }
             if (hr < 0)
             {

@@ -53,7 +53,7 @@ namespace TordeLor.Component.Outlook.Native
                 if (_Method == OutlookAttachmentMethod.None)
                 {
                     _Method = OutlookAttachmentMethod.ByValue;
-                    Module1.gqe((IMAPIProp*)attach, 0x37050003u, (int)_Method);
+                    Module1.SetLongProp((IMAPIProp*)attach, 0x37050003u, (int)_Method);
                 }
             }
             if (hr < 0)
@@ -130,7 +130,7 @@ namespace TordeLor.Component.Outlook.Native
                 return null;
             }
             string messageClass = null;
-            Module1.gob((IMAPIProp*)message, OutlookItem.PR_MESSAGE_CLASS, ref messageClass);
+            Module1.GetStringProp((IMAPIProp*)message, OutlookItem.PR_MESSAGE_CLASS, ref messageClass);
             OutlookItem item = OutlookItemLoader.CreateOutlookItem(_Logon, OutlookItemLoader.ItemTypeOfClass(messageClass), null);
             item._NativeObject.Attach(message);
             message->Release();
@@ -152,7 +152,7 @@ namespace TordeLor.Component.Outlook.Native
                 {
                     string messageClass = null;
                     IMAPIProp* native = CreateNative();
-                    _IsGroup = native != null && Module1.gob(native, PR_MESSAGE_CLASS, ref messageClass) >= 0
+                    _IsGroup = native != null && Module1.GetStringProp(native, PR_MESSAGE_CLASS, ref messageClass) >= 0
                         && string.Compare(messageClass, "IPM.DistList", StringComparison.OrdinalIgnoreCase) == 0;
                 }
                 return _IsGroup;

@@ -247,7 +247,7 @@ namespace TordeLor.Component.Outlook.Native
 				IMsgStore* store = null;
 				OpenStorage(storage, &store);
 				byte[] topEntry = null;
-				int hr = Module1.goa((IMAPIProp*)store, PR_IPM_SUBTREE_ENTRYID, ref topEntry);
+				int hr = Module1.GetBinaryProp((IMAPIProp*)store, PR_IPM_SUBTREE_ENTRYID, ref topEntry);
 				if (hr < 0)
 				{
 					DebugWriter.COMException(string.Format("{0}: failed: top folder of [{1}]", DebugWriter.GetPrefix(36), storage.Name), hr);
@@ -262,7 +262,7 @@ namespace TordeLor.Component.Outlook.Native
 				for (int i = 0; i < StoreSpecialTags.Length; i++)
 				{
 					byte[] entry = null;
-					if (Module1.goa((IMAPIProp*)store, StoreSpecialTags[i], ref entry) >= 0)
+					if (Module1.GetBinaryProp((IMAPIProp*)store, StoreSpecialTags[i], ref entry) >= 0)
 					{
 						CreateFolderInfo(entry, StoreSpecialTypes[i], (OutlookStorageInfo)storage);
 					}
@@ -274,7 +274,7 @@ namespace TordeLor.Component.Outlook.Native
 					for (int i = 0; i < RootSpecialTags.Length; i++)
 					{
 						byte[] entry = null;
-						if (Module1.goa((IMAPIProp*)root, RootSpecialTags[i], ref entry) >= 0)
+						if (Module1.GetBinaryProp((IMAPIProp*)root, RootSpecialTags[i], ref entry) >= 0)
 						{
 							CreateFolderInfo(entry, RootSpecialTypes[i], (OutlookStorageInfo)storage);
 						}
@@ -751,7 +751,7 @@ namespace TordeLor.Component.Outlook.Native
 				}
 				SetNativeFolderType(created, type == OutlookItemType.Unknown ? parent.ItemType : type);
 				byte[] entryId = null;
-				Module1.goa((IMAPIProp*)created, PR_ENTRYID, ref entryId);
+				Module1.GetBinaryProp((IMAPIProp*)created, PR_ENTRYID, ref entryId);
 				created->Release();
 				OutlookFolderInfo result = CreateFolderInfo(entryId, OutlookFolderType.Unknown, _storages.GetItemById(parent.Store));
 				OutlookFolderInfo owner = (OutlookFolderInfo)parent;
@@ -1107,7 +1107,7 @@ namespace TordeLor.Component.Outlook.Native
 				hr = native->CreateMessage(MAPI_ASSOCIATED, message);
 				if (hr >= 0)
 				{
-					Module1.gqh((IMAPIProp*)*message, PR_MESSAGE_CLASS, messageClass);
+					Module1.SetStringProp((IMAPIProp*)*message, PR_MESSAGE_CLASS, messageClass);
 				}
 			}
 			else
@@ -1131,7 +1131,7 @@ namespace TordeLor.Component.Outlook.Native
 			if (OpenAssociatedMessage(GetSpecialFolder(storage, OutlookFolderType.Calendar), CategoryListClass, false, &message))
 			{
 				byte[] data = null;
-				int hr = Module1.goa((IMAPIProp*)message, PR_ROAMING_XMLSTREAM, ref data);
+				int hr = Module1.GetBinaryProp((IMAPIProp*)message, PR_ROAMING_XMLSTREAM, ref data);
 				message->Release();
 				if (hr < 0)
 				{
@@ -1194,9 +1194,9 @@ namespace TordeLor.Component.Outlook.Native
 			if (OpenAssociatedMessage(GetSpecialFolder(storage, OutlookFolderType.Inbox), AutocompleteClass, false, &message))
 			{
 				byte[] data = null;
-				int hr = Module1.goa((IMAPIProp*)message, PR_ROAMING_BINARYSTREAM, ref data);
+				int hr = Module1.GetBinaryProp((IMAPIProp*)message, PR_ROAMING_BINARYSTREAM, ref data);
 				byte[] entryId = null;
-				Module1.goa((IMAPIProp*)message, PR_ENTRYID, ref entryId);
+				Module1.GetBinaryProp((IMAPIProp*)message, PR_ENTRYID, ref entryId);
 				message->Release();
 				if (hr >= 0)
 				{

@@ -974,10 +974,10 @@ namespace TordeLor.Component.Outlook.Native
 		{
 			int result;
 			byte[] parentEntry = null;
-			// The parent entry id comes from Module1.goa with the shown constant. A failure is
+			// The parent entry id comes from Module1.GetBinaryProp with the shown constant. A failure is
 			// only logged, and the folder info is then built from whatever parentEntry holds
 			// before the folder is opened into *ppFolder.
-			result = Module1.goa((IMAPIProp*)pMessage, 235471106u, ref parentEntry);
+			result = Module1.GetBinaryProp((IMAPIProp*)pMessage, 235471106u, ref parentEntry);
 			if (result < 0 && DebugWriter.Level == LoggingLevel.Debug)
 			{
 				DebugWriter.Write("{0}: failed: get parent entry id with code: [0x{1:X8}]", DebugWriter.GetPrefix(48), result);
@@ -1055,9 +1055,9 @@ namespace TordeLor.Component.Outlook.Native
 			string currentClass = null;
 			if (OutlookFolderInfo.GetFolderClass(type, ref currentClass))
 			{
-				// The class is written through Module1.gqh only when the item type has a folder
+				// The class is written through Module1.SetStringProp only when the item type has a folder
 				// class mapping.
-				Module1.gqh((IMAPIProp*)pFolder, 907214879u, currentClass);
+				Module1.SetStringProp((IMAPIProp*)pFolder, 907214879u, currentClass);
 			}
 		}
 
@@ -1099,12 +1099,12 @@ namespace TordeLor.Component.Outlook.Native
 		{
 			int result;
 			string name = null;
-			result = Module1.gob((IMAPIProp*)mapiFolder, 805371935u, ref name);
-			// For the shown error result, the name is read again through Module1.god; if both
+			result = Module1.GetStringProp((IMAPIProp*)mapiFolder, 805371935u, ref name);
+			// For the shown error result, the name is read again through Module1.ReadStringStream; if both
 			// calls fail, name stays null and only a log line records it.
 			if (result == -2147024882)
 			{
-				result = Module1.god((IMAPIProp*)mapiFolder, 805371935u, ref name);
+				result = Module1.ReadStringStream((IMAPIProp*)mapiFolder, 805371935u, ref name);
 			}
 			if (result < 0 && DebugWriter.Level == LoggingLevel.Debug)
 			{

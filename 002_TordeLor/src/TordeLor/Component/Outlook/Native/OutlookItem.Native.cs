@@ -101,7 +101,7 @@ namespace TordeLor.Component.Outlook.Native
                     string messageClass = null;
                     if (OutlookFolderInfo.GetItemClass(ItemType, ref messageClass))
                     {
-                        Module1.gqh((IMAPIProp*)message, PR_MESSAGE_CLASS, messageClass);
+                        Module1.SetStringProp((IMAPIProp*)message, PR_MESSAGE_CLASS, messageClass);
                     }
                     _ParentFolder = folder.Id;
                     _IsDirty = true;
@@ -194,7 +194,7 @@ namespace TordeLor.Component.Outlook.Native
             {
                 CreateNative();
                 _Importance = value;
-                int hr = Module1.gqe(CreateNative(), PR_IMPORTANCE, (int)value);
+                int hr = Module1.SetLongProp(CreateNative(), PR_IMPORTANCE, (int)value);
                 if (hr < 0)
                 {
                     DebugWriter.COMException(string.Format("{0}: failed: set importance", DebugWriter.GetPrefix(22)), hr);
@@ -216,7 +216,7 @@ namespace TordeLor.Component.Outlook.Native
                     uint tag = ProcessedRulesTag(false);
                     if (tag != 0)
                     {
-                        Module1.goa(CreateNative(), tag, ref data);
+                        Module1.GetBinaryProp(CreateNative(), tag, ref data);
                     }
                     _ProcessedRules = MAPIUtils.BytesToGuids(data);
                 }
@@ -541,7 +541,7 @@ namespace TordeLor.Component.Outlook.Native
             if (EntryId == null)
             {
                 byte[] entryId = null;
-                Module1.goa(native, PR_ENTRYID, ref entryId);
+                Module1.GetBinaryProp(native, PR_ENTRYID, ref entryId);
                 EntryId = entryId;
             }
             _IsAttachmentsDirty = false;

@@ -295,9 +295,9 @@ namespace TordeLor.Component.Outlook.Native
                     {
                         CreateNative();
                     }
-                    // Module1.goa fills _SearchKey through the ref argument; a negative result
+                    // Module1.GetBinaryProp fills _SearchKey through the ref argument; a negative result
                     // counts as failure.
-                    int num = Module1.goa((IMAPIProp*)_NativeObject.interface_ptr, 0x300b0102, ref _SearchKey);
+                    int num = Module1.GetBinaryProp((IMAPIProp*)_NativeObject.interface_ptr, 0x300b0102, ref _SearchKey);
                     if (num < 0)
                     {
                         if (DebugWriter.Level == LoggingLevel.Trace)
@@ -319,7 +319,7 @@ namespace TordeLor.Component.Outlook.Native
             {
                 CreateNative();
                 _Date = value;
-                Module1.gqu((IMAPIProp*)_NativeObject.interface_ptr, 0x390040, value);
+                Module1.SetDateProp((IMAPIProp*)_NativeObject.interface_ptr, 0x390040, value);
                 IsDirty = true;
             }
         }
@@ -333,7 +333,7 @@ namespace TordeLor.Component.Outlook.Native
             set
             {
                 CreateNative();
-                int num = Module1.gqe((IMAPIProp*)_NativeObject.interface_ptr, 0x0e070003, (int)value);
+                int num = Module1.SetLongProp((IMAPIProp*)_NativeObject.interface_ptr, 0x0e070003, (int)value);
                 if (num < 0)
                 {
                     DebugWriter.COMException("{0}: failed: set message flags[{1}] with code: [0x{2:X8}]", num, new object[] { DebugWriter.GetPrefix(0x19), (int)value, num });

@@ -176,9 +176,9 @@ namespace TordeLor.Component.Outlook.Native
 			try
 			{
 				string messageClass = null;
-				Module1.gob((IMAPIProp*)message, PR_MESSAGE_CLASS, ref messageClass);
+				Module1.GetStringProp((IMAPIProp*)message, PR_MESSAGE_CLASS, ref messageClass);
 				byte[] parentEntry = null;
-				Module1.goa((IMAPIProp*)message, PR_PARENT_ENTRYID, ref parentEntry);
+				Module1.GetBinaryProp((IMAPIProp*)message, PR_PARENT_ENTRYID, ref parentEntry);
 				IOutlookFolderInfo folder = FolderLoader.CreateFolderInfo(parentEntry);
 				OutlookItemInfo info = new OutlookItemInfo(type == OutlookItemType.Unknown || type == OutlookItemType.Item ? ItemTypeOfClass(messageClass) : type);
 				info.EntryId = entryId;

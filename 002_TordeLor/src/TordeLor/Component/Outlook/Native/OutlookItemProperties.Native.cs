@@ -70,7 +70,7 @@ namespace TordeLor.Component.Outlook.Native
                     break;
                 case 0x001F:
                     string text = null;
-                    hr = Module1.gob(native, tag, ref text);
+                    hr = Module1.GetStringProp(native, tag, ref text);
                     value = text;
                     break;
                 case 0x0040:
@@ -80,7 +80,7 @@ namespace TordeLor.Component.Outlook.Native
                     break;
                 case 0x0102:
                     byte[] data = null;
-                    hr = Module1.goa(native, tag, ref data);
+                    hr = Module1.GetBinaryProp(native, tag, ref data);
                     if (data != null)
                     {
                         DataStream stream = new DataStream();
@@ -136,19 +136,19 @@ namespace TordeLor.Component.Outlook.Native
             switch (pid & 0xFFFF)
             {
                 case 0x0003:
-                    hr = Module1.gqe(native, pid, (int)(decimal)valid.Native);
+                    hr = Module1.SetLongProp(native, pid, (int)(decimal)valid.Native);
                     break;
                 case 0x000B:
-                    hr = Module1.gqe(native, pid, (bool)valid.Native ? 1 : 0);
+                    hr = Module1.SetLongProp(native, pid, (bool)valid.Native ? 1 : 0);
                     break;
                 case 0x0040:
-                    hr = Module1.gqu(native, pid, (double)valid.Native);
+                    hr = Module1.SetDateProp(native, pid, (double)valid.Native);
                     break;
                 case 0x0102:
                     hr = Module1.SetBinaryProp(native, pid, ((DataStream)valid.Native).ToArray());
                     break;
                 default:
-                    hr = Module1.gqh(native, pid, (string)valid.Native);
+                    hr = Module1.SetStringProp(native, pid, (string)valid.Native);
                     break;
             }
             if (hr < 0)

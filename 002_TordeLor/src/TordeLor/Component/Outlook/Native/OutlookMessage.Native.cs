@@ -90,11 +90,11 @@ namespace TordeLor.Component.Outlook.Native
                 }
                 byte[] html = null;
                 string text = null;
-                if (native != null && Module1.goa(native, PR_HTML, ref html) >= 0)
+                if (native != null && Module1.GetBinaryProp(native, PR_HTML, ref html) >= 0)
                 {
                     return OutlookBodyType.Html;
                 }
-                if (native != null && Module1.gob(native, PR_BODY, ref text) >= 0)
+                if (native != null && Module1.GetStringProp(native, PR_BODY, ref text) >= 0)
                 {
                     return OutlookBodyType.Text;
                 }
@@ -224,7 +224,7 @@ namespace TordeLor.Component.Outlook.Native
             List<IOutlookAddress> result = new List<IOutlookAddress>();
             byte[] list = null;
             OutlookAddressLoader loader = _Logon == null ? null : _Logon.AddressLoader as OutlookAddressLoader;
-            if (native == null || loader == null || Module1.goa(native, PR_REPLY_RECIPIENT_ENTRIES, ref list) < 0 || list.Length < 8)
+            if (native == null || loader == null || Module1.GetBinaryProp(native, PR_REPLY_RECIPIENT_ENTRIES, ref list) < 0 || list.Length < 8)
             {
                 return result;
             }
@@ -270,7 +270,7 @@ namespace TordeLor.Component.Outlook.Native
             byte[] data = list.ToArray();
             BitConverter.GetBytes(data.Length - 8).CopyTo(data, 4);
             int hr = Module1.SetBinaryProp(native, PR_REPLY_RECIPIENT_ENTRIES, data);
-            return hr < 0 ? hr : Module1.gqh(native, PR_REPLY_RECIPIENT_NAMES, string.Join(";", names));
+            return hr < 0 ? hr : Module1.SetStringProp(native, PR_REPLY_RECIPIENT_NAMES, string.Join(";", names));
         }
 
         /// <summary>

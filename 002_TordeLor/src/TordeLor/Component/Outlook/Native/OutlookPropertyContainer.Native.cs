@@ -71,13 +71,13 @@ namespace TordeLor.Component.Outlook.Native
 					switch (property.Tag & 0xFFFF)
 					{
 						case MAPITypeId.PT_LONG:
-							hr = Module1.gqe(native, property.Tag, property.CurrentLong);
+							hr = Module1.SetLongProp(native, property.Tag, property.CurrentLong);
 							break;
 						case MAPITypeId.PT_BINARY:
 							hr = property.CurrentBinary == null ? Module1.DeleteProp(native, property.Tag) : Module1.SetBinaryProp(native, property.Tag, property.CurrentBinary);
 							break;
 						default:
-							hr = property.CurrentString == null ? Module1.DeleteProp(native, property.Tag) : Module1.gqh(native, property.Tag, property.CurrentString);
+							hr = property.CurrentString == null ? Module1.DeleteProp(native, property.Tag) : Module1.SetStringProp(native, property.Tag, property.CurrentString);
 							break;
 					}
 					property.LastError = hr;
@@ -109,7 +109,7 @@ namespace TordeLor.Component.Outlook.Native
 					break;
 				case MAPITypeId.PT_BINARY:
 					byte[] data = null;
-					hr = Module1.goa(mapi, Tag, ref data);
+					hr = Module1.GetBinaryProp(mapi, Tag, ref data);
 					if (hr >= 0)
 					{
 						Init(data);
@@ -117,10 +117,10 @@ namespace TordeLor.Component.Outlook.Native
 					break;
 				default:
 					string text = null;
-					hr = Module1.gob(mapi, Tag, ref text);
+					hr = Module1.GetStringProp(mapi, Tag, ref text);
 					if (hr == Module1.MAPI_E_NOT_ENOUGH_MEMORY)
 					{
-						hr = Module1.god(mapi, Tag, ref text);
+						hr = Module1.ReadStringStream(mapi, Tag, ref text);
 					}
 					if (hr >= 0)
 					{

@@ -118,7 +118,7 @@ namespace TordeLor.Component.Outlook.Native
             {
                 this.CreateNative();
                 _Received = value;
-                Module1.gqu((IMAPIProp*)_NativeObject.interface_ptr, 0x0E060040u /* PR_MESSAGE_DELIVERY_TIME */, value);
+                Module1.SetDateProp((IMAPIProp*)_NativeObject.interface_ptr, 0x0E060040u /* PR_MESSAGE_DELIVERY_TIME */, value);
                 IsDirty = true;
             }
         }
