@@ -19,33 +19,9 @@ namespace TordeLor.Controls.WinForms
 		}
 
 		/// <summary>
-		/// Runs the action on the thread that owns the control and waits for it.
-		/// </summary>
-		public static void af(Control control, MethodInvoker action)
-		{
-			InvokeSafe(control, action);
-		}
-
-		/// <summary>
-		/// Runs the action on the thread that owns the control and waits for it.
-		/// </summary>
-		public static void ag(Control control, MethodInvoker action)
-		{
-			InvokeSafe(control, action);
-		}
-
-		/// <summary>
-		/// Puts the text on the clipboard.
-		/// </summary>
-		public static void af(string text)
-		{
-			SetText(text);
-		}
-
-		/// <summary>
 		/// Puts the data object on the clipboard.
 		/// </summary>
-		public static void af(object data)
+		public static void SetData(object data)
 		{
 			if (data != null)
 				Clipboard.SetDataObject(data, true, 10, 100);

@@ -64,7 +64,7 @@ namespace TordeLor.Controls.WinForms
 
 		public void WriteInfo(String text, String separator)
 		{
-			ClipboardHelper.af(this, delegate 
+			ClipboardHelper.InvokeSafe(this, delegate 
 			{
 				if(!tcOutput.TabPages.Contains(tpWritten))
 				{
@@ -139,19 +139,19 @@ namespace TordeLor.Controls.WinForms
 			if(statusBar.Tag is ProgressControl)
 			{
 				progressControl = statusBar;
-				ClipboardHelper.ag(this, ReleasePrimaryProgress);
+				ClipboardHelper.InvokeSafe(this, ReleasePrimaryProgress);
 			}
 			else
 			{
 				progressControl = new SingleProgressControl() { Dock = DockStyle.Top };
-				ClipboardHelper.af(this, delegate
+				ClipboardHelper.InvokeSafe(this, delegate
 				{
 					tlpCenter.Controls.Add(progressControl);
 					tlpCenter.RowStyles.Add(new RowStyle(SizeType.AutoSize));
 				});
 			}
 
-			ClipboardHelper.af(this, delegate { progressControl.SetInfo(info); });
+			ClipboardHelper.InvokeSafe(this, delegate { progressControl.SetInfo(info); });
 			return progressControl;
 		}
 
@@ -208,7 +208,7 @@ namespace TordeLor.Controls.WinForms
 
 		private void OnToolStripMenuItemCopyWrittenClick(object sender, EventArgs e)
 		{
-			ClipboardHelper.af(tbOutput.Text);
+			ClipboardHelper.SetText(tbOutput.Text);
 		}
 
 		private void OnToolStripMenuItemWrapTableCheckedChanged(object sender, EventArgs e)
@@ -218,7 +218,7 @@ namespace TordeLor.Controls.WinForms
 
 		private void OnToolStripMenuItemCopyWrittenTableClick(object sender, EventArgs e)
 		{
-			ClipboardHelper.af(tbTable.Text);
+			ClipboardHelper.SetText(tbTable.Text);
 		}
 
 		private void OnTableSaveToolStripButtonClick(object sender, EventArgs e)
@@ -238,7 +238,7 @@ namespace TordeLor.Controls.WinForms
 
 		private void OnToolStripMenuItemCopyTableClick(object sender, EventArgs e)
 		{
-			ClipboardHelper.af(GenerateSvDataString("\t"));
+			ClipboardHelper.SetText(GenerateSvDataString("\t"));
 		}
 
 		private void OnTableSaveCsvToolStripButtonClick(object sender, EventArgs e)
@@ -279,7 +279,7 @@ namespace TordeLor.Controls.WinForms
 
 		private void copyToolStripMenuItemClick(object sender, EventArgs e)
 		{
-			ClipboardHelper.af(dgvOutput.GetClipboardContent());
+			ClipboardHelper.SetData(dgvOutput.GetClipboardContent());
 		}
 
 		private void OnTableKeyDown(object sender, KeyEventArgs e)
