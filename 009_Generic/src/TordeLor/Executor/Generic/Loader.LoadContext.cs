@@ -10,7 +10,7 @@ namespace TordeLor.Executor.Generic
             /// <summary>
             /// Takes a component's XML type once, however many components name it.
             /// </summary>
-            public bool ch(Type type)
+            public bool IsNewType(Type type)
             {
                 return !FoundTypes.Contains(type);
             }

@@ -145,7 +145,7 @@ namespace TordeLor.Executor.Generic
                 }))
             {
                 context.FoundTypes.AddRange(Array.FindAll(info.XmlTypes,
-                    new Predicate<Type>(context.ch)));
+                    new Predicate<Type>(context.IsNewType)));
             }
             Data.XmlTypes = (context.FoundTypes.Count > 0 ? context.FoundTypes.ToArray() : null);
 
