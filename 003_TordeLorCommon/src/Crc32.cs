@@ -37,7 +37,7 @@ namespace TordeLor.Common
 
         public Crc16()
         {
-            seed = 0x0000;
+            seed = DefaultSeed;
             Initialize();
         }
 
@@ -58,7 +58,7 @@ namespace TordeLor.Common
         public static ushort Compute(System.IO.Stream stream)
         {
             byte[] buffer = new byte[1024];
-            ushort hash = 0;
+            ushort hash = DefaultSeed;
             int count;
 
             do
@@ -203,7 +203,7 @@ namespace TordeLor.Common
         public static ulong Compute(System.IO.Stream stream)
         {
             byte[] buffer = new byte[1024];
-            ulong hash = 0;
+            ulong hash = DefaultSeed;
             int count;
 
             do

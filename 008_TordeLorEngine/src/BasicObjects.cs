@@ -249,7 +249,7 @@ namespace TordeLor.Engine {
                 for (int i = 0, j = 0; i < resolvable.Format.Length; i++) {
                     // Format must hold no more placeholders than there are References, because j
                     // advances by one for each placeholder.
-                    if (resolvable.Format[i] == '\uFFFC') {
+                    if (resolvable.Format[i] == Resolvable.ReferenceMarker) {
                         if (copy < i) value += resolvable.Format.Substring(copy, i - copy);
                         copy = i+1;
 
@@ -337,7 +337,7 @@ namespace TordeLor.Engine {
                 int copy = 0;
                 string value = String.Empty;
                 for (int i = 0, j = 0; i < format.Template.Length; i++) {
-                    if (format.Template[i] == '\uFFFC') {
+                    if (format.Template[i] == Resolvable.ReferenceMarker) {
                         if (copy < i) value += format.Template.Substring(copy, i - copy);
                         copy = i+1;
                         value += match.Groups[format.Indexes[j++]+1];

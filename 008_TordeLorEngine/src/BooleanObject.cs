@@ -82,7 +82,7 @@ namespace TordeLor.Engine
 		{
 			if (!string.IsNullOrEmpty(resolvable.Format))
 			{
-				if (resolvable.Format[0] == '\uFFFC')
+				if (resolvable.Format[0] == Resolvable.ReferenceMarker)
 				{
 					Reference binding = resolvable.References[0];
 					if (binding.IsRegistered)

@@ -427,19 +427,19 @@ namespace TordeLor.Engine
         {
             if (type == typeof(StringObject))
             {
-                StringObject alpp = new StringObject();
+                StringObject text = new StringObject();
 
                 if (data != null)
                 {
                     XmlFormat format = (XmlFormat)data;
-                    alpp.Native = ((Node)Native).ToXml(format.XmlDeclaration, format.Indentation);
+                    text.Native = ((Node)Native).ToXml(format.XmlDeclaration, format.Indentation);
                 }
                 else 
                 {
-                    alpp.Native = ((Node)Native).ToXml(false, false);
+                    text.Native = ((Node)Native).ToXml(false, false);
                 }
 
-                return alpp;
+                return text;
             }
 
             return null;

@@ -269,7 +269,7 @@ namespace TordeLor.Engine
 
             // The Data property's stored value is reset after every list edit, because the archive
             // content has changed.
-            zipObj.Properties["Data"].Native = null;
+            zipObj.Properties[PropertyData].Native = null;
 
             if (!string.IsNullOrEmpty(zip.Name))
                 zip.Save();
