@@ -10,7 +10,7 @@ namespace TordeLor.Engine
 
         public FinishBlock(ConnectorType type, BlockGroup group) : base(group)
         {
-            ((System.Collections.Generic.Dictionary<string, object>)Data)[d.ay(-4474688)] = type;
+            Data[d.ay(-4474688)] = type;
             output = new Connector(this, type);
         }
 
@@ -31,7 +31,7 @@ namespace TordeLor.Engine
             {
                 FinishBlock block = new FinishBlock();
                 this.Deserialize(block, parent);
-                block.output = new Connector(block, (ConnectorType)((System.Collections.Generic.Dictionary<string, object>)block.Data)[d.ay(-4474688)]);
+                block.output = new Connector(block, (ConnectorType)block.Data[d.ay(-4474688)]);
                 return block;
             }
         }

@@ -66,7 +66,7 @@ namespace TordeLor.Engine
 			// Only the finish blocks the group can reach are outcomes of the block.
 			foreach (FinishBlock finish in group.Blocks.FinishBlocks)
 				if (Utilities.Contains<Connector>(finish.Connectors, c => c.External != null))
-					Connectors.Add(new Connector(this, (ConnectorType)((System.Collections.Generic.Dictionary<string, object>)finish.Data)[d.ay(-4474688)]));
+					Connectors.Add(new Connector(this, (ConnectorType)finish.Data[d.ay(-4474688)]));
 		}
 
 		public override bool IsInvalid

@@ -272,10 +272,8 @@ namespace TordeLor.Engine
 		/// </summary>
 		public void Initialize(bool clearNatives, bool processExternals = false)
 		{
-			Item item = null;
-			foreach (Item item2 in this)
+			foreach (Item item in this)
 			{
-				item = item2;
 				if ((item.Object.Flags & ObjectFlags.External) != 0 && !processExternals)
 					continue;
 

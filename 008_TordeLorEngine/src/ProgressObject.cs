@@ -95,7 +95,7 @@ namespace TordeLor.Engine
 		/// </summary>
 		public override void Restore(BlockDataCollection data)
 		{
-			foreach (KeyValuePair<string, object> def in (Dictionary<string, object>)data)
+			foreach (KeyValuePair<string, object> def in data)
 				Properties[def.Key].Native = ((Resolvable)def.Value).Resolve().Native;
 		}
 
