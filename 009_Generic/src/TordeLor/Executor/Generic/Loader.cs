@@ -15,45 +15,12 @@ namespace TordeLor.Executor.Generic
         private static BackgroundWorker _worker;
         private static Thread _thread;
         private static ManualResetEvent _event;
-        private static Action<Data.Area> _loaded;
 
 
-        public static event Action<Data.Area> Loaded
-        {
-            add
-            {
-                for (; ; )
-                {
-                    Action<Data.Area> original = _loaded;
-                    Action<Data.Area> combined = (Action<Data.Area>)Delegate.Combine(
-                        original, value);
-                    Action<Data.Area> result = Interlocked.CompareExchange(
-                        ref _loaded, combined, original);
-                    if ((object)result == original)
-                    {
-                        break;
-                    }
-                }
-            }
-            remove
-            {
-                for (; ; )
-                {
-                    Action<Data.Area> original = _loaded;
-                    Action<Data.Area> combined = (Action<Data.Area>)Delegate.Remove(
-                        original, value);
-                    Action<Data.Area> result = Interlocked.CompareExchange(
-                        ref _loaded, combined, original);
-                    if ((object)result == original)
-                    {
-                        break;
-                    }
-                }
-            }
-        }
+        public static event Action<Data.Area> Loaded;
 
 
-        private static bool CancelAsyncOrStopThread()
+        private static bool IsStopRequested()
         {
             if (_thread != null)
             {
@@ -124,7 +91,7 @@ namespace TordeLor.Executor.Generic
             // Area.Options:
             Data.Load(Data.Area.Options);
             OnLoaded(Data.Area.Options);
-            if (CancelAsyncOrStopThread())
+            if (IsStopRequested())
             {
                 return false;
             }
@@ -154,7 +121,7 @@ namespace TordeLor.Executor.Generic
             {
                 Data.Load(Data.Area.Favorites);
                 OnLoaded(Data.Area.Favorites);
-                if (CancelAsyncOrStopThread())
+                if (IsStopRequested())
                 {
                     return false;
                 }
@@ -163,7 +130,7 @@ namespace TordeLor.Executor.Generic
                 secondAndLast = (advancedFirst.Value ? Data.Area.Basic : Data.Area.Advanced);
                 Data.Load(firstAndLast);
                 OnLoaded(firstAndLast);
-                if (CancelAsyncOrStopThread())
+                if (IsStopRequested())
                 {
                     return false;
                 }
@@ -184,9 +151,9 @@ namespace TordeLor.Executor.Generic
         {
             if (_thread != null)
             {
-                if (_loaded != null)
+                if (Loaded != null)
                 {
-                    _loaded(area);
+                    Loaded(area);
                 }
             }
             else if (_worker != null)
@@ -206,17 +173,17 @@ namespace TordeLor.Executor.Generic
 
         private static void ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            if (_loaded != null)
+            if (Loaded != null)
             {
-                _loaded((Data.Area)e.UserState);
+                Loaded((Data.Area)e.UserState);
             }
         }
 
         private static void RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (_loaded != null)
+            if (Loaded != null)
             {
-                _loaded(Data.Area.None);
+                Loaded(Data.Area.None);
             }
         }
 
