@@ -365,7 +365,7 @@ namespace TordeLor.Component.Outlook.Native {
                 IMAPIProp* pNativeProp = this.GetNativeProp();
                     // The result is seeded with DateTime.MinValue before the read.
                     result = DateTime.MinValue;
-                    MAPIUtils.HrGetOneProp(pNativeProp, 0x30080040u, ref result);
+                    MAPIUtils.HrGetOneProp(pNativeProp, OutlookItem.PR_LAST_MODIFICATION_TIME, ref result);
                 }
 
                 return result;

@@ -53,7 +53,7 @@ namespace TordeLor.Component.Outlook.Native
                 if (_Method == OutlookAttachmentMethod.None)
                 {
                     _Method = OutlookAttachmentMethod.ByValue;
-                    Module1.SetLongProp((IMAPIProp*)attach, 0x37050003u, (int)_Method);
+                    Module1.SetLongProp((IMAPIProp*)attach, OutlookItem.PR_ATTACH_METHOD, (int)_Method);
                 }
             }
             if (hr < 0)

@@ -52,11 +52,11 @@ namespace TordeLor.Component.Outlook.Native
             {
                 if (_Method == OutlookAttachmentMethod.None)
                 {
-                    _Method = GetValidLongProp<OutlookAttachmentMethod>(0x37050003u);
+                    _Method = GetValidLongProp<OutlookAttachmentMethod>(OutlookItem.PR_ATTACH_METHOD);
                 }
                 return _Method;
             }
-            set { SetValidLongProp<OutlookAttachmentMethod>(0x37050003u, ref _Method, value); }
+            set { SetValidLongProp<OutlookAttachmentMethod>(OutlookItem.PR_ATTACH_METHOD, ref _Method, value); }
         }
 
         public virtual DataStream Content
@@ -250,7 +250,7 @@ namespace TordeLor.Component.Outlook.Native
        {
            if (CreateNative() != null)
            {
-               SetValidLongProp<OutlookAttachmentMethod>(0x37050003u, ref _Method, _Method);
+               SetValidLongProp<OutlookAttachmentMethod>(OutlookItem.PR_ATTACH_METHOD, ref _Method, _Method);
                SetValidStringProp(0x3001001fu, ref _DisplayName, _DisplayName);
                if (_Method != OutlookAttachmentMethod.EmbededMessage)
                {

@@ -208,9 +208,9 @@ namespace TordeLor.Component.Outlook.Native
 
         public virtual unsafe bool IsSent
         {
-            // Sent means bit 3 (value 8) of the flags is clear.
+            // Sent means the Unsent flag is clear.
             [return: MarshalAs(UnmanagedType.U1)]
-            get { return ((((int)Flags) >> 3 & 1) == 0); }
+            get { return (Flags & OutlookMessageFlags.Unsent) == 0; }
             [param: MarshalAs(UnmanagedType.U1)]
             set
             {
@@ -232,9 +232,8 @@ namespace TordeLor.Component.Outlook.Native
             get
             {
                 CreateNative();
-                // True when a submit was requested on this object or bit 2 (value 4) of the native
-                // flags is set.
-                return ((IsRequireSubmit || ((((int)Flags) >> 2 & 1) != 0)));
+                // True when a submit was requested on this object or the native flags have Submit.
+                return IsRequireSubmit || (Flags & OutlookMessageFlags.Submit) != 0;
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set
@@ -319,7 +318,7 @@ namespace TordeLor.Component.Outlook.Native
             {
                 CreateNative();
                 _Date = value;
-                Module1.SetDateProp((IMAPIProp*)_NativeObject.interface_ptr, 0x390040, value);
+                Module1.SetDateProp((IMAPIProp*)_NativeObject.interface_ptr, PR_CLIENT_SUBMIT_TIME, value);
                 IsDirty = true;
             }
         }
@@ -333,7 +332,7 @@ namespace TordeLor.Component.Outlook.Native
             set
             {
                 CreateNative();
-                int num = Module1.SetLongProp((IMAPIProp*)_NativeObject.interface_ptr, 0x0e070003, (int)value);
+                int num = Module1.SetLongProp((IMAPIProp*)_NativeObject.interface_ptr, PR_MESSAGE_FLAGS, (int)value);
                 if (num < 0)
                 {
                     DebugWriter.COMException("{0}: failed: set message flags[{1}] with code: [0x{2:X8}]", num, new object[] { DebugWriter.GetPrefix(0x19), (int)value, num });

@@ -46,7 +46,7 @@ namespace TordeLor.Component.Outlook.Native
         {
             get
             {
-                return GetValidLongStringProp(0x1000001Fu /* PR_BODY_W */, ref _BodyText);
+                return GetValidLongStringProp(PR_BODY, ref _BodyText);
             }
         }
 
@@ -57,7 +57,7 @@ namespace TordeLor.Component.Outlook.Native
                 if (_BodyHtml == null)
                 {
                     DataStream stream = null;
-                    GetValidLongBinaryProp(0x10130102u /* PR_HTML */, ref stream);
+                    GetValidLongBinaryProp(PR_HTML, ref stream);
                     if (stream != null)
                     {
                         _BodyHtml = this.GetCurrentEncoding().GetString(stream.ToArray());
@@ -118,7 +118,7 @@ namespace TordeLor.Component.Outlook.Native
             {
                 this.CreateNative();
                 _Received = value;
-                Module1.SetDateProp((IMAPIProp*)_NativeObject.interface_ptr, 0x0E060040u /* PR_MESSAGE_DELIVERY_TIME */, value);
+                Module1.SetDateProp((IMAPIProp*)_NativeObject.interface_ptr, PR_MESSAGE_DELIVERY_TIME, value);
                 IsDirty = true;
             }
         }
