@@ -974,10 +974,10 @@ namespace TordeLor.Component.Outlook.Native
 		{
 			int result;
 			byte[] parentEntry = null;
-			// The parent entry id comes from Module1.GetBinaryProp with the shown constant. A failure is
+			// The parent entry id comes from Module1.GetBinaryProp. A failure is
 			// only logged, and the folder info is then built from whatever parentEntry holds
 			// before the folder is opened into *ppFolder.
-			result = Module1.GetBinaryProp((IMAPIProp*)pMessage, 235471106u, ref parentEntry);
+			result = Module1.GetBinaryProp((IMAPIProp*)pMessage, PR_PARENT_ENTRYID, ref parentEntry);
 			if (result < 0 && DebugWriter.Level == LoggingLevel.Debug)
 			{
 				DebugWriter.Write("{0}: failed: get parent entry id with code: [0x{1:X8}]", DebugWriter.GetPrefix(48), result);
@@ -1057,7 +1057,7 @@ namespace TordeLor.Component.Outlook.Native
 			{
 				// The class is written through Module1.SetStringProp only when the item type has a folder
 				// class mapping.
-				Module1.SetStringProp((IMAPIProp*)pFolder, 907214879u, currentClass);
+				Module1.SetStringProp((IMAPIProp*)pFolder, PR_CONTAINER_CLASS, currentClass);
 			}
 		}
 
@@ -1099,12 +1099,12 @@ namespace TordeLor.Component.Outlook.Native
 		{
 			int result;
 			string name = null;
-			result = Module1.GetStringProp((IMAPIProp*)mapiFolder, 805371935u, ref name);
-			// For the shown error result, the name is read again through Module1.ReadStringStream; if both
+			result = Module1.GetStringProp((IMAPIProp*)mapiFolder, PR_DISPLAY_NAME, ref name);
+			// When memory runs short, the name is read again through Module1.ReadStringStream; if both
 			// calls fail, name stays null and only a log line records it.
-			if (result == -2147024882)
+			if (result == Module1.MAPI_E_NOT_ENOUGH_MEMORY)
 			{
-				result = Module1.ReadStringStream((IMAPIProp*)mapiFolder, 805371935u, ref name);
+				result = Module1.ReadStringStream((IMAPIProp*)mapiFolder, PR_DISPLAY_NAME, ref name);
 			}
 			if (result < 0 && DebugWriter.Level == LoggingLevel.Debug)
 			{
@@ -1142,18 +1142,16 @@ namespace TordeLor.Component.Outlook.Native
 		{
 			if (parent != null)
 			{
-				string pathName = folder.Name;
-				string displayName = folder.PathName;
+				string displayName = folder.Name;
+				string pathName = folder.PathName;
 				
 				var folderType = folder.FolderType;
 				var itemType = folder.ItemType;
 				
 				((IOutlookStorageObject)folder).AppendPath(parent.FullPath);
 
-				OutlookItemType outlookItemType = itemType;
-				OutlookFolderType outlookFolderType = folderType;
-				((IOutlookStorageObject)folder).AppendPath(displayName, pathName,
-					outlookFolderType, outlookItemType, 0);
+				((IOutlookStorageObject)folder).AppendPath(pathName, displayName,
+					folderType, itemType, 0);
 				
 				_folders.UpdatePathHash(((OutlookFolderInfo)folder), folder.PathHash);
 				_folders.UpdatePathHash(((OutlookFolderInfo)folder), folder.DisplayPathHash);
