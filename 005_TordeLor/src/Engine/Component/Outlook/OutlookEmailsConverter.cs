@@ -336,7 +336,7 @@ namespace TordeLor.Engine.Component.Outlook
 					}
 					continue;
 				
-				case '\u2261':
+				case TordeLor.Common.Globals.SpecialSeparator:
 					bEscaped = true;
 					continue;
 

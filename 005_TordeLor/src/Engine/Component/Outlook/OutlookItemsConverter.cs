@@ -152,23 +152,23 @@ namespace TordeLor.Engine.Component.Outlook
 							switch (outlookCheckItem.FolderType)
 							{
 							case OutlookFolderType.PublicFolders:
-							case (OutlookFolderType)1:
+							case OutlookFolderType.Inbox:
 							case OutlookFolderType.Notes:
 							case OutlookFolderType.Journal:
 							case OutlookFolderType.Tasks:
-							case (OutlookFolderType)5:
+							case OutlookFolderType.Outbox:
 							case OutlookFolderType.Contacts:
 							case OutlookFolderType.Calendar:
 							case OutlookFolderType.All:
-							case (OutlookFolderType)10:
-							case (OutlookFolderType)11:
-							case (OutlookFolderType)13:
-							case (OutlookFolderType)16:
-							case (OutlookFolderType)17:
-							case (OutlookFolderType)18:
-							case (OutlookFolderType)19:
-							case (OutlookFolderType)20:
-							case (OutlookFolderType)21:
+							case OutlookFolderType.Sent:
+							case OutlookFolderType.Deleted:
+							case OutlookFolderType.Drafts:
+							case OutlookFolderType.RSS:
+							case OutlookFolderType.Conflict:
+							case OutlookFolderType.SyncIssues:
+							case OutlookFolderType.LocalFailures:
+							case OutlookFolderType.ServerFailures:
+							case OutlookFolderType.Junk:
 								{
 									IOutlookFolderInfo folderFromCheck = logon.FolderLoader.GetFolderFromCheck(outlookCheckItem);
 									if (folderFromCheck != null && folderFromCheck.IsSystemFolder)
@@ -257,7 +257,7 @@ namespace TordeLor.Engine.Component.Outlook
 		private static IOutlookCheckItem CreateCheckItem(IOutlookLogon logon, string[] stringItems, bool flag, IOutlookStorageInfo currentStorage)
 		{
 			string text = string.Empty;
-			OutlookFolderType outlookFolderType = (OutlookFolderType)(-3);
+			OutlookFolderType outlookFolderType = OutlookFolderType.Unknown;
 			OutlookCheckItem outlookCheckItem = new OutlookCheckItem();
 			outlookCheckItem.CheckState = OutlookCheckState.SimpleCheck;
 			OutlookCheckItem outlookCheckItem2 = outlookCheckItem;
@@ -416,7 +416,7 @@ namespace TordeLor.Engine.Component.Outlook
 			case OutlookFolderType.Tasks:
 				return OutlookItemType.Post;
 			case OutlookFolderType.Calendar:
-			case (OutlookFolderType)14:
+			case OutlookFolderType.Distlist:
 				return OutlookItemType.Appointment;
 			default:
 				return OutlookItemType.Message;
@@ -489,7 +489,7 @@ namespace TordeLor.Engine.Component.Outlook
 						}
 						break;
 					default:
-						if (str[num] == '\u2261')
+						if (str[num] == Globals.SpecialSeparator)
 						{
 							flag = true;
 						}
