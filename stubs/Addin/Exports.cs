@@ -1,6 +1,6 @@
 /*
  * Stand-in for Outlook's native add-in (the host), TordeLor.Component.Outlook.Addin.dll. Its
- * export #8 hands the root session manager (IRJSessionManager) that 005's StaticLoaders reaches;
+ * export #8 hands the root session manager (IRJSessionManager) that TordeLor.Engine.Component.Outlook's StaticLoaders reaches;
  * off Windows StaticLoaders loads this assembly and calls the export by name, and the address is
  * a GCHandle of the manager (each call a new one, which the caller frees). The IRJ* objects the
  * manager serves work on the MAPI stand-in's in-memory store (stubs/Mapi) through the session a

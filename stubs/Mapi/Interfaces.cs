@@ -1,9 +1,9 @@
 /*
- * MAPI stand-in (host): the MAPI interfaces the Outlook layer (002) calls, as opaque structs.
+ * MAPI stand-in (host): the MAPI interfaces the Outlook layer (TordeLor.Component.Outlook.Native) calls, as opaque structs.
  * A pointer to one of them (IMAPISession*, IMAPIFolder*, ...) points at an 8-byte unmanaged cell
  * holding a GCHandle of a Cell, whose Target is the stand-in object (Session, MsgStore, Folder,
  * Message, Table...). Casting between interface pointers keeps the cell, as COM's single
- * inheritance does. Only the methods 002 calls exist; each does the work on the in-memory store.
+ * inheritance does. Only the methods TordeLor.Component.Outlook.Native calls exist; each does the work on the in-memory store.
  */
 using System;
 using System.Collections.Generic;

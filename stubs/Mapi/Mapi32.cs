@@ -1,6 +1,6 @@
 /*
  * MAPI stand-in (host): the MAPI data structures and the mapi32 functions that the Outlook layer
- * (002) calls. It replaces Outlook's messaging subsystem, which cannot be had here. Interface
+ * (TordeLor.Component.Outlook.Native) calls. It replaces Outlook's messaging subsystem, which cannot be had here. Interface
  * pointers (IMAPISession*, IMsgStore*, ...) point at small unmanaged cells that hold a GCHandle of
  * the managed object behind them (see Cell). Buffers follow MAPI's rules: MAPIAllocateBuffer,
  * MAPIAllocateMore chained to it, and one MAPIFreeBuffer for the whole chain. The data lives in the

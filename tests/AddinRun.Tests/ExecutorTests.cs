@@ -14,7 +14,7 @@ using static TordeLor.Tests.AddinRun.Addin;
 namespace TordeLor.Tests.AddinRun
 {
 	/// <summary>
-	/// The executor program's properties window (001 ComponentForm) with the Outlook component's
+	/// The executor program's properties window (TordeLor.Executor ComponentForm) with the Outlook component's
 	/// pages: the profile, the profile and folders, the profile and addresses.
 	/// </summary>
 	[Collection("MAPI")]

@@ -16,7 +16,7 @@ namespace TordeLor.Tests.Outlook
 	/// <summary>
 	/// Builds Outlook schemas with the engine's classes, saves them as schema files, and runs them
 	/// as the executor program's command line does: components loaded from the test's folder and
-	/// initialized, the rules given to the executor core (009), or the program itself run. The MAPI
+	/// initialized, the rules given to the executor core (TordeLor.Executor.Generic), or the program itself run. The MAPI
 	/// stand-in reads its fixture (stubs/Mapi).
 	/// </summary>
 	internal static class Outlook
