@@ -4,7 +4,7 @@
  * snapshots to ProcessItem, which matches the folder against incoming, outgoing or per-folder
  * groups and runs the matching groups on the item, or runs a scheduled group that the trigger
  * runner queued. PendingTrigger carries a group with its scheduler and works out when a trigger
- * first runs, how often it polls and whether it is due. Start3 blocks until the session is ready,
+ * first runs, how often it polls and whether it is due. Start blocks until the session is ready,
  * and Dispose blocks until the thread has finished.
  */
 using System;
@@ -426,7 +426,7 @@ internal class OutlookSessionBase : IDisposable
 }
 
 /// <summary>
-/// Other threads use Enqueue, Start3 and Dispose, while the session objects from the base class are
+/// Other threads use Enqueue, Start and Dispose, while the session objects from the base class are
 /// created and used on the worker thread inside RunLoop.
 /// </summary>
 internal sealed class ActionProcessor : OutlookSessionBase
@@ -451,7 +451,7 @@ internal sealed class ActionProcessor : OutlookSessionBase
         StartedEvent = new System.Threading.AutoResetEvent(false);
         StoppedEvent = new System.Threading.AutoResetEvent(false);
         // The queue is created with a size of 1024, and the worker thread is set to STA with the
-        // requested UI culture; both must be done before Start3 starts the thread.
+        // requested UI culture; both must be done before Start starts the thread.
         MessageQueue = new TordeLor.Common.SizedQueue<MessageActionState>(1024);
         this.workerThread = new System.Threading.Thread(RunLoop);
 
@@ -554,13 +554,13 @@ internal sealed class ActionProcessor : OutlookSessionBase
     /// is set, then starts the trigger runner; call it only once, since a thread can be started
     /// only once.
     /// </summary>
-    public void Start3()
+    public void Start()
     {
         this.GetWorkerThread().Start();
 
         StartedEvent.WaitOne();
 
-        this.triggerRunner.Start2();
+        this.triggerRunner.Start();
     }
 
     /// <summary>

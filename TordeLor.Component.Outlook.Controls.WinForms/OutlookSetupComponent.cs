@@ -17,14 +17,14 @@ using TordeLor.Component.Outlook.Properties;
 [ComVisible(true)]
 internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup, IDisposable
 {
-	private static string settingsFile;
+	private static string settingsRoot;
 
 	public readonly QuickTextRepository QuickTexts = new QuickTextRepository();
 	public readonly ExecutionSettings Settings = new ExecutionSettings();
 
-	private ActionProcessor undoRedo;
-	private OutlookSession window;
-	private ExecutionDialog backForm;
+	private ActionProcessor actionProcessor;
+	private OutlookSession outlookSession;
+	private ExecutionDialog executionDialog;
 
 	private bool isDisposed;
 
@@ -63,26 +63,26 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 		cultureInfo = value;
 	}
 
-	private static string documentPath;
+	private static string profileName;
 
 	public static string GetProfileName()
 	{
-		return documentPath;
+		return profileName;
 	}
 
 	private static void SetProfileName(string value)
 	{
-		documentPath = value;
+		profileName = value;
 	}
 
 	public static string GetSettingsFile()
 	{
-		return settingsFile + ResourceStrings.GetString(-2085467940) + GetProfileName();
+		return settingsRoot + ResourceStrings.GetString(-2085467940) + GetProfileName();
 	}
 
 	public static string GetSettingsRoot()
 	{
-		return settingsFile;
+		return settingsRoot;
 	}
 
 	private OutlookGroupStore groupStore;
@@ -127,15 +127,15 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 	public ActionProcessor GetActionProcessor()
 	{
-		return undoRedo;
+		return actionProcessor;
 	}
 
 	public void Initialize(
 		OutlookVersion version, 
 		string profile, 
-		object folder, 
-		object item, 
-		object kwargs, 
+		object nativeCallback, 
+		object session, 
+		object addressBook, 
 		int lcid
 		)
 	{
@@ -148,7 +148,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 			Thread.CurrentThread.CurrentUICulture = GetUiCulture();
 			Utilities.SetUICulture();
 
-			if ((item == null) && (kwargs == null))
+			if ((session == null) && (addressBook == null))
 			{
 				DebugWriter.WriteDebug("Arguments are null");
 				throw new ArgumentException();
@@ -168,7 +168,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 			Logon = OutlookUtils.CreateLogon();
 
 			DebugWriter.WriteDebug("Logon strating");
-			Logon.Initialize(profile, folder, item, kwargs, false, version);
+			Logon.Initialize(profile, nativeCallback, session, addressBook, false, version);
 
 			SetGroupStore(new OutlookGroupStore(Logon));
 			OutlookExecutor.Logon = Logon;
@@ -181,16 +181,12 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 			DebugWriter.WriteDebug("VersionStamp updating");
 
 			DebugWriter.WriteDebug("UI initializing");
-			OutlookSetupComponent instance = this;
-			OutlookSession window = new OutlookSession(this);
-			{
-				instance.window = window;
-			}
-			instance.window.Create();
+			this.outlookSession = new OutlookSession(this);
+			this.outlookSession.Create();
 
 			DebugWriter.WriteDebug("Action processor starting");
-			this.undoRedo = new ActionProcessor(this, lcid);
-			this.undoRedo.Start3();
+			this.actionProcessor = new ActionProcessor(this, lcid);
+			this.actionProcessor.Start();
 
 			new AboutDialog();
 			string loadingText = TordeLor.Engine.Component.Outlook.Properties.Resources.StrLoading;
@@ -207,31 +203,31 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 	{
 		DebugWriter.WriteDebug("Comp destroying");
 
-		if (this.backForm != null)
+		if (this.executionDialog != null)
 		{
 			DebugWriter.WriteDebug("backForm destroying");
-			this.backForm.WaitForWorker();
-			this.backForm = null;
+			this.executionDialog.WaitForWorker();
+			this.executionDialog = null;
 			DebugWriter.WriteDebug("backForm destroyed");
 		}
 
 		// The automatic runs still queued are done, and written to the log, before it closes.
-		if (this.undoRedo != null)
+		if (this.actionProcessor != null)
 		{
 			DebugWriter.WriteDebug("undoRedo destroying");
-			this.undoRedo.Dispose();
-			this.undoRedo = null;
+			this.actionProcessor.Dispose();
+			this.actionProcessor = null;
 			DebugWriter.WriteDebug("undoRedo destroyed");
 		}
 
 		DebugWriter.WriteDebug("Finalize tracer");
 		Tracer.Close(false);
 
-		if (this.window != null)
+		if (this.outlookSession != null)
 		{
 			DebugWriter.WriteDebug("window destroying");
-			this.window.Dispose();
-			this.window = null;
+			this.outlookSession.Dispose();
+			this.outlookSession = null;
 			DebugWriter.WriteDebug("window destroyed");
 		}
 
@@ -258,35 +254,35 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 	}
 
 	public void AutoRunGroups(
-		byte[] storageIDs, 
-		byte[] folderIDs, 
-		byte[] itemIDs, 
-		object moniker,
+		byte[] folderId, 
+		byte[] messageId, 
+		byte[] groupIds, 
+		object nativeMessage,
 		OutlookMessageAction action
 		)
 	{
 		if ((action == OutlookMessageAction.RunCustomAction) && 
-			(this.window != null))
+			(this.outlookSession != null))
 		{
 			try
 			{
-				List<IOutlookGroup> groups = getGroupList(itemIDs, GetGroupStore().GetPendingGroups());
+				List<IOutlookGroup> groups = getGroupList(groupIds, GetGroupStore().GetPendingGroups());
 
 				if (groups != null)
 					foreach (IOutlookGroup group in groups)
-						this.window.RunGroup(group, storageIDs, folderIDs, moniker);
+						this.outlookSession.RunGroup(group, folderId, messageId, nativeMessage);
 			}
 			catch (Exception ex)
 			{
 				DebugWriter.Write(ex.Message);
 			}
 		}
-		else if (this.undoRedo != null)
+		else if (this.actionProcessor != null)
 		{
 			StateSnapshot message = new StateSnapshot(
-				storageIDs, folderIDs, itemIDs, null, action);
+				folderId, messageId, groupIds, null, action);
 
-			this.undoRedo.Enqueue(message);
+			this.actionProcessor.Enqueue(message);
 		}
 	}
 
@@ -305,8 +301,8 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 					GetFolderLoader().ReloadFolders(id, parentIDs, eventType);
 
-					if (undoRedo != null)
-						this.undoRedo.Enqueue(new MessageActionState(OutlookMessageAction.ReloadFolders, null));
+					if (actionProcessor != null)
+						this.actionProcessor.Enqueue(new MessageActionState(OutlookMessageAction.ReloadFolders, null));
 				}
 				break;
 		}
@@ -314,17 +310,17 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 	public Guid EditQuickText(OutlookManualFlags manualFlags, IntPtr windowHandle)
 	{
-		QuickTextForm fastSetupForm = new QuickTextForm(this.QuickTexts);
+		QuickTextForm quickTextForm = new QuickTextForm(this.QuickTexts);
 
-		if (fastSetupForm.ShowDialog(new OwnerWindow(windowHandle)) == DialogResult.OK)
-			return ((IOutlookPersist)fastSetupForm.GetCurrentItem()).Id;
+		if (quickTextForm.ShowDialog(new OwnerWindow(windowHandle)) == DialogResult.OK)
+			return ((IOutlookPersist)quickTextForm.GetCurrentItem()).Id;
 
 		return Guid.Empty;
 	}
 
 	public bool EditMenu(OutlookManualFlags manualFlags, IntPtr windowHandle)
 	{
-		if (!ShowBackForm())
+		if (!ActivateExecutionDialog())
 		{
 			Thread.CurrentThread.CurrentUICulture = GetUiCulture();
 
@@ -355,7 +351,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 		OutlookExecutionContext outlookContext = (OutlookExecutionContext)context;
 		outlookContext.IsBack = false;
 
-		if (!ShowBackForm())
+		if (!ActivateExecutionDialog())
 		{
 			bool permit = true;
 
@@ -374,13 +370,13 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 			if (permit && (outlookContext.Rule != null))
 				if (IsCompatibleRule(outlookContext.Rule))
 				{
-					this.backForm = new ExecutionDialog(this, outlookContext);
-					this.backForm.FormClosed += BackForm_Closed;
+					this.executionDialog = new ExecutionDialog(this, outlookContext);
+					this.executionDialog.FormClosed += BackForm_Closed;
 
-					if (this.backForm.ShowFor(manualFlags, windowHandle))
+					if (this.executionDialog.ShowFor(manualFlags, windowHandle))
 						return true;
 
-					this.backForm = null;
+					this.executionDialog = null;
 				}
 		}
 
@@ -395,7 +391,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 	public void EditOptions(IntPtr windowHandle)
 	{
-		if (!ShowBackForm())
+		if (!ActivateExecutionDialog())
 		{
 			OptionsForm optionsForm = new OptionsForm(this);
 			optionsForm.ShowDialog(new OwnerWindow(windowHandle));
@@ -404,7 +400,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 	public void ShowAboutDialog(IntPtr windowHandle)
 	{
-		if (!ShowBackForm())
+		if (!ActivateExecutionDialog())
 		{
 			AboutDialog form = new AboutDialog();
 			form.ShowDialog(new OwnerWindow(windowHandle));
@@ -474,7 +470,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 	public void LoadSettings(string path)
 	{
-		OutlookSetupComponent.settingsFile = path;
+		OutlookSetupComponent.settingsRoot = path;
 		DebugWriter.WriteDebug("Load settings started");
 
 		GetGroupStore().RefreshGroups(GetSettingsFile());
@@ -729,17 +725,17 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 	private void CheckLogonGroups()
 	{
-		if (this.undoRedo != null)
-			this.undoRedo.Enqueue(new MessageActionState(
+		if (this.actionProcessor != null)
+			this.actionProcessor.Enqueue(new MessageActionState(
 				OutlookMessageAction.ReloadGroups, GetGroupStore().GetGroups()));
 	}
 
 	private void BackForm_Closed(object sender, FormClosedEventArgs e)
 	{
-		if (this.backForm != null)
+		if (this.executionDialog != null)
 		{
-			OutlookExecutionContext context = this.backForm.GetExecutionContext();
-			this.backForm = null;
+			OutlookExecutionContext context = this.executionDialog.GetExecutionContext();
+			this.executionDialog = null;
 
 			if (context.IsBack)
 			{
@@ -755,12 +751,12 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 		}
 	}
 
-	private bool ShowBackForm()
+	private bool ActivateExecutionDialog()
 	{
-		if (this.backForm != null)
+		if (this.executionDialog != null)
 		{
-			this.backForm.WindowState = FormWindowState.Normal;
-			this.backForm.BringToFront();
+			this.executionDialog.WindowState = FormWindowState.Normal;
+			this.executionDialog.BringToFront();
 
 			return true;
 		}

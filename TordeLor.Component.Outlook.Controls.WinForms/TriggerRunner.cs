@@ -101,7 +101,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 			Stopped.Set();
 		}
 
-		public void Start2()
+		public void Start()
 		{
 			GetWorkerThread().Start();
 			Started.WaitOne();
