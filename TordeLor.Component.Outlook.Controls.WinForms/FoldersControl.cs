@@ -110,14 +110,14 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 		public override void UpdateValue()
 		{
 			itemsValue = OutlookItemsConverter.CreateItemsFromString(GetLogon(), (string)this.Native, true);
-			this.Update();
+			this.UpdateText();
 			base.UpdateValue();
 		}
 
 		/// <summary>
 		/// Updates folder control.
 		/// </summary>
-		private void Update()
+		private void UpdateText()
 		{
 			if (itemsValue != null && this.GetLogon() != null && this.GetLogon().IsConnected)
 			{
@@ -146,7 +146,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 					if (form.ShowDialog(this) == DialogResult.OK)
 					{
 						itemsValue = form.GetItems();
-						this.Update();
+						this.UpdateText();
 						this.Native = OutlookItemsConverter.CreateStringFromItems(GetLogon(), itemsValue);
 					}
 				}

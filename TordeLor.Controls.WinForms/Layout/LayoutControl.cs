@@ -11,7 +11,7 @@ namespace TordeLor.Controls.WinForms.Layout
     {
         Color               borderColor;
         IContainer          components;
-        bool                isRequired;
+        bool                allowEmpty;
         ILayoutForm         layoutForm;
         string              value;
         BaseObject          baseObject;
@@ -80,8 +80,8 @@ namespace TordeLor.Controls.WinForms.Layout
          DefaultValue(false)]
         public virtual bool AllowEmpty
         {
-            get { return isRequired; }
-            set { isRequired = value; }
+            get { return allowEmpty; }
+            set { allowEmpty = value; }
         }
 
         [Browsable(false)]
