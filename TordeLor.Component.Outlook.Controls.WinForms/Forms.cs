@@ -281,7 +281,7 @@ internal sealed class CategoryPickerForm : Form
 		{
 			// first get all available categories
 			IList<IOutlookCategory> standardCategories;
-			if((int) logon.Version > 11)
+			if(logon.Version > OutlookVersion.Outlook2003)
 			{
 				IOutlookFolderLoader loader = logon.FolderLoader;
 				IOutlookStorageInfo defaultStorage = loader.DefaultStorage;

@@ -357,7 +357,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 
 			if ((manualFlags & OutlookManualFlags.AskParameters) != 0)
 			{
-				const OutlookManualFlags lMask = (OutlookManualFlags)0x95;
+				const OutlookManualFlags lMask = OutlookManualFlags.ShowOnCustomAction | OutlookManualFlags.ShowOnMainMenu | OutlookManualFlags.ShowOnFolderMenu | OutlookManualFlags.ShowOnToolbar;
 
 				if ((outlookContext.Rule == null) ||
 					outlookContext.Rule.HasLayout ||
