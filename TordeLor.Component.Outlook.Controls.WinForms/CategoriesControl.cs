@@ -54,7 +54,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 			this.toolStrip = new TabbableToolStrip();
 			this.buttonCategories = new ToolStripButton();
 			this.tableLayoutPanel.SuspendLayout();
-			((System.Windows.Forms.Control)this.toolStrip).SuspendLayout();
+			this.toolStrip.SuspendLayout();
 			
 			this.SuspendLayout();
 			//
@@ -100,8 +100,8 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 			this.Name = "CategoriesControl";
 			this.tableLayoutPanel.ResumeLayout(false);
 			this.tableLayoutPanel.PerformLayout();
-			((System.Windows.Forms.Control)this.toolStrip).ResumeLayout(false);
-			((System.Windows.Forms.Control)this.toolStrip).PerformLayout();
+			this.toolStrip.ResumeLayout(false);
+			this.toolStrip.PerformLayout();
 	
 			this.ResumeLayout(false);
 			this.PerformLayout();

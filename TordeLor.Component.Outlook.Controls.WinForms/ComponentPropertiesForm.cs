@@ -21,8 +21,8 @@ internal sealed partial class ComponentPropertiesForm : Form {
 
         if(pageControl != null) {
             pageControl.InitializeUI();
-            containerPanel.Controls.Add((Control)(object)pageControl);
-            ((Control)(object)pageControl).Dock = DockStyle.Fill;
+            containerPanel.Controls.Add((Control)pageControl);
+            ((Control)pageControl).Dock = DockStyle.Fill;
             UpdateUI();
         }
     }

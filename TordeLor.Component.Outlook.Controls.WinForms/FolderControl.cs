@@ -53,7 +53,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 			this.toolStrip = new TabbableToolStrip();
 			this.buttonFolder = new ToolStripButton();
 			this.tableLayoutPanel.SuspendLayout();
-			((System.Windows.Forms.Control)this.toolStrip).SuspendLayout();
+			this.toolStrip.SuspendLayout();
 			
 			this.SuspendLayout();
 			//
@@ -117,8 +117,8 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 			this.Size = new Size(219, 27);
 			this.tableLayoutPanel.ResumeLayout(false);
 			this.tableLayoutPanel.PerformLayout();
-			((System.Windows.Forms.Control)this.toolStrip).ResumeLayout(false);
-			((System.Windows.Forms.Control)this.toolStrip).PerformLayout();
+			this.toolStrip.ResumeLayout(false);
+			this.toolStrip.PerformLayout();
 	
 			this.ResumeLayout(false);
 			this.PerformLayout();

@@ -57,7 +57,7 @@ namespace TordeLor.Component.Outlook.Native
 
         public virtual IOutlookItem ParentItem
         {
-            get { return (IOutlookItem)_ParentItem; }
+            get { return _ParentItem; }
         }
 
         public virtual void Close()

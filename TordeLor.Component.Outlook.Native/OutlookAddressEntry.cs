@@ -23,7 +23,7 @@ namespace TordeLor.Component.Outlook.Native
                 if (_Properties == null)
                     _Properties = new OutlookPropertyContainer();
 
-                return (byte[])_Properties.GetBinary(EntryIdTag);
+                return _Properties.GetBinary(EntryIdTag);
             }
         }
 

@@ -96,13 +96,13 @@ namespace TordeLor.Component.Outlook.Native
                 {
                     return string.Empty;
                 }
-                return GetValidStringProp((IsLink ? ((uint)0x370d001fu) : ((uint)0x3708001fu)), ref _FilePath);
+                return GetValidStringProp((IsLink ? 0x370d001fu : 0x3708001fu), ref _FilePath);
             }
             set
             {
                 if (!IsMessage)
                 {
-                    SetValidStringProp((IsLink ? ((uint)0x370d001fu) : ((uint)0x3708001fu)), ref _FilePath, value);
+                    SetValidStringProp((IsLink ? 0x370d001fu : 0x3708001fu), ref _FilePath, value);
                 }
             }
         }
@@ -255,7 +255,7 @@ namespace TordeLor.Component.Outlook.Native
                if (_Method != OutlookAttachmentMethod.EmbededMessage)
                {
                    SetValidStringProp(0x3707001fu, ref _FileName, _FileName);
-                   SetValidStringProp((IsLink ? ((uint)0x370d001fu) : ((uint)0x3708001fu)), ref _FilePath, _FilePath);
+                   SetValidStringProp((IsLink ? 0x370d001fu : 0x3708001fu), ref _FilePath, _FilePath);
                    if (_Method == OutlookAttachmentMethod.ByValue)
                    {
                        _Content = SetValidLongBinaryProp(0x37010102u, ref _Content, _Content);

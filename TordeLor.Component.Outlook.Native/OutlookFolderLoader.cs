@@ -1430,7 +1430,7 @@ namespace TordeLor.Component.Outlook.Native
 					var provider = service.SearchSystemProvider();
 					if (provider != null)
 					{
-						return (bool)((provider.ProfileConfigFlags & (0x100 | 0x80)) != 0);
+						return (provider.ProfileConfigFlags & (0x100 | 0x80)) != 0;
 					}
 				}
 			}

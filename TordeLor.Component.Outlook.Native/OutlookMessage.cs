@@ -437,7 +437,7 @@ namespace TordeLor.Component.Outlook.Native
                             {
                                 break;
                             }
-                            buff[i] = (byte)data;
+                            buff[i] = data;
                             ++i;
                             if (i >= count)
                             {

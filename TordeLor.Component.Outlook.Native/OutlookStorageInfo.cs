@@ -163,7 +163,7 @@ namespace TordeLor.Component.Outlook.Native
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				return (byte)(this._SupportMask >> 14 & 1) != 0;
+				return (this._SupportMask >> 14 & 1) != 0;
 			}
 		}
 
