@@ -99,8 +99,8 @@ namespace TordeLor.Component.Outlook.Native
 						if (xmlTextReader.Name == "categories" && xmlTextReader.HasAttributes)
 						{
 							Default = ParseString(xmlTextReader, "default");
-							int num2 = (lastSavedSession = ParseInt(xmlTextReader, "lastSavedSession"));
-							DateTime dateTime = (lastSavedTime = ParseDate(xmlTextReader, "lastSavedTime"));
+							lastSavedSession = ParseInt(xmlTextReader, "lastSavedSession");
+							lastSavedTime = ParseDate(xmlTextReader, "lastSavedTime");
 						}
 						if (xmlTextReader.Name == "category" && xmlTextReader.HasAttributes)
 						{
@@ -114,17 +114,16 @@ namespace TordeLor.Component.Outlook.Native
 								outlookCategory.KeyboardShortcut = ParseInt(xmlTextReader, "keyboardShortcut");
 								outlookCategory.usageCount = ParseInt(xmlTextReader, "usageCount");
 								outlookCategory.lastSessionUsed = ParseInt(xmlTextReader, "lastSessionUsed");
-								DateTime dateTime2 = (outlookCategory.lastTimeUsedNotes = ParseDate(xmlTextReader, "lastTimeUsedNotes"));
-								DateTime dateTime3 = (outlookCategory.lastTimeUsedJournal = ParseDate(xmlTextReader, "lastTimeUsedJournal"));
-								DateTime dateTime4 = (outlookCategory.lastTimeUsedContacts = ParseDate(xmlTextReader, "lastTimeUsedContacts"));
-								DateTime dateTime5 = (outlookCategory.lastTimeUsedTasks = ParseDate(xmlTextReader, "lastTimeUsedTasks"));
-								DateTime dateTime6 = (outlookCategory.lastTimeUsedCalendar = ParseDate(xmlTextReader, "lastTimeUsedCalendar"));
-								DateTime dateTime7 = (outlookCategory.lastTimeUsedMail = ParseDate(xmlTextReader, "lastTimeUsedMail"));
-								DateTime dateTime8 = (outlookCategory.lastTimeUsed = ParseDate(xmlTextReader, "lastTimeUsed"));
+								outlookCategory.lastTimeUsedNotes = ParseDate(xmlTextReader, "lastTimeUsedNotes");
+								outlookCategory.lastTimeUsedJournal = ParseDate(xmlTextReader, "lastTimeUsedJournal");
+								outlookCategory.lastTimeUsedContacts = ParseDate(xmlTextReader, "lastTimeUsedContacts");
+								outlookCategory.lastTimeUsedTasks = ParseDate(xmlTextReader, "lastTimeUsedTasks");
+								outlookCategory.lastTimeUsedCalendar = ParseDate(xmlTextReader, "lastTimeUsedCalendar");
+								outlookCategory.lastTimeUsedMail = ParseDate(xmlTextReader, "lastTimeUsedMail");
+								outlookCategory.lastTimeUsed = ParseDate(xmlTextReader, "lastTimeUsed");
 								if (!string.IsNullOrEmpty(text = ParseString(xmlTextReader, "guid")))
 								{
-									Guid guid = new Guid(text);
-									outlookCategory.Guid = guid;
+									outlookCategory.Guid = new Guid(text);
 								}
 								Categories.Add(outlookCategory);
 							}
