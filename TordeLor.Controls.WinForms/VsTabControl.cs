@@ -134,7 +134,7 @@ namespace TordeLor.Controls.WinForms
 			set
 			{
 				m_UsePictureBackground = value;
-				if (bmBg != null) { bmBg.Dispose(); bmBg = null; }
+				DisposeBackground();
 			}
 		}
 		protected override CreateParams CreateParams
@@ -185,25 +185,25 @@ namespace TordeLor.Controls.WinForms
 		
 		protected override void OnControlAdded(ControlEventArgs e)
 		{
-			if (bmBg != null) { bmBg.Dispose(); bmBg = null; }
+			DisposeBackground();
 			base.OnControlAdded(e);
 		}
 		
 		protected override void OnControlRemoved(ControlEventArgs e)
 		{
-			if (bmBg != null) { bmBg.Dispose(); bmBg = null; }
+			DisposeBackground();
 			base.OnControlRemoved(e);
 		}
 		
 		protected override void OnSizeChanged(EventArgs e)
 		{
-			if (bmBg != null) { bmBg.Dispose(); bmBg = null; }
+			DisposeBackground();
 			base.OnSizeChanged(e);
 		}
 		
 		protected override void OnLocationChanged(EventArgs e)
 		{
-			if (bmBg != null) { bmBg.Dispose(); bmBg = null; }
+			DisposeBackground();
 			base.OnLocationChanged(e);
 			this.Invalidate();
 		}
@@ -405,10 +405,18 @@ namespace TordeLor.Controls.WinForms
 			base.WndProc(ref m);
 		}
 		
+		/// <summary>
+		/// Drops the cached background image, to be drawn again on the next paint.
+		/// </summary>
+		private void DisposeBackground()
+		{
+			if (bmBg != null) { bmBg.Dispose(); bmBg = null; }
+		}
+		
 		private void ResetFonts()
 		{
 			// Recreate fonts and pens, clears the cached background image
-			if (bmBg != null) { bmBg.Dispose(); bmBg = null; }
+			DisposeBackground();
 			if (FontHighlight != null) FontHighlight.Dispose();
 			if (PenBorder != null) PenBorder.Dispose();
 			if (PenCheckSelectedBackground != null) PenCheckSelectedBackground.Dispose();
