@@ -95,7 +95,7 @@ namespace TordeLor.Engine.Component.Outlook
                             var st = match.Groups["st"];
                             if (st.Success)
                             {
-                                var eqdcc = 0;
+                                var userDataCount = 0;
                                 if (!isRecipient && (id==0 || st.Captures.Count>1))
                                 {
                                     var last = st.Captures[st.Captures.Count - 1].Value;
@@ -103,7 +103,7 @@ namespace TordeLor.Engine.Component.Outlook
                                     {
                                         if (ConvertItemPathUserData(last, recipientMode, false))
                                         {
-                                            eqdcc = 1;
+                                            userDataCount = 1;
                                         }
                                         else
                                         {
@@ -115,11 +115,11 @@ namespace TordeLor.Engine.Component.Outlook
                                         }
                                     }
                                 }
-                                var length = st.Captures.Count - id - eqdcc;
+                                var length = st.Captures.Count - id - userDataCount;
                                 if(length > 0)
                                 {
                                     captures = new Capture[length];
-                                    for (var i = id; i < st.Captures.Count - eqdcc; i++)
+                                    for (var i = id; i < st.Captures.Count - userDataCount; i++)
                                     {
                                         captures[i-id] = st.Captures[i];
                                     }
@@ -131,7 +131,7 @@ namespace TordeLor.Engine.Component.Outlook
                             }
                             if (path != null)
                             {
-                                var cleaned = captures == null && !isRecipient && ConvertItemPathUserData(ref path);
+                                var cleaned = captures == null && !isRecipient && TrimContainerMark(ref path);
                                 if (path == "≡" && !cleaned)
                                 {
                                     if (captures == null)
@@ -146,7 +146,7 @@ namespace TordeLor.Engine.Component.Outlook
                                         {
                                             var clone = recipientMode.Clone();
                                             clone.AppendPath(addressBook.Name, addressBook.Name, OutlookFolderType.AddressBook, OutlookItemType.Address);
-                                            ConvertItemPathUserData(clone, captures, isRecipient);
+                                            AppendCapturedPath(clone, captures, isRecipient);
                                             items.Add(clone);
                                         }
                                         continue;
@@ -199,7 +199,7 @@ namespace TordeLor.Engine.Component.Outlook
                                         throw new Exception(Resources.StrFailedGetDefaultAccount);
                                     }
                                 }
-                                ConvertItemPathUserData(recipientMode, captures, isRecipient);
+                                AppendCapturedPath(recipientMode, captures, isRecipient);
                             }
                             if (recipientMode.CheckState != OutlookCheckState.Unchecked)
                             {
@@ -348,27 +348,27 @@ namespace TordeLor.Engine.Component.Outlook
             {
                 return false;
             }
-            var nm = match.Groups["n"];
-            if (nm.Success)
+            var group = match.Groups["n"];
+            if (group.Success)
             {
-                item.UserName = nm.Value;
+                item.UserName = group.Value;
             }
-            nm = match.Groups["rc"];
-            if (nm.Success)
+            group = match.Groups["rc"];
+            if (group.Success)
             {
-                item.UserEmail = nm.Value;
-                item.UserAddress = nm.Value;
+                item.UserEmail = group.Value;
+                item.UserAddress = group.Value;
                 item.UserAddressType = "SMTP";
             }
-            nm = match.Groups["e"];
-            if (nm.Success)
+            group = match.Groups["e"];
+            if (group.Success)
             {
-                item.UserEntryId = OutlookUtils.ConvertHexStringToBytes(nm.Value);
+                item.UserEntryId = OutlookUtils.ConvertHexStringToBytes(group.Value);
             }
             return !string.IsNullOrEmpty(item.UserName) || !string.IsNullOrEmpty(item.UserEmail) || (item.UserEntryId != null && item.UserEntryId.Length > 0);
         }
 
-        private static bool ConvertItemPathUserData(ref string str)
+        private static bool TrimContainerMark(ref string str)
         {
             if (str.Length > 1 && str.EndsWith("≡"))
             {
@@ -378,7 +378,7 @@ namespace TordeLor.Engine.Component.Outlook
             return false;
         }
 
-        private static void ConvertItemPathUserData(IRJCheckItem item, Capture[] captures, bool isRecipient)
+        private static void AppendCapturedPath(IRJCheckItem item, Capture[] captures, bool isRecipient)
         {
             var cleaned = false;
             for (var i = 0; i < captures.Length; i++)
@@ -393,7 +393,7 @@ namespace TordeLor.Engine.Component.Outlook
                             item.CheckState = captures.Length==1 ? OutlookCheckState.SimpleCheck : OutlookCheckState.OnlyChildren;
                             return;
                         }
-                        cleaned = ConvertItemPathUserData(ref value);
+                        cleaned = TrimContainerMark(ref value);
                     }
                 }
                 if(i == 0)
