@@ -105,7 +105,7 @@ namespace TordeLor.Engine.Component.Outlook
 								string strType;
 								string strEmail;
 								byte[] entryId;
-								OutlookEmailsConverter.CrackODBCEmail(items[i], out strName, out strType, out strEmail, out entryId);
+								OutlookEmailsConverter.ParseEmailEntry(items[i], out strName, out strType, out strEmail, out entryId);
 								if (!String.IsNullOrEmpty(strEmail) || strType == OutlookUtils.ContactType)
 								{
 									OutlookCheckEmail emailItem = new OutlookCheckEmail()
@@ -253,7 +253,7 @@ namespace TordeLor.Engine.Component.Outlook
 		#endregion // Create Strings
 
 		#region Crack ODBC Email
-		private static void CrackODBCEmail(string str, out string name, out string type, out string email,
+		private static void ParseEmailEntry(string str, out string name, out string type, out string email,
 			out byte[] entryId)
 		{
 			int nMode = 0;

@@ -734,40 +734,40 @@ namespace TordeLor.Engine.Component.Outlook
         {
             OutlookManualFlags rResult;
 
-            OutlookManualFlags v0 = OutlookManualFlags.InboxOnReceived;
-            OutlookManualFlags v1 = v0 | OutlookManualFlags.PR_RULE_COMMENT_MOVE_FLAGS;
-            OutlookManualFlags v2 = OutlookManualFlags.NewOnReceived;
-            OutlookManualFlags v3 = OutlookManualFlags.UnreadOnReceived;
+            OutlookManualFlags inboxOnReceived = OutlookManualFlags.InboxOnReceived;
+            OutlookManualFlags inboxWithMoveFlags = inboxOnReceived | OutlookManualFlags.PR_RULE_COMMENT_MOVE_FLAGS;
+            OutlookManualFlags newOnReceived = OutlookManualFlags.NewOnReceived;
+            OutlookManualFlags unreadOnReceived = OutlookManualFlags.UnreadOnReceived;
 
             //............................................... Base behaviour based on property type
             switch (type)
             {
                 case OutlookItemType.Inbox:
-                    rResult = v0;
+                    rResult = inboxOnReceived;
                     break;
                 case OutlookItemType.Unread:
-                    rResult = v1 | v3 | v2;
+                    rResult = inboxWithMoveFlags | unreadOnReceived | newOnReceived;
                     break;
                 case OutlookItemType.New:
-                    rResult = v1 | v2;
+                    rResult = inboxWithMoveFlags | newOnReceived;
                     break;
                 case OutlookItemType.Sent:
-                    rResult = v1 | OutlookManualFlags.PR_RULE_COMMENT_SENT_ONLY;
+                    rResult = inboxWithMoveFlags | OutlookManualFlags.PR_RULE_COMMENT_SENT_ONLY;
                     break;
                 case OutlookItemType.Drafts:
-                    rResult = v1 | OutlookManualFlags.PR_RULE_COMMENT_DRAFTS_ONLY;
+                    rResult = inboxWithMoveFlags | OutlookManualFlags.PR_RULE_COMMENT_DRAFTS_ONLY;
                     break;
                 case OutlookItemType.Recipient:
-                    rResult = v1 | OutlookManualFlags.PR_RULE_COMMENT_RECIPIENT_ONLY;
+                    rResult = inboxWithMoveFlags | OutlookManualFlags.PR_RULE_COMMENT_RECIPIENT_ONLY;
                     break;
                 case OutlookItemType.Distribution:
-                    rResult = v1 | v2;
+                    rResult = inboxWithMoveFlags | newOnReceived;
                     break;
                 case OutlookItemType.Attachment:
-                    rResult = v1 | OutlookManualFlags.PR_RULE_COMMENT_ATTACHMENT_ONLY;
+                    rResult = inboxWithMoveFlags | OutlookManualFlags.PR_RULE_COMMENT_ATTACHMENT_ONLY;
                     break;
                 case OutlookItemType.Tasks:
-                    rResult = v1 | OutlookManualFlags.PR_RULE_COMMENT_TASKS_ONLY;
+                    rResult = inboxWithMoveFlags | OutlookManualFlags.PR_RULE_COMMENT_TASKS_ONLY;
                     break;
                 default:
                     rResult = OutlookManualFlags.OnReceived;
