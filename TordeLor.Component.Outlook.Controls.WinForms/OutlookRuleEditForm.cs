@@ -32,7 +32,7 @@ internal sealed class OutlookRuleEditForm: Form
         this.context = context;
         this.flags = flags;
 
-        SetRuleSaved(false);
+        SetHasChanges(false);
 
         Text = context.Group.Name;
         layout = new ControlBinder(Controls);
@@ -271,12 +271,12 @@ internal sealed class OutlookRuleEditForm: Form
     #region
     public bool HasChanges()
     {
-        return isRuleSaved;
+        return hasChanges;
     }
 
-    private void SetRuleSaved(bool value)
+    private void SetHasChanges(bool value)
     {
-        isRuleSaved = value;
+        hasChanges = value;
         buttonSave.Enabled = value;
     }
     #endregion
@@ -445,7 +445,7 @@ internal sealed class OutlookRuleEditForm: Form
         {
             if (context.Rule.CompareExternals(layoutControl.Externals)) return;
             context.SetExternals(layoutControl.Externals);
-            SetRuleSaved(true);
+            SetHasChanges(true);
         }
     }
 
@@ -455,7 +455,7 @@ internal sealed class OutlookRuleEditForm: Form
         {
             buttonOk.Enabled = !layoutControl.HasErrors;
         }
-        SetRuleSaved(true);
+        SetHasChanges(true);
     }
 
     private void OnFormEnter(object sender, EventArgs e)
@@ -505,7 +505,7 @@ internal sealed class OutlookRuleEditForm: Form
             SaveGroup(context.Group);
         }
 
-        SetRuleSaved(false);
+        SetHasChanges(false);
     }
 
     private void OnButtonSaveClick(object sender, EventArgs e)
@@ -531,7 +531,7 @@ internal sealed class OutlookRuleEditForm: Form
                     UpdateOutput();
 
                     UpdateForm();
-                    SetRuleSaved(true);
+                    SetHasChanges(true);
 
                     if (layoutControl != null)
                     {
@@ -614,6 +614,6 @@ internal sealed class OutlookRuleEditForm: Form
     private readonly ControlBinder layout;
     private readonly OutlookManualFlags flags;
     private LayoutForm layoutControl;
-    private bool isRuleSaved;
+    private bool hasChanges;
     #endregion
 }

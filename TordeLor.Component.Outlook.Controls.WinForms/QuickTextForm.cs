@@ -11,9 +11,9 @@ internal sealed class QuickTextForm : Form
 	private IOutlookQuickTextItem selectedItem;
 	private List<IOutlookQuickTextItem> items;
 	private ControlBinder controlBinder;
-	private QuickTextRepository framework;
+	private QuickTextRepository repository;
 
-	public QuickTextForm(QuickTextRepository framework)
+	public QuickTextForm(QuickTextRepository repository)
 	{
 		OutlookDisplayHelper.ApplyCulture(this, null);
 
@@ -24,12 +24,12 @@ internal sealed class QuickTextForm : Form
 
 		this.Controls.Remove(this.helpButton);
 
-		this.framework = framework;
+		this.repository = repository;
 
 		// Create a deep copy of the persistent stuff
 		this.items = new List<IOutlookQuickTextItem>();
 
-		foreach (IOutlookQuickTextItem i in framework.GetItems())
+		foreach (IOutlookQuickTextItem i in repository.GetItems())
 		{
 			this.items.Add(i.Clone());
 		}
@@ -126,7 +126,7 @@ internal sealed class QuickTextForm : Form
 
 			if (dr == DialogResult.Yes)
 			{
-				this.framework.SetItems(this.items, OutlookSetupComponent.GetSettingsRoot());
+				this.repository.SetItems(this.items, OutlookSetupComponent.GetSettingsRoot());
 			}
 			else if (dr != DialogResult.No)
 			{
@@ -216,7 +216,7 @@ internal sealed class QuickTextForm : Form
 
 	private void SaveButton_Click(object sender, EventArgs e)
 	{
-		this.framework.SetItems(this.items, OutlookSetupComponent.GetSettingsRoot());
+		this.repository.SetItems(this.items, OutlookSetupComponent.GetSettingsRoot());
 
 		this.DataGridChanged = false;
 	}
