@@ -8,7 +8,6 @@ using System.IO;
 
 using TordeLor.Common;
 using TordeLor.Engine;
-using L = Resources2;
 
 namespace TordeLor.Controls.WinForms
 {
@@ -104,18 +103,18 @@ namespace TordeLor.Controls.WinForms
 			if(exception != null)
 				if((e = exception as ErrorObject.Exception) != null && e.Type == ErrorObject.ExceptionType.Interrupted)
 				{
-					messageText = L.Hercules_Task_OperationInterrupted;
+					messageText = Resources2.Hercules_Task_OperationInterrupted;
 					type = InfoType.Warning;
 				}
 				else
 				{
-					messageText = L.Hercules_Task_OperationFailed;
+					messageText = Resources2.Hercules_Task_OperationFailed;
 					type = InfoType.Error;
 					exceptionText = e != null ? e.ToString() : Utilities.GetFullExceptionText(exception, true);
 				}
 			else
 			{
-				messageText = L.Hercules_Task_OperationCompleted;
+				messageText = Resources2.Hercules_Task_OperationCompleted;
 				type = InfoType.Information;
 			}
 
@@ -216,12 +215,12 @@ namespace TordeLor.Controls.WinForms
 			tbTable.WordWrap = mToolStripButtonWrapTable.Checked;
 		}
 
-		private void OnToolStripMenuItemCopyWrittenTableClick(object sender, EventArgs e)
+		private void OnCopyTableClick(object sender, EventArgs e)
 		{
 			ClipboardHelper.SetText(tbTable.Text);
 		}
 
-		private void OnTableSaveToolStripButtonClick(object sender, EventArgs e)
+		private void OnSaveWrittenClick(object sender, EventArgs e)
 		{
 			SaveFileDialog dialog = new SaveFileDialog() { Filter = "SpreadSheets|*.csv|Text|*.txt" };
 
@@ -236,12 +235,12 @@ namespace TordeLor.Controls.WinForms
 				}
 		}
 
-		private void OnToolStripMenuItemCopyTableClick(object sender, EventArgs e)
+		private void OnCopyGridClick(object sender, EventArgs e)
 		{
 			ClipboardHelper.SetText(GenerateSvDataString("\t"));
 		}
 
-		private void OnTableSaveCsvToolStripButtonClick(object sender, EventArgs e)
+		private void OnSaveGridClick(object sender, EventArgs e)
 		{
 			SaveFileDialog dialog = new SaveFileDialog() { Filter = "SpreadSheets|*.csv" };
 
@@ -422,7 +421,7 @@ namespace TordeLor.Controls.WinForms
 			resources.ApplyResources(mToolStripButtonSaveWritten, "mToolStripButtonSaveWritten");
 			mToolStripButtonSaveWritten.Name = "mToolStripButtonSaveWritten";
 			mToolStripButtonSaveWritten.Padding = new Padding(0, 0, 0, 4);
-			mToolStripButtonSaveWritten.Click += new EventHandler(OnTableSaveToolStripButtonClick);
+			mToolStripButtonSaveWritten.Click += new EventHandler(OnSaveWrittenClick);
 
 			mToolStripButtonWrapWritten.CheckOnClick = true;
 			resources.ApplyResources(mToolStripButtonWrapWritten, "mToolStripButtonWrapWritten");
@@ -479,13 +478,13 @@ namespace TordeLor.Controls.WinForms
 			resources.ApplyResources(mToolStripButtonCopyGrid, "mToolStripButtonCopyGrid");
 			mToolStripButtonCopyGrid.Name = "mToolStripButtonCopyGrid";
 			mToolStripButtonCopyGrid.Padding = new Padding(0, 0, 0, 4);
-			mToolStripButtonCopyGrid.Click += new EventHandler(OnToolStripMenuItemCopyTableClick);
+			mToolStripButtonCopyGrid.Click += new EventHandler(OnCopyGridClick);
 
 			mToolStripButtonSaveGrid.Alignment = ToolStripItemAlignment.Right;
 			resources.ApplyResources(mToolStripButtonSaveGrid, "mToolStripButtonSaveGrid");
 			mToolStripButtonSaveGrid.Name = "mToolStripButtonSaveGrid";
 			mToolStripButtonSaveGrid.Padding = new Padding(0, 0, 0, 4);
-			mToolStripButtonSaveGrid.Click += new EventHandler(OnTableSaveCsvToolStripButtonClick);
+			mToolStripButtonSaveGrid.Click += new EventHandler(OnSaveGridClick);
 
 			tpTable.Controls.Add(tbTable);
 			tpTable.Controls.Add(tsTable);
@@ -509,7 +508,7 @@ namespace TordeLor.Controls.WinForms
 			resources.ApplyResources(mToolStripButtonCopyTable, "mToolStripButtonCopyTable");
 			mToolStripButtonCopyTable.Name = "mToolStripButtonCopyTable";
 			mToolStripButtonCopyTable.Padding = new Padding(0, 0, 0, 4);
-			mToolStripButtonCopyTable.Click += new EventHandler(OnToolStripMenuItemCopyWrittenTableClick);
+			mToolStripButtonCopyTable.Click += new EventHandler(OnCopyTableClick);
 
 			mToolStripButtonWrapTable.CheckOnClick = true;
 			resources.ApplyResources(mToolStripButtonWrapTable, "mToolStripButtonWrapTable");
