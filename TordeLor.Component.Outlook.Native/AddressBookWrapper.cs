@@ -18,9 +18,9 @@ public partial class AddressBookWrapper : IDisposable
 		Release();
 	}
 
-	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool flag)
+	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
-		if (flag)
+		if (disposing)
 		{
 			Release();
 		}
@@ -32,7 +32,7 @@ public partial class AddressBookWrapper : IDisposable
 
 	public void Dispose()
 	{
-		Dispose(flag: true);
+		Dispose(disposing: true);
 		GC.SuppressFinalize(this);
 	}
 

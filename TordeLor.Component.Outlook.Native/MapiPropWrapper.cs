@@ -18,9 +18,9 @@ public unsafe partial class MapiPropWrapper : IDisposable
         this.Release();
     }
 
-    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool c)
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        if (c)
+        if (disposing)
         {
             this.Release();
         }
