@@ -22,10 +22,7 @@ namespace TordeLor.Engine
         public ConnectorsAttribute(ConnectorType type1,
             ConnectorType type2)
         {
-            ConnectorType[] types = new ConnectorType[2];
-            types[0] = type1;
-            types[1] = type2;
-            this.Types = types;
+            this.Types = new[] { type1, type2 };
         }
     }
 }

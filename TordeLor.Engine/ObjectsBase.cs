@@ -632,7 +632,7 @@ namespace TordeLor.Engine
 			return result;
 		}
 		
-		public TordeLor.Common.IXmlData Serialize() { return (TordeLor.Common.IXmlData) RootContext.XmlData.Serialize(this); }
+		public TordeLor.Common.IXmlData Serialize() { return RootContext.XmlData.Serialize(this); }
 
 		public void DebugInitialize(DebugHandler handler)
 		{
