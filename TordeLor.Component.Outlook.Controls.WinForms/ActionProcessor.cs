@@ -324,7 +324,7 @@ internal class OutlookSessionBase : IDisposable
                 // InvalidCastException, which the catch below logs. Only mail folders (folders
                 // of messages) are matched.
                 StateSnapshot snapshot = (StateSnapshot)state;
-                IOutlookFolderInfo folder = GetFolderLoader().CreateFolderInfo(snapshot.GetFirstBlock());
+                IOutlookFolderInfo folder = GetFolderLoader().CreateFolderInfo(snapshot.GetFolderId());
 
                 if (folder != null && folder.ItemType == OutlookItemType.Message)
                 {
@@ -349,7 +349,7 @@ internal class OutlookSessionBase : IDisposable
                     if (items != null)
                     {
                         foreach (IOutlookQueueItem item in items)
-                            RunGroup(item.Group, snapshot.GetFirstBlock(), snapshot.GetSecondBlock(), null);
+                            RunGroup(item.Group, snapshot.GetFolderId(), snapshot.GetMessageId(), null);
 
                         Tracer.Flush();
                     }

@@ -2,54 +2,54 @@ using TordeLor.Engine.Component.Outlook;
 
 internal sealed partial class StateSnapshot : MessageActionState
 {
-    private byte[] _outlookMail;
-    private byte[] _outlookRules;
-    private byte[] _regKey;
+    private byte[] _folderId;
+    private byte[] _messageId;
+    private byte[] _groupIds;
 
-    public StateSnapshot(byte[] first, byte[] second, byte[] third, object payload, TordeLor.Component.Outlook.Native.OutlookMessageAction action)
+    public StateSnapshot(byte[] folderId, byte[] messageId, byte[] groupIds, object payload, TordeLor.Component.Outlook.Native.OutlookMessageAction action)
         : base(action, payload)
     {
-        SetFirstBlock(first);
-        SetSecondBlock(second);
-        SetThirdBlock(third);
+        SetFolderId(folderId);
+        SetMessageId(messageId);
+        SetGroupIds(groupIds);
     }
 
-    public byte[] GetFirstBlock()
+    public byte[] GetFolderId()
     {
-        return _outlookMail;
+        return _folderId;
     }
 
-    private void SetFirstBlock(byte[] value)
+    private void SetFolderId(byte[] value)
     {
-        _outlookMail = value;
+        _folderId = value;
     }
 
-    public byte[] GetSecondBlock()
+    public byte[] GetMessageId()
     {
-        return _outlookRules;
+        return _messageId;
     }
 
-    private void SetSecondBlock(byte[] value)
+    private void SetMessageId(byte[] value)
     {
-        _outlookRules = value;
+        _messageId = value;
     }
 
-    public byte[] GetThirdBlock()
+    public byte[] GetGroupIds()
     {
-        return _regKey;
+        return _groupIds;
     }
 
-    private void SetThirdBlock(byte[] value)
+    private void SetGroupIds(byte[] value)
     {
-        _regKey = value;
+        _groupIds = value;
     }
 
     public override MessageActionState Clone()
     {
         return new StateSnapshot(
-            OutlookUtils.ArrayCopy(this.GetFirstBlock()),
-            OutlookUtils.ArrayCopy(this.GetSecondBlock()),
-            OutlookUtils.ArrayCopy(this.GetThirdBlock()),
+            OutlookUtils.ArrayCopy(this.GetFolderId()),
+            OutlookUtils.ArrayCopy(this.GetMessageId()),
+            OutlookUtils.ArrayCopy(this.GetGroupIds()),
             this.Payload,
             this.MessageAction);
     }
