@@ -330,20 +330,17 @@ namespace TordeLor.Engine
                         }
                     }
                     
-                    // A null index appends the node, creating the list if needed; otherwise the
+                    // The list is created if needed; a null index appends the node, otherwise the
                     // node is inserted at the given position.
+                    if (node.Elements == null)
+                        node.Elements = new List<Node>();
+
                     if (index == null)
                     {
-                        if (node.Elements == null)
-                            node.Elements = new List<Node>();
-
                         node.Elements.Add(newNode);
                     }
                     else
                     {
-                        if (node.Elements == null)
-                            node.Elements = new List<Node>();
-
                         node.Elements.Insert((int)index, newNode);
                     }
                     break;
