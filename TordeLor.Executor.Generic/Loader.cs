@@ -69,13 +69,12 @@ namespace TordeLor.Executor.Generic
                 if (_thread == null)
                 {
                     _event = new ManualResetEvent(false);
-                    _thread = new Thread(new ThreadStart(Run));
                 }
                 else
                 {
                     _event.Reset();
-                    _thread = new Thread(new ThreadStart(Run));
                 }
+                _thread = new Thread(new ThreadStart(Run));
                 _thread.Start();
             }
         }
