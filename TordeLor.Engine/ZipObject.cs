@@ -294,7 +294,7 @@ namespace TordeLor.Engine
 
         /// <summary>
         /// The stream is rewound so reading starts at the beginning of the archive. The items list
-        /// is left as it was.
+        /// is rebuilt from the archive's entries.
         /// </summary>
         private static void SetData(BaseObject objParent, BaseObject newValue)
         {
@@ -302,6 +302,10 @@ namespace TordeLor.Engine
             data.Position = 0;
             ZipFile zip = ZipFile.Read(data);
             objParent.Native = zip;
+            ZipObject zipObj = (ZipObject)objParent;
+            zipObj.items.Clear();
+            foreach (ZipEntry entry in zip.Entries)
+                zipObj.items.Add(new ZipItemObject.Node(zip, entry));
         }
 
 

@@ -166,12 +166,14 @@ namespace TordeLor.Tests.Engine
 			var emptied = Global(root, typeof(DataObject), "Emptied", external: true);
 			((DataStream)data.Native).Write(bytes.ToArray(), 0, (int)bytes.Length);
 
-			// Read the archive and its items; add one, remove the first; then remove all, add one.
+			// Read the archive and its items; remove the first, add two, remove the last; then remove all, add one.
 			Sequence(group,
 				Action(group, ActionVerb.Set, Ref("Z", Prop("Data")), Ref("Bytes")),
 				Action(group, ActionVerb.Set, Ref("Size"), Ref("Z", Prop("Items"), Prop("Size"))),
-				Action(group, ActionVerb.New, Ref("Z", Prop("Items"))),
 				Action(group, ActionVerb.Delete, Ref("Z", Prop("Items"), Prop("Index", 0))),
+				Action(group, ActionVerb.New, Ref("Z", Prop("Items"))),
+				Action(group, ActionVerb.New, Ref("Z", Prop("Items"))),
+				Action(group, ActionVerb.Delete, Ref("Z", Prop("Items"), Prop("Index", 2))),
 				Action(group, ActionVerb.Set, Ref("Bytes"), Ref("Z", Prop("Data"))),
 				Action(group, ActionVerb.Delete, Ref("Z", Prop("Items"))),
 				Action(group, ActionVerb.New, Ref("Z", Prop("Items"))),
