@@ -72,6 +72,10 @@ namespace TordeLor.Tests.Common
 			Assert.True(stream.SeekTo(new byte[] { data[2000], data[2001] }));
 			stream.SetLength(5);
 			Assert.Equal(data.Take(5), stream.ToArray());
+			stream.SetLength(DataStream.ChunkSize);
+			stream.SetLength(DataStream.ChunkSize + 10);
+			stream.Position = DataStream.ChunkSize;
+			Assert.Equal(10, stream.Read(new byte[10], 0, 10));
 			Assert.Throws<ArgumentOutOfRangeException>(() => stream.Seek(-1, SeekOrigin.Begin));
 			stream.Close();
 			Assert.ThrowsAny<Exception>(() => stream.ReadByte());
