@@ -265,9 +265,13 @@ namespace TordeLor.Common
         /// <inheritdoc />
         public override void Close()
         {
-            // Disposal is recorded only in the fields, so a second Close throws
-            // ObjectDisposedException from CheckDisposed.
-            CheckDisposed();
+            // Disposal is recorded only in the fields; a second Close, as Dispose makes after an
+            // explicit one, does nothing.
+            if (length < 0)
+            {
+                return;
+            }
+
             if (closed != null)
             {
                 closed();

@@ -79,6 +79,7 @@ namespace TordeLor.Tests.Common
 			Assert.Throws<ArgumentOutOfRangeException>(() => stream.Seek(-1, SeekOrigin.Begin));
 			stream.Close();
 			Assert.ThrowsAny<Exception>(() => stream.ReadByte());
+			stream.Dispose();
 		}
 
 		[Fact]
