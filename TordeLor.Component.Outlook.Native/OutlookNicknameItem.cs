@@ -475,6 +475,18 @@ namespace TordeLor.Component.Outlook.Native
           case WEIGHT_KEY: //Gewichtung
             item.Weight = reader.ReadInt32();
             break;
+          default: //andere Tags: Wert nach Typ überspringen, so wie WriteItem ihn schreibt
+            UInt32 propertyType = propertyTag & 0xFFFF;
+            if (propertyType == 0x001F || propertyType == 0x001E || propertyType == 0x0102)
+            {
+              if (ReadBytes(reader) == null)
+                return null;
+            }
+            else if (propertyType == 0x000B)
+              reader.ReadInt16();
+            else
+              reader.ReadInt32();
+            break;
         }
       }
 

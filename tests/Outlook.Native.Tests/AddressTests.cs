@@ -141,6 +141,19 @@ namespace TordeLor.Tests.Outlook
 			Assert.Equal(new byte[] { 1, 2, 3 }, saved.Items[0].EntryId);
 			Assert.True(saved.Items[1].NewNickname);
 			Assert.Equal("jane", saved.Items[1].NickName);
+
+			// A cache may hold tags the list doesn't name; their values are skipped.
+			var raw = new TordeLor.Common.DataStream();
+			var writer = new System.IO.BinaryWriter(raw);
+			writer.Write(0x0DF0ADBAU); writer.Write(0xA); writer.Write(0x1); writer.Write(2);
+			writer.Write(2); writer.Write(0x5FE5001FU); writer.Write(1); writer.Write(4); writer.Write(System.Text.Encoding.Unicode.GetBytes("ab"));
+			writer.Write(0x3001001FU); writer.Write(1); writer.Write(6); writer.Write(System.Text.Encoding.Unicode.GetBytes("Ann"));
+			writer.Write(1); writer.Write(0x3001001FU); writer.Write(1); writer.Write(6); writer.Write(System.Text.Encoding.Unicode.GetBytes("Bob"));
+			writer.Write(0); writer.Write(0); writer.Write(0);
+			writer.Flush();
+			var read = new OutlookNicknameCache();
+			Assert.True(read.Deserialize(raw));
+			Assert.Equal(new[] { "Ann", "Bob" }, read.Items.Select(i => i.DisplayName));
 		}
 	}
 }
