@@ -196,6 +196,7 @@ internal sealed class OutlookSetupComponent: IOutlookNativeSetup, IOutlookSetup,
 		catch(Exception ex)
 		{
 			DebugWriter.WriteDebug("Initialize exception: " + ex.Message);
+			throw;
 		}
 	}
 

@@ -13,8 +13,8 @@
  * GetGroupPlacement <group id>, ExecuteContext <group id> [<folder entry id> <message entry id>...],
  * AutoRunGroups <folder entry id> <message entry id> <group id>[,<group id>...] [<OutlookMessageAction>],
  * OnStorageEvent <store entry id> <folder entry id>,<parent entry id>[,<entry id>,<old parent entry id>] <OutlookStorageEvent>.
- * Entry ids are hex. Without a method the add-in is only started and stopped. A method that fails
- * is reported, and the exit code is 1.
+ * Entry ids are hex. Without a method the add-in is only started and stopped. A method that fails,
+ * or the add-in's Initialize, is reported, and the exit code is 1.
  */
 using System;
 using System.Collections.Generic;
@@ -64,8 +64,16 @@ namespace AddinHost
 
 				Type type = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AddinAssembly)).GetType("OutlookSetupComponent", true);
 				setup = (IOutlookNativeSetup)Activator.CreateInstance(type, true);
-				setup.Initialize(version, profile, new NativeCallback(), Mapi32.GetObjectForIUnknown((IntPtr)session),
-					Mapi32.GetObjectForIUnknown((IntPtr)addressBook), int.Parse(Option(options, "Language", "1033")));
+				try
+				{
+					setup.Initialize(version, profile, new NativeCallback(), Mapi32.GetObjectForIUnknown((IntPtr)session),
+						Mapi32.GetObjectForIUnknown((IntPtr)addressBook), int.Parse(Option(options, "Language", "1033")));
+				}
+				catch (Exception e)
+				{
+					output.WriteLine("Initialize failed: " + e.Message);
+					return 1;
+				}
 				setup.LoadSettings(Option(options, "Settings", DefaultSettings));
 
 				List<Form> hostWindows = Application.OpenForms.Cast<Form>().ToList();

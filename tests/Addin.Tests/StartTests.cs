@@ -34,6 +34,11 @@ namespace TordeLor.Tests.Addin
 				string[] steps = { "Initialize", "Initialize finished", "Load settings started", "Comp destroying", "Logon destroyed", "Comp destroyed" };
 				Assert.Equal(steps.Select(s => log.IndexOf("] " + s + Environment.NewLine)).OrderBy(i => i), steps.Select(s => log.IndexOf("] " + s + Environment.NewLine)));
 				Assert.DoesNotContain(-1, steps.Select(s => log.IndexOf("] " + s + Environment.NewLine)));
+
+				// A start whose Initialize fails is reported to the host.
+				var output = new StringWriter();
+				Assert.Equal(1, AddinHost.Program.Run(new[] { "Settings=" + settings, "Language=12345" }, output));
+				Assert.StartsWith("Initialize failed", output.ToString());
 			}
 			finally
 			{
