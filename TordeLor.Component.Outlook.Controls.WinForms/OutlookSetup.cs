@@ -298,6 +298,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
       catch (Exception ex)
       {
         DebugWriter.Write(LogLevel.Normal, "Exception while initializing: " + ex.Message);
+        throw;
       }
     }
 
