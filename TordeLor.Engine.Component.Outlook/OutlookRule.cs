@@ -78,6 +78,7 @@ namespace TordeLor.Engine.Component.Outlook
             { "tasks",          OutlookItemType.Tasks },
 			{ "recipient",      OutlookItemType.Recipient },
 			{ "attachment",     OutlookItemType.Attachment },
+			{ "distribution",   OutlookItemType.Distribution },
             { "journal",        OutlookItemType.JournalEntry },
 			// A schema's input is the name of the component's iterator type it takes.
 			{ "outlookstorageobject",     OutlookItemType.Storage },

@@ -51,6 +51,8 @@ namespace TordeLor.Tests.Rules
 					DeleteKey(key);
 				}
 				Assert.Equal(new[] { OutlookRuleType.Utility, OutlookRuleType.Rule, OutlookRuleType.Rule, OutlookRuleType.Utility }, group.Rules.Select(r => r.RuleType).ToArray());
+				Assert.Equal(OutlookManualFlags.InboxOnReceived | OutlookManualFlags.PR_RULE_COMMENT_MOVE_FLAGS | OutlookManualFlags.NewOnReceived,
+					Rule(logon, Schema("Lists", "distribution", null), 4).RulePlacement);
 
 				// Utilities before and after; items received since the restriction's date, folder by
 				// folder (shorter paths first), each by the rules in their order.
