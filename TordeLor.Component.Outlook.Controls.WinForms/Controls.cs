@@ -148,7 +148,7 @@ internal sealed class AboutDialog : Form
 
     private void OnHelpButtonClick(object sender, EventArgs e)
     {
-        Help.ShowHelp(this, null);
+        Utilities.ShowHelp(null, true);
         Close();
     }
 

@@ -211,7 +211,7 @@ internal sealed class QuickTextForm : Form
 
 	private void HelpButton_Click(object sender, EventArgs e)
 	{
-		Help.ShowHelp(this, null, ResourceStrings.GetString(-2085456980));
+		Utilities.ShowHelp(ResourceStrings.GetString(-2085456980), true);
 	}
 
 	private void SaveButton_Click(object sender, EventArgs e)

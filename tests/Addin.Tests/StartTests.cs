@@ -101,7 +101,7 @@ namespace TordeLor.Tests.Addin
 			try
 			{
 				Assert.Equal("ShowAboutDialog", Run(settings, new[] { "ShowAboutDialog" },
-					() => Click("AboutDialog", "okButton", f =>
+					() => Click("AboutDialog", "helpButton", f =>
 						Assert.Equal(Globals.ProductName, Field<Label>(Field<Control>(f, "aboutPanel"), "companyName").Text))));
 			}
 			finally
