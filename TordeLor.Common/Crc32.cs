@@ -124,17 +124,11 @@ namespace TordeLor.Common
             return value;
         }
 
-        private byte[] HashOut(ulong hash)
+        private byte[] HashOut(ushort hash)
         {
-            byte[] result = new byte[8];
-            result[0] = (byte)((hash >> 56) & 0xFF);
-            result[1] = (byte)((hash >> 48) & 0xFF);
-            result[2] = (byte)((hash >> 40) & 0xFF);
-            result[3] = (byte)((hash >> 32) & 0xFF);
-            result[4] = (byte)((hash >> 24) & 0xFF);
-            result[5] = (byte)((hash >> 16) & 0xFF);
-            result[6] = (byte)((hash >> 8) & 0xFF);
-            result[7] = (byte)((hash) & 0xFF);
+            byte[] result = new byte[2];
+            result[0] = (byte)((hash >> 8) & 0xFF);
+            result[1] = (byte)((hash) & 0xFF);
             return result;
         }
     }

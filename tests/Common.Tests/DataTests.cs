@@ -86,6 +86,7 @@ namespace TordeLor.Tests.Common
 		public void CrcOfKnownInput()
 		{
 			Assert.Equal(0xBB3D, Crc16.Compute("123456789"));
+			Assert.Equal(new byte[] { 0xBB, 0x3D }, new Crc16().ComputeHash(Encoding.UTF8.GetBytes("123456789")));
 			Assert.Equal(0x46A5A9388A5BEFFEUL, Crc64.Compute("123456789"));
 			Assert.Equal(Crc64.Compute(Encoding.UTF8.GetBytes("abc")), Crc64.Compute(new MemoryStream(Encoding.UTF8.GetBytes("abc"))));
 		}
