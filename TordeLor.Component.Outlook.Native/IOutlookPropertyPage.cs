@@ -16,6 +16,7 @@ namespace TordeLor.Component.Outlook.Native
 		/// </summary>
 		/// <param name="helpFile">Name of help file.</param>
 		/// <param name="helpContext">Help context identifier.</param>
+		[DispId(8448)]
 		void GetPageInfo(ref string helpFile, ref int helpContext);
 
 		/// <summary>
@@ -33,6 +34,7 @@ namespace TordeLor.Component.Outlook.Native
 		/// <summary>
 		/// Applies changes of property page.
 		/// </summary>
+		[DispId(8450)]
 		void Apply();
 	}
 }
