@@ -163,7 +163,7 @@ namespace TordeLor.Controls.WinForms
 
 			StringBuilder sb = new StringBuilder();
 			
-			for(int i = 0; i < dgvOutput.ColumnCount; i++)
+			for(int i = 0; i < dgvOutput.ColumnCount - 1; i++)
 			{
 				String text = dgvOutput.Columns[i].HeaderText;
 				sb.Append(quote ? (GenerateSvDataStringCell(text, sep)) : text);
