@@ -16,7 +16,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 	{
 		public readonly AutoResetEvent Started;
 		public readonly AutoResetEvent StopRequested;
-		public readonly AutoResetEvent Stopped;
+		public readonly ManualResetEvent Stopped;
 		private readonly Thread thread;
 		private readonly object lockObj;
 		private readonly List<PendingTrigger> schedulers;
@@ -27,7 +27,7 @@ namespace TordeLor.Component.Outlook.Controls.WinForms
 			this.processor = processor;
 			schedulers = new List<PendingTrigger>();
 			Started = new AutoResetEvent(false);
-			Stopped = new AutoResetEvent(false);
+			Stopped = new ManualResetEvent(false);
 			StopRequested = new AutoResetEvent(false);
 			lockObj = new object();
 			thread = new Thread(Run);
