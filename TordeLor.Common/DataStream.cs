@@ -185,7 +185,9 @@ namespace TordeLor.Common
                     // reserved is the free space left in the chunk holding the last byte. Example:
                     // old 100 and value 3000 give delta 2900 and reserved 924; the other 1976
                     // bytes need 1976/1024 = 1 chunk plus 1 for the remainder, so two chunks are
-                    // appended after the tail found below. A full last chunk (old 1024) has none.
+                    // appended after the tail found below. A full last chunk (old 1024) has none;
+                    // a fresh stream first gets the chunk that holds its first bytes.
+                    GetFirstChunk();
                     var reserved = old > 0 && old%ChunkSize == 0 ? 0 : ChunkSize - old%ChunkSize;
                     if (reserved < delta)
                     {

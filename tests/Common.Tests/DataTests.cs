@@ -76,6 +76,9 @@ namespace TordeLor.Tests.Common
 			stream.SetLength(DataStream.ChunkSize + 10);
 			stream.Position = DataStream.ChunkSize;
 			Assert.Equal(10, stream.Read(new byte[10], 0, 10));
+			var fresh = new DataStream();
+			fresh.SetLength(10);
+			Assert.Equal(10, fresh.Read(new byte[10], 0, 10));
 			Assert.Throws<ArgumentOutOfRangeException>(() => stream.Seek(-1, SeekOrigin.Begin));
 			stream.Close();
 			Assert.ThrowsAny<Exception>(() => stream.ReadByte());
